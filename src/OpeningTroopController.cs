@@ -1,0 +1,259 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using DB;
+using UnityEngine;
+
+/// <summary>
+/// Drives one marching group in the opening cinematic: builds a fixed army, moves it toward the
+/// target and plays one attack action.
+/// </summary>
+public class OpeningTroopController : MonoBehaviour
+{
+	private enum TroopState
+	{
+		None,
+		Move,
+		Action
+	}
+
+	public Transform _modelsParent;
+
+	private MarchViewControler.Data md;
+
+	public Transform target;
+
+	public Transform source;
+
+	public bool needInit;
+
+	public bool onlyDragon;
+
+	public bool hasDragon;
+
+	public bool hasRedRanged;
+
+	public bool stopMove;
+
+	public DB.DragonData.Tendency dragonType;
+
+	public float movetime = 1f;
+
+	public float begintime = 1f;
+
+	public bool hasCavalry = true;
+
+	public bool hasRanged = true;
+
+	public bool hasInfantry = true;
+
+	public bool hasSiege = true;
+
+	public float CITY_RADIUS = 2f;
+
+	private float beginMoveTime;
+
+	[HideInInspector]
+	private MarchView _marchView;
+
+	private TroopState ts;
+
+	/// <summary>
+	/// Init is deferred to Init() when needInit is false, so another caller must run it before
+	/// BeginMove or ReleaseTroops matter.
+	/// </summary>
+	private void Start()
+	{
+		if (needInit)
+		{
+			Init();
+		}
+	}
+
+	public void Init()
+	{
+		GameObject gameObject = new GameObject();
+		gameObject.transform.parent = _modelsParent;
+		gameObject.transform.localPosition = Vector3.zero;
+		_marchView = gameObject.AddComponent<ArmyView>();
+		gameObject.name = "army";
+		// Troops can only be generated once the army view has finished its own loading, hence the
+		// callback.
+		_marchView.Init(delegate
+		{
+			GenerateTroops();
+		});
+	}
+
+	private void Update()
+	{
+		Profiler.BeginSample("[OpeningTroopController]Update");
+		if (ts == TroopState.Move)
+		{
+			// Fraction of the move elapsed; values past 1 are clamped by Lerp, and the exact
+			// target is snapped to on the final frame.
+			float num = (Time.time - beginMoveTime) / movetime;
+			_marchView.transform.position = Vector3.Lerp(md.startPosition, md.moveTargetPosition, (float)num);
+			if (Time.time - beginMoveTime >= movetime)
+			{
+				_marchView.transform.position = md.moveTargetPosition;
+				ts = TroopState.None;
+			}
+		}
+		// Action fires once and drops back to None, so the attack plays a single time per Setup.
+		if (ts == TroopState.Action)
+		{
+			AttackTarget();
+			ts = TroopState.None;
+		}
+		Profiler.EndSample();
+	}
+
+	private void GenerateTroops()
+	{
+		md = default(MarchViewControler.Data);
+		DB.MarchData marchData = new DB.MarchData();
+		marchData.directAttack = true;
+		marchData.trueCount = true;
+		md.marchData = marchData;
+		DB.TroopsInfo troopsInfo = new DB.TroopsInfo();
+		troopsInfo.troops = new Dictionary<string, Unit>();
+		if (hasCavalry)
+		{
+			Unit value = new Unit("cavalry", 10, 1);
+			troopsInfo.troops.Add("cavalry_t10", value);
+		}
+		if (hasRanged)
+		{
+			Unit value2 = new Unit("ranged", 10, 1);
+			troopsInfo.troops.Add("ranged_t10", value2);
+		}
+		if (hasRedRanged)
+		{
+			Unit value3 = new Unit("ranged11", 10, 1);
+			troopsInfo.troops.Add("ranged11_t10", value3);
+		}
+		if (hasInfantry)
+		{
+			Unit value4 = new Unit("infantry", 10, 1);
+			troopsInfo.troops.Add("infantry_t10", value4);
+		}
+		if (hasSiege)
+		{
+			Unit value5 = new Unit("siege", 10, 1);
+			troopsInfo.troops.Add("siege_t10", value5);
+		}
+		// A dragon-only march still needs a troop entry, so one siege unit with count zero is kept
+		// in place of the army.
+		if (onlyDragon && hasDragon)
+		{
+			troopsInfo.troops.Clear();
+			Unit value6 = new Unit("siege", 10, 0);
+			troopsInfo.troops.Add("siege_t10", value6);
+		}
+		md.troops = troopsInfo;
+		if (hasDragon)
+		{
+			DB.DragonInfo dragonInfo = new DB.DragonInfo();
+			// Opening dragons always show at level 60 with the inspector-chosen tendency.
+			dragonInfo.level = 60L;
+			dragonInfo.tendency = dragonType;
+			marchData.dragon = dragonInfo;
+		}
+		md.startPosition = source.position;
+		md.endPosition = target.position;
+		// The march stops CITY_RADIUS short of the target, e.g. radius 2 along the
+		// source-to-target direction.
+		md.moveTargetPosition = CalcPoint(md.endPosition, -1);
+		md.startTime = 0.0;
+		md.endTime = movetime;
+		// Positioning, facing and layer are applied only after the view is set up, so nothing
+		// shows at the origin beforehand.
+		_marchView.Setup(md, true, delegate
+		{
+			_marchView.Show();
+			base.transform.position = md.startPosition;
+			_marchView.Rotate(md.dirV3);
+			ts = TroopState.Action;
+			Utils.SetLayer(_marchView.gameObject, LayerMask.NameToLayer("Cinematic"));
+		});
+	}
+
+	/// <summary>
+	/// Pausing or resuming animators is ignored once the cinematic is no longer running.
+	/// </summary>
+	public void ShiftAnimator(bool sts)
+	{
+		if (!OpeningCinematicManager.Instance.IsRunning)
+		{
+			return;
+		}
+		Animator[] componentsInChildren = GetComponentsInChildren<Animator>();
+		if (componentsInChildren != null)
+		{
+			Animator[] array = componentsInChildren;
+			foreach (Animator animator in array)
+			{
+				animator.enabled = sts;
+			}
+		}
+	}
+
+	/// <summary>
+	/// stopMove is read after the delay, so setting it during the wait still cancels the move.
+	/// </summary>
+	public IEnumerator BeginMove()
+	{
+		yield return new WaitForSeconds(begintime);
+		if (!stopMove)
+		{
+			ts = TroopState.Move;
+			beginMoveTime = Time.time;
+		}
+	}
+
+	public void ToDie()
+	{
+		base.gameObject.SetActive(false);
+	}
+
+	public void AttackTarget()
+	{
+		float radius = 0f;
+		Vector3 deltaPosition = GetDeltaPosition(out radius);
+		_marchView.Action(0, deltaPosition, radius);
+		Utils.SetLayer(_marchView.gameObject, LayerMask.NameToLayer("Cinematic"));
+	}
+
+	private Vector3 CalcPoint(Vector3 point, int dir)
+	{
+		float radius = 0f;
+		Vector3 v = GetDeltaPosition(out radius);
+		return point + (float)dir * v;
+	}
+
+	/// <summary>
+	/// endPosition and startPosition must already be set; if they coincide, Normalize yields zero
+	/// and no offset is applied.
+	/// </summary>
+	private Vector3 GetDeltaPosition(out float radius)
+	{
+		Vector3 vector = md.endPosition - md.startPosition;
+		vector.Normalize();
+		radius = CITY_RADIUS;
+		return vector * radius;
+	}
+
+	/// <summary>
+	/// Safe to call twice: the view reference is cleared after disposal.
+	/// </summary>
+	public void ReleaseTroops()
+	{
+		if (_marchView != null && _marchView.gameObject != null)
+		{
+			_marchView.Dispose();
+			UnityEngine.Object.Destroy(_marchView.gameObject);
+			_marchView = null;
+		}
+	}
+}

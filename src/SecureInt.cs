@@ -1,0 +1,24 @@
+using UnityEngine;
+
+	/// <summary>
+	/// Stores the value offset by a random seed so the raw field never equals the value.
+	/// </summary>
+	public class SecureInt {
+		int mValue;
+		int mSeed;
+		public SecureInt(){
+		}
+		public int val {
+			get { 
+				int value = mValue - mSeed;
+
+				return value;
+			}
+
+			set { 
+				mSeed = Random.Range(0, 1000);
+				mValue = value + mSeed;
+			}
+		}
+
+}

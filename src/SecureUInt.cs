@@ -1,0 +1,30 @@
+using UnityEngine;
+using System;
+
+	/// <summary>
+	/// Unsigned variant; the subtraction and addition wrap modulo 2^32, so the value still
+	/// round-trips.
+	/// </summary>
+	public class SecureUInt {
+		UInt32 mValue;
+		int mSeed;
+		public SecureUInt(){
+		}
+    public UInt32 val
+    {
+        get
+        {
+            UInt32 value = mValue - (UInt32)mSeed;
+
+            return value;
+        }
+
+        set
+        {
+            // A new seed in [0, 999] is drawn on every write.
+            mSeed = UnityEngine.Random.Range(0, 1000);
+            mValue = value + (UInt32)mSeed;
+        }
+    }
+
+}
