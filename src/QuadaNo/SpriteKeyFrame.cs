@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace QuadaNo
+{
+    [System.Serializable]
+    public class SpriteKeyFrame
+    {
+        public float time;
+        public Sprite sprite;
+    }
+}

@@ -1,0 +1,158 @@
+// The Player's host loop: builds the boot scene, plays frames and carries out the Player's commands.
+// Tests drive the game through the same class.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+
+namespace Player
+{
+    public class Host
+    {
+        public Host(string persistentDataPath = null)
+        {
+            EngineLoop.Reset();
+            if (persistentDataPath != null)
+            {
+                Application.persistentDataPath = persistentDataPath;
+            }
+        }
+
+        public void Boot()
+        {
+        }
+
+        public void Shutdown()
+        {
+        }
+
+        public void Frames(int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                EngineLoop.Step();
+            }
+        }
+
+        public void Wait(float seconds)
+        {
+            float end = Time.time + seconds;
+            while (Time.time < end - 1e-5f)
+            {
+                EngineLoop.Step();
+            }
+        }
+
+        public string Run(string line)
+        {
+            string[] words = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+            string arg = words.Length > 1 ? line.Substring(line.IndexOf(' ') + 1).Trim() : null;
+            switch (words[0])
+            {
+                case "frames":
+                    Frames(int.Parse(arg, CultureInfo.InvariantCulture));
+                    return "played " + arg + " frames, time " + Time.time.ToString("0.###", CultureInfo.InvariantCulture) + " s\n";
+                case "wait":
+                    Wait(float.Parse(arg, CultureInfo.InvariantCulture));
+                    return "time " + Time.time.ToString("0.###", CultureInfo.InvariantCulture) + " s\n";
+                case "dump":
+                    return Dump(arg);
+                default:
+                    return "unknown command: " + words[0] + "\n";
+            }
+        }
+
+        public static string PathOf(Transform t)
+        {
+            return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+        }
+
+        public static IEnumerable<Transform> ActiveObjects()
+        {
+            return EngineLoop.Roots().Where(r => r.activeSelf).SelectMany(r => Walk(r.transform));
+        }
+
+        static IEnumerable<Transform> Walk(Transform t)
+        {
+            yield return t;
+            for (int i = 0; i < t.childCount; i++)
+            {
+                Transform child = t.GetChild(i);
+                if (child.gameObject.activeSelf)
+                {
+                    foreach (Transform d in Walk(child))
+                    {
+                        yield return d;
+                    }
+                }
+            }
+        }
+
+        public static GameObject Find(string path)
+        {
+            Transform found = ActiveObjects().FirstOrDefault(t =>
+            {
+                string full = PathOf(t);
+                return full == path || full.EndsWith("/" + path, StringComparison.Ordinal);
+            });
+            return found == null ? null : found.gameObject;
+        }
+
+        public string Dump(string path = null)
+        {
+            StringBuilder sb = new StringBuilder();
+            IEnumerable<Transform> tops;
+            if (path == null)
+            {
+                tops = EngineLoop.Roots().Where(r => r.activeSelf).Select(r => r.transform);
+            }
+            else
+            {
+                GameObject go = Find(path);
+                if (go == null)
+                {
+                    return "not found: " + path + "\n";
+                }
+                tops = new[] { go.transform };
+            }
+            foreach (Transform top in tops)
+            {
+                DumpTree(top, 0, sb);
+            }
+            return sb.ToString();
+        }
+
+        static void DumpTree(Transform t, int depth, StringBuilder sb)
+        {
+            sb.Append(new string(' ', depth * 2)).Append(t.name);
+            string shown = Describe(t.gameObject);
+            if (shown.Length > 0)
+            {
+                sb.Append("  ").Append(shown);
+            }
+            sb.Append('\n');
+            for (int i = 0; i < t.childCount; i++)
+            {
+                Transform child = t.GetChild(i);
+                if (child.gameObject.activeSelf)
+                {
+                    DumpTree(child, depth + 1, sb);
+                }
+            }
+        }
+
+        static string Describe(GameObject go)
+        {
+            List<string> parts = new List<string>();
+            SpriteRenderer sprite = go.GetComponent<SpriteRenderer>();
+            if (sprite != null && sprite.sprite != null)
+            {
+                parts.Add("sprite=" + sprite.sprite.name);
+            }
+            return string.Join(" ", parts);
+        }
+    }
+}
