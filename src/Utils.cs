@@ -1,3 +1,9 @@
+using System;
+using System.Collections;
+using System.Globalization;
+using System.Reflection;
+using System.Text;
+using System.Text.Json;
 using UnityEngine;
 
 public static class Utils
@@ -9,5 +15,123 @@ public static class Utils
             return y1;
         }
         return y1 + (x - x1) / (x2 - x1) * (y2 - y1);
+    }
+
+    public static object Json2Object(string json, bool numberAsLong)
+    {
+        if (string.IsNullOrEmpty(json))
+        {
+            return null;
+        }
+        try
+        {
+            using (JsonDocument doc = JsonDocument.Parse(json))
+            {
+                return FromJson(doc.RootElement, numberAsLong);
+            }
+        }
+        catch (JsonException)
+        {
+            return null;
+        }
+    }
+
+    static object FromJson(JsonElement e, bool numberAsLong)
+    {
+        switch (e.ValueKind)
+        {
+            case JsonValueKind.Object:
+                Hashtable ht = new Hashtable();
+                foreach (JsonProperty p in e.EnumerateObject())
+                {
+                    ht[p.Name] = FromJson(p.Value, numberAsLong);
+                }
+                return ht;
+            case JsonValueKind.Array:
+                ArrayList list = new ArrayList();
+                foreach (JsonElement item in e.EnumerateArray())
+                {
+                    list.Add(FromJson(item, numberAsLong));
+                }
+                return list;
+            case JsonValueKind.String:
+                return e.GetString();
+            case JsonValueKind.Number:
+                long l;
+                if (numberAsLong && e.TryGetInt64(out l))
+                {
+                    return l;
+                }
+                return e.GetDouble();
+            case JsonValueKind.True:
+                return true;
+            case JsonValueKind.False:
+                return false;
+            default:
+                return null;
+        }
+    }
+
+    public static string Object2Json(object obj)
+    {
+        StringBuilder sb = new StringBuilder();
+        WriteJson(obj, sb);
+        return sb.ToString();
+    }
+
+    static void WriteJson(object obj, StringBuilder sb)
+    {
+        if (obj == null)
+        {
+            sb.Append("null");
+        }
+        else if (obj is string || obj is char || obj is Enum)
+        {
+            sb.Append(JsonSerializer.Serialize(obj.ToString()));
+        }
+        else if (obj is bool)
+        {
+            sb.Append((bool)obj ? "true" : "false");
+        }
+        else if (obj is IFormattable && obj.GetType().IsPrimitive || obj is decimal)
+        {
+            sb.Append(((IFormattable)obj).ToString(null, CultureInfo.InvariantCulture));
+        }
+        else if (obj is IDictionary)
+        {
+            sb.Append('{');
+            bool first = true;
+            foreach (DictionaryEntry entry in (IDictionary)obj)
+            {
+                sb.Append(first ? "" : ",").Append(JsonSerializer.Serialize(entry.Key.ToString())).Append(':');
+                WriteJson(entry.Value, sb);
+                first = false;
+            }
+            sb.Append('}');
+        }
+        else if (obj is IEnumerable)
+        {
+            sb.Append('[');
+            bool first = true;
+            foreach (object item in (IEnumerable)obj)
+            {
+                sb.Append(first ? "" : ",");
+                WriteJson(item, sb);
+                first = false;
+            }
+            sb.Append(']');
+        }
+        else
+        {
+            sb.Append('{');
+            bool first = true;
+            foreach (FieldInfo f in obj.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+            {
+                sb.Append(first ? "" : ",").Append(JsonSerializer.Serialize(f.Name)).Append(':');
+                WriteJson(f.GetValue(obj), sb);
+                first = false;
+            }
+            sb.Append('}');
+        }
     }
 }
