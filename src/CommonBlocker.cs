@@ -228,7 +228,7 @@ using UI;
 				return;
 
 			// Close button
-			panel.BT_Close.gameObject.SetActive(p.hideCloseButton);
+			panel.BT_Close.gameObject.SetActive(!p.hideCloseButton);
 			onCloseButtonClick = p.closeButtonCallbackEvent;
 
 

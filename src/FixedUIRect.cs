@@ -1,5 +1,4 @@
 using UI;
-using UI.Opengl;
 using UnityEngine;
 using GameObject = UnityEngine.GameObject;
 

@@ -17,6 +17,11 @@ public static class Utils
         return y1 + (x - x1) / (x2 - x1) * (y2 - y1);
     }
 
+    public static GameObject DuplicateGOB(GameObject gob, Transform parent = null, bool worldPositionStays = false)
+    {
+        return UnityEngine.Object.Instantiate(gob, parent != null ? parent : gob.transform.parent, worldPositionStays);
+    }
+
     public static object Json2Object(string json, bool numberAsLong)
     {
         if (string.IsNullOrEmpty(json))

@@ -29,7 +29,7 @@ namespace UI
                 type = CommonBlocker.CommonBlockerType.error,
                 displayType = CommonBlocker.PanelChangeType.errorWarningDescription | CommonBlocker.PanelChangeType.errorWarningTitle,
                 descriptionText = description,
-                title = title
+                errorTitleText = title
             } as UIControler.UIParameter);
         
             return true;

@@ -23,6 +23,8 @@ namespace Player
 
         public void Boot()
         {
+            UI.UIManager ui = UnityEngine.Object.Instantiate(Resources.Load<UI.UIManager>("UIManager"));
+            ui.name = "UIManager";
         }
 
         public void Shutdown()
@@ -60,9 +62,58 @@ namespace Player
                     return "time " + Time.time.ToString("0.###", CultureInfo.InvariantCulture) + " s\n";
                 case "dump":
                     return Dump(arg);
+                case "click":
+                    return Click(arg);
+                case "input":
+                    return TypeInto(words.Length > 1 ? words[1] : null, words.Length > 2 ? words[2] : "");
+                case "open":
+                    return words.Length > 1 ? Open(words[1], words.Length > 2 ? words[2] : "Popup") : "open needs a prefab\n";
                 default:
                     return "unknown command: " + words[0] + "\n";
             }
+        }
+
+        // A tap: the target gets OnClick as from UICamera, then the frame it fell in is played out.
+        public string Click(string path)
+        {
+            GameObject go = Find(path);
+            if (go == null)
+            {
+                return "not found: " + path + "\n";
+            }
+            string clicked = PathOf(go.transform);
+            UICamera.Notify(go, "OnClick", null);
+            Frames(1);
+            return "clicked " + clicked + "\n";
+        }
+
+        public string TypeInto(string path, string text)
+        {
+            GameObject go = Find(path);
+            UIInput input = go == null ? null : go.GetComponent<UIInput>();
+            if (input == null)
+            {
+                return "no input at: " + path + "\n";
+            }
+            string typed = PathOf(go.transform);
+            input.value = text;
+            input.Submit();
+            Frames(1);
+            return "typed into " + typed + "\n";
+        }
+
+        public string Open(string prefab, string kind)
+        {
+            if (kind == "Dlg")
+            {
+                UI.UIManager.inst.OpenDlg(prefab, null, true, true, true);
+            }
+            else
+            {
+                UI.UIManager.inst.OpenPopup(prefab, null);
+            }
+            Frames(1);
+            return "dialogs " + UI.UIManager.inst.dialogStackCount + ", popups " + UI.UIManager.inst.popupStackCount + "\n";
         }
 
         public static string PathOf(Transform t)
@@ -151,6 +202,41 @@ namespace Player
             if (sprite != null && sprite.sprite != null)
             {
                 parts.Add("sprite=" + sprite.sprite.name);
+            }
+            UILabel label = go.GetComponent<UILabel>();
+            if (label != null && !string.IsNullOrEmpty(label.text))
+            {
+                parts.Add("text=\"" + label.text.Replace("\n", "\\n") + "\"");
+            }
+            UISprite uiSprite = go.GetComponent<UISprite>();
+            if (uiSprite != null && !string.IsNullOrEmpty(uiSprite.spriteName))
+            {
+                parts.Add("sprite=" + uiSprite.spriteName);
+            }
+            UITexture texture = go.GetComponent<UITexture>();
+            if (texture != null && texture.mainTexture != null)
+            {
+                parts.Add("texture=" + texture.mainTexture.name);
+            }
+            UIProgressBar bar = go.GetComponent<UIProgressBar>();
+            if (bar != null)
+            {
+                parts.Add("value=" + bar.value.ToString("0.###", CultureInfo.InvariantCulture));
+            }
+            UIToggle toggle = go.GetComponent<UIToggle>();
+            if (toggle != null)
+            {
+                parts.Add(toggle.value ? "on" : "off");
+            }
+            UIWidget widget = go.GetComponent<UIWidget>();
+            if (widget != null && widget.alpha < 1f)
+            {
+                parts.Add("alpha=" + widget.alpha.ToString("0.##", CultureInfo.InvariantCulture));
+            }
+            UIButton button = go.GetComponent<UIButton>();
+            if (button != null && !button.isEnabled)
+            {
+                parts.Add("disabled");
             }
             return string.Join(" ", parts);
         }

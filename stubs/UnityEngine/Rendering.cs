@@ -122,6 +122,11 @@ namespace UnityEngine
             return properties.TryGetValue(propertyName, out v) ? (float)v : 0f;
         }
 
+        public void SetInt(string propertyName, int value)
+        {
+            properties[propertyName] = (float)value;
+        }
+
         public void SetTexture(string propertyName, Texture value)
         {
             properties[propertyName] = value;

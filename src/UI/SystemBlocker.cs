@@ -1,0 +1,9 @@
+namespace UI
+{
+    public class SystemBlocker : UIControler
+    {
+        public class SystemBlockerParameter : UIParameter
+        {
+        }
+    }
+}
