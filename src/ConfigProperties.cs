@@ -143,15 +143,14 @@ public class ConfigProperties
         }
 
 
-        /// <summary>
-        /// ShortKey2ID is not cleared here, so short keys from an earlier load remain after Clear.
-        /// </summary>
         public void Clear()
         {
             if (Properties != null)
                 Properties.Clear();
             if (PropertyIDs != null)
                 PropertyIDs.Clear();
+            if (ShortKey2ID != null)
+                ShortKey2ID.Clear();
         }
 
         /// <summary>

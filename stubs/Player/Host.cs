@@ -6,12 +6,15 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using Server;
 using UnityEngine;
 
 namespace Player
 {
     public class Host
     {
+        GameServer server;
+
         public Host(string persistentDataPath = null)
         {
             EngineLoop.Reset();
@@ -25,8 +28,36 @@ namespace Player
         {
         }
 
+        public void StartServer(string dataFolder = null)
+        {
+            if (dataFolder == null)
+            {
+                dataFolder = FindServerData(Directory.GetCurrentDirectory()) ?? FindServerData(AppContext.BaseDirectory);
+            }
+            server = new GameServer(dataFolder, new Uri(SettingReader.Instance.GetServerUrl()).Port);
+            server.Start();
+        }
+
+        static string FindServerData(string dir)
+        {
+            for (DirectoryInfo d = new DirectoryInfo(dir); d != null; d = d.Parent)
+            {
+                string candidate = Path.Combine(d.FullName, "stubs", "Server", "data");
+                if (Directory.Exists(candidate))
+                {
+                    return candidate;
+                }
+            }
+            return null;
+        }
+
         public void Shutdown()
         {
+            if (server != null)
+            {
+                server.Stop();
+                server = null;
+            }
         }
 
         public void Frames(int count)

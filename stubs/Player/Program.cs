@@ -8,6 +8,7 @@ namespace Player
         public static int Main(string[] args)
         {
             Host host = new Host();
+            host.StartServer();
             host.Boot();
             string line;
             while ((line = Console.ReadLine()) != null)

@@ -1,0 +1,88 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+
+public class ConfigManager
+{
+    private static ConfigManager _inst;
+
+    private Dictionary<long, object> _datas = new Dictionary<long, object>();
+
+    public ConfigProperties DB_Properties = new ConfigProperties();
+    public ConfigAddress DB_Address = new ConfigAddress();
+
+    public static ConfigManager inst
+    {
+        get
+        {
+            if (_inst == null)
+            {
+                _inst = new ConfigManager();
+            }
+            return _inst;
+        }
+    }
+
+    public void BuildDB()
+    {
+        Build("properties.json", DB_Properties.Clear, DB_Properties.BuildDB);
+        Build("address.json", DB_Address.Clear, DB_Address.BuildDB);
+    }
+
+    private void Build(string key, Action clear, Action<object> build)
+    {
+        string path = NetApi.inst.BuildLocalPath(key);
+        if (!File.Exists(path))
+        {
+            D.error("config file missing: {0}", key);
+            return;
+        }
+        clear();
+        build(Utils.Json2Object(File.ReadAllText(path), true));
+    }
+
+    public void AddData(long internalId, object data)
+    {
+        _datas[internalId] = data;
+    }
+
+    public static int GetIndex(ArrayList headers, string name)
+    {
+        return headers.IndexOf(name);
+    }
+
+    public static string GetString(ArrayList row, int index)
+    {
+        object cell = Cell(row, index);
+        return cell == null ? string.Empty : Convert.ToString(cell, CultureInfo.InvariantCulture);
+    }
+
+    public static int GetInt(ArrayList row, int index)
+    {
+        return (int)GetDouble(row, index);
+    }
+
+    public static bool GetBool(ArrayList row, int index)
+    {
+        object cell = Cell(row, index);
+        if (cell is bool)
+        {
+            return (bool)cell;
+        }
+        return GetDouble(row, index) != 0 || "true".Equals(GetString(row, index).ToLower());
+    }
+
+    public static double GetDouble(ArrayList row, int index)
+    {
+        double value;
+        double.TryParse(GetString(row, index), NumberStyles.Float, CultureInfo.InvariantCulture, out value);
+        return value;
+    }
+
+    private static object Cell(ArrayList row, int index)
+    {
+        return row == null || index < 0 || index >= row.Count ? null : row[index];
+    }
+}

@@ -1,0 +1,21 @@
+using System.Collections;
+
+namespace DB
+{
+    public class UserData : BaseData
+    {
+        public long uid;
+        public string language = string.Empty;
+
+        public void Decode(object orgData)
+        {
+            Hashtable hashtable = orgData as Hashtable;
+            if (hashtable == null)
+            {
+                return;
+            }
+            DatabaseTools.UpdateData(hashtable, "uid", ref uid);
+            DatabaseTools.UpdateData(hashtable, "language", ref language);
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using System.Collections;
+using DB;
+
+public class PlayerData
+{
+    private static PlayerData _inst;
+
+    public long uid;
+    public UserData userData = new UserData();
+
+    public static PlayerData inst
+    {
+        get
+        {
+            if (_inst == null)
+            {
+                _inst = new PlayerData();
+            }
+            return _inst;
+        }
+    }
+
+    public void Decode(object orgData)
+    {
+        Hashtable hashtable = orgData as Hashtable;
+        if (hashtable == null)
+        {
+            return;
+        }
+        DatabaseTools.UpdateData(hashtable, "uid", ref uid);
+        userData.Decode(hashtable);
+    }
+}
