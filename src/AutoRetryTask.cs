@@ -1,0 +1,6 @@
+using System;
+
+public class AutoRetryTask
+{
+    public Action ExecuteHandler;
+}

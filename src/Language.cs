@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class Language
+{
+    static Language instance;
+
+    public string Current = "en";
+
+    public static Language Instance
+    {
+        get
+        {
+            if (instance == null)
+            {
+                instance = new Language();
+            }
+            return instance;
+        }
+    }
+
+    public IEnumerable<string> Localization
+    {
+        get
+        {
+            return new List<string> { Current };
+        }
+    }
+}

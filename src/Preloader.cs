@@ -1,0 +1,135 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using I2.Loc;
+using UI;
+using UnityEngine;
+
+public class Preloader : MonoBehaviour
+{
+    public static Preloader inst;
+
+    public Hashtable _localConfigVerHt = new Hashtable();
+    public Hashtable _remoteConfigVerHt = new Hashtable();
+    public bool IsRestart;
+
+    IState current;
+    int step;
+
+    void Awake()
+    {
+        inst = this;
+    }
+
+    void Start()
+    {
+        gameObject.AddComponent<Oscillator>();
+        Begin();
+    }
+
+    public void Restart()
+    {
+        IsRestart = true;
+        Begin();
+    }
+
+    void Begin()
+    {
+        step = 0;
+        Enter(new PreLoginState(++step));
+    }
+
+    void Enter(IState state)
+    {
+        if (current != null)
+        {
+            current.Dispose();
+        }
+        current = state;
+        state.OnEnter();
+    }
+
+    public void SplashScreen(string tip, float progress)
+    {
+        UIManager.inst.splashScreen.SetProgress(tip, progress);
+    }
+
+    public void OnPreLoginFinish()
+    {
+        StartCoroutine(LoadVersionList());
+    }
+
+    IEnumerator LoadVersionList()
+    {
+        SplashScreen(SplashDataConfig.GetTipFromPhaseKey(SplashDataConfig.Phase.BunldeInfoVersion), SplashDataConfig.GetValue(SplashDataConfig.Phase.Prelogin));
+        WWW www = new WWW(NetApi.inst.BuildVersionUrl());
+        yield return www;
+        Hashtable version = string.IsNullOrEmpty(www.error) ? Utils.Json2Object(www.text, true) as Hashtable : null;
+        if (version == null)
+        {
+            NetWorkDetector.Instance.RetryTip(OnPreLoginFinish, ScriptLocalization.Get("network_error_title"), ScriptLocalization.Get("network_error_description"));
+            yield break;
+        }
+        _remoteConfigVerHt = new Hashtable();
+        foreach (DictionaryEntry e in (Hashtable)version["configs"])
+        {
+            _remoteConfigVerHt[e.Key] = e.Value.ToString();
+        }
+        NetApi.inst.ConfigFilesVersion = version["config_version"].ToString();
+        NetApi.inst.Manifest = version["manifest"];
+        VersionManager.Instance.Newversionlist.Clear();
+        foreach (DictionaryEntry e in (Hashtable)version["bundles"])
+        {
+            VersionManager.Instance.Newversionlist[e.Key.ToString()] = e.Value.ToString();
+        }
+        string localList = NetApi.inst.BuildLocalPath("ConfigVersionList.json");
+        _localConfigVerHt = (File.Exists(localList) ? Utils.Json2Object(File.ReadAllText(localList), true) as Hashtable : null) ?? new Hashtable();
+        SplashScreen(SplashDataConfig.GetTipFromPhaseKey(SplashDataConfig.Phase.BunldeInfoVersion), SplashDataConfig.GetValue(SplashDataConfig.Phase.BunldeInfoVersion));
+        Enter(new LoadBundlesState(++step));
+    }
+
+    public void OnLoadBundlesFinish()
+    {
+        Enter(new LoadLocalizationState(++step));
+    }
+
+    public void OnLoadLocalizeBundlesFinish()
+    {
+        foreach (string language in Language.Instance.Localization)
+        {
+            string path = NetApi.inst.BuildLocalPath("bundles/static+localize_" + language.ToLower() + ".assetbundle");
+            Hashtable terms = File.Exists(path) ? Utils.Json2Object(File.ReadAllText(path), true) as Hashtable : null;
+            if (terms != null)
+            {
+                LocalizationManager.AddTerms(language, terms);
+            }
+        }
+        Enter(new LoadConfigFilesState(++step));
+    }
+
+    public void OnLoadConfigFilesFinish()
+    {
+        BundleManager.Instance.onBundleLoaded += OnOtaBundleLoaded;
+        Enter(new OTABundleUpdateState(++step));
+        OnOtaBundleLoaded(null, true);
+    }
+
+    void OnOtaBundleLoaded(string name, bool success)
+    {
+        foreach (string key in VersionManager.Instance.Newversionlist.Keys)
+        {
+            if (AssetManager.IsLoadAssetFromBundle && key.Contains("ota+") && !File.Exists(NetApi.inst.BuildLocalPath("bundles/" + key)))
+            {
+                return;
+            }
+        }
+        BundleManager.Instance.onBundleLoaded -= OnOtaBundleLoaded;
+        Enter(new LoginState(++step));
+    }
+
+    public void OnLoginFinish(Hashtable reply)
+    {
+        ConfigManager.inst.BuildAll();
+        GameEngine.Instance.EnterCityMode();
+    }
+}
