@@ -51,7 +51,7 @@ public class BundleManager
             }
             Report(name, success);
         };
-        batch.AddConfig(name, NetApi.inst.BuildBundleUrl(name + EXTENSION), null, false);
+        batch.AddConfig(name, NetApi.inst.CDNUrl + "/bundles/" + name + EXTENSION, null, false);
         if (onBundleBeginToDownload != null)
         {
             onBundleBeginToDownload(name, batch);

@@ -62,7 +62,7 @@ public class Preloader : MonoBehaviour
     IEnumerator LoadVersionList()
     {
         SplashScreen(SplashDataConfig.GetTipFromPhaseKey(SplashDataConfig.Phase.BunldeInfoVersion), SplashDataConfig.GetValue(SplashDataConfig.Phase.Prelogin));
-        WWW www = new WWW(NetApi.inst.BuildVersionUrl());
+        WWW www = new WWW(NetApi.inst.CDNUrl + "/version.json");
         yield return www;
         Hashtable version = string.IsNullOrEmpty(www.error) ? Utils.Json2Object(www.text, true) as Hashtable : null;
         if (version == null)
@@ -129,7 +129,9 @@ public class Preloader : MonoBehaviour
 
     public void OnLoginFinish(Hashtable reply)
     {
-        ConfigManager.inst.BuildAll();
+        RequestManager.inst.Apply(reply);
+        PlayerData.inst.Decode(reply["payload"]);
+        ConfigManager.inst.BuildDB();
         GameEngine.Instance.EnterCityMode();
     }
 }
