@@ -19,11 +19,14 @@ public class Preloader : MonoBehaviour
     void Awake()
     {
         inst = this;
+        gameObject.AddComponent<Oscillator>();
+        gameObject.AddComponent<GameEngine>();
+        UIManager ui = Instantiate(Resources.Load<UIManager>("UIManager"));
+        ui.name = "UIManager";
     }
 
     void Start()
     {
-        gameObject.AddComponent<Oscillator>();
         Begin();
     }
 
@@ -101,10 +104,20 @@ public class Preloader : MonoBehaviour
             Hashtable terms = File.Exists(path) ? Utils.Json2Object(File.ReadAllText(path), true) as Hashtable : null;
             if (terms != null)
             {
-                LocalizationManager.AddTerms(language, terms);
+                ScriptLocalization.SetTerms(ToTerms(terms));
             }
         }
         Enter(new LoadConfigFilesState(++step));
+    }
+
+    static Dictionary<string, string> ToTerms(Hashtable terms)
+    {
+        Dictionary<string, string> result = new Dictionary<string, string>();
+        foreach (DictionaryEntry e in terms)
+        {
+            result[e.Key.ToString()] = e.Value.ToString();
+        }
+        return result;
     }
 
     public void OnLoadConfigFilesFinish()
@@ -132,6 +145,6 @@ public class Preloader : MonoBehaviour
         RequestManager.inst.Apply(reply);
         PlayerData.inst.Decode(reply["payload"]);
         ConfigManager.inst.BuildDB();
-        GameEngine.Instance.EnterCityMode();
+        GameEngine.Instance.CurrentGameMode = GameEngine.GameMode.CityMode;
     }
 }

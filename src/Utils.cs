@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Globalization;
+using System.IO;
 using System.Reflection;
 using System.Text;
 using System.Text.Json;
@@ -20,6 +21,40 @@ public static class Utils
     public static GameObject DuplicateGOB(GameObject gob, Transform parent = null, bool worldPositionStays = false)
     {
         return UnityEngine.Object.Instantiate(gob, parent != null ? parent : gob.transform.parent, worldPositionStays);
+    }
+
+    public static long ClientSideUnixUTCSeconds
+    {
+        get
+        {
+            return DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        }
+    }
+
+    public static long TryParseLong(Hashtable ht, string key)
+    {
+        long value = 0;
+        if (ht != null && ht[key] != null)
+        {
+            long.TryParse(ht[key].ToString(), out value);
+        }
+        return value;
+    }
+
+    public static void HideNetErrorWindowBlocker()
+    {
+        UI.UIManager.inst.HideSystemBlocker("FullScreenWait");
+    }
+
+    public static bool CheckFile(string path)
+    {
+        return File.Exists(path);
+    }
+
+    public static void WriteFile(string path, byte[] bytes)
+    {
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
+        File.WriteAllBytes(path, bytes);
     }
 
     public static object Json2Object(string json, bool numberAsLong)

@@ -136,18 +136,19 @@ namespace UI
             return null;
         }
 
-        public void OpenPopup(string popupType, UIControler.UIParameter param = null)
+        public Popup OpenPopup(string popupType, UIControler.UIParameter param = null)
         {
             Popup popup = Spawn<Popup>(popupType, ui2DCamera.transform);
             if (popup == null)
             {
-                return;
+                return null;
             }
             popup.popupType = popupType;
             popup.ID = ++_popupSeed;
             _popupStack.Add(popup);
             popup.Open(param);
             popup.OnShow(param);
+            return popup;
         }
 
         public void ClosePopup(int id, UIControler.UIParameter param = null)

@@ -26,8 +26,7 @@ namespace Player
 
         public void Boot()
         {
-            UI.UIManager ui = UnityEngine.Object.Instantiate(Resources.Load<UI.UIManager>("UIManager"));
-            ui.name = "UIManager";
+            new GameObject("Preloader").AddComponent<Preloader>();
         }
 
         public void StartServer(string dataFolder = null)
