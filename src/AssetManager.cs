@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class AssetManager : MonoBehaviour
 {
-    public static bool IsLoadAssetFromBundle;
+    public static bool IsLoadAssetFromBundle = !Application.isEditor;
 
     private static AssetManager _instance;
 

@@ -95,7 +95,7 @@ public class LoadBaseState : IState
 
     protected virtual void Prepare()
     {
-        RefreshProgress(0f);
+        RefreshProgress(GameEngine.Instance.iTweenValue);
     }
 
     protected virtual bool NeedLoad
@@ -429,9 +429,8 @@ public class LoadBaseState : IState
 
     protected virtual void RefreshProgress(float value)
     {
-        // The phase value is scaled by value. For example, phase 0.4 with value 0.5 shows 0.2.
-        // Prepare starts every state at 0.
-        Preloader.SplashScreen(SplashDataConfig.GetTipFromPhaseKey(CurrentPhase), SplashDataConfig.GetValue(CurrentPhase) * value);
+        // The value is the overall progress; Prepare starts every state where the last one ended.
+        Preloader.SplashScreen(SplashDataConfig.GetTipFromPhaseKey(CurrentPhase), value);
     }
 
     protected bool IsRequestTimeout { get; set; }

@@ -331,12 +331,12 @@ public class LoadBundlesState:LoadBaseState
         if (!previewfinish)
         {
             // During the preview window only the estimated total (needUnpack MB) is shown.
-            Preloader.SplashScreen(ScriptLocalization.Get("id_res_total_unpack", true) + needUnpack + "MB", SplashDataConfig.GetValue(CurrentPhase) * value);
+            Preloader.SplashScreen(ScriptLocalization.Get("id_res_total_unpack", true) + needUnpack + "MB", value);
         }
         else
         {
             // Done size is (bundles finished since the sample) × 3 MB, e.g. "9MB/30MB".
-            Preloader.SplashScreen(SplashDataConfig.GetTipFromPhaseKey(CurrentPhase) + " " + (COMPLETE_COUNT - initComplete) * 3 + "MB/" + needUnpack + "MB", SplashDataConfig.GetValue(CurrentPhase) * value);
+            Preloader.SplashScreen(SplashDataConfig.GetTipFromPhaseKey(CurrentPhase) + " " + (COMPLETE_COUNT - initComplete) * 3 + "MB/" + needUnpack + "MB", value);
         }
     }
 

@@ -73,9 +73,9 @@ public class LoadConfigFilesState : LoadBaseState
 
     void RefreshCurrentProgress()
     {
-        // This value falls as files complete, so it is 1 at zero done and 0 at all done. The cap
-        // below only limits the upper end.
-        float progress = 1 - COMPLETE_COUNT / (float)total;
+        // This value rises as files complete, from 0 at zero done to 1 at all done. The cap below
+        // only limits the upper end.
+        float progress = COMPLETE_COUNT / (float)total;
         float from = SplashDataConfig.GetValue(SplashDataConfig.Phase.LoadPreUI);
         float curTo = SplashDataConfig.GetValue(CurrentPhase);
         float value = from + (curTo - from) * progress;
@@ -95,7 +95,7 @@ public class LoadConfigFilesState : LoadBaseState
         {
             str = String.Format(" {0}/{1}", COMPLETE_COUNT, total);
         }
-        Preloader.SplashScreen(SplashDataConfig.GetTipFromPhaseKey(CurrentPhase) + str, SplashDataConfig.GetValue(CurrentPhase) * value);
+        Preloader.SplashScreen(SplashDataConfig.GetTipFromPhaseKey(CurrentPhase) + str, value);
     }
 
     protected override void Prepare()

@@ -209,7 +209,7 @@ public class LoadLocalizationState:LoadBaseState
         {
             str = String.Format(" {0}/{1}", COMPLETE_COUNT, total);
         }
-        Preloader.SplashScreen(SplashDataConfig.GetTipFromPhaseKey(CurrentPhase) + str, SplashDataConfig.GetValue(CurrentPhase) * value);
+        Preloader.SplashScreen(SplashDataConfig.GetTipFromPhaseKey(CurrentPhase) + str, value);
     }
 
     private float GetBunldeProgress()

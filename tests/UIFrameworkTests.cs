@@ -14,9 +14,10 @@ public class UIFrameworkTests
 {
     static Host Boot()
     {
-        Host host = new Host();
+        Host host = new Host(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "uiframework-" + System.Guid.NewGuid())).FullName);
+        host.StartServer();
         host.Boot();
-        host.Frames(1);
+        host.Wait(3f);
         return host;
     }
 

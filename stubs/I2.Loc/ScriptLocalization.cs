@@ -1,12 +1,16 @@
 // Stand-in for the I2 Localization plugin: looks terms up in the current language's terms, which the
-// game's loading code hands over with SetTerms. A missing term gives null, as I2's lookup does.
+// game's loading code hands over with SetTerms, then in the terms the app ships (Resources/I2Languages).
+// A missing term gives null, as I2's lookup does.
 using System.Collections.Generic;
+using System.Text.Json;
+using UnityEngine;
 
 namespace I2.Loc
 {
     public static class ScriptLocalization
     {
         static Dictionary<string, string> terms = new Dictionary<string, string>();
+        static Dictionary<string, string> builtIn;
 
         public static void SetTerms(Dictionary<string, string> languageTerms)
         {
@@ -15,8 +19,17 @@ namespace I2.Loc
 
         public static string Get(string term, bool fixForRTL = true)
         {
+            if (builtIn == null)
+            {
+                TextAsset asset = Resources.Load<TextAsset>("I2Languages");
+                builtIn = asset == null ? new Dictionary<string, string>() : JsonSerializer.Deserialize<Dictionary<string, string>>(asset.text);
+            }
             string text;
-            return term != null && terms.TryGetValue(term, out text) ? text : null;
+            if (term == null)
+            {
+                return null;
+            }
+            return terms.TryGetValue(term, out text) || builtIn.TryGetValue(term, out text) ? text : null;
         }
 
         // Each {key} in the term's text is replaced by the parameter of that key.

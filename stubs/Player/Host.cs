@@ -13,10 +13,11 @@ namespace Player
 {
     public class Host
     {
-        GameServer server;
+        static GameServer server;
 
         public Host(string persistentDataPath = null)
         {
+            Shutdown();
             EngineLoop.Reset();
             if (persistentDataPath != null)
             {
