@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 public class AccountManager
@@ -20,5 +21,17 @@ public class AccountManager
     {
         Debug.Log("[Account] logout");
         GameEngine.Instance.MarkRestartGame(GameEngine.LoadMode.Deep);
+    }
+
+    public Dictionary<string, string> GetUserInfo()
+    {
+        Dictionary<string, string> info = new Dictionary<string, string>();
+        info["serverId"] = PlayerData.inst.userData.world_id.ToString();
+        info["serverName"] = "K" + PlayerData.inst.userData.world_id;
+        info["roleId"] = PlayerData.inst.uid.ToString();
+        info["roleName"] = PlayerData.inst.userData.userName;
+        info["roleLevel"] = "0";
+        info["vip"] = "0";
+        return info;
     }
 }

@@ -12,6 +12,11 @@ public class ConfigManager
 
     public ConfigProperties DB_Properties = new ConfigProperties();
     public ConfigAddress DB_Address = new ConfigAddress();
+    public ConfigIAPPlatform DB_IAPPlatform = new ConfigIAPPlatform();
+    public ConfigIAPPlatformNew DB_IAPPlatform_New = new ConfigIAPPlatformNew();
+    public ConfigIAPPrice DB_IAPPrice = new ConfigIAPPrice();
+    public ConfigIAPGold DB_IAPGold = new ConfigIAPGold();
+    public ConfigIAPMonthCard DB_IAPMonthCard = new ConfigIAPMonthCard();
 
     public static ConfigManager inst
     {
@@ -29,14 +34,22 @@ public class ConfigManager
     {
         Build("properties.json", DB_Properties.Clear, DB_Properties.BuildDB);
         Build("address.json", DB_Address.Clear, DB_Address.BuildDB);
+        Build("iap_platform.json", DB_IAPPlatform.Clear, DB_IAPPlatform.BuildDB, false);
+        Build("iap_platform_new.json", DB_IAPPlatform_New.Clear, DB_IAPPlatform_New.BuildDB, false);
+        Build("iap_price_default.json", DB_IAPPrice.Clear, DB_IAPPrice.BuildDB, false);
+        Build("iap_gold.json", DB_IAPGold.Clear, DB_IAPGold.BuildDB, false);
+        Build("iap_monthcard.json", DB_IAPMonthCard.Clear, DB_IAPMonthCard.BuildDB, false);
     }
 
-    private void Build(string key, Action clear, Action<object> build)
+    private void Build(string key, Action clear, Action<object> build, bool required = true)
     {
         string path = NetApi.inst.BuildLocalPath(key);
         if (!File.Exists(path))
         {
-            D.error("config file missing: {0}", key);
+            if (required)
+            {
+                D.error("config file missing: {0}", key);
+            }
             return;
         }
         clear();

@@ -235,6 +235,7 @@ public class U8IapAndroid : BasePaymentWrapper {
                                     "iap_daily_gift_pack_royal_name";
                                 break;
                         }
+                        productName = productDesc = ScriptLocalization.Get(productName);
                     }
                 }
             }

@@ -5,6 +5,7 @@ using System.IO;
 using System.Reflection;
 using System.Text;
 using System.Text.Json;
+using I2.Loc;
 using UnityEngine;
 
 public static class Utils
@@ -21,6 +22,22 @@ public static class Utils
     public static GameObject DuplicateGOB(GameObject gob, Transform parent = null, bool worldPositionStays = false)
     {
         return UnityEngine.Object.Instantiate(gob, parent != null ? parent : gob.transform.parent, worldPositionStays);
+    }
+
+    public static string XLAT(string key)
+    {
+        return ScriptLocalization.Get(key);
+    }
+
+    public static Coroutine ExecuteInSecs(float seconds, Action action)
+    {
+        return GameEngine.Instance.StartCoroutine(ExecuteAfter(seconds, action));
+    }
+
+    static IEnumerator ExecuteAfter(float seconds, Action action)
+    {
+        yield return new WaitForSeconds(seconds);
+        action();
     }
 
     public static long ClientSideUnixUTCSeconds

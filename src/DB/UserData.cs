@@ -6,6 +6,8 @@ namespace DB
     {
         public long uid;
         public string language = string.Empty;
+        public long world_id;
+        public string userName = string.Empty;
 
         public void Decode(object orgData)
         {
@@ -16,6 +18,8 @@ namespace DB
             }
             DatabaseTools.UpdateData(hashtable, "uid", ref uid);
             DatabaseTools.UpdateData(hashtable, "language", ref language);
+            DatabaseTools.UpdateData(hashtable, "world_id", ref world_id);
+            DatabaseTools.UpdateData(hashtable, "name", ref userName);
         }
     }
 }

@@ -1,0 +1,4 @@
+public class IAPDailyRechargePackage
+{
+    public int type;
+}

@@ -1,0 +1,6 @@
+public class IAPPackageGroupInfo
+{
+    public long internalId;
+    [Config(Name = "name")]
+    public string name;
+}

@@ -1,0 +1,4 @@
+public class IAPStorePackage
+{
+    public IAPPackageGroupInfo group;
+}

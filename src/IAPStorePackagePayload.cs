@@ -1,0 +1,27 @@
+using System.Collections.Generic;
+
+public class IAPStorePackagePayload
+{
+    private static IAPStorePackagePayload _instance;
+
+    private Dictionary<int, IAPStorePackage> _packages = new Dictionary<int, IAPStorePackage>();
+
+    public static IAPStorePackagePayload Instance
+    {
+        get
+        {
+            if (_instance == null)
+            {
+                _instance = new IAPStorePackagePayload();
+            }
+            return _instance;
+        }
+    }
+
+    public IAPStorePackage GetPackage(int id)
+    {
+        IAPStorePackage package;
+        _packages.TryGetValue(id, out package);
+        return package;
+    }
+}

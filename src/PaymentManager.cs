@@ -1,0 +1,45 @@
+using System.Collections.Generic;
+using Funplus.Abstract;
+
+public class PaymentManager
+{
+    private static PaymentManager _instance;
+
+    public string PaymentUrl = string.Empty;
+    public string PaymentAppId = string.Empty;
+    public bool IsOpenConfigMerge;
+    public string Project = string.Empty;
+
+    public static PaymentManager Instance
+    {
+        get
+        {
+            if (_instance == null)
+            {
+                _instance = new PaymentManager();
+            }
+            return _instance;
+        }
+    }
+
+    public Dictionary<string, double> GetDefaultPrices()
+    {
+        Dictionary<string, double> prices = new Dictionary<string, double>();
+        prices.Add("gold_6", 6);
+        prices.Add("gold_30", 30);
+        prices.Add("gold_68", 68);
+        prices.Add("gold_128", 128);
+        prices.Add("gold_328", 328);
+        prices.Add("gold_648", 648);
+        return prices;
+    }
+
+    public void TriggerBuy()
+    {
+        BasePaymentWrapper wrapper = CustomDefine.PaymentWrapper;
+        if (wrapper != null && wrapper.CanMakePurchases())
+        {
+            wrapper.RestoreIAPCompletedTransactions();
+        }
+    }
+}

@@ -1,0 +1,94 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Player;
+using UnityEngine;
+using Xunit;
+
+public class PaymentTests
+{
+    class PaymentListener : MonoBehaviour
+    {
+        public List<string> messages = new List<string>();
+
+        void OnPaymentInitializeSuccess(string json)
+        {
+            messages.Add("init " + json);
+        }
+
+        void OnPaymentPurchaseSuccess(string json)
+        {
+            messages.Add("success " + json);
+        }
+
+        void OnPaymentPurchaseError(string json)
+        {
+            messages.Add("error " + json);
+        }
+    }
+
+    static string Folder()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "payment-tests-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        return dir;
+    }
+
+    static PaymentListener StartU8Helper()
+    {
+        PaymentListener listener = new GameObject("PaymentListener").AddComponent<PaymentListener>();
+        U8IapAndroid.Instance.SetGameObject("PaymentListener");
+        U8IapAndroid.Instance.StartHelper();
+        return listener;
+    }
+
+    static List<Hashtable> Products(PaymentListener listener)
+    {
+        string json = listener.messages.Single().Substring("init ".Length);
+        return ((ArrayList)Utils.Json2Object(json, true)).Cast<Hashtable>().ToList();
+    }
+
+    [Fact]
+    public void U8ProductListComesFromTheIAPTablesElseFromTheDefaultPrices()
+    {
+        string dir = Folder();
+        File.WriteAllText(Path.Combine(dir, "iap_platform.json"),
+            "{\"headers\":[\"product_id\",\"platform\"],\"1\":[\"gold_small\",\"wechat\"],\"2\":[\"gold_ali\",\"alipay\"],\"3\":[\"gold_big\",\"wechat\"],\"4\":[\"no_price\",\"wechat\"]}");
+        File.WriteAllText(Path.Combine(dir, "iap_price_default.json"),
+            "{\"headers\":[\"product_id\",\"cny\"],\"7\":[\"gold_small\",6],\"8\":[\"gold_big\",30],\"9\":[\"gold_ali\",12]}");
+        new Host(dir);
+        ConfigManager.inst.BuildDB();
+        List<Hashtable> products = Products(StartU8Helper());
+        Assert.Equal(new[] { "gold_small", "gold_big" }, products.Select(p => p["productId"]));
+        Assert.Equal("CNY 30", products[1]["price"]);
+        Assert.Equal(30000000L, products[1]["price_amount_micros"]);
+
+        new Host(Folder());
+        products = Products(StartU8Helper());
+        Assert.Equal(PaymentManager.Instance.GetDefaultPrices().Keys, products.Select(p => (string)p["productId"]));
+        Assert.Equal("CNY 648", products.Last()["price"]);
+    }
+
+    [Fact]
+    public void U8PurchaseEndsInThePurchaseErrorAsBillingAnswersUnpaid()
+    {
+        Host host = new Host(Folder());
+        new GameObject("GameEngine").AddComponent<GameEngine>();
+        PaymentListener listener = StartU8Helper();
+        listener.messages.Clear();
+        U8IapAndroid.Instance.Buy("gold_6", "3", "1001");
+        host.Wait(1.5f);
+        Assert.Empty(listener.messages);
+        host.Wait(1f);
+        Assert.Equal("error {errorCode:9999, errorMsg:\"\", errorLocalizedMsg:\"\"}", listener.messages.Single());
+    }
+
+    [Fact]
+    public void DefaultChannelPaysThroughTheStandardSDK()
+    {
+        Assert.Equal(CustomDefine.ChannelEnum.None, CustomDefine.Channel);
+        Assert.Null(CustomDefine.PaymentWrapper);
+    }
+}
