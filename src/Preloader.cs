@@ -129,6 +129,10 @@ public class Preloader : MonoBehaviour
 
     void OnOtaBundleLoaded(string name, bool success)
     {
+        if (!(current is OTABundleUpdateState))
+        {
+            return;
+        }
         foreach (string key in VersionManager.Instance.Newversionlist.Keys)
         {
             if (AssetManager.IsLoadAssetFromBundle && key.Contains("ota+") && !File.Exists(NetApi.inst.BuildLocalPath("bundles/" + key)))
