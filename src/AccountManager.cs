@@ -5,6 +5,8 @@ public class AccountManager
 {
     static AccountManager instance;
 
+    public Dictionary<string, string> Gift = new Dictionary<string, string>();
+
     public static AccountManager Instance
     {
         get
@@ -15,6 +17,24 @@ public class AccountManager
             }
             return instance;
         }
+    }
+
+    /// <summary>
+    /// There is no publisher login here, so the publisher's account id is the player's uid.
+    /// </summary>
+    public string FunplusID
+    {
+        get { return PlayerData.inst.uid.ToString(); }
+    }
+
+    public string IxnelixID
+    {
+        get { return FunplusID; }
+    }
+
+    public void AddGift(string key, string value)
+    {
+        Gift[key] = value;
     }
 
     public void LogoutNow()

@@ -19,6 +19,11 @@ public class NativeManager
         }
     }
 
+    public string AppMajorVersion
+    {
+        get { return Application.version; }
+    }
+
     public bool IsIPHONEXFamily()
     {
         return Application.platform == RuntimePlatform.IPhonePlayer && HasNotch();

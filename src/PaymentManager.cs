@@ -5,7 +5,7 @@ public class PaymentManager
 {
     private static PaymentManager _instance;
 
-    public string PaymentUrl = string.Empty;
+    public string PaymentUrl = SettingReader.Instance.GetServerUrl();
     public string PaymentAppId = string.Empty;
     public bool IsOpenConfigMerge;
     public string Project = string.Empty;

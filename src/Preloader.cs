@@ -19,6 +19,8 @@ public class Preloader : MonoBehaviour
     void Awake()
     {
         inst = this;
+        LogPipeline.Startup(LogPipeline.LogTarget.File);
+        Application.logMessageReceived += LogPipeline.Log;
         gameObject.AddComponent<Oscillator>();
         gameObject.AddComponent<GameEngine>();
         UIManager ui = Instantiate(Resources.Load<UIManager>("UIManager"));
@@ -28,6 +30,12 @@ public class Preloader : MonoBehaviour
     void Start()
     {
         Begin();
+    }
+
+    void OnDestroy()
+    {
+        Application.logMessageReceived -= LogPipeline.Log;
+        LogPipeline.Terminate();
     }
 
     public void Restart()
@@ -149,6 +157,14 @@ public class Preloader : MonoBehaviour
         RequestManager.inst.Apply(reply);
         PlayerData.inst.Decode(reply["payload"]);
         ConfigManager.inst.BuildDB();
+        OfflineVerificationPayload.Instance.Dispose();
+        OfflineVerificationPayload.Instance.Initialize();
+        string[] adjust = CustomDefine.GetAdjustInfo();
+        if (adjust.Length >= 3)
+        {
+            AdjustProxy.Instance.SetConfig(adjust[0], adjust[1], adjust[2]);
+        }
+        LanguageSDK.Instance.SetBiLanguage(true);
         GameEngine.Instance.CurrentGameMode = GameEngine.GameMode.CityMode;
     }
 }

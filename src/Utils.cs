@@ -48,6 +48,16 @@ public static class Utils
         }
     }
 
+    public static bool IsIAPStoreEnabled
+    {
+        get { return true; }
+    }
+
+    public static void SetClipboardText(string text)
+    {
+        GUIUtility.systemCopyBuffer = text;
+    }
+
     public static long TryParseLong(Hashtable ht, string key)
     {
         long value = 0;

@@ -311,6 +311,10 @@ public class WechatPayAndroid : BasePaymentWrapper {
             var detailSigned = data["data"].ToString();
             CallWechatBuy(detailSigned, Utils.Object2Json(userData));
         }
+        else {
+            TargetGameObject.BroadcastMessage(FUNC_NAME_PURCHASE_ERROR,
+                ERROR_MESSAGE);
+        }
     }
 
 

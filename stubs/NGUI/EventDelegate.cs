@@ -1,6 +1,8 @@
-// Stand-in for NGUI's EventDelegate: a callback, or a method on a MonoBehaviour named by string.
+// Stand-in for NGUI's EventDelegate: a callback, or a method on a MonoBehaviour named by string (its
+// parameters, which NGUI sets in the inspector, get their type's default value).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
@@ -103,7 +105,16 @@ public class EventDelegate
                 Debug.LogError("Could not find method '" + mMethodName + "' on " + mTarget.GetType());
                 return false;
             }
-            mCachedCallback = (Callback)Delegate.CreateDelegate(typeof(Callback), mTarget, method);
+            if (method.GetParameters().Length == 0)
+            {
+                mCachedCallback = (Callback)Delegate.CreateDelegate(typeof(Callback), mTarget, method);
+            }
+            else
+            {
+                MonoBehaviour target = mTarget;
+                object[] args = method.GetParameters().Select(p => p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null).ToArray();
+                mCachedCallback = () => method.Invoke(target, args);
+            }
         }
         return true;
     }
@@ -113,8 +124,8 @@ public class EventDelegate
         BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         for (Type t = type; t != null; t = t.BaseType)
         {
-            MethodInfo m = t.GetMethod(name, flags, null, Type.EmptyTypes, null);
-            if (m != null && m.ReturnType == typeof(void))
+            MethodInfo m = t.GetMethods(flags).Where(x => x.Name == name && x.ReturnType == typeof(void)).OrderBy(x => x.GetParameters().Length).FirstOrDefault();
+            if (m != null)
             {
                 return m;
             }

@@ -25,6 +25,11 @@ namespace Player
             }
         }
 
+        public GameServer Server
+        {
+            get { return server; }
+        }
+
         public void Boot()
         {
             new GameObject("Preloader").AddComponent<Preloader>();
@@ -263,6 +268,11 @@ namespace Player
             if (widget != null && widget.alpha < 1f)
             {
                 parts.Add("alpha=" + widget.alpha.ToString("0.##", CultureInfo.InvariantCulture));
+            }
+            string gui = EngineLoop.GuiShown(go);
+            if (gui != null)
+            {
+                parts.Add("gui=\"" + gui + "\"");
             }
             UIButton button = go.GetComponent<UIButton>();
             if (button != null && !button.isEnabled)

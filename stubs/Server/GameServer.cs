@@ -1,8 +1,9 @@
 // Stand-in for the game's servers and CDN: a small HTTP server on 127.0.0.1. GET serves the files of its
 // data folder (a missing bundle is a blank 200, any other missing file 404). POST /api takes
 // {"action": name, "params": {...}} and answers with replies/<action>.json (':' becomes '_'), else
-// {"ok":1}; a reply without "time" gets the server's unix time.
+// {"ok":1}; a reply without "time" gets the server's unix time. The body of each POST is kept, in order.
 using System;
+using System.Collections.Concurrent;
 using System.IO;
 using System.Net;
 using System.Text;
@@ -16,6 +17,8 @@ namespace Server
     {
         readonly HttpListener listener = new HttpListener();
         Task loop;
+
+        public readonly ConcurrentQueue<string> Posts = new ConcurrentQueue<string>();
 
         public string DataFolder { get; private set; }
         public int Port { get; private set; }
@@ -81,6 +84,7 @@ namespace Server
                 {
                     body = reader.ReadToEnd();
                 }
+                Posts.Enqueue(body);
                 Send(context, 200, Encoding.UTF8.GetBytes(Reply(body)));
                 return;
             }

@@ -1,4 +1,4 @@
-// The engine stand-in's frame loop: life cycle (Awake, OnEnable, Start, Update, LateUpdate, OnDisable,
+// The engine stand-in's frame loop: life cycle (Awake, OnEnable, Start, Update, LateUpdate, OnGUI, OnDisable,
 // OnDestroy), coroutines, Invoke, and Destroy at the end of the frame. The Player drives it with Step.
 using System;
 using System.Collections;
@@ -47,6 +47,7 @@ namespace UnityEngine
             pendingDestroys.Clear();
             animators.Clear();
             Exceptions.Clear();
+            GUILayout.shown.Clear();
             onFrameEnd = null;
             Time.Reset();
             Random.InitState(0);
@@ -63,6 +64,12 @@ namespace UnityEngine
         internal static void RemoveRoot(GameObject go)
         {
             roots.Remove(go);
+        }
+
+        public static string GuiShown(GameObject go)
+        {
+            List<string> texts;
+            return GUILayout.shown.TryGetValue(go, out texts) ? string.Join(" | ", texts) : null;
         }
 
         public static IEnumerable<GameObject> Roots()
@@ -107,6 +114,8 @@ namespace UnityEngine
             RunInvokes();
             RunCoroutines(false);
             CallAll("LateUpdate");
+            GUILayout.shown.Clear();
+            CallAll("OnGUI");
             RunCoroutines(true);
             if (onFrameEnd != null)
             {
@@ -121,6 +130,7 @@ namespace UnityEngine
             {
                 if (b.enabledCalled && b.started && !b.destroyed)
                 {
+                    GUILayout.drawing = b.gameObject;
                     Call(b, method);
                 }
             }
