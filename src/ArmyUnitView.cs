@@ -175,7 +175,7 @@ public class ArmyUnitView : MonoBehaviour
 
     protected virtual void _FadeOut(float delayTime = 0)
     {
-            TweenAlpha.Begin(this.gameObject, 0.3f, 1, delayTime);
+            TweenAlpha.Begin(this.gameObject, 0.3f, 0, delayTime);
     }
 
     public virtual void SetTo(Vector3 desPos)

@@ -17,6 +17,8 @@ public class ConfigManager
     public ConfigIAPPrice DB_IAPPrice = new ConfigIAPPrice();
     public ConfigIAPGold DB_IAPGold = new ConfigIAPGold();
     public ConfigIAPMonthCard DB_IAPMonthCard = new ConfigIAPMonthCard();
+    public ConfigGameConfig DB_GameConfig = new ConfigGameConfig();
+    public ConfigWorldBoss DB_WorldBoss = new ConfigWorldBoss();
 
     public static ConfigManager inst
     {
@@ -39,6 +41,8 @@ public class ConfigManager
         Build("iap_price_default.json", DB_IAPPrice.Clear, DB_IAPPrice.BuildDB, false);
         Build("iap_gold.json", DB_IAPGold.Clear, DB_IAPGold.BuildDB, false);
         Build("iap_monthcard.json", DB_IAPMonthCard.Clear, DB_IAPMonthCard.BuildDB, false);
+        Build("game_config.json", DB_GameConfig.Clear, DB_GameConfig.BuildDB, false);
+        Build("world_boss.json", DB_WorldBoss.Clear, DB_WorldBoss.BuildDB, false);
     }
 
     private void Build(string key, Action clear, Action<object> build, bool required = true)

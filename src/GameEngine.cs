@@ -23,6 +23,8 @@ public class GameEngine : MonoBehaviour
 
     public float iTweenValue;
 
+    public March.MarchSystem marchSystem = new March.MarchSystem();
+
     public event Action OnGameModeReady;
 
     GameMode _currentGameMode;

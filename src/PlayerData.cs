@@ -8,6 +8,21 @@ public class PlayerData
     public long uid;
     public UserData userData = new UserData();
 
+    public long allianceId
+    {
+        get { return userData.allianceId; }
+    }
+
+    public AllianceData allianceData
+    {
+        get { return DBManager.inst.DB_Alliance.Get(allianceId); }
+    }
+
+    public CityManager CityData
+    {
+        get { return CityManager.inst; }
+    }
+
     public static PlayerData inst
     {
         get

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
@@ -27,6 +28,43 @@ public static class Utils
     public static string XLAT(string key)
     {
         return ScriptLocalization.Get(key);
+    }
+
+    /// <summary>
+    /// The arguments come in pairs: a parameter's key, then its value.
+    /// </summary>
+    public static string XLAT(string key, params object[] args)
+    {
+        Dictionary<string, string> para = new Dictionary<string, string>();
+        for (int i = 0; i + 1 < args.Length; i += 2)
+        {
+            para[args[i].ToString()] = args[i + 1].ToString();
+        }
+        return ScriptLocalization.GetWithPara(key, para);
+    }
+
+    public static Hashtable Hash(params object[] args)
+    {
+        Hashtable hashtable = new Hashtable();
+        for (int i = 0; i + 1 < args.Length; i += 2)
+        {
+            hashtable[args[i]] = args[i + 1];
+        }
+        return hashtable;
+    }
+
+    /// <summary>
+    /// "H:MM:SS", or "HH:MM:SS" padded, or "Hh Mm Ss" with units; whole days before it as "Nd "
+    /// when asked. A negative time shows as zero.
+    /// </summary>
+    public static string FormatTime(long seconds, bool withDays = false, bool withUnits = false, bool padded = false)
+    {
+        seconds = Math.Max(0, seconds);
+        long days = withDays ? seconds / 86400 : 0;
+        seconds -= days * 86400;
+        string format = withUnits ? "{0}h {1}m {2}s" : padded ? "{0:00}:{1:00}:{2:00}" : "{0}:{1:00}:{2:00}";
+        string text = string.Format(format, seconds / 3600, seconds / 60 % 60, seconds % 60);
+        return days > 0 ? days + "d " + text : text;
     }
 
     public static Coroutine ExecuteInSecs(float seconds, Action action)

@@ -12,6 +12,11 @@ namespace DB
         private Dictionary<string, Action<object, long>> _removers = new Dictionary<string, Action<object, long>>();
 
         public readonly OfflineVerificationDB DB_OfflineVerification = new OfflineVerificationDB();
+        public readonly MarchDB DB_March = new MarchDB();
+        public readonly RallyDB DB_Rally = new RallyDB();
+        public readonly AllianceDB DB_Alliance = new AllianceDB();
+        public readonly UserDB DB_User = new UserDB();
+        public readonly WonderDB DB_Wonder = new WonderDB();
 
         public static DBManager inst
         {
@@ -28,6 +33,11 @@ namespace DB
         private DBManager()
         {
             AddTable(OfflineVerificationData.Params.KEY, DB_OfflineVerification.UpdateDatas, DB_OfflineVerification.RemoveDatas);
+            AddTable("march", DB_March.UpdateDatas, DB_March.RemoveDatas);
+            AddTable("rally", DB_Rally.UpdateDatas, DB_Rally.RemoveDatas);
+            AddTable("alliance", DB_Alliance.UpdateDatas, DB_Alliance.RemoveDatas);
+            AddTable("user", DB_User.UpdateDatas, DB_User.RemoveDatas);
+            AddTable("wonder", DB_Wonder.UpdateDatas, DB_Wonder.RemoveDatas);
         }
 
         private void AddTable(string key, Action<object, long> update, Action<object, long> remove)

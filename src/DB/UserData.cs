@@ -8,6 +8,22 @@ namespace DB
         public string language = string.Empty;
         public long world_id;
         public string userName = string.Empty;
+        public long current_world_id;
+        public long allianceId;
+        public long gold;
+
+        /// <summary>
+        /// A foreigner is a player away from their own kingdom.
+        /// </summary>
+        public bool IsForeigner
+        {
+            get { return world_id != current_world_id; }
+        }
+
+        public bool IsPit
+        {
+            get { return MapUtils.IsPitWorld(current_world_id); }
+        }
 
         public void Decode(object orgData)
         {
@@ -20,6 +36,9 @@ namespace DB
             DatabaseTools.UpdateData(hashtable, "language", ref language);
             DatabaseTools.UpdateData(hashtable, "world_id", ref world_id);
             DatabaseTools.UpdateData(hashtable, "name", ref userName);
+            DatabaseTools.UpdateData(hashtable, "current_world_id", ref current_world_id);
+            DatabaseTools.UpdateData(hashtable, "alliance_id", ref allianceId);
+            DatabaseTools.UpdateData(hashtable, "gold", ref gold);
         }
     }
 }

@@ -19,6 +19,8 @@ namespace UI
         public Camera ui2DOverlayCamera;
         public SplashScreen splashScreen;
         public OverlayToast toast;
+        public ToastManager toastManager;
+        public Cloud Cloud;
 
         public event Action<bool> onPublicHudStateChange;
         public event Action<bool> onAllPopupClosed;

@@ -170,6 +170,11 @@ namespace UnityEngine
             parameters.Remove(StringToHash(name));
         }
 
+        public void Update(float deltaTime)
+        {
+            Tick(deltaTime);
+        }
+
         public void SetBool(string name, bool value)
         {
             parameters[StringToHash(name)] = value;

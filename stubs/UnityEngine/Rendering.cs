@@ -147,6 +147,11 @@ namespace UnityEngine
         public string sortingLayerName { get; set; } = "Default";
         public int sortingLayerID { get; set; }
 
+        public Bounds bounds
+        {
+            get { return new Bounds(transform.position, Vector3.zero); }
+        }
+
         public Material material
         {
             get
@@ -194,6 +199,13 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer
     {
+    }
+
+    [RequireComponent(typeof(MeshRenderer))]
+    public class TextMesh : Component
+    {
+        public string text { get; set; }
+        public Color color { get; set; } = Color.white;
     }
 
     public class SkinnedMeshRenderer : Renderer

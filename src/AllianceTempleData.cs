@@ -1,0 +1,4 @@
+public class AllianceTempleData
+{
+    public long AcOwnerUid;
+}

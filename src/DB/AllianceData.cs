@@ -1,0 +1,23 @@
+using System.Collections;
+
+namespace DB
+{
+    public class AllianceData : BaseData
+    {
+        public long allianceId;
+        public string allianceAcronym = string.Empty;
+        public long allianceSymbolCode;
+
+        public void Decode(object orgData)
+        {
+            Hashtable hashtable = orgData as Hashtable;
+            if (hashtable == null)
+            {
+                return;
+            }
+            DatabaseTools.UpdateData(hashtable, "alliance_id", ref allianceId);
+            DatabaseTools.UpdateData(hashtable, "acronym", ref allianceAcronym);
+            DatabaseTools.UpdateData(hashtable, "symbol_code", ref allianceSymbolCode);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace DB
+{
+    public class DragonData : BaseData
+    {
+        public enum Tendency
+        {
+        }
+    }
+}

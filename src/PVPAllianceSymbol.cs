@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class PVPAllianceSymbol : MonoBehaviour
+{
+    public long symbolCode;
+
+    public void SetSymbols(long code)
+    {
+        symbolCode = code;
+    }
+}

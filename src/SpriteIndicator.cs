@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class SpriteIndicator : MonoBehaviour
+{
+    public virtual void UpdateUI(TileData tile)
+    {
+    }
+}

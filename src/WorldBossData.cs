@@ -1,0 +1,4 @@
+public class WorldBossData
+{
+    public long configId;
+}
