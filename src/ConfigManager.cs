@@ -17,6 +17,18 @@ public class ConfigManager
     public ConfigIAPPrice DB_IAPPrice = new ConfigIAPPrice();
     public ConfigIAPGold DB_IAPGold = new ConfigIAPGold();
     public ConfigIAPMonthCard DB_IAPMonthCard = new ConfigIAPMonthCard();
+    public ConfigQuest DB_Quest = new ConfigQuest();
+    public ConfigQuestGroup DB_QuestGroup = new ConfigQuestGroup();
+    public ConfigQuestGroupMain DB_QuestGroupMain = new ConfigQuestGroupMain();
+    public ConfigQuestLinkHUD DB_QuestLinkHud = new ConfigQuestLinkHUD();
+    public ConfigAllianceQuest DB_AllianceQuest = new ConfigAllianceQuest();
+    public ConfigItems DB_Items = new ConfigItems();
+    public ConfigTable<NpcDialogInfo> DB_NpcDialog = new ConfigTable<NpcDialogInfo>();
+    public ConfigTable<AchievementInfo> DB_Achievement = new ConfigTable<AchievementInfo>();
+    public ConfigTable<AchievementMainInfo> DB_AchievementMain = new ConfigTable<AchievementMainInfo>();
+    public ConfigTable<ValhallaAllianceAchievementInfo> DB_ValhallaAchievement = new ConfigTable<ValhallaAllianceAchievementInfo>();
+    public ConfigTable<AllianceAchievementGroupInfo> DB_ValhallaAchievementGroup = new ConfigTable<AllianceAchievementGroupInfo>();
+    public ConfigRuralBlock DB_RuralBlock = new ConfigRuralBlock();
 
     public static ConfigManager inst
     {
@@ -39,6 +51,18 @@ public class ConfigManager
         Build("iap_price_default.json", DB_IAPPrice.Clear, DB_IAPPrice.BuildDB, false);
         Build("iap_gold.json", DB_IAPGold.Clear, DB_IAPGold.BuildDB, false);
         Build("iap_monthcard.json", DB_IAPMonthCard.Clear, DB_IAPMonthCard.BuildDB, false);
+        Build("quest.json", DB_Quest.Clear, DB_Quest.BuildDB);
+        Build("quest_group.json", DB_QuestGroup.Clear, DB_QuestGroup.BuildDB);
+        Build("quest_group_main.json", DB_QuestGroupMain.Clear, DB_QuestGroupMain.BuildDB);
+        Build("quest_link_hud.json", delegate { }, DB_QuestLinkHud.BuildDB);
+        Build("alliance_quest.json", delegate { }, DB_AllianceQuest.BuildDB);
+        Build("items.json", DB_Items.Clear, DB_Items.BuildDB);
+        Build("npc_dialog.json", DB_NpcDialog.Clear, DB_NpcDialog.BuildDB);
+        Build("achievement.json", DB_Achievement.Clear, DB_Achievement.BuildDB, false);
+        Build("achievement_main.json", DB_AchievementMain.Clear, DB_AchievementMain.BuildDB, false);
+        Build("valhalla_achievement.json", DB_ValhallaAchievement.Clear, DB_ValhallaAchievement.BuildDB, false);
+        Build("valhalla_achievement_group.json", DB_ValhallaAchievementGroup.Clear, DB_ValhallaAchievementGroup.BuildDB, false);
+        Build("rural_block.json", DB_RuralBlock.Clear, DB_RuralBlock.BuildDB, false);
     }
 
     private void Build(string key, Action clear, Action<object> build, bool required = true)

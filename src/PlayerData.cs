@@ -7,6 +7,20 @@ public class PlayerData
 
     public long uid;
     public UserData userData = new UserData();
+    public long cityId;
+    public long allianceId;
+    public DragonKnightData dragonKnightData;
+    public QuestManager QuestManager = new QuestManager();
+
+    public DragonData dragonData
+    {
+        get { return DBManager.inst.DB_Dragon.Get(uid); }
+    }
+
+    public CityManager CityData
+    {
+        get { return CityManager.inst; }
+    }
 
     public static PlayerData inst
     {
@@ -28,6 +42,9 @@ public class PlayerData
             return;
         }
         DatabaseTools.UpdateData(hashtable, "uid", ref uid);
+        DatabaseTools.UpdateData(hashtable, "city_id", ref cityId);
+        DatabaseTools.UpdateData(hashtable, "alliance_id", ref allianceId);
         userData.Decode(hashtable);
+        QuestManager.Init();
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
@@ -189,6 +190,86 @@ public static class Utils
                 first = false;
             }
             sb.Append('}');
+        }
+    }
+    public static bool IsDebugTest = false;
+
+    public static string XLAT(string key, params object[] pairs)
+    {
+        string text = ScriptLocalization.Get(key);
+        for (int i = 0; text != null && i + 1 < pairs.Length; i += 2)
+        {
+            text = text.Replace("{" + pairs[i] + "}", Convert.ToString(pairs[i + 1], CultureInfo.InvariantCulture));
+        }
+        return text;
+    }
+
+    public static Hashtable Hash(params object[] args)
+    {
+        Hashtable hashtable = new Hashtable();
+        for (int i = 0; i + 1 < args.Length; i += 2)
+        {
+            hashtable[args[i]] = args[i + 1];
+        }
+        return hashtable;
+    }
+
+    public static void SetActive(GameObject go, bool active)
+    {
+        if (go != null)
+        {
+            go.SetActive(active);
+        }
+    }
+
+    public static GameObject FindChild(GameObject go, string name)
+    {
+        foreach (Transform child in go.transform)
+        {
+            GameObject found = child.name == name ? child.gameObject : FindChild(child.gameObject, name);
+            if (found != null)
+            {
+                return found;
+            }
+        }
+        return null;
+    }
+
+    public static void PopUpCommingSoon()
+    {
+        UI.UIManager.inst.toast.Show(XLAT("toast_coming_soon"));
+    }
+
+    public static string GetRomaNumeralsBelowTen(int number)
+    {
+        string[] numerals = { string.Empty, "I", "II", "III", "IV", "V", "VI", "VII", "VIII", "IX" };
+        return number > 0 && number < numerals.Length ? numerals[number] : number.ToString();
+    }
+
+    public static string FormatTime(long seconds, bool a = false, bool b = false, bool c = false)
+    {
+        return string.Format("{0:00}:{1:00}:{2:00}", seconds / 3600, seconds / 60 % 60, seconds % 60);
+    }
+
+    public static QuestRewardAgent GetRewardAgent(long questId)
+    {
+        return new QuestRewardAgent(questId);
+    }
+
+    public static string GetUITextPath()
+    {
+        return "Texture/GUI_Textures/";
+    }
+
+    public static void ArrangePositionMode2(Vector3 center, int count, float gapX, float gapY, ref List<Vector3> positions, int maxInLine)
+    {
+        positions.Clear();
+        int rows = (count + maxInLine - 1) / maxInLine;
+        for (int i = 0; i < count; i++)
+        {
+            int row = i / maxInLine;
+            int inRow = Math.Min(maxInLine, count - row * maxInLine);
+            positions.Add(new Vector3(center.x + (i % maxInLine - (inRow - 1) / 2f) * gapX, center.y - (row - (rows - 1) / 2f) * gapY, center.z));
         }
     }
 }

@@ -58,7 +58,7 @@ public class UIFrameworkTests
             host.Run("click BT_Close");
             Assert.Equal(0, UIManager.inst.dialogStackCount);
             Assert.Null(Host.Find("SampleDlg(Clone)"));
-            UIManager.inst.OpenPopup("GroupQuest/GroupQuestPopupV2", null);
+            UIManager.inst.OpenPopup("Missing/NoSuchPopup", null);
             UIManager.inst.OpenDlg("Mail/MailMainDlg", null, true, true, true);
             Assert.Equal(0, UIManager.inst.popupStackCount + UIManager.inst.dialogStackCount);
             Assert.Empty(EngineLoop.Exceptions);

@@ -1,6 +1,11 @@
+using System.Collections;
+
 namespace DB
 {
     public class BaseData
     {
+        public virtual void Decode(Hashtable data)
+        {
+        }
     }
 }

@@ -12,6 +12,18 @@ namespace DB
         private Dictionary<string, Action<object, long>> _removers = new Dictionary<string, Action<object, long>>();
 
         public readonly OfflineVerificationDB DB_OfflineVerification = new OfflineVerificationDB();
+        public readonly QuestDB DB_Quest = new QuestDB();
+        public readonly TimerQuestDB DB_Local_TimerQuest = new TimerQuestDB();
+        public readonly KeyedDB<string, StatsData> DB_Stats = new KeyedDB<string, StatsData>("name");
+        public readonly UserProfileDB DB_UserProfileDB = new UserProfileDB();
+        public readonly AllianceStatsDB DB_AllianceStats = new AllianceStatsDB();
+        public readonly KeyedDB<long, HeroData> DB_hero = new KeyedDB<long, HeroData>("uid");
+        public readonly KeyedDB<long, DragonData> DB_Dragon = new KeyedDB<long, DragonData>("uid");
+        public readonly DragonSkillDB DB_DragonSkill = new DragonSkillDB();
+        public readonly KeyedDB<long, BaseData> DB_DragonKnightTalent = new KeyedDB<long, BaseData>("talent_id");
+        public readonly KeyedDB<long, CityData> DB_City = new KeyedDB<long, CityData>("city_id");
+        public readonly KeyedDB<long, AchievementData> DB_Achievements = new KeyedDB<long, AchievementData>("achievement_id");
+        private readonly Dictionary<BagType, InventoryDB> _inventories = new Dictionary<BagType, InventoryDB> { { BagType.Hero, new InventoryDB() }, { BagType.DragonKnight, new InventoryDB() } };
 
         public static DBManager inst
         {
@@ -28,6 +40,24 @@ namespace DB
         private DBManager()
         {
             AddTable(OfflineVerificationData.Params.KEY, DB_OfflineVerification.UpdateDatas, DB_OfflineVerification.RemoveDatas);
+            AddTable(QuestDB.KEY, DB_Quest.UpdateDatas, DB_Quest.RemoveDatas);
+            AddTable(TimerQuestDB.KEY, DB_Local_TimerQuest.UpdateDatas, DB_Local_TimerQuest.RemoveDatas);
+            AddTable("stats", DB_Stats.UpdateDatas, DB_Stats.RemoveDatas);
+            AddTable("user_profile", DB_UserProfileDB.UpdateDatas, DB_UserProfileDB.RemoveDatas);
+            AddTable("alliance_stats", DB_AllianceStats.UpdateDatas, DB_AllianceStats.RemoveDatas);
+            AddTable("hero", DB_hero.UpdateDatas, DB_hero.RemoveDatas);
+            AddTable("dragon", DB_Dragon.UpdateDatas, DB_Dragon.RemoveDatas);
+            AddTable("dragon_skill", DB_DragonSkill.UpdateDatas, DB_DragonSkill.RemoveDatas);
+            AddTable("dragon_knight_talent", DB_DragonKnightTalent.UpdateDatas, DB_DragonKnightTalent.RemoveDatas);
+            AddTable("city", DB_City.UpdateDatas, DB_City.RemoveDatas);
+            AddTable("achievement", DB_Achievements.UpdateDatas, DB_Achievements.RemoveDatas);
+            AddTable("hero_item", _inventories[BagType.Hero].UpdateDatas, _inventories[BagType.Hero].RemoveDatas);
+            AddTable("dragon_knight_item", _inventories[BagType.DragonKnight].UpdateDatas, _inventories[BagType.DragonKnight].RemoveDatas);
+        }
+
+        public InventoryDB GetInventory(BagType type)
+        {
+            return _inventories[type];
         }
 
         private void AddTable(string key, Action<object, long> update, Action<object, long> remove)

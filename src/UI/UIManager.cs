@@ -19,6 +19,7 @@ namespace UI
         public Camera ui2DOverlayCamera;
         public SplashScreen splashScreen;
         public OverlayToast toast;
+        public PublicHUD publicHUD;
 
         public event Action<bool> onPublicHudStateChange;
         public event Action<bool> onAllPopupClosed;

@@ -48,6 +48,11 @@ public abstract class UIRect : MonoBehaviour
         get { return transform; }
     }
 
+    public UIRect parent
+    {
+        get { return transform.parent == null ? null : transform.parent.GetComponentInParent<UIRect>(); }
+    }
+
     public UIRoot root
     {
         get { return NGUITools.FindInParents<UIRoot>(gameObject); }

@@ -15,6 +15,11 @@ namespace Player
     {
         static GameServer server;
 
+        public static GameServer Server
+        {
+            get { return server; }
+        }
+
         public Host(string persistentDataPath = null)
         {
             Shutdown();

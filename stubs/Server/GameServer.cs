@@ -1,8 +1,9 @@
 // Stand-in for the game's servers and CDN: a small HTTP server on 127.0.0.1. GET serves the files of its
 // data folder (a missing bundle is a blank 200, any other missing file 404). POST /api takes
 // {"action": name, "params": {...}} and answers with replies/<action>.json (':' becomes '_'), else
-// {"ok":1}; a reply without "time" gets the server's unix time.
+// {"ok":1}; a reply without "time" gets the server's unix time. Request bodies are kept in Requests.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Text;
@@ -19,6 +20,7 @@ namespace Server
 
         public string DataFolder { get; private set; }
         public int Port { get; private set; }
+        public readonly List<string> Requests = new List<string>();
 
         public GameServer(string dataFolder, int port)
         {
@@ -80,6 +82,10 @@ namespace Server
                 using (StreamReader reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
                 {
                     body = reader.ReadToEnd();
+                }
+                lock (Requests)
+                {
+                    Requests.Add(body);
                 }
                 Send(context, 200, Encoding.UTF8.GetBytes(Reply(body)));
                 return;

@@ -1,0 +1,6 @@
+public class AchievementMainInfo
+{
+    public long internalId;
+    [Config(Name = "image")]
+    public string Image;
+}

@@ -1,0 +1,6 @@
+public class AllianceAchievementGroupInfo
+{
+    public long internalId;
+    [Config(Name = "image")]
+    public string image;
+}

@@ -1,0 +1,5 @@
+public enum BagType
+{
+    Hero,
+    DragonKnight
+}

@@ -1,0 +1,14 @@
+using System.Collections;
+
+namespace DB
+{
+    public class DragonData : BaseData
+    {
+        public long Level;
+
+        public override void Decode(Hashtable data)
+        {
+            DatabaseTools.UpdateData(data, "level", ref Level);
+        }
+    }
+}

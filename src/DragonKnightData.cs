@@ -1,0 +1,4 @@
+public class DragonKnightData
+{
+    public long Level;
+}

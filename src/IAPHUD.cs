@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class IAPHUD : MonoBehaviour
+{
+    public static Transform iapTrans;
+}

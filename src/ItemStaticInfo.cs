@@ -1,0 +1,13 @@
+public class ItemStaticInfo
+{
+    public long internalId;
+    [Config(Name = "id")]
+    public string ID;
+    [Config(Name = "image")]
+    public string Image;
+
+    public string ImagePath
+    {
+        get { return "Texture/ItemIcons/" + Image; }
+    }
+}

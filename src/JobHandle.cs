@@ -1,0 +1,15 @@
+public class JobHandle
+{
+    public long startTime;
+    public long endTime;
+
+    public long LeftTime()
+    {
+        return System.Math.Max(0, endTime - NetServerTime.inst.ServerTimestamp);
+    }
+
+    public long Duration()
+    {
+        return endTime - startTime;
+    }
+}

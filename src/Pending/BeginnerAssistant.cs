@@ -1,0 +1,20 @@
+public class BeginnerAssistant
+{
+    private static BeginnerAssistant _instance;
+
+    public static BeginnerAssistant Instance
+    {
+        get
+        {
+            if (_instance == null)
+            {
+                _instance = new BeginnerAssistant();
+            }
+            return _instance;
+        }
+    }
+
+    public void LoadData()
+    {
+    }
+}

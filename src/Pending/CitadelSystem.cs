@@ -1,0 +1,6 @@
+public class CitadelSystem
+{
+    public static CitadelSystem inst;
+
+    public PublicHUD mPublicHUD;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class PublicHUD : MonoBehaviour
+{
+    public HeroMiniDlg heroMiniDlg;
+    public UILabel mGoldValue;
+}

@@ -1,0 +1,7 @@
+public class UseStatsPresent : BasePresent
+{
+    public override void Refresh()
+    {
+        UseStats();
+    }
+}
