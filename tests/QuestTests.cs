@@ -94,8 +94,12 @@ public class QuestTests
         {
             List<long> recommended = new List<long>();
             PlayerData.inst.QuestManager.OnRecommendQuestChanged += recommended.Add;
+            host.Run("open Quest/QuestDlg Dlg");
             PlayerData.inst.QuestManager.ClaimQuest(2001);
             host.Frames(3);
+            string dialog = host.Dump("QuestDlg(Clone)");
+            Assert.Contains("fx_acquire_wood(Clone)", dialog);
+            Assert.Contains("recommendQuest\n        questName  text=\"Upgrade the Barracks to level 3\"", dialog);
             Hashtable sent = LastRequest("Quest:collectEmpireQuestReward");
             Assert.Equal(2001L, sent["quest_id"]);
             Assert.Equal(5001L, sent["city_id"]);
@@ -121,9 +125,9 @@ public class QuestTests
             string screen = host.Dump("GroupQuestPopupV2(Clone)");
             Assert.Contains("title  text=\"Chapter II\"", screen);
             Assert.Contains("questName  text=\"The Walls of Camelot\"", screen);
-            Assert.Equal(2, Regex(screen, "rewardIcon\\(Clone\\)"));
+            Assert.Equal(2, Count(screen, "rewardIcon\\(Clone\\)"));
             Assert.Contains("quest_quest_chapter_wall_2", screen);
-            Assert.Equal(3, Regex(screen, "quest_quest_chapter_"));
+            Assert.Equal(3, Count(screen, "quest_quest_chapter_"));
             Assert.False(UIManager.inst.GetComponentInChildren<GroupQuestPopupV2>().claimButton.isEnabled);
 
             Reply(data, "City:collectResource", "{\"ok\":1,\"data\":{\"quest\":[{\"quest_id\":2102,\"status\":\"finished\"},{\"quest_id\":2103,\"status\":\"finished\"}]}}");
@@ -231,12 +235,12 @@ public class QuestTests
             Assert.IsType<UseStatsPresent>(BasePresent.Create("gve", 1, 1));
             Assert.IsType<DragonKnightPresent>(BasePresent.Create("dragonknight_upgrade", 1, 1));
             Assert.Equal(typeof(BasePresent), BasePresent.Create("unknown", 1, 1).GetType());
-            Reply(data, "City:collectResource", "{\"ok\":1,\"data\":{\"user_profile\":[{\"uid\":1001,\"monsters_killed\":3}]}}");
+            Reply(data, "City:collectResource", "{\"ok\":1,\"data\":{\"user_profile\":[{\"monsters_killed\":3}]}}");
             Send(host, "City:collectResource");
             BasePresent monsters = Present("pve", 2003);
             Assert.Equal("3/5", monsters.GetProgressContent());
             Assert.Equal(0.6f, monsters.GetProgressBarValue(), 3);
-            Reply(data, "City:collectResource", "{\"ok\":1,\"data\":{\"user_profile\":[{\"uid\":1001,\"monsters_killed\":9}]}}");
+            Reply(data, "City:collectResource", "{\"ok\":1,\"data\":{\"user_profile\":[{\"monsters_killed\":9}]}}");
             Send(host, "City:collectResource");
             Assert.Equal("5/5", Present("pve", 2003).GetProgressContent());
             BasePresent farms = Present("build", 2001);
@@ -265,8 +269,8 @@ public class QuestTests
             Assert.NotSame(queued, animator.items);
             Assert.True(animator.blocker.activeSelf);
             string screen = host.Dump("RewardsCollection(Clone)");
-            Assert.Equal(1, Regex(screen, "messi"));
-            Assert.Equal(2, Regex(screen, "CollectedItem\\(Clone\\)"));
+            Assert.Equal(1, Count(screen, "messi"));
+            Assert.Equal(2, Count(screen, "CollectedItem\\(Clone\\)"));
             Assert.DoesNotContain("CollectedResource", screen);
             host.Wait(2f);
             Assert.Contains("countLabel  text=\"+700\"", host.Dump("RewardsCollection(Clone)"));
@@ -285,7 +289,7 @@ public class QuestTests
         return present;
     }
 
-    static int Regex(string text, string pattern)
+    static int Count(string text, string pattern)
     {
         return System.Text.RegularExpressions.Regex.Matches(text, pattern).Count;
     }

@@ -23,7 +23,7 @@ namespace DB
             foreach (object row in rows)
             {
                 Hashtable hashtable = row as Hashtable;
-                if (hashtable != null && Equals(hashtable["uid"], PlayerData.inst.uid))
+                if (hashtable != null)
                 {
                     foreach (DictionaryEntry entry in hashtable)
                     {
