@@ -7,6 +7,19 @@ public class PlayerData
 
     public long uid;
     public UserData userData = new UserData();
+    public long cityId;
+    public DragonKnightData dragonKnightData;
+    public QuestManager QuestManager = new QuestManager();
+
+    public DragonData dragonData
+    {
+        get { return DBManager.inst.DB_Dragon.Get(uid); }
+    }
+
+    public CityManager CityData
+    {
+        get { return CityManager.inst; }
+    }
 
     public long allianceId
     {
@@ -16,11 +29,6 @@ public class PlayerData
     public AllianceData allianceData
     {
         get { return DBManager.inst.DB_Alliance.Get(allianceId); }
-    }
-
-    public CityManager CityData
-    {
-        get { return CityManager.inst; }
     }
 
     public static PlayerData inst
@@ -43,6 +51,8 @@ public class PlayerData
             return;
         }
         DatabaseTools.UpdateData(hashtable, "uid", ref uid);
+        DatabaseTools.UpdateData(hashtable, "city_id", ref cityId);
         userData.Decode(hashtable);
+        QuestManager.Init();
     }
 }

@@ -239,4 +239,59 @@ public static class Utils
             sb.Append('}');
         }
     }
+    public static bool IsDebugTest = false;
+
+    public static void SetActive(GameObject go, bool active)
+    {
+        if (go != null)
+        {
+            go.SetActive(active);
+        }
+    }
+
+    public static GameObject FindChild(GameObject go, string name)
+    {
+        foreach (Transform child in go.transform)
+        {
+            GameObject found = child.name == name ? child.gameObject : FindChild(child.gameObject, name);
+            if (found != null)
+            {
+                return found;
+            }
+        }
+        return null;
+    }
+
+    public static void PopUpCommingSoon()
+    {
+        UI.UIManager.inst.toast.Show(XLAT("toast_coming_soon"));
+    }
+
+    public static string GetRomaNumeralsBelowTen(int number)
+    {
+        string[] numerals = { string.Empty, "I", "II", "III", "IV", "V", "VI", "VII", "VIII", "IX" };
+        return number > 0 && number < numerals.Length ? numerals[number] : number.ToString();
+    }
+
+    public static QuestRewardAgent GetRewardAgent(long questId)
+    {
+        return new QuestRewardAgent(questId);
+    }
+
+    public static string GetUITextPath()
+    {
+        return "Texture/GUI_Textures/";
+    }
+
+    public static void ArrangePositionMode2(Vector3 center, int count, float gapX, float gapY, ref List<Vector3> positions, int maxInLine)
+    {
+        positions.Clear();
+        int rows = (count + maxInLine - 1) / maxInLine;
+        for (int i = 0; i < count; i++)
+        {
+            int row = i / maxInLine;
+            int inRow = Math.Min(maxInLine, count - row * maxInLine);
+            positions.Add(new Vector3(center.x + (i % maxInLine - (inRow - 1) / 2f) * gapX, center.y - (row - (rows - 1) / 2f) * gapY, center.z));
+        }
+    }
 }

@@ -74,7 +74,7 @@ public class PlatformTests
 
     static List<Hashtable> Posted(Host host, string action)
     {
-        return host.Server.Posts.Select(p => (Hashtable)Utils.Json2Object(p, true)).Where(p => (string)p["action"] == action).Select(p => (Hashtable)p["params"]).ToList();
+        return Host.Server.Posts.Select(p => (Hashtable)Utils.Json2Object(p, true)).Where(p => (string)p["action"] == action).Select(p => (Hashtable)p["params"]).ToList();
     }
 
     static void ResetAdjust()
@@ -100,7 +100,7 @@ public class PlatformTests
         Run(Temp("data"), false, host =>
         {
             PaymentListener listener = BuyWechat(host);
-            Hashtable sign = (Hashtable)Utils.Json2Object(host.Server.Posts.Single(), true);
+            Hashtable sign = (Hashtable)Utils.Json2Object(Host.Server.Posts.Single(), true);
             Assert.Equal("gold_30", sign["product_id"]);
             Assert.Equal("30", sign["amount"]);
             Assert.Equal("3", sign["appservid"]);

@@ -21,6 +21,7 @@ namespace UI
         public OverlayToast toast;
         public ToastManager toastManager;
         public Cloud Cloud;
+        public PublicHUD publicHUD;
 
         public event Action<bool> onPublicHudStateChange;
         public event Action<bool> onAllPopupClosed;
