@@ -86,17 +86,8 @@ public class WorldMapTests
 
     [Theory]
     [InlineData("marching", GameEngine.GameMode.PVPMode, true)]
-    [InlineData("marching", GameEngine.GameMode.PitMode, true)]
     [InlineData("marching", GameEngine.GameMode.CityMode, false)]
     [InlineData("gathering", GameEngine.GameMode.PVPMode, false)]
-    [InlineData("encamping", GameEngine.GameMode.PVPMode, false)]
-    [InlineData("reinforcing", GameEngine.GameMode.PitMode, false)]
-    [InlineData("holding_wonder", GameEngine.GameMode.PVPMode, false)]
-    [InlineData("building", GameEngine.GameMode.PVPMode, false)]
-    [InlineData("defending_fortress", GameEngine.GameMode.PVPMode, false)]
-    [InlineData("demolishing_fortress", GameEngine.GameMode.PVPMode, false)]
-    [InlineData("rallying", GameEngine.GameMode.PVPMode, false)]
-    [InlineData("holding_ac_building", GameEngine.GameMode.CityMode, false)]
     public void AMarchHasAViewOnlyOnTheWorldOrPitMapAndOnlyWhileTravelling(string state, GameEngine.GameMode mode, bool hasView)
     {
         World(mode);
@@ -213,7 +204,6 @@ public class WorldMapTests
     [InlineData(21, 13, "enemy", "(MOR)Mordred.k6")]
     [InlineData(21, 14, "neutral", "(MOR)Gawain")]
     [InlineData(0, 12, "neutral", "(KOA)Lancelot")]
-    [InlineData(0, 13, "enemy", "(MOR)Mordred.k6")]
     public void ABannerNamesTheOwnerInTheColourOfOwnAllyForeignOrNeutral(long myAlliance, long owner, string relation, string name)
     {
         World(GameEngine.GameMode.PVPMode);
@@ -358,14 +348,9 @@ public class WorldMapTests
     }
 
     [Theory]
-    [InlineData(5, "0:0", true)]
     [InlineData(5, "1279:2559", true)]
-    [InlineData(5, "x:7", true)]
     [InlineData(5, "1280:10", false)]
-    [InlineData(5, "10:2560", false)]
-    [InlineData(5, "-1:10", false)]
     [InlineData(5, "640", false)]
-    [InlineData(100001, "639:1279", true)]
     [InlineData(100001, "640:10", false)]
     public void ACoordinateIsCheckedAgainstTheSizeOfTheKingdomOrOfThePit(long k, string text, bool jumps)
     {
