@@ -5,6 +5,8 @@ public class AccountManager
 {
     static AccountManager instance;
 
+    public Dictionary<string, string> Gift;
+
     public static AccountManager Instance
     {
         get
@@ -33,5 +35,44 @@ public class AccountManager
         info["roleLevel"] = "0";
         info["vip"] = "0";
         return info;
+    }
+
+    /// <summary>
+    /// A gift code the login hands over with the account, redeemed once the city is up.
+    /// </summary>
+    public void DecodeGift(object orgData)
+    {
+        System.Collections.Hashtable gift = orgData as System.Collections.Hashtable;
+        if (gift == null)
+        {
+            return;
+        }
+        Gift = new Dictionary<string, string>();
+        foreach (System.Collections.DictionaryEntry entry in gift)
+        {
+            Gift[entry.Key.ToString()] = entry.Value.ToString();
+        }
+    }
+
+    public void ShowRecommendReview()
+    {
+    }
+
+    public bool CheckDeepLink()
+    {
+        return false;
+    }
+
+    public bool NeedToShowCertifying()
+    {
+        return false;
+    }
+
+    public void ShowCertifying()
+    {
+    }
+
+    public void ShowVerification()
+    {
     }
 }

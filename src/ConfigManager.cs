@@ -17,6 +17,10 @@ public class ConfigManager
     public ConfigIAPPrice DB_IAPPrice = new ConfigIAPPrice();
     public ConfigIAPGold DB_IAPGold = new ConfigIAPGold();
     public ConfigIAPMonthCard DB_IAPMonthCard = new ConfigIAPMonthCard();
+    public ConfigBuilding DB_Building = new ConfigBuilding();
+    public ConfigUnitStatistics DB_Unit_Statistics = new ConfigUnitStatistics();
+    public ConfigItems DB_Items = new ConfigItems();
+    public ConfigGameConfig DB_GameConfig = new ConfigGameConfig();
 
     public static ConfigManager inst
     {
@@ -39,6 +43,10 @@ public class ConfigManager
         Build("iap_price_default.json", DB_IAPPrice.Clear, DB_IAPPrice.BuildDB, false);
         Build("iap_gold.json", DB_IAPGold.Clear, DB_IAPGold.BuildDB, false);
         Build("iap_monthcard.json", DB_IAPMonthCard.Clear, DB_IAPMonthCard.BuildDB, false);
+        Build("building.json", DB_Building.Clear, DB_Building.BuildDB, false);
+        Build("unit_statistics.json", DB_Unit_Statistics.Clear, DB_Unit_Statistics.BuildDB, false);
+        Build("items.json", DB_Items.Clear, DB_Items.BuildDB, false);
+        Build("game_config.json", DB_GameConfig.Clear, DB_GameConfig.BuildDB, false);
     }
 
     private void Build(string key, Action clear, Action<object> build, bool required = true)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using UI;
 using UnityEngine;
 
@@ -22,12 +23,14 @@ public class GameEngine : MonoBehaviour
     public static bool IsShuttingDown { get; private set; }
 
     public float iTweenValue;
+    public int TileLayer;
 
     public event Action OnGameModeReady;
 
     GameMode _currentGameMode;
     bool _ready;
     bool _restartMarked;
+    bool _cityLoaded;
 
     public static bool IsAvailable
     {
@@ -50,13 +53,68 @@ public class GameEngine : MonoBehaviour
         }
         set
         {
+            GameMode previous = _currentGameMode;
             _currentGameMode = value;
             _ready = false;
             if (value == GameMode.CityMode)
             {
-                GameModeReady();
-                UIManager.inst.splashScreen.Hide();
+                StartCoroutine(EnterCity());
+                return;
             }
+            if (value == GameMode.LoadingMode)
+            {
+                if (_cityLoaded)
+                {
+                    _cityLoaded = false;
+                    CitadelSystem.inst.Dispose();
+                }
+                return;
+            }
+            if (previous == GameMode.CityMode)
+            {
+                CitadelSystem.inst.Hide();
+            }
+            GameModeReady();
+        }
+    }
+
+    public PlayerData PlayerData
+    {
+        get
+        {
+            return PlayerData.inst;
+        }
+    }
+
+    /// <summary>
+    /// The city loads the first time (PreloadCity, then Init) and is shown again after that. The
+    /// splash screen goes last, which starts the city's after-login popups.
+    /// </summary>
+    IEnumerator EnterCity()
+    {
+        CitadelSystem city = CitadelSystem.inst;
+        bool loaded = false;
+        if (_cityLoaded)
+        {
+            yield return StartCoroutine(city.Show(() => loaded = true));
+        }
+        else
+        {
+            yield return StartCoroutine(city.PreloadCity(() => loaded = true));
+        }
+        while (!loaded)
+        {
+            yield return null;
+        }
+        _cityLoaded = true;
+        city.Init();
+        if (!_ready)
+        {
+            GameModeReady();
+        }
+        if (UIManager.inst.splashScreen.gameObject.activeSelf)
+        {
+            UIManager.inst.splashScreen.Hide();
         }
     }
 
@@ -70,8 +128,7 @@ public class GameEngine : MonoBehaviour
         if (_restartMarked)
         {
             _restartMarked = false;
-            _ready = false;
-            _currentGameMode = GameMode.LoadingMode;
+            CurrentGameMode = GameMode.LoadingMode;
             Preloader.inst.Restart();
         }
     }

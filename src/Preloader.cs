@@ -21,6 +21,7 @@ public class Preloader : MonoBehaviour
         inst = this;
         gameObject.AddComponent<Oscillator>();
         gameObject.AddComponent<GameEngine>();
+        gameObject.AddComponent<LinkerHub>();
         UIManager ui = Instantiate(Resources.Load<UIManager>("UIManager"));
         ui.name = "UIManager";
     }

@@ -191,4 +191,48 @@ public static class Utils
             sb.Append('}');
         }
     }
+
+    /// <summary>
+    /// A type of the game by its name; a nested type is written Outer+Inner.
+    /// </summary>
+    public static Type GetType(string typeName)
+    {
+        return string.IsNullOrEmpty(typeName) ? null : typeof(Utils).Assembly.GetType(typeName);
+    }
+
+    public static GameObject FindChild(GameObject parent, string childName)
+    {
+        foreach (Transform child in parent.GetComponentsInChildren<Transform>(true))
+        {
+            if (child.name == childName)
+            {
+                return child.gameObject;
+            }
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// The seven-days event is for an account's first seven days, and its screen shows once a day.
+    /// </summary>
+    public static bool IsShowSevenDay()
+    {
+        int now = NetServerTime.inst.ServerTimestamp;
+        return now - PlayerData.inst.userData.CTime < 7 * 86400 && !NetServerTime.inst.IsToday(PlayerPrefsEx.GetIntByUid("seven_days_show_time", 0));
+    }
+
+    public static bool IsSignedIn()
+    {
+        DB.StatsData signIn = DB.DBManager.inst.DB_Stats.Get("sign_in_time");
+        return signIn != null && NetServerTime.inst.IsToday(signIn.count);
+    }
+
+    public static void ShowMonthlySpecialStore()
+    {
+        UI.UIManager.inst.OpenDlg("IAP/MonthlySpecialStoreDlg", null, true, true, true);
+    }
+
+    public static void ShowRecommendIAPPackagePopupByPolicy()
+    {
+    }
 }

@@ -12,6 +12,13 @@ namespace DB
         private Dictionary<string, Action<object, long>> _removers = new Dictionary<string, Action<object, long>>();
 
         public readonly OfflineVerificationDB DB_OfflineVerification = new OfflineVerificationDB();
+        public readonly HeroDB DB_hero = new HeroDB();
+        public readonly DragonDB DB_Dragon = new DragonDB();
+        public readonly StatsDB DB_Stats = new StatsDB();
+        public readonly AllianceHospitalDB DB_AllianceHospital = new AllianceHospitalDB();
+        public readonly CityDB DB_City = new CityDB();
+        public readonly CityMapDB DB_CityMap = new CityMapDB();
+        public readonly MarchDB DB_March = new MarchDB();
 
         public static DBManager inst
         {
@@ -28,6 +35,14 @@ namespace DB
         private DBManager()
         {
             AddTable(OfflineVerificationData.Params.KEY, DB_OfflineVerification.UpdateDatas, DB_OfflineVerification.RemoveDatas);
+            AddTable("hero", DB_hero.UpdateDatas, DB_hero.RemoveDatas);
+            AddTable("dragon", DB_Dragon.UpdateDatas, DB_Dragon.RemoveDatas);
+            AddTable("stats", DB_Stats.UpdateDatas, DB_Stats.RemoveDatas);
+            AddTable("alliance_hospital", DB_AllianceHospital.UpdateDatas, DB_AllianceHospital.RemoveDatas);
+            AddTable("city", DB_City.UpdateDatas, DB_City.RemoveDatas);
+            AddTable("city_map", DB_CityMap.UpdateDatas, DB_CityMap.RemoveDatas);
+            AddTable("march", DB_March.UpdateDatas, DB_March.RemoveDatas);
+            AddTable("job", JobManager.Instance.UpdateDatas, JobManager.Instance.RemoveDatas);
         }
 
         private void AddTable(string key, Action<object, long> update, Action<object, long> remove)

@@ -8,6 +8,7 @@ namespace DB
         public string language = string.Empty;
         public long world_id;
         public string userName = string.Empty;
+        public long CTime;
 
         public void Decode(object orgData)
         {
@@ -20,6 +21,7 @@ namespace DB
             DatabaseTools.UpdateData(hashtable, "language", ref language);
             DatabaseTools.UpdateData(hashtable, "world_id", ref world_id);
             DatabaseTools.UpdateData(hashtable, "name", ref userName);
+            DatabaseTools.UpdateData(hashtable, "ctime", ref CTime);
         }
     }
 }

@@ -19,6 +19,12 @@ namespace UI
         public Camera ui2DOverlayCamera;
         public SplashScreen splashScreen;
         public OverlayToast toast;
+        public CityCamera cityCamera;
+        public Camera tileCamera;
+        public CloudCover Cloud;
+        public PublicHUD publicHUD { get; private set; }
+        public PriorityPopupQueue priorityPopupQueue = new PriorityPopupQueue();
+        public bool AutoOpen;
 
         public event Action<bool> onPublicHudStateChange;
         public event Action<bool> onAllPopupClosed;
@@ -58,6 +64,44 @@ namespace UI
         void Awake()
         {
             inst = this;
+            onAllPopupClosed += closed => priorityPopupQueue.OpenNext();
+        }
+
+        /// <summary>
+        /// The HUD is made once, under the 2D camera; the callback gets it when it is there.
+        /// </summary>
+        public void InitPublicHud(Action<PublicHUD> callback)
+        {
+            if (publicHUD != null)
+            {
+                callback(publicHUD);
+                return;
+            }
+            AssetManager.Instance.LoadAsync("PublicHUD", (UnityEngine.Object prefab, bool ret) =>
+            {
+                if (ret)
+                {
+                    publicHUD = NGUITools.AddChild(ui2DCamera.gameObject, prefab as GameObject).GetComponent<PublicHUD>();
+                    callback(publicHUD);
+                }
+            });
+        }
+
+        public void OpenCityTouchCircle(Transform target)
+        {
+            CityTouchCircle.Instance.Open(target);
+        }
+
+        public void CloseCityTouchCircle()
+        {
+            if (CityTouchCircle.IsAvailable)
+            {
+                CityTouchCircle.Instance.Close();
+            }
+        }
+
+        public void OpenKingdomArmyCircle(long marchId, UIControler.UIParameter param)
+        {
         }
 
         public void OpenDlg(string dlgType, UIControler.UIParameter param = null, bool hidePreDlg = true, bool playSound = true, bool playAnimation = true)

@@ -15,6 +15,11 @@ namespace Player
     {
         static GameServer server;
 
+        public GameServer Server
+        {
+            get { return server; }
+        }
+
         public Host(string persistentDataPath = null)
         {
             Shutdown();
@@ -99,6 +104,12 @@ namespace Player
                     return TypeInto(words.Length > 1 ? words[1] : null, words.Length > 2 ? words[2] : "");
                 case "open":
                     return words.Length > 1 ? Open(words[1], words.Length > 2 ? words[2] : "Popup") : "open needs a prefab\n";
+                case "fingerup":
+                    return FingerUp();
+                case "link":
+                    LinkerHub.Instance.Distribute(arg);
+                    Frames(1);
+                    return "linked " + arg + "\n";
                 default:
                     return "unknown command: " + words[0] + "\n";
             }
@@ -116,6 +127,17 @@ namespace Player
             UICamera.Notify(go, "OnClick", null);
             Frames(1);
             return "clicked " + clicked + "\n";
+        }
+
+        // A finger leaving the screen, as FingerGestures reports it.
+        public string FingerUp()
+        {
+            foreach (FingerUpDetector detector in ActiveObjects().Select(t => t.GetComponent<FingerUpDetector>()).Where(d => d != null).ToList())
+            {
+                detector.FireFingerUp();
+            }
+            Frames(1);
+            return "finger up\n";
         }
 
         public string TypeInto(string path, string text)

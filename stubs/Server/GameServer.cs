@@ -1,8 +1,10 @@
 // Stand-in for the game's servers and CDN: a small HTTP server on 127.0.0.1. GET serves the files of its
 // data folder (a missing bundle is a blank 200, any other missing file 404). POST /api takes
 // {"action": name, "params": {...}} and answers with replies/<action>.json (':' becomes '_'), else
-// {"ok":1}; a reply without "time" gets the server's unix time.
+// {"ok":1}; a reply without "time" gets the server's unix time. Each request is printed and kept in
+// Requests.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Text;
@@ -19,6 +21,9 @@ namespace Server
 
         public string DataFolder { get; private set; }
         public int Port { get; private set; }
+
+        // The bodies of the requests received, in order.
+        public readonly List<string> Requests = new List<string>();
 
         public GameServer(string dataFolder, int port)
         {
@@ -101,6 +106,11 @@ namespace Server
 
         string Reply(string body)
         {
+            lock (Requests)
+            {
+                Requests.Add(body);
+            }
+            Console.WriteLine("server stand-in: " + body);
             string action = string.Empty;
             using (JsonDocument request = JsonDocument.Parse(body))
             {

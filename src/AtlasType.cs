@@ -1,0 +1,4 @@
+public enum AtlasType
+{
+    Gui_2
+}

@@ -1,0 +1,7 @@
+public static class BuildingInfoUtils
+{
+    public static string GetAssetName(string buildingType)
+    {
+        return buildingType == "stronghold" ? "BuildingInfo/BuildingInfoStronghold" : "BuildingInfo/BuildingInfoBaseDlg";
+    }
+}

@@ -1,0 +1,7 @@
+namespace DB
+{
+    public class AllianceHospitalData : BaseData
+    {
+        public long allianceId;
+    }
+}

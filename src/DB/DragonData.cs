@@ -1,0 +1,8 @@
+namespace DB
+{
+    public class DragonData : BaseData
+    {
+        public long uid;
+        public long Level;
+    }
+}

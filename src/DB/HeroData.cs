@@ -1,0 +1,8 @@
+namespace DB
+{
+    public class HeroData : BaseData
+    {
+        public long uid;
+        public long level;
+    }
+}

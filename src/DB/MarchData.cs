@@ -1,0 +1,8 @@
+namespace DB
+{
+    public class MarchData : BaseData
+    {
+        public long marchId;
+        public long worldId;
+    }
+}

@@ -1,0 +1,8 @@
+namespace DB
+{
+    public class StatsData : BaseData
+    {
+        public string name;
+        public long count;
+    }
+}

@@ -1,0 +1,9 @@
+using UI;
+
+public class DoubleButtonPopup : Popup
+{
+    public enum SetType
+    {
+        All
+    }
+}

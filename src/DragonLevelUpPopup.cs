@@ -1,0 +1,9 @@
+using UI;
+
+public class DragonLevelUpPopup : Popup
+{
+    public class Parameter : PopupParameter
+    {
+        public int level;
+    }
+}

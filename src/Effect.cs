@@ -1,0 +1,7 @@
+public class Effect
+{
+    public enum ConditionType
+    {
+        all
+    }
+}

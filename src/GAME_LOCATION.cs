@@ -1,0 +1,5 @@
+public enum GAME_LOCATION
+{
+    CITY,
+    LOADING
+}

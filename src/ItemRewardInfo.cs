@@ -1,0 +1,8 @@
+public class ItemRewardInfo
+{
+    public class Data
+    {
+        public string icon;
+        public int count;
+    }
+}

@@ -1,0 +1,5 @@
+public class LPBuild
+{
+    public int zone;
+    public string buildingType;
+}

@@ -1,0 +1,6 @@
+public class LPDialog
+{
+    public string dType;
+    public string dParaClassName;
+    public string dPara;
+}

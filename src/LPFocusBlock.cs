@@ -1,0 +1,4 @@
+public class LPFocusBlock
+{
+    public long blockid;
+}

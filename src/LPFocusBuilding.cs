@@ -1,0 +1,5 @@
+public class LPFocusBuilding
+{
+    public string buildingType;
+    public string titleId;
+}

@@ -1,0 +1,5 @@
+public class LPFocusButton
+{
+    public string buttonName;
+    public string titleId;
+}

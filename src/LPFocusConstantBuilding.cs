@@ -1,0 +1,6 @@
+public class LPFocusConstantBuilding
+{
+    public string buildingType;
+    public string titleId;
+    public int index;
+}

@@ -1,0 +1,4 @@
+public class LPFocusGeneric
+{
+    public string targetName;
+}

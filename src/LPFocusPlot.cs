@@ -1,0 +1,5 @@
+public class LPFocusPlot
+{
+    public int Zone;
+    public string buildingType;
+}

@@ -1,0 +1,5 @@
+public class LPFocusSpecificBuilding
+{
+    public long id;
+    public string titleId;
+}

@@ -1,0 +1,4 @@
+public class LPTroop
+{
+    public long marchId;
+}

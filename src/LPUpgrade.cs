@@ -1,0 +1,6 @@
+public class LPUpgrade
+{
+    public string buildingType;
+    public long TarLvl;
+    public string titleId;
+}

@@ -1,0 +1,9 @@
+using UI;
+
+public class LordLevelUp : Popup
+{
+    public class Parameter : PopupParameter
+    {
+        public int level;
+    }
+}

@@ -1,0 +1,10 @@
+using UI;
+
+public class SingleButtonPopup : Popup
+{
+    public class Parameter : PopupParameter
+    {
+        public string title;
+        public string description;
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class SuperPlotController : MonoBehaviour
+{
+    public void Init()
+    {
+    }
+
+    public void Dispose()
+    {
+    }
+}

@@ -1,0 +1,4 @@
+public enum TeleportMode
+{
+    ADVANCE_TELEPORT
+}

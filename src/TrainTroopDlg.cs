@@ -1,0 +1,11 @@
+using UI;
+
+public class TrainTroopDlg : Dialog
+{
+    public class Parameter : DialogParameter
+    {
+        public long BuildingID;
+        public string BuildingType;
+        public string UnitID;
+    }
+}

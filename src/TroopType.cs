@@ -1,0 +1,8 @@
+public enum TroopType
+{
+    infantry,
+    ranged,
+    cavalry,
+    mage,
+    siege
+}

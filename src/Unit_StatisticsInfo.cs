@@ -1,0 +1,18 @@
+public class Unit_StatisticsInfo
+{
+    public long internalId;
+    [Config(Name = "id")]
+    public string ID;
+    [Config(Name = "type")]
+    public string Type;
+    [Config(Name = "class")]
+    public string Class;
+    [Config(Name = "level")]
+    public int Level;
+    [Config(Name = "from_building")]
+    public string FromBuildingType;
+    [Config(Name = "gather_capacity")]
+    public float GatherCapacity;
+    [Config(Name = "upkeep")]
+    public double Upkeep;
+}
