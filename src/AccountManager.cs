@@ -43,6 +43,7 @@ public class AccountManager
     public void DecodeGift(object orgData)
     {
         System.Collections.Hashtable gift = orgData as System.Collections.Hashtable;
+        Gift = null;
         if (gift == null)
         {
             return;

@@ -138,6 +138,15 @@ public class GameEngine : MonoBehaviour
         IsShuttingDown = true;
     }
 
+    void OnDestroy()
+    {
+        if (_cityLoaded)
+        {
+            _cityLoaded = false;
+            CitadelSystem.inst.Dispose();
+        }
+    }
+
     public void GameModeReady()
     {
         _ready = true;
