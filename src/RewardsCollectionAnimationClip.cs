@@ -641,8 +641,8 @@ public class RewardsCollectionAnimationClip : MonoBehaviour
         go.GetComponentInChildren<UILabel>().text = "+" + points;
         if (RewardsCollectionAnimator.Instance.NeedBlocker)
         {
-            var vfx = go.GetComponentsInChildren<ParticleSystem>();
-            foreach (var ps in vfx)
+            var particles = go.GetComponentsInChildren<ParticleSystem>();
+            foreach (var ps in particles)
             {
                 ps.Play();
             }

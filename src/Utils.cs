@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
@@ -234,5 +235,23 @@ public static class Utils
 
     public static void ShowRecommendIAPPackagePopupByPolicy()
     {
+    }
+
+    /// <summary>
+    /// Count places in rows of at most perLine, gapX and gapY apart, the whole block centred on
+    /// center; the last row is centred on its own.
+    /// </summary>
+    public static void ArrangePositionMode2(Vector3 center, int count, float gapX, float gapY, ref List<Vector3> positions, int perLine)
+    {
+        positions.Clear();
+        int rows = (count + perLine - 1) / perLine;
+        for (int i = 0; i < count; i++)
+        {
+            int row = i / perLine;
+            int inRow = Math.Min(perLine, count - row * perLine);
+            float x = center.x + (i % perLine - (inRow - 1) / 2f) * gapX;
+            float y = center.y - (row - (rows - 1) / 2f) * gapY;
+            positions.Add(new Vector3(x, y, center.z));
+        }
     }
 }

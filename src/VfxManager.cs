@@ -35,6 +35,12 @@ public class VfxManager
         return _seed;
     }
 
+    public IVfx Get(long id)
+    {
+        GameObject effect;
+        return _effects.TryGetValue(id, out effect) ? effect.GetComponent<Vfx>() : null;
+    }
+
     public void Delete(long id)
     {
         GameObject effect;

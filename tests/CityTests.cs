@@ -139,13 +139,17 @@ public class CityTests
             host.Run("click lumber_mill_102");
             Assert.Null(Host.Find("CityTouchCircle(Clone)"));
             host.Run("fingerup");
-            host.Wait(1f);
+            host.Wait(1.2f);
             Assert.Single(host.Server.Requests, r => r.Contains("City:collectResource") && r.Contains("\"building_ids\":[3005,3006]"));
-            Assert.Equal(new[] { "Texture/Items/food", "Texture/Items/wood" }, RewardsCollectionAnimator.Instance.items.Select(i => i.icon).OrderBy(i => i));
+            string flying = host.Dump("RewardsCollection(Clone)");
+            Assert.Contains("iconSprite  sprite=Texture/Items/food\n    countLabel  text=\"+2780\"", flying);
+            Assert.Contains("iconSprite  sprite=Texture/Items/wood\n    countLabel  text=\"+2220\"", flying);
             Assert.Contains("mWoodValue  text=\"10220\"", host.Dump("PublicHUD(Clone)"));
             Assert.Empty(CitadelSystem.inst.CollectionList);
             host.Run("click farm_101");
             Assert.NotNull(Host.Find("CityTouchCircle(Clone)"));
+            host.Wait(3f);
+            Assert.DoesNotContain("CollectedItem", host.Dump("RewardsCollection(Clone)"));
         });
     }
 

@@ -48,6 +48,11 @@ public abstract class UIRect : MonoBehaviour
         get { return transform; }
     }
 
+    public UIRect parent
+    {
+        get { return transform.parent == null ? null : NGUITools.FindInParents<UIRect>(transform.parent.gameObject); }
+    }
+
     public UIRoot root
     {
         get { return NGUITools.FindInParents<UIRoot>(gameObject); }

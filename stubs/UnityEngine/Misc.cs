@@ -1,4 +1,4 @@
-// Stand-in for the engine's cameras, colliders, layer masks, physics and on-screen keyboard: they hold
+// Stand-in for the engine's cameras, colliders, particles, layer masks, physics and on-screen keyboard: they hold
 // what is set on them. A camera maps screen, viewport and world points as an orthographic camera looking
 // down +z does; a physics raycast hits nothing.
 namespace UnityEngine
@@ -32,6 +32,16 @@ namespace UnityEngine
         public Ray ScreenPointToRay(Vector3 position)
         {
             return new Ray(ScreenToWorldPoint(position), Vector3.forward);
+        }
+    }
+
+    public class ParticleSystem : Component
+    {
+        public bool isPlaying { get; private set; }
+
+        public void Play()
+        {
+            isPlaying = true;
         }
     }
 

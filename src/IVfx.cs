@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IVfx
+{
+    GameObject gameObject { get; }
+}
