@@ -5,12 +5,5 @@
 public class JobHandle
 {
     public long jobId;
-    public long startTime;
-    public long endTime;
     public object Data;
-
-    public long GetJobID()
-    {
-        return jobId;
-    }
 }

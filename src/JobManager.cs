@@ -29,8 +29,6 @@ public class JobManager : DataTable<long, JobHandle>
     protected override void Decode(JobHandle job, Hashtable row)
     {
         DatabaseTools.UpdateData(row, "job_id", ref job.jobId);
-        DatabaseTools.UpdateData(row, "start_time", ref job.startTime);
-        DatabaseTools.UpdateData(row, "end_time", ref job.endTime);
         if (row.ContainsKey("data"))
         {
             job.Data = row["data"];

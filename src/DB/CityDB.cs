@@ -14,7 +14,6 @@ namespace DB
         protected override void Decode(CityData data, Hashtable row)
         {
             DatabaseTools.UpdateData(row, "city_id", ref data.cityId);
-            DatabaseTools.UpdateData(row, "uid", ref data.uid);
             DatabaseTools.UpdateData(row, "level", ref data.level);
             DatabaseTools.UpdateData(row, "world_id", ref data.cityLocation.K);
             DatabaseTools.UpdateData(row, "x", ref data.cityLocation.X);
