@@ -1,3 +1,6 @@
+/// <summary>
+/// Keeps the music and the last sound the game asked for; the game has no audio output here.
+/// </summary>
 public class AudioManager
 {
     private static AudioManager _instance;
@@ -14,7 +17,22 @@ public class AudioManager
         }
     }
 
+    public string CurrentBGM { get; private set; }
+
+    public string LastSound { get; private set; }
+
+    public void PlayBGM(string name)
+    {
+        CurrentBGM = name;
+    }
+
     public void PlaySound(string name, bool loop)
     {
+        LastSound = name;
+    }
+
+    public void StopAndPlaySound(string name)
+    {
+        LastSound = name;
     }
 }

@@ -13,7 +13,7 @@ public class ConfigGameConfig
 
     public void BuildDB(object res)
     {
-        _parse.Parse<GameConfigInfo, string>(res as Hashtable, "id", out _datas);
+        _parse.Parse<GameConfigInfo, string>(res as Hashtable, "ID", out _datas);
     }
 
     public GameConfigInfo GetData(string id)

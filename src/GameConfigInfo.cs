@@ -2,9 +2,9 @@ public class GameConfigInfo
 {
     public long internalId;
     [Config(Name = "id")]
-    public string id;
-    [Config(Name = "value")]
-    public int ValueInt;
+    public string ID;
     [Config(Name = "value")]
     public string ValueString;
+    [Config(Name = "value")]
+    public int ValueInt;
 }

@@ -1,12 +1,16 @@
 using UnityEngine;
 
+/// <summary>
+/// The lord's portrait on the HUD, which plays its animation when experience arrives.
+/// </summary>
+[RequireComponent(typeof(Animator))]
 public class HeroMiniDlg : MonoBehaviour
 {
+    public UITexture heroPortrait;
     public GameObject expEffect;
-    public Animator animator;
 
     public void PlayAnimation()
     {
-        animator.Play("power");
+        GetComponent<Animator>().Play("exp");
     }
 }

@@ -1,5 +1,7 @@
 public class JobHandle
 {
+    public long jobId;
+    public object Data;
     public long startTime;
     public long endTime;
 

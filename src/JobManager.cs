@@ -1,10 +1,9 @@
-using System.Collections.Generic;
+using System.Collections;
+using DB;
 
-public class JobManager
+public class JobManager : DataTable<long, JobHandle>
 {
     private static JobManager _instance;
-
-    private Dictionary<long, JobHandle> _jobs = new Dictionary<long, JobHandle>();
 
     public static JobManager Instance
     {
@@ -18,10 +17,21 @@ public class JobManager
         }
     }
 
+    private JobManager() : base("job_id")
+    {
+    }
+
     public JobHandle GetJob(long jobId)
     {
-        JobHandle job;
-        _jobs.TryGetValue(jobId, out job);
-        return job;
+        return Get(jobId);
+    }
+
+    protected override void Decode(JobHandle job, Hashtable row)
+    {
+        DatabaseTools.UpdateData(row, "job_id", ref job.jobId);
+        if (row.ContainsKey("data"))
+        {
+            job.Data = row["data"];
+        }
     }
 }

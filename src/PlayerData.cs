@@ -6,8 +6,9 @@ public class PlayerData
     private static PlayerData _inst;
 
     public long uid;
-    public UserData userData = new UserData();
     public long cityId;
+    public bool IsInPit;
+    public UserData userData = new UserData();
     public DragonKnightData dragonKnightData;
     public QuestManager QuestManager = new QuestManager();
 
@@ -54,5 +55,15 @@ public class PlayerData
         DatabaseTools.UpdateData(hashtable, "city_id", ref cityId);
         userData.Decode(hashtable);
         QuestManager.Init();
+        NewTutorial.Instance.Decode(hashtable["tutorial"]);
+        AccountManager.Instance.DecodeGift(hashtable["gift"]);
+    }
+
+    public DB.CityData playerCityData
+    {
+        get
+        {
+            return DBManager.inst.DB_City.Get(cityId);
+        }
     }
 }

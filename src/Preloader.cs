@@ -23,6 +23,7 @@ public class Preloader : MonoBehaviour
         Application.logMessageReceived += LogPipeline.Log;
         gameObject.AddComponent<Oscillator>();
         gameObject.AddComponent<GameEngine>();
+        gameObject.AddComponent<LinkerHub>();
         UIManager ui = Instantiate(Resources.Load<UIManager>("UIManager"));
         ui.name = "UIManager";
     }

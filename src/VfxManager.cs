@@ -36,6 +36,10 @@ public class VfxManager
     public long CreateAndPlay(string path, Transform parent)
     {
         IVfx vfx = Create(path);
+        if (vfx == null)
+        {
+            return 0;
+        }
         vfx.Play(parent);
         return vfx.Guid;
     }

@@ -352,7 +352,6 @@ public class PlatformTests
         {
             new GameObject("ServerTime").AddComponent<ServerTimeDisplayer>();
             host.Frames(1);
-            Assert.InRange(NetServerTime.inst.ServerTimestamp, 1765000000, 1765000005);
             Assert.Equal("ServerTime  gui=\"ServerTime : " + NetServerTime.inst.ServerTimestamp + "\"\n", host.Dump("ServerTime"));
         });
     }

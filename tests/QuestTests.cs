@@ -99,7 +99,7 @@ public class QuestTests
             Assert.Contains("recommendQuest\n        questName  text=\"Upgrade the Barracks to level 3\"", dialog);
             Hashtable sent = LastRequest("Quest:collectEmpireQuestReward");
             Assert.Equal(2001L, sent["quest_id"]);
-            Assert.Equal(5001L, sent["city_id"]);
+            Assert.Equal(PlayerData.inst.cityId, sent["city_id"]);
             Assert.Equal(new long[] { 2002 }, recommended);
             Assert.Equal(2002, DBManager.inst.DB_Quest.RecommendQuest.QuestID);
             host.Wait(1f);
@@ -158,6 +158,7 @@ public class QuestTests
         Play((host, data) =>
         {
             CityManager.inst.buildings.Add(new CityManager.BuildingItem { mType = "farm", mLevel = 4 });
+            CityManager.inst.buildings.RemoveAll(b => b.mType == "barracks");
             CityManager.inst.buildings.Add(new CityManager.BuildingItem { mType = "barracks", mLevel = 2 });
             BasePresent barracks = Present("build", 2002);
             Assert.IsType<QuestBuildPresent>(barracks);

@@ -326,11 +326,16 @@ public class WorldMapTests
         host.Click(Host.PathOf(label.transform));
     }
 
+    static void CityAt(long k, int x, int y)
+    {
+        DBManager.inst.DB_City.UpdateDatas(new ArrayList { new Hashtable { { "city_id", PlayerData.inst.cityId }, { "world_id", k }, { "x", x }, { "y", y } } }, 0);
+    }
+
     [Fact]
     public void TappingACoordinateJumpsTheWorldMapThereUnderTheCloudsAndAnOutOfRangeOneDoesNothing()
     {
         Host host = World(GameEngine.GameMode.CityMode);
-        PlayerData.inst.CityData.Location = new Coordinate(5, 300, 300);
+        CityAt(5, 300, 300);
         GameObject label = Object.Instantiate(Resources.Load<GameObject>("Prefab/UI/Common/CoordinateLabel"));
         UIManager.inst.OpenPopup("MessageBoxWith2Buttons");
         Tap(host, label, "640:1274");
@@ -356,7 +361,7 @@ public class WorldMapTests
     {
         Host host = World(GameEngine.GameMode.PVPMode);
         Coordinate start = new Coordinate(k, 1, 1);
-        PlayerData.inst.CityData.Location = start;
+        CityAt(k, 1, 1);
         PVPSystem.Instance.Map.GotoLocation(start);
         Tap(host, Object.Instantiate(Resources.Load<GameObject>("Prefab/UI/Common/CoordinateLabel")), text);
         Assert.Equal(jumps, !start.Equals(PVPSystem.Instance.Map.CurrentLocation));

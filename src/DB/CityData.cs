@@ -1,16 +1,15 @@
-using System.Collections;
-
 namespace DB
 {
     public class CityData : BaseData
     {
         public long cityId;
-        public Hashtable blockInfo;
-
-        public override void Decode(Hashtable data)
-        {
-            DatabaseTools.UpdateData(data, "city_id", ref cityId);
-            blockInfo = data["block_info"] as Hashtable ?? blockInfo;
-        }
+        public long level;
+        public Coordinate cityLocation;
+        public long peaceShieldJobId;
+        public long food;
+        public long wood;
+        public long ore;
+        public long silver;
+        public System.Collections.Hashtable blockInfo;
     }
 }

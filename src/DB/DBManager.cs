@@ -12,23 +12,25 @@ namespace DB
         private Dictionary<string, Action<object, long>> _removers = new Dictionary<string, Action<object, long>>();
 
         public readonly OfflineVerificationDB DB_OfflineVerification = new OfflineVerificationDB();
-        public readonly MarchDB DB_March = new MarchDB();
         public readonly RallyDB DB_Rally = new RallyDB();
         public readonly AllianceDB DB_Alliance = new AllianceDB();
         public readonly UserDB DB_User = new UserDB();
         public readonly WonderDB DB_Wonder = new WonderDB();
         public readonly QuestDB DB_Quest = new QuestDB();
         public readonly TimerQuestDB DB_Local_TimerQuest = new TimerQuestDB();
-        public readonly KeyedDB<string, StatsData> DB_Stats = new KeyedDB<string, StatsData>("name");
         public readonly UserProfileDB DB_UserProfileDB = new UserProfileDB();
         public readonly AllianceStatsDB DB_AllianceStats = new AllianceStatsDB();
-        public readonly KeyedDB<long, HeroData> DB_hero = new KeyedDB<long, HeroData>("uid");
-        public readonly KeyedDB<long, DragonData> DB_Dragon = new KeyedDB<long, DragonData>("uid");
         public readonly DragonSkillDB DB_DragonSkill = new DragonSkillDB();
         public readonly KeyedDB<long, BaseData> DB_DragonKnightTalent = new KeyedDB<long, BaseData>("talent_id");
-        public readonly KeyedDB<long, CityData> DB_City = new KeyedDB<long, CityData>("city_id");
         public readonly KeyedDB<long, AchievementData> DB_Achievements = new KeyedDB<long, AchievementData>("achievement_id");
         private readonly Dictionary<BagType, InventoryDB> _inventories = new Dictionary<BagType, InventoryDB> { { BagType.Hero, new InventoryDB() }, { BagType.DragonKnight, new InventoryDB() } };
+        public readonly HeroDB DB_hero = new HeroDB();
+        public readonly DragonDB DB_Dragon = new DragonDB();
+        public readonly StatsDB DB_Stats = new StatsDB();
+        public readonly AllianceHospitalDB DB_AllianceHospital = new AllianceHospitalDB();
+        public readonly CityDB DB_City = new CityDB();
+        public readonly CityMapDB DB_CityMap = new CityMapDB();
+        public readonly MarchDB DB_March = new MarchDB();
 
         public static DBManager inst
         {
@@ -45,24 +47,27 @@ namespace DB
         private DBManager()
         {
             AddTable(OfflineVerificationData.Params.KEY, DB_OfflineVerification.UpdateDatas, DB_OfflineVerification.RemoveDatas);
-            AddTable("march", DB_March.UpdateDatas, DB_March.RemoveDatas);
             AddTable("rally", DB_Rally.UpdateDatas, DB_Rally.RemoveDatas);
             AddTable("alliance", DB_Alliance.UpdateDatas, DB_Alliance.RemoveDatas);
             AddTable("user", DB_User.UpdateDatas, DB_User.RemoveDatas);
             AddTable("wonder", DB_Wonder.UpdateDatas, DB_Wonder.RemoveDatas);
             AddTable(QuestDB.KEY, DB_Quest.UpdateDatas, DB_Quest.RemoveDatas);
             AddTable(TimerQuestDB.KEY, DB_Local_TimerQuest.UpdateDatas, DB_Local_TimerQuest.RemoveDatas);
-            AddTable("stats", DB_Stats.UpdateDatas, DB_Stats.RemoveDatas);
             AddTable("user_profile", DB_UserProfileDB.UpdateDatas, DB_UserProfileDB.RemoveDatas);
             AddTable("alliance_stats", DB_AllianceStats.UpdateDatas, DB_AllianceStats.RemoveDatas);
-            AddTable("hero", DB_hero.UpdateDatas, DB_hero.RemoveDatas);
-            AddTable("dragon", DB_Dragon.UpdateDatas, DB_Dragon.RemoveDatas);
             AddTable("dragon_skill", DB_DragonSkill.UpdateDatas, DB_DragonSkill.RemoveDatas);
             AddTable("dragon_knight_talent", DB_DragonKnightTalent.UpdateDatas, DB_DragonKnightTalent.RemoveDatas);
-            AddTable("city", DB_City.UpdateDatas, DB_City.RemoveDatas);
             AddTable("achievement", DB_Achievements.UpdateDatas, DB_Achievements.RemoveDatas);
             AddTable("hero_item", _inventories[BagType.Hero].UpdateDatas, _inventories[BagType.Hero].RemoveDatas);
             AddTable("dragon_knight_item", _inventories[BagType.DragonKnight].UpdateDatas, _inventories[BagType.DragonKnight].RemoveDatas);
+            AddTable("hero", DB_hero.UpdateDatas, DB_hero.RemoveDatas);
+            AddTable("dragon", DB_Dragon.UpdateDatas, DB_Dragon.RemoveDatas);
+            AddTable("stats", DB_Stats.UpdateDatas, DB_Stats.RemoveDatas);
+            AddTable("alliance_hospital", DB_AllianceHospital.UpdateDatas, DB_AllianceHospital.RemoveDatas);
+            AddTable("city", DB_City.UpdateDatas, DB_City.RemoveDatas);
+            AddTable("city_map", DB_CityMap.UpdateDatas, DB_CityMap.RemoveDatas);
+            AddTable("march", DB_March.UpdateDatas, DB_March.RemoveDatas);
+            AddTable("job", JobManager.Instance.UpdateDatas, JobManager.Instance.RemoveDatas);
         }
 
         public InventoryDB GetInventory(BagType type)

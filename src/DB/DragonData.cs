@@ -1,5 +1,3 @@
-using System.Collections;
-
 namespace DB
 {
     public class DragonData : BaseData
@@ -8,11 +6,7 @@ namespace DB
         {
         }
 
+        public long uid;
         public long Level;
-
-        public override void Decode(Hashtable data)
-        {
-            DatabaseTools.UpdateData(data, "level", ref Level);
-        }
     }
 }

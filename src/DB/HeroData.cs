@@ -1,14 +1,8 @@
-using System.Collections;
-
 namespace DB
 {
     public class HeroData : BaseData
     {
+        public long uid;
         public long level;
-
-        public override void Decode(Hashtable data)
-        {
-            DatabaseTools.UpdateData(data, "level", ref level);
-        }
     }
 }

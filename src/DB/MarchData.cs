@@ -26,6 +26,7 @@ namespace DB
         public bool directAttack;
         public Coordinate endLocation;
         public long superDefend;
+        public long worldId;
 
         public bool IsSuperDefend()
         {
@@ -44,6 +45,7 @@ namespace DB
             DatabaseTools.UpdateData(hashtable, "owner_uid", ref ownerUid);
             DatabaseTools.UpdateData(hashtable, "rally_id", ref rallyId);
             DatabaseTools.UpdateData(hashtable, "super_defend", ref superDefend);
+            DatabaseTools.UpdateData(hashtable, "world_id", ref worldId);
             if (DatabaseTools.UpdateData(hashtable, "state", ref stateName))
             {
                 Enum.TryParse(stateName, out state);

@@ -1,14 +1,8 @@
-using System.Collections;
-
 namespace DB
 {
     public class StatsData : BaseData
     {
+        public string name;
         public long count;
-
-        public override void Decode(Hashtable data)
-        {
-            DatabaseTools.UpdateData(data, "count", ref count);
-        }
     }
 }

@@ -24,6 +24,7 @@ namespace DB
         {
             get { return MapUtils.IsPitWorld(current_world_id); }
         }
+        public long CTime;
 
         public void Decode(object orgData)
         {
@@ -39,6 +40,7 @@ namespace DB
             DatabaseTools.UpdateData(hashtable, "current_world_id", ref current_world_id);
             DatabaseTools.UpdateData(hashtable, "alliance_id", ref allianceId);
             DatabaseTools.UpdateData(hashtable, "gold", ref gold);
+            DatabaseTools.UpdateData(hashtable, "ctime", ref CTime);
         }
     }
 }

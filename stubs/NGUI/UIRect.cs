@@ -50,7 +50,7 @@ public abstract class UIRect : MonoBehaviour
 
     public UIRect parent
     {
-        get { return transform.parent == null ? null : transform.parent.GetComponentInParent<UIRect>(); }
+        get { return transform.parent == null ? null : NGUITools.FindInParents<UIRect>(transform.parent.gameObject); }
     }
 
     public UIRoot root

@@ -23,6 +23,8 @@ namespace Server
         public string DataFolder { get; private set; }
         public int Port { get; private set; }
 
+        // The bodies of the requests received, in order.
+
         public GameServer(string dataFolder, int port)
         {
             DataFolder = Path.GetFullPath(dataFolder);
@@ -105,6 +107,7 @@ namespace Server
 
         string Reply(string body)
         {
+            Console.WriteLine("server stand-in: " + body);
             string action = string.Empty;
             using (JsonDocument request = JsonDocument.Parse(body))
             {

@@ -1,6 +1,0 @@
-public class CitadelSystem
-{
-    public static CitadelSystem inst;
-
-    public PublicHUD mPublicHUD;
-}
