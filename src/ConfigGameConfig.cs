@@ -22,4 +22,10 @@ public class ConfigGameConfig
         _datas.TryGetValue(id, out info);
         return info;
     }
+
+    public string GetStringValue(string id, string defaultValue)
+    {
+        GameConfigInfo info = GetData(id);
+        return info == null ? defaultValue : info.ValueString;
+    }
 }

@@ -62,6 +62,22 @@ public class QuestTests
     }
 
     [Fact]
+    public void HudTipClaimsAFinishedQuestAndFollowsTheLinkOfAnAcceptedOne()
+    {
+        Play((host, data) =>
+        {
+            Assert.Contains("questName  text=\"Build 2 Farms\"", host.Dump("questTip"));
+            host.Run("click hadQuest");
+            Assert.Equal(2001L, LastRequest("Quest:collectEmpireQuestReward")["quest_id"]);
+            host.Wait(3f);
+            Assert.Contains("questName  text=\"Upgrade the Barracks to level 3\"", host.Dump("questTip"));
+            host.Run("click hadQuest");
+            host.Wait(2f);
+            Assert.Contains("Hint(Clone)", host.Dump("barracks_7"));
+        });
+    }
+
+    [Fact]
     public void QuestDialogShowsTheRecommendedAndCommonQuestsAndTheAllianceTab()
     {
         Play((host, data) =>
