@@ -29,7 +29,7 @@ namespace DB
         {
             foreach (Hashtable row in Rows(orgDatas, _keyField))
             {
-                TKey key = (TKey)Convert.ChangeType(row[_keyField], typeof(TKey));
+                TKey key = KeyOf(row);
                 TData data;
                 bool created = !Datas.TryGetValue(key, out data);
                 if (created)
@@ -46,7 +46,7 @@ namespace DB
         {
             foreach (Hashtable row in Rows(orgDatas, _keyField))
             {
-                TKey key = (TKey)Convert.ChangeType(row[_keyField], typeof(TKey));
+                TKey key = KeyOf(row);
                 TData data;
                 if (Datas.TryGetValue(key, out data))
                 {
@@ -54,6 +54,11 @@ namespace DB
                     OnRemoved(key, data);
                 }
             }
+        }
+
+        protected virtual TKey KeyOf(Hashtable row)
+        {
+            return (TKey)Convert.ChangeType(row[_keyField], typeof(TKey));
         }
 
         protected abstract void Decode(TData data, Hashtable row);
