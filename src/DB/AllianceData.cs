@@ -8,13 +8,8 @@ namespace DB
         public string allianceAcronym = string.Empty;
         public long allianceSymbolCode;
 
-        public void Decode(object orgData)
+        public override void Decode(Hashtable hashtable)
         {
-            Hashtable hashtable = orgData as Hashtable;
-            if (hashtable == null)
-            {
-                return;
-            }
             DatabaseTools.UpdateData(hashtable, "alliance_id", ref allianceId);
             DatabaseTools.UpdateData(hashtable, "acronym", ref allianceAcronym);
             DatabaseTools.UpdateData(hashtable, "symbol_code", ref allianceSymbolCode);

@@ -33,13 +33,8 @@ namespace DB
             return superDefend != 0;
         }
 
-        public void Decode(object orgData)
+        public override void Decode(Hashtable hashtable)
         {
-            Hashtable hashtable = orgData as Hashtable;
-            if (hashtable == null)
-            {
-                return;
-            }
             string stateName = null;
             DatabaseTools.UpdateData(hashtable, "march_id", ref marchId);
             DatabaseTools.UpdateData(hashtable, "owner_uid", ref ownerUid);

@@ -17,13 +17,8 @@ namespace DB
         /// </summary>
         public Dictionary<long, SlotInfo> slotsInfo_joined = new Dictionary<long, SlotInfo>();
 
-        public void Decode(object orgData)
+        public override void Decode(Hashtable hashtable)
         {
-            Hashtable hashtable = orgData as Hashtable;
-            if (hashtable == null)
-            {
-                return;
-            }
             ArrayList joined = null;
             DatabaseTools.UpdateData(hashtable, "rally_id", ref rallyId);
             if (DatabaseTools.UpdateData(hashtable, "slots_info_joined", ref joined))

@@ -1,60 +1,12 @@
-using System.Collections;
-using System.Collections.Generic;
-
 namespace DB
 {
     /// <summary>
     /// The players the player can see, by uid.
     /// </summary>
-    public class UserDB
+    public class UserDB : KeyedDB<long, UserData>
     {
-        private Dictionary<long, UserData> _datas = new Dictionary<long, UserData>();
-
-        public UserData Get(long uid)
+        public UserDB() : base("uid")
         {
-            UserData data;
-            _datas.TryGetValue(uid, out data);
-            return data;
-        }
-
-        public void UpdateDatas(object orgDatas, long updateTime)
-        {
-            ArrayList dataArray = orgDatas as ArrayList;
-            if (dataArray == null)
-            {
-                return;
-            }
-            foreach (object orgData in dataArray)
-            {
-                long id;
-                if (DatabaseTools.UpdateData(orgData, "uid", out id))
-                {
-                    UserData data;
-                    if (!_datas.TryGetValue(id, out data))
-                    {
-                        data = new UserData();
-                        _datas.Add(id, data);
-                    }
-                    data.Decode(orgData);
-                }
-            }
-        }
-
-        public void RemoveDatas(object orgDatas, long updateTime)
-        {
-            ArrayList dataArray = orgDatas as ArrayList;
-            if (dataArray == null)
-            {
-                return;
-            }
-            foreach (object orgData in dataArray)
-            {
-                long id;
-                if (DatabaseTools.UpdateData(orgData, "uid", out id))
-                {
-                    _datas.Remove(id);
-                }
-            }
         }
     }
 }

@@ -26,13 +26,8 @@ namespace DB
         }
         public long CTime;
 
-        public void Decode(object orgData)
+        public override void Decode(Hashtable hashtable)
         {
-            Hashtable hashtable = orgData as Hashtable;
-            if (hashtable == null)
-            {
-                return;
-            }
             DatabaseTools.UpdateData(hashtable, "uid", ref uid);
             DatabaseTools.UpdateData(hashtable, "language", ref language);
             DatabaseTools.UpdateData(hashtable, "world_id", ref world_id);

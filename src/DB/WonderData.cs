@@ -18,13 +18,8 @@ namespace DB
         public long StateChangeTime;
         public long Sub_State_Change_Time;
 
-        public void Decode(object orgData)
+        public override void Decode(Hashtable hashtable)
         {
-            Hashtable hashtable = orgData as Hashtable;
-            if (hashtable == null)
-            {
-                return;
-            }
             DatabaseTools.UpdateData(hashtable, "world_id", ref WORLD_ID);
             DatabaseTools.UpdateData(hashtable, "state", ref State);
             DatabaseTools.UpdateData(hashtable, "sub_state", ref SubState);
