@@ -88,6 +88,11 @@ public class BuildingController : MonoBehaviour
         }
     }
 
+    public virtual bool IsIdleState()
+    {
+        return true;
+    }
+
     public virtual void AddAdditionActionButton(ref List<CityCircleBtnPara> paraList)
     {
     }

@@ -1,3 +1,6 @@
+using DB;
+using I2.Loc;
+using UI;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,3 +1,5 @@
+using DB;
+using UI;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;

@@ -18,4 +18,8 @@ public class BuildingInfo
     public double GenerateRate;
     [Config(Name = "storage")]
     public double Storage;
+    [Config(Name = "troops")]
+    public long Troops;
+    [Config(Name = "power")]
+    public long Power;
 }

@@ -35,6 +35,14 @@ public class CityCircleBtnCollection
         Add("enhance", "btn_enhance", "id_enhance", () => UIManager.inst.publicHUD.OnEnhanceBtnPressed());
         Add("research", "btn_research", "id_research", () => UIManager.inst.publicHUD.OnResearchBtnPressed());
         Add("trade", "btn_trade", "id_trade", () => UIManager.inst.publicHUD.OnTradeBtnPressed());
+        Add("dk_detail", "btn_dragon_knight_details", "id_dragon_knight_details", () => UIManager.inst.OpenDlg("DragonKnight/DragonKnightProfileDlg", null, true, true, true));
+        Add("actionSpeedup", "btn_speedup", "id_speedup", () => UIManager.inst.OpenPopup("SpeedUpPopup", null));
+        Add("dk_forge", "btn_forge", "id_forge", () => UIManager.inst.OpenDlg("Equipment/EquipmentForgeDlg", null, true, true, true));
+        Add("dk_enhance", "btn_enhance", "id_enhance", () => UIManager.inst.OpenDlg("Equipment/EquipmentEnhanceDlg", null, true, true, true));
+        Add("dk_armory", "btn_armory", "id_armory", () => UIManager.inst.OpenDlg("Equipment/EquipmentTreasuryDlg", null, true, true, true));
+        Add("dragonPhantom", "btn_dragon_phantom", "id_dragon_phantom", () => CitadelSystem.inst.OnDragonPhantomPressed());
+        Add("dragonSkillEnhance", "btn_dragon_skill_enhance", "id_dragon_skill_enhance", () => CitadelSystem.inst.OnDragonSkillEnhancePressed());
+        Add("dragonSkill", "btn_dragon_skill", "id_dragon_skill", () => CitadelSystem.inst.OnDragonSkillPressed());
         Add("goods_trade", "btn_goods_trade", "id_goods_trade", () => UIManager.inst.publicHUD.OnGoodsTradeBtnPressed());
     }
 

@@ -16,6 +16,7 @@ public class CityManager
         public long mSlotid;
         public bool mInBuilding;
         public long mBuildingJobID;
+        public long mTrainingJobID;
     }
 
     public const string PARADEGROUND = "PARADEGROUND";
@@ -155,6 +156,7 @@ public class CityManager
         item.mSlotid = row.slotId;
         item.mInBuilding = row.inBuilding != 0;
         item.mBuildingJobID = row.jobId;
+        item.mTrainingJobID = row.trainingJobId;
         if (item.mType == "stronghold")
         {
             mStronghold = item;
@@ -212,6 +214,16 @@ public class CityManager
         {
             onUpgradeCancelled(item.mType, item.mID);
         }
+    }
+
+    public long GetCityID()
+    {
+        return PlayerData.inst.cityId;
+    }
+
+    public List<BuildingItem> GetBuildingsByType(string type)
+    {
+        return buildings.FindAll(b => b.mType == type);
     }
 
     public long GetBuildingCount(string type, bool includeBuilding)

@@ -33,6 +33,11 @@ public class ConfigManager
     public ConfigUnitStatistics DB_Unit_Statistics = new ConfigUnitStatistics();
     public ConfigItems DB_Items = new ConfigItems();
     public ConfigGameConfig DB_GameConfig = new ConfigGameConfig();
+    public ConfigDragon DB_ConfigDragon = new ConfigDragon();
+    public ConfigDragonSkillMain DB_ConfigDragonSkillMain = new ConfigDragonSkillMain();
+    public ConfigDragonKnightLevel DB_DragonKnightLevel = new ConfigDragonKnightLevel();
+    public ConfigFunction DB_Function = new ConfigFunction();
+    public ConfigIAPPackageGroup DB_IAPPackageGroup = new ConfigIAPPackageGroup();
 
     public static ConfigManager inst
     {
@@ -71,6 +76,11 @@ public class ConfigManager
         Build("unit_statistics.json", DB_Unit_Statistics.Clear, DB_Unit_Statistics.BuildDB, false);
         Build("items.json", DB_Items.Clear, DB_Items.BuildDB, false);
         Build("game_config.json", DB_GameConfig.Clear, DB_GameConfig.BuildDB, false);
+        Build("dragon.json", DB_ConfigDragon.Clear, DB_ConfigDragon.BuildDB, false);
+        Build("dragon_skill_main.json", DB_ConfigDragonSkillMain.Clear, DB_ConfigDragonSkillMain.BuildDB, false);
+        Build("dragon_knight_level.json", DB_DragonKnightLevel.Clear, DB_DragonKnightLevel.BuildDB, false);
+        Build("function.json", DB_Function.Clear, DB_Function.BuildDB, false);
+        Build("iap_package_group.json", DB_IAPPackageGroup.Clear, DB_IAPPackageGroup.BuildDB, false);
     }
 
     private void Build(string key, Action clear, Action<object> build, bool required = true)

@@ -1,4 +1,9 @@
 public class DragonKnightData
 {
+    public long UserId;
     public long Level;
+    public long TalentPoint;
+    public long ForgeJobId;
+    public long CurrentDungeonEndTime;
+    public long Spirit;
 }

@@ -17,6 +17,15 @@ public class EquipmentManager
         }
     }
 
+    /// <summary>
+    /// Forged gear waits for collection while the bag's forge job is done.
+    /// </summary>
+    public bool HasUnCollectedEquipment(BagType bagType)
+    {
+        JobHandle job = bagType == BagType.DragonKnight ? JobManager.Instance.GetSingleJobByClass(JobEvent.JOB_DK_FORGE) : null;
+        return job != null && job.IsFinished();
+    }
+
     public void CollectEquipment(BagType bagType, Action<bool, object> callback)
     {
         Hashtable postData = new Hashtable();

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 
 public class IAPStorePackagePayload
@@ -16,6 +17,39 @@ public class IAPStorePackagePayload
             }
             return _instance;
         }
+    }
+
+    public IAPStorePackage RecommendedPackage;
+
+    /// <summary>
+    /// The package list: rows of "id" and "group_id".
+    /// </summary>
+    public void Decode(object orgData)
+    {
+        ArrayList rows = orgData as ArrayList;
+        if (rows == null)
+        {
+            return;
+        }
+        _packages.Clear();
+        foreach (Hashtable row in rows)
+        {
+            IAPStorePackage package = new IAPStorePackage();
+            package.group = ConfigManager.inst.DB_IAPPackageGroup.GetData(Utils.TryParseLong(row, "group_id"));
+            _packages[(int)Utils.TryParseLong(row, "id")] = package;
+        }
+    }
+
+    public IAPStorePackage GetPackageByGroupId(long groupId)
+    {
+        foreach (IAPStorePackage package in _packages.Values)
+        {
+            if (package.group != null && package.group.internalId == groupId)
+            {
+                return package;
+            }
+        }
+        return null;
     }
 
     public IAPStorePackage GetPackage(int id)

@@ -4,6 +4,27 @@ public class JobHandle
     public object Data;
     public long startTime;
     public long endTime;
+    public long eventType;
+
+    public static implicit operator bool(JobHandle job)
+    {
+        return job != null;
+    }
+
+    public bool IsFinished()
+    {
+        return LeftTime() <= 0;
+    }
+
+    public long GetJobID()
+    {
+        return jobId;
+    }
+
+    public JobEvent GetJobEvent()
+    {
+        return (JobEvent)eventType;
+    }
 
     public long LeftTime()
     {

@@ -5,6 +5,8 @@ public static class MapUtils
 {
     public const long PIT_WORLD_ID = 10000;
 
+    public static readonly string[] CityPrefabNames = { "city_1", "city_2", "city_3", "city_4", "city_5" };
+
     public static bool IsPitWorld(long worldId)
     {
         return worldId >= PIT_WORLD_ID;

@@ -9,12 +9,18 @@ public class PlayerData
     public long cityId;
     public bool IsInPit;
     public UserData userData = new UserData();
-    public DragonKnightData dragonKnightData;
     public QuestManager QuestManager = new QuestManager();
 
     public DragonData dragonData
     {
         get { return DBManager.inst.DB_Dragon.Get(uid); }
+    }
+
+    public DragonController dragonController;
+
+    public DragonKnightData dragonKnightData
+    {
+        get { return DBManager.inst.DB_DragonKnight.GetDragonKnightData(uid); }
     }
 
     public CityManager CityData
@@ -57,6 +63,8 @@ public class PlayerData
         QuestManager.Init();
         NewTutorial.Instance.Decode(hashtable["tutorial"]);
         AccountManager.Instance.DecodeGift(hashtable["gift"]);
+        dragonController = new DragonController(new DragonAPI());
+        dragonController.Init();
     }
 
     public DB.CityData playerCityData

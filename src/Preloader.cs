@@ -160,6 +160,8 @@ public class Preloader : MonoBehaviour
         ConfigManager.inst.BuildDB();
         OfflineVerificationPayload.Instance.Dispose();
         OfflineVerificationPayload.Instance.Initialize();
+        StrongHoldLevelUpManager.Instance.Dispose();
+        StrongHoldLevelUpManager.Instance.Initialize();
         string[] adjust = CustomDefine.GetAdjustInfo();
         if (adjust.Length >= 3)
         {

@@ -38,9 +38,11 @@ public class StrongHoldLevelUpManager
 
     public void Initialize()
     {
+        CityManager.inst.onUpgradeBuilding += OnUpgradeBuilding;
     }
 
     public void Dispose()
     {
+        CityManager.inst.onUpgradeBuilding -= OnUpgradeBuilding;
     }
 }

@@ -67,6 +67,20 @@ public static class Utils
         return days > 0 ? days + "d " + text : text;
     }
 
+    /// <summary>
+    /// How far the egg's hatch job in the dragon lair has run: 0 with no job, 1 when it is done.
+    /// </summary>
+    public static float GetDragonProgress()
+    {
+        List<CityManager.BuildingItem> lairs = CityManager.inst.GetBuildingsByType("dragon_lair");
+        JobHandle job = lairs.Count == 0 ? null : JobManager.Instance.GetJob(lairs[0].mTrainingJobID);
+        if (job == null)
+        {
+            return 0f;
+        }
+        return job.Duration() <= 0 ? 1f : 1f - (float)job.LeftTime() / job.Duration();
+    }
+
     public static Coroutine ExecuteInSecs(float seconds, Action action)
     {
         return GameEngine.Instance.StartCoroutine(ExecuteAfter(seconds, action));

@@ -22,6 +22,7 @@ namespace DB
             DatabaseTools.UpdateData(row, "type", ref data.type);
             DatabaseTools.UpdateData(row, "level", ref data.level);
             DatabaseTools.UpdateData(row, "job_id", ref data.jobId);
+            DatabaseTools.UpdateData(row, "training_job_id", ref data.trainingJobId);
             DatabaseTools.UpdateData(row, "in_building", ref data.inBuilding);
             DatabaseTools.UpdateData(row, "collect_time", ref data.collectTime);
         }

@@ -12,6 +12,7 @@ namespace DB
         public string type;
         public long level;
         public long jobId;
+        public long trainingJobId;
         public long inBuilding;
         public long collectTime;
     }

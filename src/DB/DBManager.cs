@@ -8,6 +8,8 @@ namespace DB
     {
         private static DBManager _inst;
 
+        public bool Initialized;
+
         private Dictionary<string, Action<object, long>> _updaters = new Dictionary<string, Action<object, long>>();
         private Dictionary<string, Action<object, long>> _removers = new Dictionary<string, Action<object, long>>();
 
@@ -31,6 +33,7 @@ namespace DB
         public readonly CityDB DB_City = new CityDB();
         public readonly CityMapDB DB_CityMap = new CityMapDB();
         public readonly MarchDB DB_March = new MarchDB();
+        public readonly DragonKnightDB DB_DragonKnight = new DragonKnightDB();
 
         public static DBManager inst
         {
@@ -67,6 +70,7 @@ namespace DB
             AddTable("city", DB_City.UpdateDatas, DB_City.RemoveDatas);
             AddTable("city_map", DB_CityMap.UpdateDatas, DB_CityMap.RemoveDatas);
             AddTable("march", DB_March.UpdateDatas, DB_March.RemoveDatas);
+            AddTable("dragon_knight", DB_DragonKnight.UpdateDatas, DB_DragonKnight.RemoveDatas);
             AddTable("job", JobManager.Instance.UpdateDatas, JobManager.Instance.RemoveDatas);
         }
 
@@ -83,6 +87,7 @@ namespace DB
 
         public void UpdateDatas(Hashtable datas, long updateTime)
         {
+            Initialized = true;
             Dispatch(_updaters, datas, updateTime);
         }
 

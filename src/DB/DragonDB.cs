@@ -15,6 +15,11 @@ namespace DB
         {
             DatabaseTools.UpdateData(row, "uid", ref data.uid);
             DatabaseTools.UpdateData(row, "level", ref data.Level);
+            DatabaseTools.UpdateData(row, "march_id", ref data.MarchId);
+            if (row["skills"] is Hashtable)
+            {
+                data.Skills.bars = (Hashtable)row["skills"];
+            }
         }
 
         protected override void OnUpdated(long key, DragonData data, bool created)

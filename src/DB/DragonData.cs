@@ -8,5 +8,7 @@ namespace DB
 
         public long uid;
         public long Level;
+        public long MarchId;
+        public DragonSkillBars Skills = new DragonSkillBars();
     }
 }

@@ -249,4 +249,10 @@ namespace UnityEngine
             return playing == name;
         }
     }
+
+    public class AnimationEvent
+    {
+        public string stringParameter;
+        public float floatParameter;
+    }
 }

@@ -1,0 +1,9 @@
+using UI;
+
+public class IAPRecommendedPackageDialog : Dialog
+{
+    public class Parameter : UIControler.UIParameter
+    {
+        public IAPStorePackage package;
+    }
+}

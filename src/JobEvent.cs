@@ -1,0 +1,5 @@
+public enum JobEvent
+{
+    JOB_DK_FORGE = 1,
+    JOB_DRAGON_KNIGHT_DUNGEON_RAID
+}

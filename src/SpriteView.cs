@@ -1,0 +1,8 @@
+public class SpriteView
+{
+    public enum State
+    {
+        Loaded,
+        Displayed
+    }
+}
