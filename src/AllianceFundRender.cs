@@ -1,5 +1,4 @@
 using UnityEngine;
-using Happy.Logos;
 
 /// <summary>
 /// Shows the alliance fund icon with a count.

@@ -33,6 +33,19 @@ public class ConfigManager
     public ConfigUnitStatistics DB_Unit_Statistics = new ConfigUnitStatistics();
     public ConfigItems DB_Items = new ConfigItems();
     public ConfigGameConfig DB_GameConfig = new ConfigGameConfig();
+    public ConfigAlliancePackage DB_AlliancePackage = new ConfigAlliancePackage();
+    public ConfigAlliancePackageHonorReward DB_AlliancePackageHonorReward = new ConfigAlliancePackageHonorReward();
+    public ConfigAllianceActivityMainSub DB_AllianceActivityMainSub = new ConfigAllianceActivityMainSub();
+    public ConfigAllianceActivityRequirement DB_AllianceActivityRequirement = new ConfigAllianceActivityRequirement();
+    public ConfigAllianceActivityReward DB_AllianceActivityReward = new ConfigAllianceActivityReward();
+    public ConfigAllianceActivityRankReward DB_AllianceActivityRankReward = new ConfigAllianceActivityRankReward();
+    public ConfigAllianceActivityChest DB_AllianceActivityChest = new ConfigAllianceActivityChest();
+    public ConfigAllianceHeroHallSmelter DB_AllianceHeroHallSmelter = new ConfigAllianceHeroHallSmelter();
+    public ConfigAlliancePersonalChest DB_AlliancePersonalChest = new ConfigAlliancePersonalChest();
+    public ConfigAllianceShop DB_AllianceShop = new ConfigAllianceShop();
+    public ConfigRallySlot DB_RallySlot = new ConfigRallySlot();
+    public ConfigDropMain DB_DropMain = new ConfigDropMain();
+    public ConfigTradeAssistanceMain DB_TradeAssistanceMain = new ConfigTradeAssistanceMain();
 
     public static ConfigManager inst
     {
@@ -71,6 +84,19 @@ public class ConfigManager
         Build("unit_statistics.json", DB_Unit_Statistics.Clear, DB_Unit_Statistics.BuildDB, false);
         Build("items.json", DB_Items.Clear, DB_Items.BuildDB, false);
         Build("game_config.json", DB_GameConfig.Clear, DB_GameConfig.BuildDB, false);
+        Build("alliance_package.json", DB_AlliancePackage.Clear, DB_AlliancePackage.BuildDB, false);
+        Build("alliance_package_honor_reward.json", DB_AlliancePackageHonorReward.Clear, DB_AlliancePackageHonorReward.BuildDB, false);
+        Build("alliance_activity_main_sub.json", delegate { }, DB_AllianceActivityMainSub.BuildDB, false);
+        Build("alliance_activity_requirement.json", delegate { }, DB_AllianceActivityRequirement.BuildDB, false);
+        Build("alliance_activity_reward.json", delegate { }, DB_AllianceActivityReward.BuildDB, false);
+        Build("alliance_activity_rank_reward.json", delegate { }, DB_AllianceActivityRankReward.BuildDB, false);
+        Build("alliance_activity_chest.json", DB_AllianceActivityChest.Clear, DB_AllianceActivityChest.BuildDB, false);
+        Build("alliance_hero_hall_smelter.json", DB_AllianceHeroHallSmelter.Clear, DB_AllianceHeroHallSmelter.BuildDB, false);
+        Build("alliance_personal_chest.json", DB_AlliancePersonalChest.Clear, DB_AlliancePersonalChest.BuildDB, false);
+        Build("alliance_shop.json", delegate { }, DB_AllianceShop.BuildDB, false);
+        Build("rally_slot.json", delegate { }, DB_RallySlot.BuildDB, false);
+        Build("drop_main.json", DB_DropMain.Clear, DB_DropMain.BuildDB, false);
+        Build("trade_assistance_main.json", DB_TradeAssistanceMain.Clear, DB_TradeAssistanceMain.BuildDB, false);
     }
 
     private void Build(string key, Action clear, Action<object> build, bool required = true)

@@ -18,6 +18,18 @@ public class IAPStorePackagePayload
         }
     }
 
+    public IAPStorePackage GetStorePackageWithAlliancePackage()
+    {
+        foreach (IAPStorePackage package in _packages.Values)
+        {
+            if (package.group != null && package.group.name == "alliance_package")
+            {
+                return package;
+            }
+        }
+        return null;
+    }
+
     public IAPStorePackage GetPackage(int id)
     {
         IAPStorePackage package;

@@ -19,6 +19,11 @@ public class Language
         }
     }
 
+    public string GetAllianceLanguage()
+    {
+        return Current;
+    }
+
     public IEnumerable<string> Localization
     {
         get

@@ -160,6 +160,7 @@ public class Preloader : MonoBehaviour
         ConfigManager.inst.BuildDB();
         OfflineVerificationPayload.Instance.Dispose();
         OfflineVerificationPayload.Instance.Initialize();
+        AllianceManager.Instance.Initialize();
         string[] adjust = CustomDefine.GetAdjustInfo();
         if (adjust.Length >= 3)
         {

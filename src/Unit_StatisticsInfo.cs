@@ -15,4 +15,12 @@ public class Unit_StatisticsInfo
     public float GatherCapacity;
     [Config(Name = "upkeep")]
     public double Upkeep;
+    [Config(Name = "tier")]
+    public int Troop_Tier;
+    [Config(Name = "priority")]
+    public int Priority;
+    [Config(Name = "icon")]
+    public string Troop_ICON;
+    [Config(Name = "loc_name_id")]
+    public string Troop_Name_LOC_ID;
 }

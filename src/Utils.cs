@@ -326,4 +326,24 @@ public static class Utils
             positions.Add(new Vector3(center.x + (i % maxInLine - (inRow - 1) / 2f) * gapX, center.y - (row - (rows - 1) / 2f) * gapY, center.z));
         }
     }
+
+    public static Color GetColorFromHex(uint hex)
+    {
+        return new Color(((hex >> 16) & 0xff) / 255f, ((hex >> 8) & 0xff) / 255f, (hex & 0xff) / 255f);
+    }
+
+    public static string ConvertNumberToNormalString(long number)
+    {
+        return number.ToString("N0", CultureInfo.InvariantCulture);
+    }
+
+    public static string FormatShortThousandsLong(long number)
+    {
+        return number >= 1000 ? (number / 1000).ToString(CultureInfo.InvariantCulture) + "K" : number.ToString(CultureInfo.InvariantCulture);
+    }
+
+    public static long FloorToLong(double value)
+    {
+        return (long)Math.Floor(value);
+    }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -9,6 +10,8 @@ namespace DB
     public class AllianceDB
     {
         private Dictionary<long, AllianceData> _datas = new Dictionary<long, AllianceData>();
+
+        public event Action<long> onDataChanged;
 
         public AllianceData Get(long allianceId)
         {
@@ -36,6 +39,10 @@ namespace DB
                         _datas.Add(id, data);
                     }
                     data.Decode(orgData);
+                    if (onDataChanged != null)
+                    {
+                        onDataChanged(id);
+                    }
                 }
             }
         }

@@ -6,14 +6,28 @@ namespace DB
     public class CityDB : DataTable<long, CityData>
     {
         public event Action<long> onDataChanged;
+        public event Action<long> onDataUpdate;
 
         public CityDB() : base("city_id")
         {
         }
 
+        public CityData GetByUid(long uid)
+        {
+            foreach (CityData data in Datas.Values)
+            {
+                if (data.uid == uid)
+                {
+                    return data;
+                }
+            }
+            return null;
+        }
+
         protected override void Decode(CityData data, Hashtable row)
         {
             DatabaseTools.UpdateData(row, "city_id", ref data.cityId);
+            DatabaseTools.UpdateData(row, "uid", ref data.uid);
             DatabaseTools.UpdateData(row, "level", ref data.level);
             DatabaseTools.UpdateData(row, "world_id", ref data.cityLocation.K);
             DatabaseTools.UpdateData(row, "x", ref data.cityLocation.X);
@@ -31,6 +45,10 @@ namespace DB
             if (onDataChanged != null)
             {
                 onDataChanged(key);
+            }
+            if (onDataUpdate != null)
+            {
+                onDataUpdate(key);
             }
         }
     }

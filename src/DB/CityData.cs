@@ -3,6 +3,7 @@ namespace DB
     public class CityData : BaseData
     {
         public long cityId;
+        public long uid;
         public long level;
         public Coordinate cityLocation;
         public long peaceShieldJobId;

@@ -31,6 +31,7 @@ namespace DB
         public readonly CityDB DB_City = new CityDB();
         public readonly CityMapDB DB_CityMap = new CityMapDB();
         public readonly MarchDB DB_March = new MarchDB();
+        public readonly MarketPlaceDB DB_MarketPlace = new MarketPlaceDB();
 
         public static DBManager inst
         {
@@ -67,6 +68,7 @@ namespace DB
             AddTable("city", DB_City.UpdateDatas, DB_City.RemoveDatas);
             AddTable("city_map", DB_CityMap.UpdateDatas, DB_CityMap.RemoveDatas);
             AddTable("march", DB_March.UpdateDatas, DB_March.RemoveDatas);
+            AddTable("market_place", DB_MarketPlace.UpdateDatas, DB_MarketPlace.RemoveDatas);
             AddTable("job", JobManager.Instance.UpdateDatas, JobManager.Instance.RemoveDatas);
         }
 

@@ -16,7 +16,37 @@ namespace DB
             defending_fortress,
             demolishing_fortress,
             rallying,
-            holding_ac_building
+            holding_ac_building,
+            returning
+        }
+
+        public enum MarchType
+        {
+            gather,
+            encamp,
+            city_attack,
+            encamp_attack,
+            gather_attack,
+            wonder_attack,
+            rally_attack,
+            rally,
+            monster_attack,
+            world_boss_attack,
+            reinforce
+        }
+
+        public class Dragon
+        {
+            public long phantomEndTime;
+            public long tendency;
+            public int level;
+        }
+
+        public class TimeDuration
+        {
+            public long startTime;
+            public long endTime;
+            public float oneOverTimeDuration;
         }
 
         public long marchId;
@@ -27,6 +57,31 @@ namespace DB
         public Coordinate endLocation;
         public long superDefend;
         public long worldId;
+        public MarchType type;
+        public TroopsInfo troopsInfo = new TroopsInfo();
+        public TimeDuration timeDuration = new TimeDuration();
+        public bool withDragon;
+        public long dragonId;
+        public Dragon dragon = new Dragon();
+
+        public string ownerUserName
+        {
+            get
+            {
+                UserData user = DBManager.inst.DB_User.Get(ownerUid);
+                return user == null ? string.Empty : user.userName;
+            }
+        }
+
+        public bool HasRealDragon()
+        {
+            return withDragon && dragon.phantomEndTime == 0;
+        }
+
+        public bool HasPhantomDragon()
+        {
+            return withDragon && dragon.phantomEndTime > 0;
+        }
 
         public bool IsSuperDefend()
         {
@@ -49,6 +104,25 @@ namespace DB
             if (DatabaseTools.UpdateData(hashtable, "state", ref stateName))
             {
                 Enum.TryParse(stateName, out state);
+            }
+            if (DatabaseTools.UpdateData(hashtable, "type", ref stateName))
+            {
+                Enum.TryParse(stateName, out type);
+            }
+            troopsInfo.Decode(hashtable["troops"] as Hashtable);
+            DatabaseTools.UpdateData(hashtable, "start_time", ref timeDuration.startTime);
+            DatabaseTools.UpdateData(hashtable, "end_time", ref timeDuration.endTime);
+            timeDuration.oneOverTimeDuration = timeDuration.endTime > timeDuration.startTime ? 1f / (timeDuration.endTime - timeDuration.startTime) : 0f;
+            Hashtable dragonData = hashtable["dragon"] as Hashtable;
+            withDragon = dragonData != null;
+            if (withDragon)
+            {
+                long level = dragon.level;
+                DatabaseTools.UpdateData(dragonData, "dragon_id", ref dragonId);
+                DatabaseTools.UpdateData(dragonData, "level", ref level);
+                DatabaseTools.UpdateData(dragonData, "tendency", ref dragon.tendency);
+                DatabaseTools.UpdateData(dragonData, "phantom_end_time", ref dragon.phantomEndTime);
+                dragon.level = (int)level;
             }
         }
     }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -9,6 +10,8 @@ namespace DB
     public class UserDB
     {
         private Dictionary<long, UserData> _datas = new Dictionary<long, UserData>();
+
+        public event Action<long> onDataChanged;
 
         public UserData Get(long uid)
         {
@@ -36,6 +39,14 @@ namespace DB
                         _datas.Add(id, data);
                     }
                     data.Decode(orgData);
+                    if (id == PlayerData.inst.uid)
+                    {
+                        PlayerData.inst.userData.Decode(orgData);
+                    }
+                    if (onDataChanged != null)
+                    {
+                        onDataChanged(id);
+                    }
                 }
             }
         }

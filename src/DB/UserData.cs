@@ -11,6 +11,15 @@ namespace DB
         public long current_world_id;
         public long allianceId;
         public long gold;
+        public long power;
+        public long portrait;
+        public string Icon = string.Empty;
+        public long LordTitle;
+
+        public string PortraitIconPath
+        {
+            get { return "Texture/Hero/Portrait_Icon/player_portrait_icon_" + portrait; }
+        }
 
         /// <summary>
         /// A foreigner is a player away from their own kingdom.
@@ -41,6 +50,10 @@ namespace DB
             DatabaseTools.UpdateData(hashtable, "alliance_id", ref allianceId);
             DatabaseTools.UpdateData(hashtable, "gold", ref gold);
             DatabaseTools.UpdateData(hashtable, "ctime", ref CTime);
+            DatabaseTools.UpdateData(hashtable, "power", ref power);
+            DatabaseTools.UpdateData(hashtable, "portrait", ref portrait);
+            DatabaseTools.UpdateData(hashtable, "icon", ref Icon);
+            DatabaseTools.UpdateData(hashtable, "lord_title", ref LordTitle);
         }
     }
 }

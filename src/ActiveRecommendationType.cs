@@ -1,0 +1,5 @@
+public enum ActiveRecommendationType
+{
+    None,
+    Alliance
+}

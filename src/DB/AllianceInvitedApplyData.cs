@@ -1,0 +1,7 @@
+namespace DB
+{
+    public class AllianceInvitedApplyData
+    {
+        public long uid;
+    }
+}

@@ -1,0 +1,5 @@
+public struct MarketPlaceDataKey
+{
+    public long Uid;
+    public long GroupId;
+}

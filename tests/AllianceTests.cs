@@ -1,0 +1,331 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using DB;
+using Player;
+using UI;
+using UnityEngine;
+using Xunit;
+
+public class AllianceTests
+{
+    const long T = 1765000000;
+
+    static string Temp(string name)
+    {
+        return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "alliance-tests-" + Guid.NewGuid().ToString("N"), name)).FullName;
+    }
+
+    static void Play(Action<Host> run, bool member = true)
+    {
+        string source = Path.Combine(Resources.Root, "..", "stubs", "Server", "data");
+        string data = Temp("data");
+        foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+        {
+            string target = Path.Combine(data, Path.GetRelativePath(source, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(target));
+            File.Copy(file, target);
+        }
+        string init = Path.Combine(data, "replies", "init.json");
+        File.WriteAllText(init, File.ReadAllText(init).Replace("\"city_id\": 2001,", "\"city_id\": 2001, \"alliance_id\": " + (member ? 55 : 0) + ","));
+        if (member)
+        {
+            File.WriteAllText(init, File.ReadAllText(init).Replace("\"data\": {", "\"data\": {\"user\": [{\"uid\": 1001, \"name\": \"Ulric\", \"alliance_id\": 55}, {\"uid\": 1002, \"name\": \"Ansgar\", \"power\": 900, \"portrait\": 4}, {\"uid\": 1003, \"name\": \"Brun\", \"power\": 700}], \"alliance\": [{\"alliance_id\": 55, \"honor\": 150, \"members\": [{\"uid\": 1001, \"status\": 1}, {\"uid\": 1002, \"status\": -1}]}],"));
+        }
+        Host host = new Host(Temp("persistent"));
+        host.StartServer(data);
+        host.Boot();
+        host.Wait(5f);
+        try
+        {
+            run(host);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+        finally
+        {
+            UIManager.inst.CloseDlg();
+            UIManager.inst.CloseAllPopup();
+            host.Shutdown();
+        }
+    }
+
+    static List<Hashtable> Sent(string action)
+    {
+        return Host.Server.Posts.Select(r => (Hashtable)Utils.Json2Object(r, true)).Where(r => (string)r["action"] == action).Select(r => r["params"] as Hashtable ?? new Hashtable()).ToList();
+    }
+
+    static T Row<T>(string prefab) where T : Component
+    {
+        return ((GameObject)UnityEngine.Object.Instantiate(Resources.Load(prefab))).GetComponent<T>();
+    }
+
+    static void Apply(string json)
+    {
+        RequestManager.inst.Apply((Hashtable)Utils.Json2Object(json, true));
+    }
+
+    [Fact]
+    public void GiftServiceRunsWhileThePlayerIsInTheAlliance()
+    {
+        Play(host =>
+        {
+            Assert.Single(Sent("AllianceGift:loadStats"));
+            Assert.Equal(2, AlliancePackageManager.Instance.CanClaimCount);
+            MessageHub.inst.GetPortByAction("alliance_gift").Dispatch(Utils.Hash("claimable_amount", 5L));
+            Assert.Equal(5, AlliancePackageManager.Instance.CanClaimCount);
+            Apply("{\"data\": {\"user\": [{\"uid\": 1001, \"alliance_id\": 0}]}}");
+            MessageHub.inst.GetPortByAction("alliance_gift").Dispatch(Utils.Hash("claimable_amount", 7L));
+            Assert.Equal(5, AlliancePackageManager.Instance.CanClaimCount);
+            Apply("{\"data\": {\"user\": [{\"uid\": 1001, \"alliance_id\": 55}]}}");
+            host.Frames(3);
+            Assert.Equal(2, Sent("AllianceGift:loadStats").Count);
+        });
+    }
+
+    [Fact]
+    public void GiftDialogListsAPageOfGiftsAndPagesOn()
+    {
+        Play(host =>
+        {
+            host.Run("open AlliancePackage/AlliancePackageMainDialog Dlg");
+            host.Frames(3);
+            string screen = host.Dump("AlliancePackageMainDialog(Clone)");
+            Assert.Contains("LabelPackageName  text=\"Iron Gift\"\n        LabelPlayerName  text=\"Ansgar\"\n        LabelLeftTime  text=\"02:00:00\"", screen);
+            Assert.Contains("LabelPackageName  text=\"Gold Gift\"\n        LabelPlayerName  text=\"Mysterious Commander\"\n        LabelLeftTime  text=\"00:20:00\"", screen);
+            Assert.Contains("LabelNotifyClaim  text=\"2\"", screen);
+            host.Run("click Pager/ButtonRight");
+            host.Frames(3);
+            Assert.Equal(new long[] { 0, 2 }, Sent("AllianceGift:loadClaimable").Select(p => (long)p["page"]));
+        });
+    }
+
+    [Fact]
+    public void SingleGiftPopupShowsItsContentsAndClaimsIt()
+    {
+        Play(host =>
+        {
+            host.Run("open AlliancePackage/AlliancePackageMainDialog Dlg");
+            host.Frames(3);
+            host.Run("click Grid/PrefabComponent(Clone)");
+            string popup = host.Dump("AlliancePackageSinglePopup(Clone)");
+            Assert.Equal(1, popup.Split("PrefabItem(Clone)").Length - 1);
+            Assert.Contains("texture=item_speedup_5m", popup);
+            host.Run("click ButtonConfirm");
+            host.Frames(3);
+            Assert.Equal(new ArrayList { 9001L }, Sent("AllianceGift:claim").Single()["gift_ids"]);
+            string result = host.Dump("AlliancePackageResultPopup(Clone)");
+            Assert.Contains("count  text=\"2\"", result);
+            Assert.Contains("count  text=\"1\"", result);
+        });
+    }
+
+    [Fact]
+    public void ClaimAllShowsThePageThenClaimsItAndShowsTheResult()
+    {
+        Play(host =>
+        {
+            host.Run("open AlliancePackage/AlliancePackageMainDialog Dlg");
+            host.Frames(3);
+            host.Run("click ButtonOneKey");
+            Assert.Contains("LabelPackageName  text=\"Gold Gift\"", host.Dump("AlliancePackageOneKeyPopup(Clone)"));
+            host.Run("click AlliancePackageOneKeyPopup(Clone)/ButtonConfirm");
+            host.Frames(3);
+            Assert.Equal(new ArrayList { 9001L, 9002L }, Sent("AllianceGift:claim").Single()["gift_ids"]);
+            Assert.Null(Host.Find("AlliancePackageOneKeyPopup(Clone)"));
+            Assert.NotNull(Host.Find("AlliancePackageResultPopup(Clone)"));
+        });
+    }
+
+    [Fact]
+    public void OfferTabOffersThePageSignedOrAnonymous()
+    {
+        Play(host =>
+        {
+            host.Run("open AlliancePackage/AlliancePackageMainDialog Dlg");
+            host.Frames(3);
+            host.Run("click TabButtonBar/buttons[1]");
+            host.Frames(3);
+            Assert.Single(Sent("AllianceGift:loadSendable"));
+            Assert.Contains("LabelOneKey  text=\"OFFER ALL\"", host.Dump("AlliancePackageMainDialog(Clone)"));
+            host.Run("click ButtonOneKey");
+            host.Run("click AlliancePackageConfirmPopup(Clone)/ButtonAnonymous");
+            host.Frames(3);
+            Hashtable sent = Sent("AllianceGift:send").Single();
+            Assert.Equal(new ArrayList { 9101L }, sent["gift_ids"]);
+            Assert.Equal(true, sent["anonymous"]);
+            Assert.Contains("text=\"Gift offered\"", host.Dump("toast"));
+        });
+    }
+
+    [Fact]
+    public void GloryInfoPopupListsTheHonourOfEachGift()
+    {
+        Play(host =>
+        {
+            host.Run("open AlliancePackage/AlliancePackageMainDialog Dlg");
+            host.Frames(3);
+            host.Run("click ButtonPackageInfo");
+            string popup = host.Dump("AlliancePackageGloryInfoPopup(Clone)");
+            Assert.Contains("GridPackage\n    PrefabComponent(Clone)\n      desc  text=\"Offer an Iron Gift\"\n      value  text=\"10\"", popup);
+            Assert.Contains("GridDaily\n    PrefabComponent(Clone)\n      desc  text=\"Daily chest\"\n      value  text=\"8\"", popup);
+        });
+    }
+
+    [Fact]
+    public void BanListSearchesBansAndUnbans()
+    {
+        Play(host =>
+        {
+            Apply("{\"data\": {\"city\": [{\"city_id\": 2002, \"uid\": 1002, \"level\": 6}]}}");
+            host.Run("open Alliance/AllianceBlockListDlg Dlg");
+            AllianceBlockListDlg dlg = UIManager.inst.GetDlg<AllianceBlockListDlg>("Alliance/AllianceBlockListDlg");
+            host.Run("input mSearchInput Be");
+            Assert.Contains("mSearchButton  disabled", host.Dump("AllianceBlockListDlg(Clone)"));
+            host.Run("input mSearchInput Ber");
+            host.Run("click mSearchButton");
+            host.Frames(3);
+            Assert.Equal("Ber", Sent("Alliance:searchUserByAlliance").Single()["context"]);
+            AllianceBlockUnblockItem[] found = dlg.mMembersSearchPage.mTable.GetComponentsInChildren<AllianceBlockUnblockItem>();
+            Assert.Equal(new[] { "Bertrand", "Berta" }, found.Select(r => r.mName.text));
+            found[0].OnBlockBtnPressed();
+            host.Frames(3);
+            host.Run("click mTabs/tabs[1]");
+            AllianceBlockUnblockItem banned = dlg.mMemberBlockListPage.mTable.GetComponentsInChildren<AllianceBlockUnblockItem>().Single();
+            Assert.Equal("Ansgar", banned.mName.text);
+            Assert.Equal("6", banned.mLevel.text);
+            banned.OnUnblockBtnPressed();
+            host.Frames(3);
+            Assert.Equal(new[] { "ban 1004", "unban 1002" }, Sent("Alliance:banByAdmin").Select(p => p["operate"] + " " + p["banned_uid"]));
+        });
+    }
+
+    [Fact]
+    public void RecommendationTipShowsOneAllianceAMinuteAfterStartAndHidesOnJoining()
+    {
+        Play(host =>
+        {
+            AllianceActiveRecommendation recommendation = Row<AllianceActiveRecommendation>("Alliance/AllianceActiveRecommendation");
+            host.Wait(59f);
+            Assert.Empty(Sent("Alliance:recommendOneAlliance"));
+            host.Wait(2f);
+            Assert.Equal("en", Sent("Alliance:recommendOneAlliance").Single()["lang"]);
+            Assert.True(recommendation.m_Tip.gameObject.activeSelf);
+            Assert.Equal("Northern Watch", recommendation.m_Tip.mName.text);
+            Apply("{\"data\": {\"user\": [{\"uid\": 1001, \"alliance_id\": 55}]}}");
+            Assert.False(recommendation.m_Tip.gameObject.activeSelf);
+        }, false);
+    }
+
+    [Fact]
+    public void ResourceRequestSendsTheChosenAmount()
+    {
+        Play(host =>
+        {
+            bool answered = false;
+            ResourceRequestPopup popup = (ResourceRequestPopup)UIManager.inst.OpenPopup("Alliance/ResourceRequestPopup", new ResourceRequestPopup.Parameter { scourceType = "food", RequestCallbackEvent = (ret, data) => answered = ret });
+            popup.progressBar.slider.value = 0.5f;
+            popup.OnSendBtnClicked();
+            host.Frames(3);
+            Hashtable sent = Sent("Alliance:askForTradeHelp").Single();
+            Assert.Equal("food", sent["class"]);
+            Assert.Equal(25000L, sent["amount"]);
+            Assert.True(answered);
+            Assert.Null(Host.Find("ResourceRequestPopup(Clone)"));
+        });
+    }
+
+    [Fact]
+    public void GoodsRequestPageRequestsAndCancelsAnItem()
+    {
+        Play(host =>
+        {
+            RequestPageRender page = Row<RequestPageRender>("Alliance/RequestPageRender");
+            page.progressBar.valueLabel = page.inputLable;
+            MutualAidMemberData member = new MutualAidMemberData { memberData = new AllianceMemberData { uid = 1001 } };
+            page.ShowContent(new TradeAssistanceGroupInfo { internalId = 1, requestWeight = 100 }, member);
+            host.Frames(1);
+            Assert.Equal(2, page.table.GetComponentsInChildren<GoodsItemRender>().Length);
+            host.Run("click table/goodsTemplate(Clone)");
+            page.progressBar.slider.value = 1f;
+            page.OnRequestBtnClicked();
+            host.Frames(3);
+            Hashtable sent = Sent("Alliance:requestMarketPlace").Single();
+            Assert.Equal(3001L, sent["item_id"]);
+            Assert.Equal(10L, sent["item_num"]);
+            Apply("{\"data\": {\"market_place\": [{\"uid\": 1001, \"group_id\": 1, \"item_id\": 3001, \"item_num\": 10, \"request_weight\": 100, \"status\": 1}]}}");
+            Assert.True(member.hasSendRequest);
+            page.OnCancelBtnClicked();
+            host.Run("click yesButton");
+            host.Frames(3);
+            Assert.Equal(3001L, Sent("Alliance:cancelMarketPlaceRequest").Single()["item_id"]);
+        });
+    }
+
+    [Fact]
+    public void ApplicantRowShowsTheApplicantAndAccepts()
+    {
+        Play(host =>
+        {
+            Apply("{\"data\": {\"city\": [{\"city_id\": 2002, \"uid\": 1002, \"level\": 6}]}}");
+            AllianceApplicantsPanel row = Row<AllianceApplicantsPanel>("Alliance/AllianceApplicantsPanel");
+            bool accepted = false;
+            row.onAccept = () => accepted = true;
+            row.SetDetails(new AllianceInvitedApplyData { uid = 1002 });
+            Assert.Equal(new[] { "Ansgar", "900", "6" }, new[] { row.mName.text, row.mPower.text, row.mLevel.text });
+            row.OnAcceptBtnPressed();
+            host.Frames(3);
+            Assert.Equal(1002L, Sent("Alliance:acceptApplication").Single()["uid"]);
+            Assert.True(accepted);
+        });
+    }
+
+    [Fact]
+    public void EmbassyRowShowsTheReinforcingMarch()
+    {
+        Play(host =>
+        {
+            Apply("{\"data\": {\"march\": [{\"march_id\": 501, \"owner_uid\": 1002, \"type\": \"reinforce\", \"state\": \"reinforcing\", \"troops\": {\"infantry_t1\": 100, \"cavalry_t1\": 50}, \"dragon\": {\"dragon_id\": 7, \"level\": 12}}]}}");
+            EmbassySlotBar row = Row<EmbassySlotBar>("Alliance/EmbassySlotBar");
+            host.Frames(1);
+            row.Setup(2, 501);
+            string screen = host.Dump("EmbassySlotBar(Clone)");
+            Assert.Contains("playerName  text=\"Ansgar\"", screen);
+            Assert.Contains("troopCount  text=\"150\"", screen);
+            Assert.Contains("dragonLevel  text=\"12\"", screen);
+        });
+    }
+
+    [Fact]
+    public void DefenceRowShowsTheMarchTimeLeft()
+    {
+        Play(host =>
+        {
+            Apply("{\"time\": 1765000000, \"data\": {\"march\": [{\"march_id\": 502, \"owner_uid\": 1002, \"type\": \"reinforce\", \"state\": \"marching\", \"start_time\": 1764999900, \"end_time\": 1765000100, \"troops\": {\"infantry_t1\": 30}}]}}");
+            DefenseSlotBar row = Row<DefenseSlotBar>("Alliance/DefenseSlotBar");
+            host.Frames(1);
+            row.Setup(0, 502);
+            string screen = host.Dump("DefenseSlotBar(Clone)");
+            Assert.Contains("playerName  text=\"Ansgar\"", screen);
+            Assert.Contains("troopsCount  text=\"30\"", screen);
+            Assert.Contains("marchTimeLeftText  text=\"00:01:40\"", screen);
+        });
+    }
+
+    [Fact]
+    public void SendItemMemberAndFundRowsShowTheirData()
+    {
+        Play(host =>
+        {
+            SendItemRender send = Row<SendItemRender>("Alliance/SendItemRender");
+            send.SetData(new MarketPlaceData { ItemId = 3001, ItemNum = 5, ReceiveNum = 2 });
+            AllianceMemberItemRender member = Row<AllianceMemberItemRender>("Alliance/AllianceMemberItemRender");
+            member.FeedData(new AllianceMemberItemData { title = 7, name = "Ansgar", score = 40 }, false);
+            AllianceFundRender fund = Row<AllianceFundRender>("Alliance/AllianceFundRender");
+            fund.FeedData(12);
+            Assert.Equal("3", send.iconRender.icon.count.text);
+            Assert.Equal(new[] { "R5", "Ansgar", "40", "12" }, new[] { member.memberTitle.text, member.memberName.text, member.memberScore.text, fund.fundCount.text });
+        });
+    }
+}
