@@ -174,7 +174,7 @@ public class AlliancePackageMainDialog : Dialog
             // all belong to the alliance.
             if (PlayerData.inst.userData.allianceId <= 0)
             {
-                UIManager.inst.toast.Show(Utils.XLAT(""), null);
+                UIManager.inst.toast.Show(Utils.XLAT("toast_alliance_left"), null);
                 UIManager.inst.CloseDlg(null);
             }
         }
@@ -255,7 +255,7 @@ public class AlliancePackageMainDialog : Dialog
         {
             UIManager.inst.OpenPopup("AlliancePackage/AlliancePackageOneKeyPopup", new AlliancePackageOneKeyPopup.Parameter()
             {
-                PackageDataList = ownList,
+                PackageDataList = new List<AlliancePackageData>(ownList),
             });
         }
         else
@@ -382,8 +382,8 @@ public class AlliancePackageMainDialog : Dialog
         long honor = PlayerData.inst.allianceData.honor;
         long maxHonor = AlliancePackageManager.Instance.GetMaxHonorByCurrentHonor();
 
-        // Progress within the current honor tier. For example, honor 150 against a tier span of
-        // 200 gives 0.75, which selects the third box image and shows "75%".
+        // Progress towards the next honor tier. For example, honor 150 against a next tier of 300
+        // gives 0.5, which selects the second box image and shows "50%".
         float percent = 1f * honor / maxHonor;
         if (percent < 0.3f)
         {
@@ -408,8 +408,8 @@ public class AlliancePackageMainDialog : Dialog
     }
 
     /// <summary>
-    /// The isRequesting flag blocks overlapping loads and is cleared only by the load-complete
-    /// callbacks, so a failed request leaves it set.
+    /// The isRequesting flag blocks overlapping loads and is cleared by the load-complete
+    /// callbacks, which the manager raises for failed loads too.
     /// </summary>
     void RequestLoadInBatch()
     {

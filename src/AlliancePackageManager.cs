@@ -82,11 +82,9 @@ public class AlliancePackageManager
         postData["page"] = page;
         RequestManager.inst.SendRequest("AllianceGift:loadClaimable", postData, (bool ret, object obj) =>
         {
-            if (!ret) return;
-
             // The page data is decoded before the listeners are told, so handlers read the new
-            // PackageDataList.
-            DecodeData(obj);
+            // PackageDataList; a failed load keeps the list and still tells them.
+            if (ret) DecodeData(obj);
 
             if (OnRequestLoadCanClaim != null)
 				OnRequestLoadCanClaim();
@@ -98,9 +96,7 @@ public class AlliancePackageManager
         postData["page"] = page;
         RequestManager.inst.SendRequest("AllianceGift:loadSendable", postData, (bool ret, object obj) =>
         {
-            if (!ret) return;
-
-            DecodeData(obj);
+            if (ret) DecodeData(obj);
 
             if (OnRequestLoadCanSend != null)
                 OnRequestLoadCanSend();
@@ -279,9 +275,8 @@ public class AlliancePackageManager
         return infoList[infoList.Count - 1];
     }
     /// <summary>
-    /// Returns the honor span of the current tier, not a running total. For example, with tiers at
-    /// 100 and 300, honor 150 gives 300 - 100 = 200. Below the first tier, the first threshold
-    /// itself is returned.
+    /// Returns the honor required for the next tier, a running total like the honor itself. For
+    /// example, with tiers at 100 and 300, honor 150 gives 300.
     /// </summary>
     public long GetMaxHonorByCurrentHonor()
     {
@@ -299,11 +294,10 @@ public class AlliancePackageManager
 
             if (honor < info.RequireHonorPoint)
             {
-                return info.RequireHonorPoint - infoList[i - 1].RequireHonorPoint;
+                return info.RequireHonorPoint;
             }
         }
-        // Past the last tier, the span of the last tier is reused, so the progress percent can
-        // exceed 1.
-        return infoList[infoList.Count - 1].RequireHonorPoint - infoList[infoList.Count - 2].RequireHonorPoint;
+        // Past the last tier, the last threshold is returned, so the progress percent can exceed 1.
+        return infoList[infoList.Count - 1].RequireHonorPoint;
     }
 }

@@ -61,9 +61,8 @@ public class ConfigRallySlot
     }
     public int GetItemRequrieInternal(int level)
     {
-        // Only levels below 100 are read, so slot 100 can be loaded but always reads as 0. A
-        // negative level throws.
-        if (level < MAX_SLOT_NUM - 1)
+        // Levels 0..100 are read; a negative level throws.
+        if (level < MAX_SLOT_NUM)
         {
             return itemRequireInternal[level];
         }
@@ -76,7 +75,7 @@ public class ConfigRallySlot
 
     public int GetItemRequireCount(int level)
     {
-        if (level < MAX_SLOT_NUM - 1)
+        if (level < MAX_SLOT_NUM)
         {
             return itemRequireCount[level];
         }

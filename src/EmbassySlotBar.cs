@@ -172,7 +172,7 @@ public class EmbassySlotBar : MonoBehaviour
                         sortList.Add(new KeyValuePair<Unit_StatisticsInfo, int>(info, troops[k].Count));
                     }
                     // The counter includes troop types with no config; such a type gets no sorted
-                    // entry, so its reused row keeps old content.
+                    // entry and no visible row.
                     _count++;
                 }
 
@@ -191,7 +191,7 @@ public class EmbassySlotBar : MonoBehaviour
                     _details[i].Setup(sortList[i].Key.ID, sortList[i].Value);
                     _details[i].gameObject.SetActive(true);
                 }
-                for (int i = _count; i < _details.Count; i++)
+                for (int i = sortList.Count; i < _details.Count; i++)
                 {
                     _details[i].gameObject.SetActive(false);
                 }

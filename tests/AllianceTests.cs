@@ -11,7 +11,7 @@ using Xunit;
 
 public class AllianceTests
 {
-    const long T = 1765000000;
+    static string Data;
 
     static string Temp(string name)
     {
@@ -21,7 +21,7 @@ public class AllianceTests
     static void Play(Action<Host> run, bool member = true)
     {
         string source = Path.Combine(Resources.Root, "..", "stubs", "Server", "data");
-        string data = Temp("data");
+        string data = Data = Temp("data");
         foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
         {
             string target = Path.Combine(data, Path.GetRelativePath(source, file));
@@ -51,6 +51,11 @@ public class AllianceTests
         }
     }
 
+    static void Reply(string action, string json)
+    {
+        File.WriteAllText(Path.Combine(Data, "replies", action.Replace(':', '_') + ".json"), json);
+    }
+
     static List<Hashtable> Sent(string action)
     {
         return Host.Server.Posts.Select(r => (Hashtable)Utils.Json2Object(r, true)).Where(r => (string)r["action"] == action).Select(r => r["params"] as Hashtable ?? new Hashtable()).ToList();
@@ -73,9 +78,13 @@ public class AllianceTests
         {
             Assert.Single(Sent("AllianceGift:loadStats"));
             Assert.Equal(2, AlliancePackageManager.Instance.CanClaimCount);
+            host.Run("open AlliancePackage/AlliancePackageMainDialog Dlg");
             MessageHub.inst.GetPortByAction("alliance_gift").Dispatch(Utils.Hash("claimable_amount", 5L));
             Assert.Equal(5, AlliancePackageManager.Instance.CanClaimCount);
             Apply("{\"data\": {\"user\": [{\"uid\": 1001, \"alliance_id\": 0}]}}");
+            host.Frames(3);
+            Assert.Null(Host.Find("AlliancePackageMainDialog(Clone)"));
+            Assert.Contains("text=\"You left the alliance\"", host.Dump("toast"));
             MessageHub.inst.GetPortByAction("alliance_gift").Dispatch(Utils.Hash("claimable_amount", 7L));
             Assert.Equal(5, AlliancePackageManager.Instance.CanClaimCount);
             Apply("{\"data\": {\"user\": [{\"uid\": 1001, \"alliance_id\": 55}]}}");
@@ -298,6 +307,20 @@ public class AllianceTests
     }
 
     [Fact]
+    public void EmbassyRowShowsOnlyTheTroopsItHasConfigFor()
+    {
+        Play(host =>
+        {
+            Apply("{\"data\": {\"march\": [{\"march_id\": 501, \"owner_uid\": 1002, \"troops\": {\"infantry_t1\": 100, \"cavalry_t1\": 50}}, {\"march_id\": 503, \"owner_uid\": 1003, \"troops\": {\"infantry_t1\": 10, \"dragoon_t9\": 5}}]}}");
+            EmbassySlotBar row = Row<EmbassySlotBar>("Alliance/EmbassySlotBar");
+            host.Frames(1);
+            row.Setup(1, 501);
+            row.Setup(2, 503);
+            Assert.Equal(new[] { "10" }, row.GetComponentsInChildren<EmbassySlotBarDetail>().Where(d => d.name.StartsWith("slot_")).Select(d => d.transform.Find("troopCount").GetComponent<UILabel>().text));
+        });
+    }
+
+    [Fact]
     public void DefenceRowShowsTheMarchTimeLeft()
     {
         Play(host =>
@@ -326,6 +349,146 @@ public class AllianceTests
             fund.FeedData(12);
             Assert.Equal("3", send.iconRender.icon.count.text);
             Assert.Equal(new[] { "R5", "Ansgar", "40", "12" }, new[] { member.memberTitle.text, member.memberName.text, member.memberScore.text, fund.fundCount.text });
+        });
+    }
+
+    [Fact]
+    public void PagingStaysWithinThePagesAndTabsSwitchTheList()
+    {
+        Play(host =>
+        {
+            host.Run("open AlliancePackage/AlliancePackageMainDialog Dlg");
+            host.Frames(3);
+            Assert.Equal(2, AlliancePackageManager.Instance.NextPage());
+            Assert.Equal(2, AlliancePackageManager.Instance.NextPage());
+            Assert.Equal(1, AlliancePackageManager.Instance.PrevPage());
+            Assert.Equal(1, AlliancePackageManager.Instance.PrevPage());
+            host.Run("click TabButtonBar/buttons[1]");
+            host.Frames(3);
+            string screen = host.Dump("AlliancePackageMainDialog(Clone)");
+            Assert.Contains("buttons[1]  disabled", screen);
+            Assert.Single(AlliancePackageManager.Instance.PackageDataList);
+            Assert.Contains("SpriteBackground  sprite=trading_store_flag", screen);
+            host.Run("click TabButtonBar/buttons[0]");
+            host.Frames(3);
+            Assert.Equal(2, Sent("AllianceGift:loadClaimable").Count);
+            Assert.Contains("LabelOneKey  text=\"CLAIM ALL\"", host.Dump("AlliancePackageMainDialog(Clone)"));
+        });
+    }
+
+    [Fact]
+    public void AFailedPageLoadDoesNotStopLaterLoads()
+    {
+        Play(host =>
+        {
+            Reply("AllianceGift:loadClaimable", "{\"ok\": 0}");
+            host.Run("open AlliancePackage/AlliancePackageMainDialog Dlg");
+            host.Frames(3);
+            host.Run("click TabButtonBar/buttons[1]");
+            host.Frames(3);
+            Assert.Single(Sent("AllianceGift:loadSendable"));
+        });
+    }
+
+    [Fact]
+    public void HonourBarShowsTheProgressTowardsTheNextTier()
+    {
+        Play(host =>
+        {
+            host.Run("open AlliancePackage/AlliancePackageMainDialog Dlg");
+            host.Frames(3);
+            Assert.Equal(new long[] { 100, 300 }, ConfigManager.inst.DB_AlliancePackageHonorReward.GetAllInfo().Select(i => i.RequireHonorPoint));
+            Assert.Equal(new[] { "50%", "150/300" }, Honour(150));
+            Assert.Equal(new[] { "97%", "290/300" }, Honour(290));
+            Assert.Equal(new[] { "50%", "50/100" }, Honour(50));
+            Assert.Equal(301, AlliancePackageManager.Instance.GetInfoByCurrentHonor().AlliancePackageID);
+        });
+    }
+
+    static string[] Honour(long honor)
+    {
+        Apply("{\"data\": {\"alliance\": [{\"alliance_id\": 55, \"honor\": " + honor + "}]}}");
+        AlliancePackageMainDialog dialog = UIManager.inst.GetDlg<AlliancePackageMainDialog>("AlliancePackage/AlliancePackageMainDialog");
+        return new[] { dialog.LabelSlider.text, dialog.LabelProgress.text };
+    }
+
+    [Fact]
+    public void AnExpiredGiftHidesItselfAndThePageReloads()
+    {
+        Play(host =>
+        {
+            host.Run("open AlliancePackage/AlliancePackageMainDialog Dlg");
+            host.Frames(3);
+            AlliancePackageComponent[] tiles = Host.Find("ScrollView/Grid").GetComponentsInChildren<AlliancePackageComponent>();
+            Assert.Equal(new[] { ColorConstant.Green, ColorConstant.Red }, tiles.Select(c => c.LabelLeftTime.color));
+            AlliancePackageManager.Instance.PackageDataList[1].Expire = NetServerTime.inst.ServerTimestamp;
+            tiles[1].Tick();
+            Assert.False(tiles[1].gameObject.activeSelf);
+            host.Wait(1.1f);
+            Assert.Equal(2, Sent("AllianceGift:loadClaimable").Count);
+        });
+    }
+
+    [Fact]
+    public void OneKeyPopupClaimsTheGiftsItShows()
+    {
+        Play(host =>
+        {
+            host.Run("open AlliancePackage/AlliancePackageMainDialog Dlg");
+            host.Frames(3);
+            host.Run("click ButtonOneKey");
+            Reply("AllianceGift:loadClaimable", "{\"ok\": 1, \"payload\": {\"page\": 2, \"pageTotal\": 2, \"items\": [{\"gift_id\": 9003, \"gift_config_id\": 101, \"expire\": 1765090000}]}}");
+            AlliancePackageManager.Instance.RequestLoadCanClaim(2);
+            host.Frames(3);
+            host.Run("click AlliancePackageOneKeyPopup(Clone)/ButtonConfirm");
+            host.Frames(3);
+            Assert.Equal(new ArrayList { 9001L, 9002L }, Sent("AllianceGift:claim").Single()["gift_ids"]);
+        });
+    }
+
+    [Fact]
+    public void EachAllianceConfigTableBuildsFromItsFileAndAnswersItsLookups()
+    {
+        Play(host =>
+        {
+            ConfigManager c = ConfigManager.inst;
+            Assert.Equal("alliance_gift_iron", c.DB_AlliancePackage.GetInfo(101).Name);
+            Assert.Equal(50, c.DB_AlliancePackage.GetInfo("gift_gold").HonorPoint);
+            Assert.Equal(new[] { "daily_chest", "daily_login" }, c.DB_AlliancePackage.GetAllDailyInfo().Select(i => i.ID));
+            Assert.Equal(new[] { "gift_iron", "gift_gold" }, c.DB_AlliancePackage.GetAllPackageInfo().Select(i => i.ID));
+            Assert.Equal(100, c.DB_AlliancePackageHonorReward.GetInfo("honor_1").RequireHonorPoint);
+            Assert.Equal(11, c.DB_AllianceActivityMainSub.GetData("sub_gather").internalId);
+            Assert.Equal("req_gather", c.DB_AllianceActivityRequirement.GetRequireByActivityMainID(11).Single().ID);
+            Assert.Equal(31, c.DB_AllianceActivityReward.GetDataByID("reward_gather_1").internalId);
+            Assert.Equal("rank_2", c.DB_AllianceActivityRankReward.GetRewardInfo(1, 5).ID);
+            Assert.Equal(3002, c.DB_AllianceActivityChest.GetDataByAllianceLevel(1).ChestId);
+            Assert.Equal(new[] { "smelt_a", "smelt_b" }, c.DB_AllianceHeroHallSmelter.GetInfoList().Select(i => i.id));
+            Assert.Equal(new long[] { 2, 1 }, c.DB_AllianceHeroHallSmelter.GetSmelterCategoryIdList());
+            Assert.Equal("smelt_a", c.DB_AllianceHeroHallSmelter.GetByItemId(3001).id);
+            Assert.Equal(3002, c.DB_AlliancePersonalChest.GetData(71).chestId);
+            Assert.Equal("shop_a", c.DB_AllianceShop.GetAllianceShopInfoByIndex(0).ID);
+            Assert.Equal(new[] { 1, 5 }, new[] { c.DB_RallySlot.GetItemRequireCount(1), c.DB_RallySlot.GetItemRequireCount(100) });
+            Assert.Equal(new long[] { 3001 }, c.DB_DropMain.GetDropMainDataListByDropGroupId(501).Where(d => d.Chance > 0).Select(d => d.ItemId));
+            c.DB_TradeAssistanceMain.GetByGroupId(1).Clear();
+            Assert.Equal(2, c.DB_TradeAssistanceMain.GetByGroupId(1).Count);
+        });
+    }
+
+    [Fact]
+    public void ResourceRequestIsCappedAtTheConfiguredMaximumOfItsResource()
+    {
+        Play(host =>
+        {
+            foreach (string[] cap in new[] { new[] { "wood", "40000", "/40K" }, new[] { "silver", "10000", "/10K" } })
+            {
+                ResourceRequestPopup popup = (ResourceRequestPopup)UIManager.inst.OpenPopup("Alliance/ResourceRequestPopup", new ResourceRequestPopup.Parameter { scourceType = cap[0] });
+                popup.progressBar.slider.value = 1f;
+                Assert.Equal(cap[2], popup.totalCount.text);
+                popup.OnSendBtnClicked();
+                host.Frames(3);
+                Assert.Equal(long.Parse(cap[1]), Sent("Alliance:askForTradeHelp").Last()["amount"]);
+                popup.OnCloseBtnClicked();
+            }
         });
     }
 }
