@@ -1,5 +1,4 @@
 public enum ActiveRecommendationType
 {
-    None,
     Alliance
 }

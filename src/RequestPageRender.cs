@@ -260,7 +260,7 @@ public class RequestPageRender : MonoBehaviour
 	/// </summary>
 	void OnItemSelectHandler(GoodsItemRender render)
 	{
-		if (null == currentSelected)
+		if (null == currentSelected && null != render)
 		{
 			currentSelected = render;
 			currentSelected.Select = true;

@@ -273,6 +273,18 @@ public class AllianceTests
     }
 
     [Fact]
+    public void GoodsRequestPageOpensWithARequestOfAnItemItDoesNotList()
+    {
+        Play(host =>
+        {
+            RequestPageRender page = Row<RequestPageRender>("Alliance/RequestPageRender");
+            MarketPlaceData asked = new MarketPlaceData { DataKey = new MarketPlaceDataKey { Uid = 1001, GroupId = 1 }, ItemId = 9999, ItemNum = 1, IsRequesting = true };
+            page.ShowContent(new TradeAssistanceGroupInfo { internalId = 1, requestWeight = 100 }, new MutualAidMemberData { memberData = new AllianceMemberData { uid = 1001 }, memberGoods = new List<MarketPlaceData> { asked } });
+            Assert.Equal(2, page.table.GetComponentsInChildren<GoodsItemRender>().Length);
+        });
+    }
+
+    [Fact]
     public void ApplicantRowShowsTheApplicantAndAccepts()
     {
         Play(host =>
