@@ -38,6 +38,19 @@ public class ConfigManager
     public ConfigDragonKnightLevel DB_DragonKnightLevel = new ConfigDragonKnightLevel();
     public ConfigFunction DB_Function = new ConfigFunction();
     public ConfigIAPPackageGroup DB_IAPPackageGroup = new ConfigIAPPackageGroup();
+    public ConfigAlliancePackage DB_AlliancePackage = new ConfigAlliancePackage();
+    public ConfigAlliancePackageHonorReward DB_AlliancePackageHonorReward = new ConfigAlliancePackageHonorReward();
+    public ConfigAllianceActivityMainSub DB_AllianceActivityMainSub = new ConfigAllianceActivityMainSub();
+    public ConfigAllianceActivityRequirement DB_AllianceActivityRequirement = new ConfigAllianceActivityRequirement();
+    public ConfigAllianceActivityReward DB_AllianceActivityReward = new ConfigAllianceActivityReward();
+    public ConfigAllianceActivityRankReward DB_AllianceActivityRankReward = new ConfigAllianceActivityRankReward();
+    public ConfigAllianceActivityChest DB_AllianceActivityChest = new ConfigAllianceActivityChest();
+    public ConfigAllianceHeroHallSmelter DB_AllianceHeroHallSmelter = new ConfigAllianceHeroHallSmelter();
+    public ConfigAlliancePersonalChest DB_AlliancePersonalChest = new ConfigAlliancePersonalChest();
+    public ConfigAllianceShop DB_AllianceShop = new ConfigAllianceShop();
+    public ConfigRallySlot DB_RallySlot = new ConfigRallySlot();
+    public ConfigDropMain DB_DropMain = new ConfigDropMain();
+    public ConfigTradeAssistanceMain DB_TradeAssistanceMain = new ConfigTradeAssistanceMain();
 
     public static ConfigManager inst
     {
@@ -81,6 +94,19 @@ public class ConfigManager
         Build("dragon_knight_level.json", DB_DragonKnightLevel.Clear, DB_DragonKnightLevel.BuildDB, false);
         Build("function.json", DB_Function.Clear, DB_Function.BuildDB, false);
         Build("iap_package_group.json", DB_IAPPackageGroup.Clear, DB_IAPPackageGroup.BuildDB, false);
+        Build("alliance_package.json", DB_AlliancePackage.Clear, DB_AlliancePackage.BuildDB, false);
+        Build("alliance_package_honor_reward.json", DB_AlliancePackageHonorReward.Clear, DB_AlliancePackageHonorReward.BuildDB, false);
+        Build("alliance_activity_main_sub.json", delegate { }, DB_AllianceActivityMainSub.BuildDB, false);
+        Build("alliance_activity_requirement.json", delegate { }, DB_AllianceActivityRequirement.BuildDB, false);
+        Build("alliance_activity_reward.json", delegate { }, DB_AllianceActivityReward.BuildDB, false);
+        Build("alliance_activity_rank_reward.json", delegate { }, DB_AllianceActivityRankReward.BuildDB, false);
+        Build("alliance_activity_chest.json", DB_AllianceActivityChest.Clear, DB_AllianceActivityChest.BuildDB, false);
+        Build("alliance_hero_hall_smelter.json", DB_AllianceHeroHallSmelter.Clear, DB_AllianceHeroHallSmelter.BuildDB, false);
+        Build("alliance_personal_chest.json", DB_AlliancePersonalChest.Clear, DB_AlliancePersonalChest.BuildDB, false);
+        Build("alliance_shop.json", delegate { }, DB_AllianceShop.BuildDB, false);
+        Build("rally_slot.json", delegate { }, DB_RallySlot.BuildDB, false);
+        Build("drop_main.json", DB_DropMain.Clear, DB_DropMain.BuildDB, false);
+        Build("trade_assistance_main.json", DB_TradeAssistanceMain.Clear, DB_TradeAssistanceMain.BuildDB, false);
     }
 
     private void Build(string key, Action clear, Action<object> build, bool required = true)

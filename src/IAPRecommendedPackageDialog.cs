@@ -2,8 +2,9 @@ using UI;
 
 public class IAPRecommendedPackageDialog : Dialog
 {
-    public class Parameter : UIControler.UIParameter
+    public class Parameter : UIParameter
     {
         public IAPStorePackage package;
+        public bool fixPackage;
     }
 }

@@ -1,3 +1,5 @@
+using System;
+
 namespace DB
 {
     /// <summary>
@@ -5,8 +7,18 @@ namespace DB
     /// </summary>
     public class AllianceDB : KeyedDB<long, AllianceData>
     {
+        public event Action<long> onDataChanged;
+
         public AllianceDB() : base("alliance_id")
         {
+        }
+
+        protected override void OnUpdated(long key, AllianceData data, bool created)
+        {
+            if (onDataChanged != null)
+            {
+                onDataChanged(key);
+            }
         }
     }
 }

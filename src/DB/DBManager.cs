@@ -34,6 +34,7 @@ namespace DB
         public readonly CityMapDB DB_CityMap = new CityMapDB();
         public readonly MarchDB DB_March = new MarchDB();
         public readonly DragonKnightDB DB_DragonKnight = new DragonKnightDB();
+        public readonly MarketPlaceDB DB_MarketPlace = new MarketPlaceDB();
 
         public static DBManager inst
         {
@@ -71,6 +72,7 @@ namespace DB
             AddTable("city_map", DB_CityMap.UpdateDatas, DB_CityMap.RemoveDatas);
             AddTable("march", DB_March.UpdateDatas, DB_March.RemoveDatas);
             AddTable("dragon_knight", DB_DragonKnight.UpdateDatas, DB_DragonKnight.RemoveDatas);
+            AddTable("market_place", DB_MarketPlace.UpdateDatas, DB_MarketPlace.RemoveDatas);
             AddTable("job", JobManager.Instance.UpdateDatas, JobManager.Instance.RemoveDatas);
         }
 
