@@ -1,3 +1,5 @@
+using System.Collections;
+
 /// <summary>
 /// The times this device last showed the event screens (the loc_ values).
 /// </summary>
@@ -30,5 +32,19 @@ public class ActivityManager
     public long loc_monthlySpecialTime
     {
         get { return PlayerPrefsEx.GetIntByUid("monthly_special_show_time", 0); }
+    }
+
+    public ServerRelocationActivityData InRelocationData = new ServerRelocationActivityData();
+
+    public ServerRelocationActivityData OutRelocationData = new ServerRelocationActivityData();
+
+    public void Decode(object orgData)
+    {
+        Hashtable data = orgData as Hashtable;
+        if (data != null)
+        {
+            InRelocationData.Decode(data["relocation_in"]);
+            OutRelocationData.Decode(data["relocation_out"]);
+        }
     }
 }

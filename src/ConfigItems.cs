@@ -19,6 +19,13 @@ public class ConfigItems
         return info;
     }
 
+    public ItemStaticInfo GetItem(string id)
+    {
+        ItemStaticInfo info;
+        datas.TryGetValue(id, out info);
+        return info;
+    }
+
     public void Clear()
     {
         datas.Clear();

@@ -33,6 +33,10 @@ public class ConfigManager
     public ConfigUnitStatistics DB_Unit_Statistics = new ConfigUnitStatistics();
     public ConfigItems DB_Items = new ConfigItems();
     public ConfigGameConfig DB_GameConfig = new ConfigGameConfig();
+    public ConfigSuperLoginMain DB_SuperLoginMain = new ConfigSuperLoginMain();
+    public ConfigDropGroup DB_DropGroup = new ConfigDropGroup();
+    public ConfigDropMain DB_DropMain = new ConfigDropMain();
+    public ConfigAltarSummonRewardMain DB_ConfigAltarSummonRewardMain = new ConfigAltarSummonRewardMain();
 
     public static ConfigManager inst
     {
@@ -71,6 +75,10 @@ public class ConfigManager
         Build("unit_statistics.json", DB_Unit_Statistics.Clear, DB_Unit_Statistics.BuildDB, false);
         Build("items.json", DB_Items.Clear, DB_Items.BuildDB, false);
         Build("game_config.json", DB_GameConfig.Clear, DB_GameConfig.BuildDB, false);
+        Build("super_login_main.json", DB_SuperLoginMain.Clear, DB_SuperLoginMain.BuildDB, false);
+        Build("drop_group.json", DB_DropGroup.Clear, DB_DropGroup.BuildDB, false);
+        Build("drop_main.json", DB_DropMain.Clear, DB_DropMain.BuildDB, false);
+        Build("altar_summon_reward_main.json", DB_ConfigAltarSummonRewardMain.Clear, DB_ConfigAltarSummonRewardMain.BuildDB, false);
     }
 
     private void Build(string key, Action clear, Action<object> build, bool required = true)

@@ -2,9 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DB;
-using Unity.Linq;
+using UI;
 using UnityEngine;
-using UnityEngine.Events;
 
 /// <summary>
 /// Lazy singleton that holds the plan state from the server and routes merge, load and claim flows

@@ -1,5 +1,6 @@
 public enum GAME_LOCATION
 {
     CITY,
+    KINGDOM,
     LOADING
 }

@@ -10,4 +10,29 @@ public class ItemStaticInfo
     {
         get { return "Texture/ItemIcons/" + Image; }
     }
+
+    [Config(Name = "type")]
+    public string type;
+    [Config(Name = "quality")]
+    public int Quality;
+    [Config(Name = "loc_name_id")]
+    public string LocNameId;
+    [Config(Name = "param_1")]
+    public string Param1;
+    [Config(Name = "param_2")]
+    public string Param2;
+    [Config(Name = "param_3")]
+    public string Param3;
+    [Config(Name = "remain_time")]
+    public long RemainTime;
+
+    public ItemBag.ItemType Type
+    {
+        get { return (ItemBag.ItemType)System.Enum.Parse(typeof(ItemBag.ItemType), type); }
+    }
+
+    public string LocName
+    {
+        get { return Utils.XLAT(LocNameId); }
+    }
 }

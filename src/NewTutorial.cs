@@ -71,6 +71,10 @@ public class NewTutorial
     {
     }
 
+    public void TriggerDoomPlanTutorial()
+    {
+    }
+
     public void TriigerBattleComingTutorial()
     {
     }

@@ -12,6 +12,10 @@ public class PVPMapData
 
     private Dictionary<Coordinate, TileData> _tiles = new Dictionary<Coordinate, TileData>();
 
+    public static void Initialize()
+    {
+    }
+
     public PVPMapData(Vector2 tilesPerKingdom)
     {
         TilesPerKingdom = tilesPerKingdom;

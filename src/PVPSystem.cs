@@ -9,6 +9,8 @@ public class PVPSystem
 
     public PVPMap Map = new PVPMap();
 
+    public bool Shown;
+
     public static PVPSystem Instance
     {
         get
@@ -28,5 +30,10 @@ public class PVPSystem
             return GameEngine.Instance.CurrentGameMode == GameEngine.GameMode.PVPMode
                 || GameEngine.Instance.CurrentGameMode == GameEngine.GameMode.PitMode;
         }
+    }
+
+    public void Show(bool show)
+    {
+        Shown = show;
     }
 }

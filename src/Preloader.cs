@@ -160,6 +160,14 @@ public class Preloader : MonoBehaviour
         ConfigManager.inst.BuildDB();
         OfflineVerificationPayload.Instance.Dispose();
         OfflineVerificationPayload.Instance.Initialize();
+        Hashtable payload = reply["payload"] as Hashtable ?? new Hashtable();
+        ActivityManager.Intance.Decode(payload);
+        ItemBag.Instance.Decode(payload["items"]);
+        SuperLoginPayload.Instance.Decode(payload["super_login"]);
+        DoomPlanPayload.Instance.Dispose();
+        DoomPlanPayload.Instance.Initialize();
+        ServerRelocationManager.Instance.Dispose();
+        ServerRelocationManager.Instance.Init();
         string[] adjust = CustomDefine.GetAdjustInfo();
         if (adjust.Length >= 3)
         {

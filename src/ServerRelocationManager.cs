@@ -2,9 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DB;
-using Grid;
 using UI;
-using UI.NetSubsystem;
 using UnityEngine;
 
 /// <summary>

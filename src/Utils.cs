@@ -326,4 +326,10 @@ public static class Utils
             positions.Add(new Vector3(center.x + (i % maxInLine - (inRow - 1) / 2f) * gapX, center.y - (row - (rows - 1) / 2f) * gapY, center.z));
         }
     }
+
+    public static long GetGroupQuestCurrentStep()
+    {
+        var info = ConfigManager.inst.DB_QuestGroup.GetData(DB.DBManager.inst.DB_Quest.CurrentGroupQuestID);
+        return info == null ? 0 : info.Rank;
+    }
 }

@@ -17,6 +17,19 @@ namespace DB
             return data;
         }
 
+        public List<MarchData> GetMarchListByUserId(long uid, bool includeRally)
+        {
+            List<MarchData> list = new List<MarchData>();
+            foreach (MarchData data in _datas.Values)
+            {
+                if (data.ownerUid == uid)
+                {
+                    list.Add(data);
+                }
+            }
+            return list;
+        }
+
         public void UpdateDatas(object orgDatas, long updateTime)
         {
             ArrayList dataArray = orgDatas as ArrayList;

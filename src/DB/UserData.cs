@@ -25,6 +25,9 @@ namespace DB
             get { return MapUtils.IsPitWorld(current_world_id); }
         }
         public long CTime;
+        public long LastWorldID;
+        public Hashtable AuctionHoldGoldDic = new Hashtable();
+        public RelocationData RelocationInfo;
 
         public void Decode(object orgData)
         {
@@ -41,6 +44,15 @@ namespace DB
             DatabaseTools.UpdateData(hashtable, "alliance_id", ref allianceId);
             DatabaseTools.UpdateData(hashtable, "gold", ref gold);
             DatabaseTools.UpdateData(hashtable, "ctime", ref CTime);
+            DatabaseTools.UpdateData(hashtable, "last_world_id", ref LastWorldID);
+            AuctionHoldGoldDic = hashtable["auction_hold_gold"] as Hashtable ?? AuctionHoldGoldDic;
+            Hashtable relocation = hashtable["relocation"] as Hashtable;
+            if (relocation != null)
+            {
+                RelocationInfo = new RelocationData();
+                DatabaseTools.UpdateData(relocation, "go_back_time", ref RelocationInfo.goBackTime);
+                DatabaseTools.UpdateData(relocation, "punish_end_time", ref RelocationInfo.punishEndTime);
+            }
         }
     }
 }

@@ -21,7 +21,7 @@ namespace UI
         public OverlayToast toast;
         public ToastManager toastManager;
         public CityCamera cityCamera;
-        public Camera tileCamera;
+        public TileCamera tileCamera;
         public CloudCover Cloud;
         public PublicHUD publicHUD { get; private set; }
         public PriorityPopupQueue priorityPopupQueue = new PriorityPopupQueue();

@@ -1,0 +1,9 @@
+namespace DB
+{
+    public class RelocationData
+    {
+        public long goBackTime;
+
+        public long punishEndTime;
+    }
+}

@@ -1,0 +1,7 @@
+public class ServerRelocationConfirmPopup : UI.Popup
+{
+    public class Parameter : UI.Popup.PopupParameter
+    {
+        public bool IsRepent;
+    }
+}

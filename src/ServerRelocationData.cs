@@ -1,0 +1,4 @@
+public class ServerRelocationData
+{
+    public long WorldID;
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class TileCamera : MonoBehaviour
+{
+    public Plane XYPlane;
+
+    public void SetXYPlane(Plane plane)
+    {
+        XYPlane = plane;
+    }
+}
