@@ -271,7 +271,8 @@ public class WorldMapTests
         File.WriteAllText(version, File.ReadAllText(version).Replace("\"address.json\": \"1\"", "\"address.json\": \"1\", \"game_config.json\": \"1\""));
         File.WriteAllText(Path.Combine(data, "config", "game_config.json"), "{\"headers\":[\"id\",\"value\"],\"1\":[\"super_defense_gold_cost\",200],\"2\":[\"super_defense_duration\",7200],"
             + "\"3\":[\"super_defense_captain_change_gold_cost\",100],\"4\":[\"super_defense_add_gold_cost\",50],\"5\":[\"super_defense_add_duration\",1800],\"6\":[\"super_defense_duration_max\",14400]}");
-        File.WriteAllText(Path.Combine(data, "replies", "init.json"), "{\"ok\":1,\"payload\":{\"uid\":1001,\"gold\":1000}}");
+        string init = Path.Combine(data, "replies", "init.json");
+        File.WriteAllText(init, File.ReadAllText(init).Replace("\"language\": \"en\",", "\"language\": \"en\", \"gold\": 1000,"));
         File.WriteAllText(Path.Combine(data, "replies", "PVP_startSuperDefend.json"), "{\"ok\":1,\"pushes\":[{\"action\":\"super_defend\",\"payload\":{}}]}");
         File.WriteAllText(Path.Combine(data, "replies", "PVP_increaseSuperDefendTime.json"), "{\"ok\":1,\"payload\":{\"super_defend\":1900000000}}");
         string bundle = Path.Combine(data, "bundles", "static+localize_en.assetbundle");
