@@ -63,8 +63,8 @@ public class DiceRewardWinSlot : MonoBehaviour
         yield return null;
         float delay = 0;
         int i = 0;
-        // With a 0.1 s step and a limit of 1, about eleven ticks run, showing x1 to x6 and then x1
-        // to x5 before the real value.
+        // With a 0.1 s step and a limit of 1, ten ticks run (the float sum passes 1 at the tenth),
+        // showing x1 to x6 and then x1 to x4 before the real value.
         const int UPBOUND = 6;
         //乘数在 1 -> 6 之间循环显示，每0.1秒切换一次，持续约1秒
         while (delay <= 1 && !_winMultiAnimForceStopped)

@@ -20,7 +20,7 @@ public class DoomPlanItem : MonoBehaviour
 
         public void Restart()
         {
-            endTime = Time.time + time;
+            endTime = Time.time + delayTime + time;
             float tmpValue = fromValue;
             // The swap means the fields hold reversed ends during play; the Lerp below runs with
             // residue / time going from 1 to 0, so the output still travels from the original from
@@ -53,7 +53,7 @@ public class DoomPlanItem : MonoBehaviour
         public bool IsStart()
         {
             float residueTime = endTime - Time.time;
-            if (residueTime > 0 && residueTime < delayTime)
+            if (residueTime > time)
             {
                 return false;
             }
@@ -67,12 +67,11 @@ public class DoomPlanItem : MonoBehaviour
                 float residueTime = endTime - Time.time;
                 if (residueTime > 0)
                 {
-                    if (residueTime < delayTime)
+                    if (residueTime > time)
                     {
-                        return fromValue;
+                        return toValue;
                     }
 
-                    residueTime -= delayTime;
                     // Example: with from 0 and to 1 swapped, and half the time left, Lerp(1, 0,
                     // 0.5) gives 0.5.
                     float value = Mathf.Lerp(fromValue, toValue, residueTime / time);

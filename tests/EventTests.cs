@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using DB;
@@ -47,21 +48,105 @@ public class EventTests
     }
 
     [Fact]
-    public void DoomPlanLoadsAtStartAndCombinesAtTenFragments()
+    public void DoomPlanIconOpensTheMapWhoseFragmentsCombineAndTheChestClaimsOnlyWhenCombined()
     {
         Play(data =>
         {
+            string groups = Path.Combine(data, "config", "quest_group.json");
+            File.WriteAllText(groups, File.ReadAllText(groups).Replace("\"quest_group_101_end\",2", "\"quest_group_101_end\",6"));
             Reply(data, "PlanDoom:getInfo", "{\"ok\":1,\"payload\":{\"progress\":10,\"status\":0}}");
             Reply(data, "PlanDoom:merge", "{\"ok\":1,\"payload\":{\"status\":1}}");
         }, host =>
         {
             Assert.Contains(Host.Server.Posts, p => p.Contains("PlanDoom:getInfo"));
-            Assert.True(DoomPlanPayload.Instance.CanCombine());
-            Assert.Equal(1f, DoomPlanPayload.Instance.GetProgressValue());
-            DoomPlanPayload.Instance.CombineMap();
+            host.Run("click DoomPlanHud/m_RootNode");
+            host.Frames(2);
+            Assert.Contains("progress  value=1", host.Dump("DommsdayPopup(Clone)"));
+            Assert.Equal(10, Host.Find("container").transform.childCount);
+            Transform stamp = Host.Find("Fragment_1").transform.Find("dingTexture");
+            Assert.False(stamp.gameObject.activeSelf);
+            host.Wait(0.5f);
+            Assert.True(stamp.gameObject.activeSelf);
+            Assert.True(stamp.localScale.x > 3.5f);
+            host.Wait(1.1f);
+            Assert.Equal(1f, stamp.localScale.x);
+            host.Run("click chestClose");
+            host.Run("click claimBt");
+            Assert.Equal("Complete the map first.", UIManager.inst.toast.m_Content.text);
+            Assert.Contains("desc  text=\"Definite: 1-3 [ffffff]5m Speedup[-]\"", host.Dump("DommsdayRewardsPopup(Clone)"));
+            host.Run("click DommsdayRewardsPopup(Clone)/closeButton");
+            host.Run("click combineButton");
+            host.Wait(2f);
+            Assert.Contains(Host.Server.Posts, p => p.Contains("PlanDoom:merge"));
+            Assert.NotNull(Host.Find("DommsdayPopup(Clone)/mapContainer"));
+            Assert.Null(Host.Find("DommsdayPopup(Clone)/container"));
+            host.Run("click chestClose");
+            host.Run("click claimBt");
             host.Frames(3);
-            Assert.False(DoomPlanPayload.Instance.CanCombine());
-            Assert.Equal(DoomPlanPayload.DoomPlanData.COMBINE, DoomPlanPayload.Instance.GetCurrentStatus());
+            Assert.Contains(Host.Server.Posts, p => p.Contains("PlanDoom:claimReward"));
+        });
+    }
+
+    [Fact]
+    public void DiceTenWinPopupShowsTenTicketsWhoseMultipliersCycleThenShowTheRealMultiple()
+    {
+        Play(data => { }, host =>
+        {
+            List<DiceData.RewardData> rewards = Enumerable.Range(0, 10).Select(i => new DiceData.RewardData { IsRewardScore = i == 0, Amount = 5, ItemId = 3001, Multiple = 3 }).ToList();
+            DicePayload.Instance.TempDiceData.PropsImagePath = "Texture/Dice/dice_props";
+            UIManager.inst.OpenPopup("Dice/DiceTenWinPopup", new DiceTenWinPopup.Parameter { rewardDataList = rewards });
+            DiceRewardWinSlot[] slots = Host.Find("DiceTenWinPopup(Clone)").GetComponentsInChildren<DiceRewardWinSlot>();
+            Assert.Equal(10, slots.Length);
+            Assert.False(slots[0].transform.Find("_itemIconRenderer").gameObject.activeSelf);
+            Assert.Equal("5", slots[1].transform.Find("_itemIconRenderer/_labelRewardCount").GetComponent<UILabel>().text);
+            UILabel multiplier = slots[1].transform.Find("_labelRewardMultiplier").GetComponent<UILabel>();
+            List<string> shown = new List<string> { multiplier.text };
+            for (int i = 0; i < 96; i++)
+            {
+                host.Frames(1);
+                if (multiplier.text != shown[shown.Count - 1])
+                {
+                    shown.Add(multiplier.text);
+                }
+            }
+            Assert.Equal(new[] { "", "x1", "x2", "x3", "x4", "x5", "x6", "x1", "x2", "x3", "x4", "x3" }, shown);
+        });
+    }
+
+    [Fact]
+    public void AdventCardsShowTheirStatesAndTheActiveDayClaimsUntilFatherChristmasAfterDay25()
+    {
+        Play(data => { }, host =>
+        {
+            Func<long, Hashtable> christmas = days => new Hashtable { { "super_log_in_christmas", new Hashtable { { "start_time", NetServerTime.inst.ServerTimestamp - days * 86400 }, { "got", new ArrayList { 1L } } } } };
+            SuperLoginPayload.Instance.Decode(christmas(2));
+            UIManager.inst.OpenPopup("SuperLogin/SuperLoginChristmasEvePopup");
+            Func<int, string> state = day =>
+            {
+                Transform card = Host.Find("Day_" + day).transform;
+                return string.Concat(new[] { "dailyCardClaimed", "dailyCardExpired", "dailyCardActived" }.Where(o => card.Find(o).gameObject.activeSelf));
+            };
+            Assert.Equal(new[] { "dailyCardClaimed", "dailyCardExpired", "dailyCardActived", "" }, new[] { state(1), state(2), state(3), state(4) });
+            host.Run("click Day_4/normalDayNode");
+            Assert.Null(Host.Find("SuperLoginChristmasEveGiftPopup(Clone)"));
+            host.Run("click Day_3/normalDayNode");
+            host.Run("click receiveGiftButton");
+            host.Frames(3);
+            Assert.Contains(Host.Server.Posts, p => p.Contains("superLogin:receiveDailyReward"));
+            Assert.Equal("dailyCardClaimed", state(3));
+            Assert.Null(Host.Find("fatherChristmasAnim"));
+            SuperLoginPayload.Instance.Decode(christmas(24));
+            host.Run("click Day_25/eveDayNode");
+            host.Run("click receiveGiftButton");
+            host.Frames(3);
+            Assert.Null(Host.Find("itemRoot"));
+            Assert.NotNull(Host.Find("fatherChristmasAnim/fatherChristmas"));
+            FirstAnniversaryEntranceUI entrance = Host.Find("FirstAnniversaryEntranceUI").GetComponent<FirstAnniversaryEntranceUI>();
+            entrance.OnEntranceClicked();
+            Assert.Null(Host.Find("FirstAnniversaryPopup(Clone)"));
+            SuperLoginPayload.Instance.Decode(new Hashtable { { "super_log_in_1_year_celebration", new Hashtable { { "start_time", 0L }, { "end_time", 1900000000L } } } });
+            entrance.OnEntranceClicked();
+            Assert.NotNull(Host.Find("FirstAnniversaryPopup(Clone)"));
         });
     }
 

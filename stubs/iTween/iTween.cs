@@ -1,5 +1,6 @@
 // Stand-in for the iTween tweening plugin: MoveTo eases a GameObject's position over frames (world or
-// local), loops when asked, and calls its "oncomplete" method by name on its "oncompletetarget".
+// local), loops when asked, and calls its "oncomplete" method by name on its "oncompletetarget" at
+// each end (of every loop too, as iTween does).
 using System;
 using System.Collections;
 using UnityEngine;
@@ -89,9 +90,11 @@ public class iTween : MonoBehaviour
         {
             elapsed = 0f;
             Position = from;
-            return;
         }
-        Destroy(this);
+        else
+        {
+            Destroy(this);
+        }
         if (args["oncomplete"] != null)
         {
             GameObject target = args["oncompletetarget"] as GameObject ?? gameObject;
