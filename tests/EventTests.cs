@@ -61,7 +61,7 @@ public class EventTests
             Assert.Contains(Host.Server.Posts, p => p.Contains("PlanDoom:getInfo"));
             host.Run("click DoomPlanHud/m_RootNode");
             host.Frames(2);
-            Assert.Contains("progress  value=1", host.Dump("DommsdayPopup(Clone)"));
+            Assert.Contains("progress  value=1\n  progressContent  text=\"Fragments: 10/10\"", host.Dump("DommsdayPopup(Clone)"));
             Assert.Equal(10, Host.Find("container").transform.childCount);
             Transform stamp = Host.Find("Fragment_1").transform.Find("dingTexture");
             Assert.False(stamp.gameObject.activeSelf);
