@@ -88,6 +88,28 @@ public class EventTests
     }
 
     [Fact]
+    public void DoomPlanStatusFollowsTheFragmentsAndTheServerStatus()
+    {
+        Play(data =>
+        {
+            string groups = Path.Combine(data, "config", "quest_group.json");
+            File.WriteAllText(groups, File.ReadAllText(groups).Replace("\"quest_group_101_end\",2", "\"quest_group_101_end\",6"));
+        }, host =>
+        {
+            foreach (long[] c in new[] { new long[] { 3, 0, 0, 1 }, new long[] { 10, 0, 1, 1 }, new long[] { 10, 1, 0, 1 }, new long[] { 10, 2, 0, 0 } })
+            {
+                Reply(Host.Server.DataFolder, "PlanDoom:getInfo", "{\"ok\":1,\"payload\":{\"progress\":" + c[0] + ",\"status\":" + c[1] + "}}");
+                DoomPlanPayload.Instance.Dispose();
+                DoomPlanPayload.Instance.Initialize();
+                host.Frames(3);
+                Assert.Equal(c[0] / 10f, DoomPlanPayload.Instance.GetProgressValue());
+                Assert.Equal(c[2] == 1, DoomPlanPayload.Instance.CanCombine());
+                Assert.Equal(c[3] == 1, DoomPlanPayload.Instance.ShowIcon());
+            }
+        });
+    }
+
+    [Fact]
     public void DiceTenWinPopupShowsTenTicketsWhoseMultipliersCycleThenShowTheRealMultiple()
     {
         Play(data => { }, host =>
@@ -147,6 +169,29 @@ public class EventTests
             SuperLoginPayload.Instance.Decode(new Hashtable { { "super_log_in_1_year_celebration", new Hashtable { { "start_time", 0L }, { "end_time", 1900000000L } } } });
             entrance.OnEntranceClicked();
             Assert.NotNull(Host.Find("FirstAnniversaryPopup(Clone)"));
+        });
+    }
+
+    [Fact]
+    public void GoBackPopupCountsDownListsItsConditionsAndGoBackIsSent()
+    {
+        Play(data => { }, host =>
+        {
+            UserData user = PlayerData.inst.userData;
+            user.world_id = PlayerData.inst.CityData.Location.K;
+            user.allianceId = 5;
+            user.LastWorldID = 7;
+            user.RelocationInfo = new RelocationData { goBackTime = NetServerTime.inst.ServerTimestamp + 65 };
+            UIManager.inst.OpenPopup("Activity/Relocation/ServerRelocationRepentPopup");
+            Assert.Contains("LabelTime  text=\"Go back within: 00:01:05\"\n  LabelCondition  text=\"No alliance: not met\\nOwn kingdom: met\\nMarches home: met\\nNo auction hold: met\"\n  ButtonConfirm\n    LabelButtonConfirm  text=\"GO BACK TO #7\"", host.Dump("ServerRelocationRepentPopup(Clone)"));
+            host.Wait(2f);
+            Assert.Equal("Go back within: 00:01:03", Host.Find("LabelTime").GetComponent<UILabel>().text);
+            user.allianceId = 0;
+            host.Run("click ButtonConfirm");
+            Assert.NotNull(Host.Find("ServerRelocationConfirmPopup(Clone)"));
+            ServerRelocationManager.Instance.RequestGoBack(null);
+            host.Frames(3);
+            Assert.Contains(Host.Server.Posts, p => p.Contains("kingdomMigrate:goBack"));
         });
     }
 
