@@ -47,13 +47,19 @@ public class EventTests
         File.WriteAllText(Path.Combine(data, "replies", action.Replace(':', '_') + ".json"), json);
     }
 
+    // The chapters allow the doom plan icon from rank 6 on.
+    static void ChapterSix(string data)
+    {
+        string groups = Path.Combine(data, "config", "quest_group.json");
+        File.WriteAllText(groups, File.ReadAllText(groups).Replace("\"quest_group_101_end\",2", "\"quest_group_101_end\",6"));
+    }
+
     [Fact]
     public void DoomPlanIconOpensTheMapWhoseFragmentsCombineAndTheChestClaimsOnlyWhenCombined()
     {
         Play(data =>
         {
-            string groups = Path.Combine(data, "config", "quest_group.json");
-            File.WriteAllText(groups, File.ReadAllText(groups).Replace("\"quest_group_101_end\",2", "\"quest_group_101_end\",6"));
+            ChapterSix(data);
             Reply(data, "PlanDoom:getInfo", "{\"ok\":1,\"payload\":{\"progress\":10,\"status\":0}}");
             Reply(data, "PlanDoom:merge", "{\"ok\":1,\"payload\":{\"status\":1}}");
         }, host =>
@@ -90,11 +96,7 @@ public class EventTests
     [Fact]
     public void DoomPlanStatusFollowsTheFragmentsAndTheServerStatus()
     {
-        Play(data =>
-        {
-            string groups = Path.Combine(data, "config", "quest_group.json");
-            File.WriteAllText(groups, File.ReadAllText(groups).Replace("\"quest_group_101_end\",2", "\"quest_group_101_end\",6"));
-        }, host =>
+        Play(ChapterSix, host =>
         {
             foreach (long[] c in new[] { new long[] { 3, 0, 0, 1 }, new long[] { 10, 0, 1, 1 }, new long[] { 10, 1, 0, 1 }, new long[] { 10, 2, 0, 0 } })
             {
