@@ -51,6 +51,9 @@ public class ConfigManager
     public ConfigRallySlot DB_RallySlot = new ConfigRallySlot();
     public ConfigDropMain DB_DropMain = new ConfigDropMain();
     public ConfigTradeAssistanceMain DB_TradeAssistanceMain = new ConfigTradeAssistanceMain();
+    public ConfigSuperLoginMain DB_SuperLoginMain = new ConfigSuperLoginMain();
+    public ConfigDropGroup DB_DropGroup = new ConfigDropGroup();
+    public ConfigAltarSummonRewardMain DB_ConfigAltarSummonRewardMain = new ConfigAltarSummonRewardMain();
 
     public static ConfigManager inst
     {
@@ -107,6 +110,9 @@ public class ConfigManager
         Build("rally_slot.json", delegate { }, DB_RallySlot.BuildDB, false);
         Build("drop_main.json", DB_DropMain.Clear, DB_DropMain.BuildDB, false);
         Build("trade_assistance_main.json", DB_TradeAssistanceMain.Clear, DB_TradeAssistanceMain.BuildDB, false);
+        Build("super_login_main.json", DB_SuperLoginMain.Clear, DB_SuperLoginMain.BuildDB, false);
+        Build("drop_group.json", DB_DropGroup.Clear, DB_DropGroup.BuildDB, false);
+        Build("altar_summon_reward_main.json", DB_ConfigAltarSummonRewardMain.Clear, DB_ConfigAltarSummonRewardMain.BuildDB, false);
     }
 
     private void Build(string key, Action clear, Action<object> build, bool required = true)

@@ -7,4 +7,10 @@ public class DropMainData
     public long ItemId;
     [Config(Name = "chance")]
     public float Chance;
+    [Config(Name = "min_value")]
+    public long MinValue;
+    [Config(Name = "max_value")]
+    public long MaxValue;
+    [Config(Name = "chance_magnitude")]
+    public int ChanceMagnitude;
 }

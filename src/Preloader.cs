@@ -163,6 +163,14 @@ public class Preloader : MonoBehaviour
         StrongHoldLevelUpManager.Instance.Dispose();
         StrongHoldLevelUpManager.Instance.Initialize();
         AllianceManager.Instance.Initialize();
+        Hashtable payload = reply["payload"] as Hashtable ?? new Hashtable();
+        ActivityManager.Intance.Decode(payload);
+        ItemBag.Instance.Decode(payload["items"]);
+        SuperLoginPayload.Instance.Decode(payload["super_login"]);
+        DoomPlanPayload.Instance.Dispose();
+        DoomPlanPayload.Instance.Initialize();
+        ServerRelocationManager.Instance.Dispose();
+        ServerRelocationManager.Instance.Init();
         string[] adjust = CustomDefine.GetAdjustInfo();
         if (adjust.Length >= 3)
         {

@@ -360,4 +360,10 @@ public static class Utils
     {
         return (long)Math.Floor(value);
     }
+
+    public static long GetGroupQuestCurrentStep()
+    {
+        var info = ConfigManager.inst.DB_QuestGroup.GetData(DB.DBManager.inst.DB_Quest.CurrentGroupQuestID);
+        return info == null ? 0 : info.Rank;
+    }
 }

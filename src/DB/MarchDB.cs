@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace DB
 {
     /// <summary>
@@ -7,6 +9,19 @@ namespace DB
     {
         public MarchDB() : base("march_id")
         {
+        }
+
+        public List<MarchData> GetMarchListByUserId(long uid, bool includeRally)
+        {
+            List<MarchData> list = new List<MarchData>();
+            foreach (MarchData data in Datas.Values)
+            {
+                if (data.ownerUid == uid)
+                {
+                    list.Add(data);
+                }
+            }
+            return list;
         }
     }
 }

@@ -34,6 +34,9 @@ namespace DB
             get { return MapUtils.IsPitWorld(current_world_id); }
         }
         public long CTime;
+        public long LastWorldID;
+        public Hashtable AuctionHoldGoldDic = new Hashtable();
+        public RelocationData RelocationInfo;
 
         public override void Decode(Hashtable hashtable)
         {
@@ -49,6 +52,15 @@ namespace DB
             DatabaseTools.UpdateData(hashtable, "portrait", ref portrait);
             DatabaseTools.UpdateData(hashtable, "icon", ref Icon);
             DatabaseTools.UpdateData(hashtable, "lord_title", ref LordTitle);
+            DatabaseTools.UpdateData(hashtable, "last_world_id", ref LastWorldID);
+            AuctionHoldGoldDic = hashtable["auction_hold_gold"] as Hashtable ?? AuctionHoldGoldDic;
+            Hashtable relocation = hashtable["relocation"] as Hashtable;
+            if (relocation != null)
+            {
+                RelocationInfo = new RelocationData();
+                DatabaseTools.UpdateData(relocation, "go_back_time", ref RelocationInfo.goBackTime);
+                DatabaseTools.UpdateData(relocation, "punish_end_time", ref RelocationInfo.punishEndTime);
+            }
         }
     }
 }
