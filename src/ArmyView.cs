@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class ArmyView : MonoBehaviour
+public class ArmyView : MarchView
 {
     public enum LODLEVEL
     {

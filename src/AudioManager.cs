@@ -31,6 +31,23 @@ public class AudioManager
         LastSound = name;
     }
 
+    public void PlaySound(string name)
+    {
+        LastSound = name;
+    }
+
+    public void StopSound(string name)
+    {
+    }
+
+    public void DecreaseBGMVolume()
+    {
+    }
+
+    public void IncreaseBGMVolume()
+    {
+    }
+
     public void StopAndPlaySound(string name)
     {
         LastSound = name;

@@ -16,6 +16,7 @@ public class CityCamera : MonoBehaviour
     }
 
     public float zoomSmoothFactor = 0.2f;
+    public float zoomSpeed;
     public float dragSmoothEaseFactor = 0.2f;
     public float zoomMinDis = 300f;
     public float zoomMaxDis = 1200f;

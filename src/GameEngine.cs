@@ -24,6 +24,8 @@ public class GameEngine : MonoBehaviour
 
     public float iTweenValue;
     public int TileLayer;
+    public int TutorialLayer = LayerMask.NameToLayer("Tutorial");
+    public int PVPUILayer;
 
     public March.MarchSystem marchSystem = new March.MarchSystem();
 

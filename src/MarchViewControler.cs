@@ -15,6 +15,18 @@ public class MarchViewControler
         class_artyfar
     }
 
+    public struct Data
+    {
+        public MarchData marchData;
+        public Vector3 startPosition;
+        public Vector3 endPosition;
+        public Vector3 moveTargetPosition;
+        public double startTime;
+        public double endTime;
+        public DB.TroopsInfo troops;
+        public Vector3 dirV3;
+    }
+
     public MarchData marchData;
 
     public March.March owner;

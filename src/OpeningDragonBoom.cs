@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameEvent.ID;
 using UI;
 using System;
 

@@ -156,8 +156,8 @@ public class OpeningDragonController : MonoBehaviour
         MarchData checkMarch = new MarchData();
         checkMarch.trueCount = true;
 
-        TroopsInfo checkPre;
-        checkPre = new TroopsInfo();
+        DB.TroopsInfo checkPre;
+        checkPre = new DB.TroopsInfo();
         checkPre.troops = new Dictionary<string, Unit>();
         checkPre.troops.Clear();
 

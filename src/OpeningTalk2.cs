@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameEvent.ID;
 using UI;
 
 public class OpeningTalk2 : MonoBehaviour

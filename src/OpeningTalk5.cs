@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using GameEvent.ID;
 using UI;
 
 public class OpeningTalk5 : MonoBehaviour

@@ -10,6 +10,8 @@ public class PVPMap
 
     public Coordinate CurrentLocation { get; private set; }
 
+    public UnityEngine.Transform Resources;
+
     public bool IsTeleportMode { get; private set; }
 
     public void GotoLocation(Coordinate location, bool smooth = true)

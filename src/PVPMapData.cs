@@ -17,6 +17,34 @@ public class PVPMapData
         TilesPerKingdom = tilesPerKingdom;
     }
 
+    public TileData GetSingleNearFarmOrSwamill(Coordinate location)
+    {
+        return GetSingleNear(location, tile => tile.TileType == TileType.Farm || tile.TileType == TileType.Sawmill);
+    }
+
+    public TileData GetSingleNearMonster(Coordinate location)
+    {
+        return GetSingleNear(location, tile => tile.TileType == TileType.Monster);
+    }
+
+    private TileData GetSingleNear(Coordinate location, System.Predicate<TileData> match)
+    {
+        TileData nearest = null;
+        foreach (TileData tile in _tiles.Values)
+        {
+            if (tile.Location.K == location.K && match(tile) && (nearest == null || Distance(tile.Location, location) < Distance(nearest.Location, location)))
+            {
+                nearest = tile;
+            }
+        }
+        return nearest;
+    }
+
+    private static long Distance(Coordinate a, Coordinate b)
+    {
+        return (a.X - b.X) * (a.X - b.X) + (a.Y - b.Y) * (a.Y - b.Y);
+    }
+
     public TileData GetReferenceAt(Coordinate location)
     {
         TileData tile;

@@ -21,6 +21,11 @@ public class PVPSystem
         }
     }
 
+    public bool IsReady
+    {
+        get { return IsAvailable; }
+    }
+
     public bool IsAvailable
     {
         get

@@ -56,6 +56,9 @@ public class PlayerData
         userData.Decode(hashtable);
         QuestManager.Init();
         NewTutorial.Instance.Decode(hashtable["tutorial"]);
+        long opening = (long)OpeningCinematicManager.ResolutionType.Basic;
+        DatabaseTools.UpdateData(hashtable, "opening", ref opening);
+        OpeningCinematicManager.Instance.Resolution = (OpeningCinematicManager.ResolutionType)opening;
         AccountManager.Instance.DecodeGift(hashtable["gift"]);
     }
 

@@ -22,6 +22,16 @@ public static class PlayerPrefsEx
         return PlayerPrefs.GetInt(KeyByUid(key), defaultValue);
     }
 
+    public static void SetStringByUid(string key, string value)
+    {
+        PlayerPrefs.SetString(KeyByUid(key), value);
+    }
+
+    public static string GetStringByUid(string key)
+    {
+        return PlayerPrefs.GetString(KeyByUid(key), string.Empty);
+    }
+
     public static void Save()
     {
         PlayerPrefs.Save();

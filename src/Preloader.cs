@@ -24,6 +24,8 @@ public class Preloader : MonoBehaviour
         gameObject.AddComponent<Oscillator>();
         gameObject.AddComponent<GameEngine>();
         gameObject.AddComponent<LinkerHub>();
+        gameObject.AddComponent<OpeningCinematicManager>();
+        gameObject.AddComponent<TutorialManager>();
         UIManager ui = Instantiate(Resources.Load<UIManager>("UIManager"));
         ui.name = "UIManager";
     }
@@ -166,6 +168,12 @@ public class Preloader : MonoBehaviour
             AdjustProxy.Instance.SetConfig(adjust[0], adjust[1], adjust[2]);
         }
         LanguageSDK.Instance.SetBiLanguage(true);
+        OpeningCinematicManager.Instance.onOpeningCinematicTerminate = EnterCity;
+        OpeningCinematicManager.Instance.Startup();
+    }
+
+    void EnterCity()
+    {
         GameEngine.Instance.CurrentGameMode = GameEngine.GameMode.CityMode;
     }
 }

@@ -60,6 +60,11 @@ public class PublicHUD : MonoBehaviour
         mSilverValue.text = city.silver.ToString();
     }
 
+    public bool IsShow
+    {
+        get { return gameObject.activeInHierarchy; }
+    }
+
     public void SwitchToPart(GAME_LOCATION location)
     {
         PART_CITY.SetActive(location == GAME_LOCATION.CITY);

@@ -6,6 +6,8 @@ using DB;
 public class TileData
 {
     public Coordinate Location;
+    public UnityEngine.Vector3 Position;
+    public TileView TileView = new TileView();
     public TileType TileType;
     public long OwnerID;
     public long AllianceID;

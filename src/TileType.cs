@@ -3,5 +3,8 @@ public enum TileType
     Empty,
     Wonder,
     AllianceFortress,
-    AllianceTemple
+    AllianceTemple,
+    Farm,
+    Sawmill,
+    Monster
 }

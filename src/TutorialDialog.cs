@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System;
 using System.Linq;
 using UI;
-using WelleTec;
 using Spine.Unity;
 using System.Reflection;
 
@@ -486,7 +485,7 @@ public class TutorialDialog : MonoBehaviour, ITutorial
     {
         // Only at high resolution does tapping the pointer group count: the ray is cast from the
         // trigger's centre, not from the touch point.
-        if (TutorialManager.TutorialResolution.High_Res == TutorialManager.Instance.Resolution)
+        if (TutorialManager.ABTestType.Second == TutorialManager.Instance.Resolution)
         {
             Vector3 pos = UIManager.inst.ui2DOverlayCamera.WorldToScreenPoint(clickTriger.transform.position);
             SendRay(pos);

@@ -257,6 +257,15 @@ public static class Utils
         }
     }
 
+    public static void SetLayer(GameObject go, int layer)
+    {
+        go.layer = layer;
+        foreach (Transform child in go.transform)
+        {
+            SetLayer(child.gameObject, layer);
+        }
+    }
+
     public static GameObject FindChild(GameObject go, string name)
     {
         foreach (Transform child in go.transform)

@@ -124,7 +124,7 @@ public class BootTests
         Run(host, () =>
         {
             Assert.Contains("title  text=\"Data error\"", host.Dump());
-            Write(data, "replies/init.json", "{\"ok\":1,\"payload\":{\"uid\":5}}");
+            Write(data, "replies/init.json", "{\"ok\":1,\"payload\":{\"uid\":5,\"opening\":0}}");
             host.Run("click centerButton");
             host.Wait(5f);
             Assert.Equal(GameEngine.GameMode.CityMode, GameEngine.Instance.CurrentGameMode);

@@ -32,6 +32,8 @@ public class UIFrameworkTests
         string real = Resources.Root;
         string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "uiframework-" + System.Guid.NewGuid())).FullName;
         File.WriteAllText(Path.Combine(dir, "prefabs.txt"), File.ReadAllText(Path.Combine(real, "prefabs.txt")) + "\nSampleDlg = SampleDlg\n");
+        Directory.CreateDirectory(Path.Combine(dir, "TextAsset", "Prelude"));
+        File.Copy(Path.Combine(real, "TextAsset", "Prelude", "prelude.json"), Path.Combine(dir, "TextAsset", "Prelude", "prelude.json"));
         Resources.Root = dir;
         try
         {

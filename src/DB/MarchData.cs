@@ -27,6 +27,8 @@ namespace DB
         public Coordinate endLocation;
         public long superDefend;
         public long worldId;
+        public bool trueCount;
+        public DragonInfo dragon;
 
         public bool IsSuperDefend()
         {

@@ -14,6 +14,12 @@ public class BeginnerAssistant
         }
     }
 
+    public static long FAKE_MARCH_ID;
+
+    public void ToViewMarch()
+    {
+    }
+
     public void LoadData()
     {
     }

@@ -23,6 +23,16 @@ namespace UI
             StartCoroutine(Cover(onCovered));
         }
 
+        public void PokeCloud(Action onPoked)
+        {
+            StopAllCoroutines();
+            gameObject.SetActive(false);
+            if (onPoked != null)
+            {
+                onPoked();
+            }
+        }
+
         private IEnumerator Cover(Action onCovered)
         {
             yield return new WaitForSeconds(coverTime);

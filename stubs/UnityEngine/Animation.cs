@@ -10,6 +10,14 @@ namespace UnityEngine
     {
         public float length { get; set; } = 1f;
         public bool isLooping { get; set; }
+        public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
+    }
+
+    public class AnimationEvent
+    {
+        public string functionName { get; set; }
+        public float time { get; set; }
+        public int intParameter { get; set; }
     }
 
     public class RuntimeAnimatorController : Object
@@ -59,7 +67,13 @@ namespace UnityEngine
         AnimatorStateInfo current;
         string currentName;
 
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        [SerializeField] RuntimeAnimatorController controller;
+
+        public RuntimeAnimatorController runtimeAnimatorController
+        {
+            get { return controller; }
+            set { controller = value; }
+        }
         public float speed { get; set; } = 1f;
         public bool applyRootMotion { get; set; }
         public AnimatorCullingMode cullingMode { get; set; }
@@ -144,8 +158,17 @@ namespace UnityEngine
                 return;
             }
             AnimatorStateInfo info = current;
+            float before = info.normalizedTime;
             info.normalizedTime += deltaTime * speed / Math.Max(info.length, 1e-4f);
             current = info;
+            AnimationClip clip = Clip(info.fullPathHash);
+            if (clip != null)
+            {
+                foreach (AnimationEvent e in clip.events.Where(e => e.time / info.length > before && e.time / info.length <= info.normalizedTime).ToList())
+                {
+                    gameObject.SendMessage(e.functionName, e, SendMessageOptions.DontRequireReceiver);
+                }
+            }
             if (runtimeAnimatorController != null)
             {
                 foreach (StateMachineBehaviour b in runtimeAnimatorController.behaviours.ToList())

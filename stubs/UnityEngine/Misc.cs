@@ -24,6 +24,12 @@ namespace UnityEngine
             return new Vector3((position.x - p.x) / (2f * HalfWidth) + 0.5f, (position.y - p.y) / (2f * orthographicSize) + 0.5f, position.z - p.z);
         }
 
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            Vector3 v = WorldToViewportPoint(position);
+            return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
+        }
+
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
             return ViewportToWorldPoint(new Vector3(position.x / Screen.width, position.y / Screen.height, position.z));
@@ -92,6 +98,29 @@ namespace UnityEngine
         public static implicit operator LayerMask(int value)
         {
             return new LayerMask { value = value };
+        }
+
+        static readonly System.Collections.Generic.List<string> layers = new System.Collections.Generic.List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Tutorial" };
+
+        // The project's layers: the tutorial's is 8; another takes the next free slot the first time it is named.
+        public static int NameToLayer(string layerName)
+        {
+            if (!layers.Contains(layerName))
+            {
+                layers.Add(layerName);
+            }
+            return layers.IndexOf(layerName);
+        }
+    }
+
+    public static class Profiler
+    {
+        public static void BeginSample(string name)
+        {
+        }
+
+        public static void EndSample()
+        {
         }
     }
 

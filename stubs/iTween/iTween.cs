@@ -1,5 +1,5 @@
 // Stand-in for the iTween tweening plugin: MoveTo eases a GameObject's position over frames (world or
-// local), loops when asked, and calls its "oncomplete" method by name on its "oncompletetarget".
+// local), ValueTo sends each frame's value to its "onupdate" method, both loop when asked; Stop ends them; each calls its "oncomplete" method by name on its "oncompletetarget".
 using System;
 using System.Collections;
 using UnityEngine;
@@ -21,6 +21,7 @@ public class iTween : MonoBehaviour
     }
 
     Hashtable args;
+    bool valueTween;
     Vector3 from;
     Vector3 to;
     float elapsed;
@@ -52,6 +53,24 @@ public class iTween : MonoBehaviour
         tween.to = to;
     }
 
+    public static void ValueTo(GameObject target, Hashtable args)
+    {
+        MoveTo(target, args);
+        iTween[] tweens = target.GetComponents<iTween>();
+        iTween tween = tweens[tweens.Length - 1];
+        tween.valueTween = true;
+        tween.from = new Vector3(Convert.ToSingle(tween.args["from"]), 0f, 0f);
+        tween.to = new Vector3(Convert.ToSingle(tween.args["to"]), 0f, 0f);
+    }
+
+    public static void Stop(GameObject target)
+    {
+        foreach (iTween tween in target.GetComponents<iTween>())
+        {
+            Destroy(tween);
+        }
+    }
+
     bool IsLocal
     {
         get { return args["islocal"] is bool && (bool)args["islocal"]; }
@@ -78,9 +97,16 @@ public class iTween : MonoBehaviour
         float time = args["time"] != null ? Convert.ToSingle(args["time"]) : 1f;
         elapsed += Time.deltaTime;
         float t = Mathf.Clamp01(time > 0f ? elapsed / time : 1f);
-        string ease = args["easetype"] == null ? "easeOutExpo" : args["easetype"].ToString();
+        string ease = args["easetype"] == null ? "easeOutExpo" : args["easetype"].ToString().ToLowerInvariant() == "linear" ? "linear" : args["easetype"].ToString();
         float e = ease == "linear" ? t : ease == "easeInOutCubic" ? (t < 0.5f ? 4f * t * t * t : 1f - Mathf.Pow(-2f * t + 2f, 3f) / 2f) : 1f - Mathf.Pow(1f - t, 3f);
-        Position = Vector3.LerpUnclamped(from, to, e);
+        if (valueTween && args["onupdate"] != null)
+        {
+            gameObject.SendMessage(args["onupdate"].ToString(), from.x + (to.x - from.x) * e, SendMessageOptions.DontRequireReceiver);
+        }
+        else if (!valueTween)
+        {
+            Position = Vector3.LerpUnclamped(from, to, e);
+        }
         if (t < 1f)
         {
             return;
@@ -88,7 +114,10 @@ public class iTween : MonoBehaviour
         if (args["looptype"] != null && args["looptype"].ToString() != "none")
         {
             elapsed = 0f;
-            Position = from;
+            if (!valueTween)
+            {
+                Position = from;
+            }
             return;
         }
         Destroy(this);

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace DB
+{
+    public class TroopsInfo
+    {
+        public Dictionary<string, Unit> troops;
+    }
+}

@@ -1,0 +1,4 @@
+public interface INPCMode
+{
+    void SeedData(string content);
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class TileView
+{
+    public GameObject TileAsset;
+}

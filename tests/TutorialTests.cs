@@ -1,0 +1,155 @@
+using System;
+using System.IO;
+using System.Linq;
+using Player;
+using UnityEngine;
+using Xunit;
+
+public class TutorialTests
+{
+    static string Temp(string name)
+    {
+        return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "tutorial-tests-" + Guid.NewGuid().ToString("N"), name)).FullName;
+    }
+
+    // A first start: no opening resolution (the intro plays) and no tutorial record.
+    static string FirstStart(string init)
+    {
+        return init.Replace("\"opening\": 0,", "").Replace("\"testb_beginner\": \"finished\"", "");
+    }
+
+    // A player who has seen the intro and has not begun the beginner tutorial.
+    static string NewCity(string init)
+    {
+        return init.Replace("\"testb_beginner\": \"finished\"", "");
+    }
+
+    static string Data(Func<string, string> edit)
+    {
+        string source = Path.Combine(Resources.Root, "..", "stubs", "Server", "data");
+        string data = Temp("data");
+        foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+        {
+            string target = Path.Combine(data, Path.GetRelativePath(source, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(target));
+            File.Copy(file, target);
+        }
+        string init = Path.Combine(data, "replies", "init.json");
+        File.WriteAllText(init, edit(File.ReadAllText(init)));
+        return data;
+    }
+
+    static void Run(string data, string persistent, Action<Host> check)
+    {
+        Host host = new Host(persistent);
+        try
+        {
+            host.StartServer(data);
+            host.Boot();
+            host.Wait(5);
+            check(host);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+        finally
+        {
+            host.Shutdown();
+        }
+    }
+
+    static string Text(string path)
+    {
+        return Host.Find(path).GetComponent<UILabel>().text;
+    }
+
+    [Fact]
+    public void FirstStartPlaysTheOpeningOnceThenTheCity()
+    {
+        string data = Data(FirstStart);
+        string persistent = Temp("persistent");
+        Run(data, persistent, host =>
+        {
+            Assert.Null(Host.Find("CityMap"));
+            Assert.Equal("Our city is under attack, my lord. Tap to take command!", Text("PreludeDialogPopup(Clone)/left/content"));
+            host.Run("click OpeningUI(Clone)/button");
+            host.Run("click OpeningUI(Clone)/button");
+            host.Wait(1.5f);
+            Assert.Equal("Your walls will fall tonight!", Text("PreludeDialogPopup(Clone)/right/content"));
+            host.Run("click PreludeDialogPopup(Clone)/button");
+            Assert.Equal("Hold the line, the troops are coming!", Text("PreludeDialogPopup(Clone)/left/content"));
+            host.Run("click PreludeDialogPopup(Clone)/button");
+            host.Wait(1.5f);
+            host.Run("click PreludeDialogPopup(Clone)/button");
+            host.Wait(1.5f);
+            Assert.NotNull(Host.Find("OpeningResult(Clone)"));
+            host.Wait(5);
+            Assert.Null(Host.Find("OpeningCinematicBaseboard(Clone)"));
+            Assert.NotNull(Host.Find("CityMap"));
+        });
+        Run(data, persistent, host =>
+        {
+            Assert.Null(Host.Find("OpeningCinematicBaseboard(Clone)"));
+            Assert.NotNull(Host.Find("CityMap"));
+        });
+    }
+
+    [Fact]
+    public void SkipEndsTheOpeningAndMarksItSeen()
+    {
+        Run(Data(FirstStart), Temp("persistent"), host =>
+        {
+            Assert.False(PlayerPrefs.HasKey(OpeningCinematicManager.ockey));
+            host.Run("click OpeningSkip(Clone)");
+            Assert.True(PlayerPrefs.HasKey(OpeningCinematicManager.ockey));
+            Assert.False(OpeningCinematicManager.Instance.IsRunning);
+            host.Wait(3);
+            Assert.Null(Host.Find("OpeningCinematicBaseboard(Clone)"));
+            Assert.Null(Host.Find("OpeningSkip(Clone)"));
+            Assert.NotNull(Host.Find("CityMap"));
+        });
+    }
+
+    [Fact]
+    public void BeginnerTutorialRunsItsStepsAndResumesAfterARestart()
+    {
+        string data = Data(NewCity);
+        string persistent = Temp("persistent");
+        Run(data, persistent, host =>
+        {
+            bool worldMap = false;
+            UI.UIManager.inst.publicHUD.onWorldMapBtnPressed += () => worldMap = true;
+            Assert.True(TutorialManager.Instance.IsRunning);
+            Assert.Equal("Welcome to your city, my lord! Let me show you around.", Text("Tutorial(Clone)/npcGroup/text"));
+            host.Run("click npcButton");
+            host.Wait(2.5f);
+            Assert.Null(Host.Find("Tutorial(Clone)/npcGroup"));
+            Assert.NotNull(Host.Find("Tutorial(Clone)/clickGroup/arrow"));
+            host.Run("click triggerButton");
+            Assert.True(worldMap);
+            Assert.Equal("Beyond the walls lies the kingdom. Well done, my lord!", Text("Tutorial(Clone)/npcGroup/text"));
+            Assert.Equal("Tutorial_start.3", NewTutorial.Instance.GetRecordPoint("testb_beginner"));
+        });
+        Run(data, persistent, host =>
+        {
+            Assert.Equal("Beyond the walls lies the kingdom. Well done, my lord!", Text("Tutorial(Clone)/npcGroup/text"));
+            host.Run("click npcButton");
+            host.Wait(1.5f);
+            Assert.Null(Host.Find("Tutorial(Clone)"));
+            Assert.False(TutorialManager.Instance.IsRunning);
+            Assert.Equal("finished", NewTutorial.Instance.GetRecordPoint("testb_beginner"));
+        });
+    }
+
+    [Theory]
+    [InlineData("", "Tutorial_start.1 Tutorial_start.2 Tutorial_start.3")]
+    [InlineData("Tutorial_start.2", "Tutorial_start.2 Tutorial_start.3")]
+    public void TutorialQueuesThePipelineFromItsRecordPoint(string record, string queued)
+    {
+        Run(Data(init => init), Temp("persistent"), host =>
+        {
+            NewTutorial.Instance.InitTutorial("testb_beginner");
+            NewTutorial.Instance.LoadTutorialData(record);
+            Assert.Equal(queued, string.Join(" ", TutorialManager.Instance.DataQueue.Select(step => step.name)));
+            TutorialManager.Instance.Terminate();
+        });
+    }
+}
