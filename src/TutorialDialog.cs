@@ -483,8 +483,8 @@ public class TutorialDialog : MonoBehaviour, ITutorial
     }
     public void OnClickGroupClicked()
     {
-        // Only at high resolution does tapping the pointer group count: the ray is cast from the
-        // trigger's centre, not from the touch point.
+        // Only in the second A/B variant (the "high resolution" one) does tapping the pointer group
+        // count: the ray is cast from the trigger's centre, not from the touch point.
         if (TutorialManager.ABTestType.Second == TutorialManager.Instance.Resolution)
         {
             Vector3 pos = UIManager.inst.ui2DOverlayCamera.WorldToScreenPoint(clickTriger.transform.position);

@@ -139,6 +139,25 @@ public class TutorialTests
         });
     }
 
+    [Fact]
+    public void FirstCityBurnsTellsItsStoryAndSweepsTheCameraBeforeTheTutorial()
+    {
+        string data = Data(NewCity);
+        string quests = Path.Combine(data, "config", "quest.json"), groups = Path.Combine(data, "config", "quest_group.json");
+        File.WriteAllText(quests, File.ReadAllText(quests).Replace(",101,", ",296,"));
+        File.WriteAllText(groups, File.ReadAllText(groups).Replace("]}", "],\n\"296\":[\"296\",3001,5,3002,1,\"\",\"\",0,0,0,0,\"\",\"\",1,\"\"]}"));
+        Run(data, Temp("persistent"), host =>
+        {
+            Assert.NotNull(Host.Find("fx_new_city_fire(Clone)"));
+            Assert.Equal("The city burns. Rebuild it, my lord, and take back the kingdom.", Text("QuestStoryPopup(Clone)/story"));
+            Assert.Null(Host.Find("Tutorial(Clone)"));
+            host.Run("click closeButton");
+            host.Wait(3.5f);
+            Assert.Equal(new Vector3(568838.8f, 1919268, -9999999), UI.UIManager.inst.cityCamera.transform.localPosition);
+            Assert.Equal("Welcome to your city, my lord! Let me show you around.", Text("Tutorial(Clone)/npcGroup/text"));
+        });
+    }
+
     [Theory]
     [InlineData("", "Tutorial_start.1 Tutorial_start.2 Tutorial_start.3")]
     [InlineData("Tutorial_start.2", "Tutorial_start.2 Tutorial_start.3")]
