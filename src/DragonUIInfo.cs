@@ -10,7 +10,7 @@ public class DragonUIInfo : MonoBehaviour
         phantomTime.text = endTime > 0 ? Utils.FormatTime(endTime - NetServerTime.inst.ServerTimestamp) : string.Empty;
     }
 
-    public void SetDragon(long dragonId, string action, int tendency, int level, long endTime)
+    public void SetDragon(long dragonId, string action, int tendency, long level, long endTime)
     {
         dragonLevel.text = level.ToString();
     }

@@ -23,6 +23,11 @@ public class PVPSystem
         }
     }
 
+    public bool IsReady
+    {
+        get { return IsAvailable; }
+    }
+
     public bool IsAvailable
     {
         get

@@ -35,13 +35,6 @@ namespace DB
             reinforce
         }
 
-        public class Dragon
-        {
-            public long phantomEndTime;
-            public long tendency;
-            public int level;
-        }
-
         public class TimeDuration
         {
             public long startTime;
@@ -62,7 +55,7 @@ namespace DB
         public TimeDuration timeDuration = new TimeDuration();
         public bool withDragon;
         public long dragonId;
-        public Dragon dragon = new Dragon();
+        public DragonInfo dragon = new DragonInfo();
 
         public string ownerUserName
         {
@@ -82,6 +75,7 @@ namespace DB
         {
             return withDragon && dragon.phantomEndTime > 0;
         }
+        public bool trueCount;
 
         public bool IsSuperDefend()
         {
@@ -112,12 +106,12 @@ namespace DB
             withDragon = dragonData != null;
             if (withDragon)
             {
-                long level = dragon.level;
+                long tendency = (long)dragon.tendency;
                 DatabaseTools.UpdateData(dragonData, "dragon_id", ref dragonId);
-                DatabaseTools.UpdateData(dragonData, "level", ref level);
-                DatabaseTools.UpdateData(dragonData, "tendency", ref dragon.tendency);
+                DatabaseTools.UpdateData(dragonData, "level", ref dragon.level);
+                DatabaseTools.UpdateData(dragonData, "tendency", ref tendency);
                 DatabaseTools.UpdateData(dragonData, "phantom_end_time", ref dragon.phantomEndTime);
-                dragon.level = (int)level;
+                dragon.tendency = (DragonData.Tendency)tendency;
             }
         }
     }
