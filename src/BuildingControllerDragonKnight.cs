@@ -33,7 +33,7 @@ public class BuildingControllerDragonKnight : BuildingControllerNew
         UpdateCollectionUI(PlayerData.inst.dragonKnightData);
         if (PlayerData.inst.dragonKnightData == null && PlayerData.inst.dragonData != null)
         {
-            OnDragonDataChanged(PlayerData.inst.uid);
+            OnDragonDataChanged(PlayerData.inst.cityId);
         }
     }
 
@@ -47,7 +47,7 @@ public class BuildingControllerDragonKnight : BuildingControllerNew
             UpdateCollectionUI(PlayerData.inst.dragonKnightData);
             if (PlayerData.inst.dragonKnightData == null && PlayerData.inst.dragonData != null)
             {
-                OnDragonDataChanged(PlayerData.inst.uid);
+                OnDragonDataChanged(PlayerData.inst.cityId);
             }
         }
     }

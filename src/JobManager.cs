@@ -56,11 +56,16 @@ public class JobManager : DataTable<long, JobHandle>
         }
     }
 
+    /// <summary>
+    /// Listeners still find the job while they hear of its removal.
+    /// </summary>
     protected override void OnRemoved(long key, JobHandle job)
     {
         if (OnJobRemove != null)
         {
+            Datas.Add(key, job);
             OnJobRemove(key);
+            Datas.Remove(key);
         }
     }
 
