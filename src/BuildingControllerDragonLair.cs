@@ -258,8 +258,9 @@ public class BuildingControllerDragonLair : BuildingControllerNew
 				{
 					PlayerData.inst.dragonController.CollectDragon(mBuildingID, OnCollectDragon);
 				}));
-			// Each call at full progress opens a new button and overwrites the stored reference.
-			collectionUI = CollectionUIManager.Instance.OpenCollectionUI(collectionroot.transform, cccpPara, CollectionUI.CollectionType.TrainSoldier);
+			// A button already open is kept, so repeated calls at full progress show one.
+			if (!collectionUI)
+				collectionUI = CollectionUIManager.Instance.OpenCollectionUI(collectionroot.transform, cccpPara, CollectionUI.CollectionType.TrainSoldier);
 		}
 		else if(!mBuildingItem.mInBuilding && null != collectionUI)
 		{

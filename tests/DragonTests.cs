@@ -146,6 +146,7 @@ public class DragonTests
         }, "city_collectTroop", "{\"ok\":1,\"payload\":{},\"data\":{\"dragon\":[{\"uid\":1001,\"level\":1}]}}");
         Run(host, () =>
         {
+            Apply("{\"data\":{\"quest\":[{\"quest_id\":2102,\"status\":\"finished\"}]}}");
             Assert.Single(Host.Find("dragon_lair_12/collectionroot").transform.Cast<Transform>());
             Assert.Contains("sprite=btn_finish_dragon", host.Dump("dragon_lair_12/collectionroot"));
             GameObject egg = Host.Find("dragon_lair_12/eggroot").transform.GetChild(0).gameObject;
