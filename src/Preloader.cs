@@ -162,6 +162,7 @@ public class Preloader : MonoBehaviour
         OfflineVerificationPayload.Instance.Initialize();
         StrongHoldLevelUpManager.Instance.Dispose();
         StrongHoldLevelUpManager.Instance.Initialize();
+        CityManager.inst.BuildCityFromDB();
         string[] adjust = CustomDefine.GetAdjustInfo();
         if (adjust.Length >= 3)
         {
