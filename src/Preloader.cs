@@ -173,6 +173,7 @@ public class Preloader : MonoBehaviour
         DoomPlanPayload.Instance.Initialize();
         ServerRelocationManager.Instance.Dispose();
         ServerRelocationManager.Instance.Init();
+        CityManager.inst.BuildCityFromDB();
         string[] adjust = CustomDefine.GetAdjustInfo();
         if (adjust.Length >= 3)
         {
