@@ -17,6 +17,17 @@ public class ActivityManager
         }
     }
 
+    public void LoadTimeLimitActivityData(System.Action callback)
+    {
+        MessageHub.inst.GetPortByAction("Activity:loadTimeLimitActivity").SendLoader(null, delegate(bool ret, object data)
+        {
+            if (ret && callback != null)
+            {
+                callback();
+            }
+        }, true, false);
+    }
+
     public long loc_secondAnniversaryCalendarTime
     {
         get { return PlayerPrefsEx.GetIntByUid("second_anniversary_calendar", 0); }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Reward;
 using UI;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using Reward;
 using UI;
 using UnityEngine;
 

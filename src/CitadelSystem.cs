@@ -2030,7 +2030,7 @@ public class CitadelSystem : MonoBehaviour
             level = (int)statsLastNotifyData.count;
         }
         //lord level up notification
-        if (level < heroData.level)
+        if (heroData != null && level < heroData.level)
         {
             UIManager.inst.priorityPopupQueue.OpenPopup("LordLevelUp", new LordLevelUp.Parameter()
             {

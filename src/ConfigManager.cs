@@ -33,6 +33,15 @@ public class ConfigManager
     public ConfigUnitStatistics DB_Unit_Statistics = new ConfigUnitStatistics();
     public ConfigItems DB_Items = new ConfigItems();
     public ConfigGameConfig DB_GameConfig = new ConfigGameConfig();
+    public ConfigDailyActivies DB_DailyActivies = new ConfigDailyActivies();
+    public ConfigTable<ConfigActivitySevenDayGroupInfo> DB_ActivitySevenDayGroup = new ConfigTable<ConfigActivitySevenDayGroupInfo>();
+    public ConfigActivitySevenDayLoginReward DB_ActivitySevenDayLoginReward = new ConfigActivitySevenDayLoginReward();
+    public ConfigActivitySevenDayQuestChest DB_ActivitySevenDayQuestChest = new ConfigActivitySevenDayQuestChest();
+    public ConfigActivitySevenDayQuestTab DB_ActivitySevenDayQuestTab = new ConfigActivitySevenDayQuestTab();
+    public ConfigActivitySevenDayQuestMain DB_ActivitySevenDayQuestMain = new ConfigActivitySevenDayQuestMain();
+    public ConfigIAPPackageGroup DB_IAPPackageGroup = new ConfigIAPPackageGroup();
+    public ConfigTimeLimitGoalMain DB_TimeLimitGoalMain = new ConfigTimeLimitGoalMain();
+    public ConfigParliamentHero DB_ParliamentHero = new ConfigParliamentHero();
 
     public static ConfigManager inst
     {
@@ -71,6 +80,16 @@ public class ConfigManager
         Build("unit_statistics.json", DB_Unit_Statistics.Clear, DB_Unit_Statistics.BuildDB, false);
         Build("items.json", DB_Items.Clear, DB_Items.BuildDB, false);
         Build("game_config.json", DB_GameConfig.Clear, DB_GameConfig.BuildDB, false);
+        Build("daily_activity.json", delegate { }, DB_DailyActivies.BuildDB, false);
+        Build("daily_activity_reward.json", delegate { }, DB_DailyActivies.BuildRewardDB, false);
+        Build("activity_seven_day_group.json", DB_ActivitySevenDayGroup.Clear, DB_ActivitySevenDayGroup.BuildDB, false);
+        Build("activity_seven_day_login_reward.json", DB_ActivitySevenDayLoginReward.Clear, DB_ActivitySevenDayLoginReward.BuildDB, false);
+        Build("activity_seven_day_quest_chest.json", DB_ActivitySevenDayQuestChest.Clear, DB_ActivitySevenDayQuestChest.BuildDB, false);
+        Build("activity_seven_day_quest_tab.json", DB_ActivitySevenDayQuestTab.Clear, DB_ActivitySevenDayQuestTab.BuildDB, false);
+        Build("activity_seven_day_quest_main.json", DB_ActivitySevenDayQuestMain.Clear, DB_ActivitySevenDayQuestMain.BuildDB, false);
+        Build("iap_package_group.json", DB_IAPPackageGroup.Clear, DB_IAPPackageGroup.BuildDB, false);
+        Build("time_limit_goal_main.json", DB_TimeLimitGoalMain.Clear, DB_TimeLimitGoalMain.BuildDB, false);
+        Build("parliament_hero.json", DB_ParliamentHero.Clear, DB_ParliamentHero.BuildDB, false);
     }
 
     private void Build(string key, Action clear, Action<object> build, bool required = true)

@@ -59,7 +59,7 @@ public class ConfigParse
         FieldInfo idField = typeof(T).GetField("internalId");
         if (idField != null)
         {
-            idField.SetValue(data, internalId);
+            idField.SetValue(data, Convert.ChangeType(internalId, idField.FieldType));
         }
         foreach (FieldInfo field in typeof(T).GetFields(BindingFlags.Instance | BindingFlags.Public))
         {

@@ -1,5 +1,4 @@
 using DB;
-using Elements;
 using System;
 using System.Collections.Generic;
 using UI;

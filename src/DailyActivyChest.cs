@@ -1,4 +1,4 @@
-using Elements;
+using DB;
 using System;
 using UI;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using Elements;
 using UnityEngine;
 
 public class DailyActivyRewardItem : MonoBehaviour {

@@ -7,4 +7,6 @@ public class GameConfigInfo
     public string ValueString;
     [Config(Name = "value")]
     public int ValueInt;
+    [Config(Name = "value")]
+    public long ValueLong;
 }

@@ -1,6 +1,8 @@
 public class IAPPackageGroupInfo
 {
     public long internalId;
+    [Config(Name = "id")]
+    public string ID;
     [Config(Name = "name")]
     public string name;
 }

@@ -18,6 +18,18 @@ public class IAPStorePackagePayload
         }
     }
 
+    public IAPStorePackage GetPackageByGroupId(long groupId)
+    {
+        foreach (IAPStorePackage package in _packages.Values)
+        {
+            if (package.group != null && package.group.internalId == groupId)
+            {
+                return package;
+            }
+        }
+        return null;
+    }
+
     public IAPStorePackage GetPackage(int id)
     {
         IAPStorePackage package;

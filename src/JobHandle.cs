@@ -4,6 +4,22 @@ public class JobHandle
     public object Data;
     public long startTime;
     public long endTime;
+    public JobEvent jobEvent;
+
+    public long StartTime()
+    {
+        return startTime;
+    }
+
+    public long EndTime()
+    {
+        return endTime;
+    }
+
+    public JobEvent GetJobEvent()
+    {
+        return jobEvent;
+    }
 
     public long LeftTime()
     {

@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using DB;
 
@@ -17,6 +18,9 @@ public class JobManager : DataTable<long, JobHandle>
         }
     }
 
+    public event Action<long> OnJobCreated;
+    public event Action<long> OnJobRemove;
+
     private JobManager() : base("job_id")
     {
     }
@@ -26,9 +30,44 @@ public class JobManager : DataTable<long, JobHandle>
         return Get(jobId);
     }
 
+    public JobHandle GetSingleJobByClass(JobEvent jobEvent)
+    {
+        foreach (JobHandle job in Datas.Values)
+        {
+            if (job.GetJobEvent() == jobEvent)
+            {
+                return job;
+            }
+        }
+        return null;
+    }
+
+    protected override void OnUpdated(long key, JobHandle job, bool created)
+    {
+        if (created && OnJobCreated != null)
+        {
+            OnJobCreated(key);
+        }
+    }
+
+    protected override void OnRemoved(long key, JobHandle job)
+    {
+        if (OnJobRemove != null)
+        {
+            OnJobRemove(key);
+        }
+    }
+
     protected override void Decode(JobHandle job, Hashtable row)
     {
         DatabaseTools.UpdateData(row, "job_id", ref job.jobId);
+        DatabaseTools.UpdateData(row, "start_time", ref job.startTime);
+        DatabaseTools.UpdateData(row, "end_time", ref job.endTime);
+        string jobEvent = null;
+        if (DatabaseTools.UpdateData(row, "event", ref jobEvent))
+        {
+            Enum.TryParse(jobEvent, out job.jobEvent);
+        }
         if (row.ContainsKey("data"))
         {
             job.Data = row["data"];

@@ -160,6 +160,11 @@ public class Preloader : MonoBehaviour
         ConfigManager.inst.BuildDB();
         OfflineVerificationPayload.Instance.Dispose();
         OfflineVerificationPayload.Instance.Initialize();
+        ActivitySevenDayPayload.Instance.Dispose();
+        ActivitySevenDayPayload.Instance.Initialize();
+        TimeLimitedGoalPayload.Instance.Initialize();
+        BeginnerAssistant.Instance.Dispose();
+        BeginnerAssistant.Instance.Initialize();
         string[] adjust = CustomDefine.GetAdjustInfo();
         if (adjust.Length >= 3)
         {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using DB;
 using UnityEngine;
 
@@ -21,6 +22,10 @@ public class PublicHUD : MonoBehaviour
     public UIButton mQuickSearchButton;
     public UIButton mGroupQuestBtn;
     public HeroMiniDlg heroMiniDlg;
+    public GameObject mDailyActivyBtn;
+    public ActivitySevenDayHud activitySevenDayHud;
+    public TimeLimitedGoalHUD timeLimitedGoalHUD;
+    public BeginnerReinforceHud beginnerReinforceHud;
 
     public event Action onWorldMapBtnPressed;
     public event Action onInfoBtnPressed;
@@ -40,11 +45,25 @@ public class PublicHUD : MonoBehaviour
     {
         DBManager.inst.DB_City.onDataChanged += OnCityChanged;
         OnCityChanged(PlayerData.inst.cityId);
+        ActivitySevenDayPayload.Instance.OnActivityInfoChanged += OnActivitySevenDayChanged;
+        OnActivitySevenDayChanged();
+    }
+
+    private void OnActivitySevenDayChanged()
+    {
+        List<ActivitySevenDayPayload.ActivityInfo> infos = ActivitySevenDayPayload.Instance.GetActivityInfos();
+        activitySevenDayHud.SetData(infos.Count > 0 ? infos[0] : null);
+    }
+
+    public void OnDailyActivyPressed()
+    {
+        CitadelSystem.inst.OnDailyActivyPressed();
     }
 
     void OnDisable()
     {
         DBManager.inst.DB_City.onDataChanged -= OnCityChanged;
+        ActivitySevenDayPayload.Instance.OnActivityInfoChanged -= OnActivitySevenDayChanged;
     }
 
     private void OnCityChanged(long cityId)

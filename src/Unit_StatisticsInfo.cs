@@ -15,4 +15,6 @@ public class Unit_StatisticsInfo
     public float GatherCapacity;
     [Config(Name = "upkeep")]
     public double Upkeep;
+    [Config(Name = "speed")]
+    public float Speed;
 }

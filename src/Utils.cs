@@ -72,6 +72,11 @@ public static class Utils
         return GameEngine.Instance.StartCoroutine(ExecuteAfter(seconds, action));
     }
 
+    public static void StopCoroutine(Coroutine coroutine)
+    {
+        GameEngine.Instance.StopCoroutine(coroutine);
+    }
+
     static IEnumerator ExecuteAfter(float seconds, Action action)
     {
         yield return new WaitForSeconds(seconds);
@@ -241,6 +246,11 @@ public static class Utils
     }
     public static bool IsDebugTest = false;
 
+    public static bool isDebugTest
+    {
+        get { return IsDebugTest; }
+    }
+
     /// <summary>
     /// A type of the game by its name; a nested type is written Outer+Inner.
     /// </summary>
@@ -284,6 +294,31 @@ public static class Utils
     public static QuestRewardAgent GetRewardAgent(long questId)
     {
         return new QuestRewardAgent(questId);
+    }
+
+    public static void ShowItemTip(long itemId, Transform anchor)
+    {
+        ItemStaticInfo item = ConfigManager.inst.DB_Items.GetItem(itemId);
+        if (item != null)
+        {
+            UI.UIManager.inst.toast.Show(XLAT(item.ID + "_name"));
+        }
+    }
+
+    public static void SetItemBackground(UITexture background, long itemId)
+    {
+        BuilderFactory.Instance.HandyBuild(background, GetUITextPath() + "item_background", null, true, false);
+    }
+
+    public static string FormatThousands(string number)
+    {
+        long value;
+        return long.TryParse(number, out value) ? value.ToString("N0", System.Globalization.CultureInfo.InvariantCulture) : number;
+    }
+
+    public static string GetResoureSpriteName(string resourceName)
+    {
+        return "icon_" + resourceName;
     }
 
     public static string GetUITextPath()

@@ -31,6 +31,10 @@ namespace DB
         public readonly CityDB DB_City = new CityDB();
         public readonly CityMapDB DB_CityMap = new CityMapDB();
         public readonly MarchDB DB_March = new MarchDB();
+        public readonly WatchTowerDB DB_WatchTower = new WatchTowerDB();
+        public readonly DailyActivesDB DB_DailyActives = new DailyActivesDB();
+        public readonly ActivitySevenDayDB DB_ActivitySevenDay = new ActivitySevenDayDB();
+        public readonly ActivitySevenDayQuestDB DB_ActivitySevenDayQuest = new ActivitySevenDayQuestDB();
 
         public static DBManager inst
         {
@@ -67,6 +71,10 @@ namespace DB
             AddTable("city", DB_City.UpdateDatas, DB_City.RemoveDatas);
             AddTable("city_map", DB_CityMap.UpdateDatas, DB_CityMap.RemoveDatas);
             AddTable("march", DB_March.UpdateDatas, DB_March.RemoveDatas);
+            AddTable("daily_active", DB_DailyActives.UpdateDatas, DB_DailyActives.RemoveDatas);
+            AddTable("daily_active_point", DB_DailyActives.UpdatePoint, delegate { });
+            AddTable("activity_seven_day", DB_ActivitySevenDay.UpdateDatas, DB_ActivitySevenDay.RemoveDatas);
+            AddTable("activity_seven_day_quest", DB_ActivitySevenDayQuest.UpdateDatas, DB_ActivitySevenDayQuest.RemoveDatas);
             AddTable("job", JobManager.Instance.UpdateDatas, JobManager.Instance.RemoveDatas);
         }
 

@@ -16,7 +16,13 @@ namespace DB
             defending_fortress,
             demolishing_fortress,
             rallying,
-            holding_ac_building
+            holding_ac_building,
+            done
+        }
+
+        public enum MarchType
+        {
+            monster_attack
         }
 
         public long marchId;

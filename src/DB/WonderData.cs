@@ -17,6 +17,8 @@ namespace DB
         public long KING_ALLIANCE_ID;
         public long StateChangeTime;
         public long Sub_State_Change_Time;
+        public long X;
+        public long Y;
 
         public void Decode(object orgData)
         {
@@ -34,6 +36,8 @@ namespace DB
             DatabaseTools.UpdateData(hashtable, "king_alliance_id", ref KING_ALLIANCE_ID);
             DatabaseTools.UpdateData(hashtable, "state_change_time", ref StateChangeTime);
             DatabaseTools.UpdateData(hashtable, "sub_state_change_time", ref Sub_State_Change_Time);
+            DatabaseTools.UpdateData(hashtable, "x", ref X);
+            DatabaseTools.UpdateData(hashtable, "y", ref Y);
         }
     }
 }

@@ -1,0 +1,4 @@
+public enum ActivitySevenDayQuestStatus
+{
+    Completed = 1
+}

@@ -1,0 +1,9 @@
+namespace DB
+{
+    public class DailyActiveData
+    {
+        public bool IsFinish;
+        public long Progress;
+        public long UpdateTime;
+    }
+}

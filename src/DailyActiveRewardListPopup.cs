@@ -1,0 +1,11 @@
+using System;
+using UI;
+
+public class DailyActiveRewardListPopup : Popup
+{
+    public class Parameter : PopupParameter
+    {
+        public long reward_id;
+        public Action onCloseHandler;
+    }
+}

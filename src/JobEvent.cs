@@ -1,0 +1,5 @@
+public enum JobEvent
+{
+    None,
+    JOB_FAKE_MARCH
+}

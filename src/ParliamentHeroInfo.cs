@@ -1,0 +1,6 @@
+public class ParliamentHeroInfo
+{
+    public long internalId;
+    [Config(Name = "id")]
+    public string ID;
+}
