@@ -54,6 +54,14 @@ public class ConfigManager
     public ConfigSuperLoginMain DB_SuperLoginMain = new ConfigSuperLoginMain();
     public ConfigDropGroup DB_DropGroup = new ConfigDropGroup();
     public ConfigAltarSummonRewardMain DB_ConfigAltarSummonRewardMain = new ConfigAltarSummonRewardMain();
+    public ConfigDailyActivies DB_DailyActivies = new ConfigDailyActivies();
+    public ConfigTable<ConfigActivitySevenDayGroupInfo> DB_ActivitySevenDayGroup = new ConfigTable<ConfigActivitySevenDayGroupInfo>();
+    public ConfigActivitySevenDayLoginReward DB_ActivitySevenDayLoginReward = new ConfigActivitySevenDayLoginReward();
+    public ConfigActivitySevenDayQuestChest DB_ActivitySevenDayQuestChest = new ConfigActivitySevenDayQuestChest();
+    public ConfigActivitySevenDayQuestTab DB_ActivitySevenDayQuestTab = new ConfigActivitySevenDayQuestTab();
+    public ConfigActivitySevenDayQuestMain DB_ActivitySevenDayQuestMain = new ConfigActivitySevenDayQuestMain();
+    public ConfigTimeLimitGoalMain DB_TimeLimitGoalMain = new ConfigTimeLimitGoalMain();
+    public ConfigParliamentHero DB_ParliamentHero = new ConfigParliamentHero();
 
     public static ConfigManager inst
     {
@@ -113,6 +121,15 @@ public class ConfigManager
         Build("super_login_main.json", DB_SuperLoginMain.Clear, DB_SuperLoginMain.BuildDB, false);
         Build("drop_group.json", DB_DropGroup.Clear, DB_DropGroup.BuildDB, false);
         Build("altar_summon_reward_main.json", DB_ConfigAltarSummonRewardMain.Clear, DB_ConfigAltarSummonRewardMain.BuildDB, false);
+        Build("daily_activity.json", delegate { }, DB_DailyActivies.BuildDB, false);
+        Build("daily_activity_reward.json", delegate { }, DB_DailyActivies.BuildRewardDB, false);
+        Build("activity_seven_day_group.json", DB_ActivitySevenDayGroup.Clear, DB_ActivitySevenDayGroup.BuildDB, false);
+        Build("activity_seven_day_login_reward.json", DB_ActivitySevenDayLoginReward.Clear, DB_ActivitySevenDayLoginReward.BuildDB, false);
+        Build("activity_seven_day_quest_chest.json", DB_ActivitySevenDayQuestChest.Clear, DB_ActivitySevenDayQuestChest.BuildDB, false);
+        Build("activity_seven_day_quest_tab.json", DB_ActivitySevenDayQuestTab.Clear, DB_ActivitySevenDayQuestTab.BuildDB, false);
+        Build("activity_seven_day_quest_main.json", DB_ActivitySevenDayQuestMain.Clear, DB_ActivitySevenDayQuestMain.BuildDB, false);
+        Build("time_limit_goal_main.json", DB_TimeLimitGoalMain.Clear, DB_TimeLimitGoalMain.BuildDB, false);
+        Build("parliament_hero.json", DB_ParliamentHero.Clear, DB_ParliamentHero.BuildDB, false);
     }
 
     private void Build(string key, Action clear, Action<object> build, bool required = true)

@@ -5,6 +5,8 @@ public class IAPPackageGroupInfo
     public int strongholdLevel;
     [Config(Name = "icon")]
     public string IconPath;
+    [Config(Name = "id")]
+    public string ID;
     [Config(Name = "name")]
     public string name;
 }

@@ -2,9 +2,10 @@ using UI;
 
 public class IAPRecommendedPackageDialog : Dialog
 {
-    public class Parameter : UIParameter
+    public class Parameter : DialogParameter
     {
         public IAPStorePackage package;
+        public bool closeAfterPurchase;
         public bool fixPackage;
     }
 }

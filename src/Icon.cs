@@ -1,12 +1,21 @@
 using UnityEngine;
 
+/// <summary>
+/// An item icon: its texture and its texts.
+/// </summary>
 public class Icon : MonoBehaviour
 {
     public UITexture texture;
+    public UILabel[] labels;
 
-    public UILabel desc;
-
-    public UILabel count;
+    public void FeedData(IconData data)
+    {
+        BuilderFactory.Instance.HandyBuild(texture, data.image, null, true, false);
+        for (int i = 0; i < labels.Length && i < data.contents.Length; i++)
+        {
+            labels[i].text = data.contents[i];
+        }
+    }
 
     public void StartAutoTip()
     {
@@ -16,15 +25,8 @@ public class Icon : MonoBehaviour
     {
     }
 
-    public void FeedData(IconData data)
-    {
-        BuilderFactory.Instance.HandyBuild(texture, data.image, null, true, false, string.Empty);
-        desc.text = data.desc;
-        count.text = data.count;
-    }
-
     public void Dispose()
     {
-        Destroy(gameObject);
+        BuilderFactory.Instance.Release(texture);
     }
 }

@@ -1,5 +1,7 @@
 public enum JobEvent
 {
+    None,
     JOB_DK_FORGE = 1,
-    JOB_DRAGON_KNIGHT_DUNGEON_RAID
+    JOB_DRAGON_KNIGHT_DUNGEON_RAID,
+    JOB_FAKE_MARCH
 }

@@ -21,6 +21,16 @@ public class JobHandle
         return jobId;
     }
 
+    public long StartTime()
+    {
+        return startTime;
+    }
+
+    public long EndTime()
+    {
+        return endTime;
+    }
+
     public JobEvent GetJobEvent()
     {
         return (JobEvent)eventType;

@@ -75,6 +75,11 @@ public class JobManager : DataTable<long, JobHandle>
         DatabaseTools.UpdateData(row, "start_time", ref job.startTime);
         DatabaseTools.UpdateData(row, "end_time", ref job.endTime);
         DatabaseTools.UpdateData(row, "event_type", ref job.eventType);
+        string jobEvent = null;
+        if (DatabaseTools.UpdateData(row, "event", ref jobEvent))
+        {
+            job.eventType = (long)(JobEvent)Enum.Parse(typeof(JobEvent), jobEvent);
+        }
         if (row.ContainsKey("data"))
         {
             job.Data = row["data"];

@@ -174,6 +174,11 @@ public class Preloader : MonoBehaviour
         ServerRelocationManager.Instance.Dispose();
         ServerRelocationManager.Instance.Init();
         CityManager.inst.BuildCityFromDB();
+        ActivitySevenDayPayload.Instance.Dispose();
+        ActivitySevenDayPayload.Instance.Initialize();
+        TimeLimitedGoalPayload.Instance.Initialize();
+        BeginnerAssistant.Instance.Dispose();
+        BeginnerAssistant.Instance.Initialize();
         string[] adjust = CustomDefine.GetAdjustInfo();
         if (adjust.Length >= 3)
         {

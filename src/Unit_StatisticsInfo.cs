@@ -23,4 +23,6 @@ public class Unit_StatisticsInfo
     public string Troop_ICON;
     [Config(Name = "loc_name_id")]
     public string Troop_Name_LOC_ID;
+    [Config(Name = "speed")]
+    public float Speed;
 }

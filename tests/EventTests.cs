@@ -79,7 +79,7 @@ public class EventTests
             host.Run("click chestClose");
             host.Run("click claimBt");
             Assert.Equal("Complete the map first.", UIManager.inst.toast.m_Content.text);
-            Assert.Contains("desc  text=\"Definite: 1-3 [ffffff]5m Speedup[-]\"", host.Dump("DommsdayRewardsPopup(Clone)"));
+            Assert.Contains("labels[0]  text=\"Definite: 1-3 [ffffff]5m Speedup[-]\"", host.Dump("DommsdayRewardsPopup(Clone)"));
             host.Run("click DommsdayRewardsPopup(Clone)/closeButton");
             host.Run("click combineButton");
             host.Wait(2f);

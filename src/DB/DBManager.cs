@@ -35,6 +35,10 @@ namespace DB
         public readonly MarchDB DB_March = new MarchDB();
         public readonly DragonKnightDB DB_DragonKnight = new DragonKnightDB();
         public readonly MarketPlaceDB DB_MarketPlace = new MarketPlaceDB();
+        public readonly WatchTowerDB DB_WatchTower = new WatchTowerDB();
+        public readonly DailyActivesDB DB_DailyActives = new DailyActivesDB();
+        public readonly ActivitySevenDayDB DB_ActivitySevenDay = new ActivitySevenDayDB();
+        public readonly ActivitySevenDayQuestDB DB_ActivitySevenDayQuest = new ActivitySevenDayQuestDB();
 
         public static DBManager inst
         {
@@ -73,6 +77,10 @@ namespace DB
             AddTable("march", DB_March.UpdateDatas, DB_March.RemoveDatas);
             AddTable("dragon_knight", DB_DragonKnight.UpdateDatas, DB_DragonKnight.RemoveDatas);
             AddTable("market_place", DB_MarketPlace.UpdateDatas, DB_MarketPlace.RemoveDatas);
+            AddTable("daily_active", DB_DailyActives.UpdateDatas, DB_DailyActives.RemoveDatas);
+            AddTable("daily_active_point", DB_DailyActives.UpdatePoint, delegate { });
+            AddTable("activity_seven_day", DB_ActivitySevenDay.UpdateDatas, DB_ActivitySevenDay.RemoveDatas);
+            AddTable("activity_seven_day_quest", DB_ActivitySevenDayQuest.UpdateDatas, DB_ActivitySevenDayQuest.RemoveDatas);
             AddTable("job", JobManager.Instance.UpdateDatas, JobManager.Instance.RemoveDatas);
         }
 

@@ -17,7 +17,8 @@ namespace DB
             demolishing_fortress,
             rallying,
             holding_ac_building,
-            returning
+            returning,
+            done
         }
 
         public enum MarchType
