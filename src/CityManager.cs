@@ -17,6 +17,11 @@ public class CityManager
         public bool mInBuilding;
         public long mBuildingJobID;
         public long mTrainingJobID;
+
+        public long mBuildingId
+        {
+            get { return mID; }
+        }
     }
 
     public const string PARADEGROUND = "PARADEGROUND";
@@ -87,6 +92,14 @@ public class CityManager
         {
             RaiseCreate(item);
         }
+    }
+
+    /// <summary>
+    /// No free speed-up time is granted here, so every job with time left is offered a speed-up.
+    /// </summary>
+    public int GetFreeSpeedUpTime()
+    {
+        return 0;
     }
 
     public BuildingItem GetBuildingFromID(long id)

@@ -6,7 +6,8 @@ public class ItemBag
     public enum ItemType
     {
         chest,
-        altar_summon
+        altar_summon,
+        building_speedup
     }
 
     private static ItemBag _instance;

@@ -1,4 +1,4 @@
-public class LPDialog
+public class LPDialog : LPBase
 {
     public string dType;
     public string dParaClassName;

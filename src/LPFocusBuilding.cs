@@ -1,4 +1,4 @@
-public class LPFocusBuilding
+public class LPFocusBuilding : LPBase
 {
     public string buildingType;
     public string titleId;

@@ -1,4 +1,4 @@
-public class LPFocusButton
+public class LPFocusButton : LPBase
 {
     public string buttonName;
     public string titleId;

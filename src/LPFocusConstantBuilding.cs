@@ -1,4 +1,4 @@
-public class LPFocusConstantBuilding
+public class LPFocusConstantBuilding : LPBase
 {
     public string buildingType;
     public string titleId;

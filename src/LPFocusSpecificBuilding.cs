@@ -1,4 +1,4 @@
-public class LPFocusSpecificBuilding
+public class LPFocusSpecificBuilding : LPBase
 {
     public long id;
     public string titleId;

@@ -1,0 +1,51 @@
+using System;
+using System.IO;
+using Player;
+using Xunit;
+
+public class TinyAssistantTests
+{
+    [Fact]
+    public void KnightHallGuidePointsAtEachTargetAndEndsOnItsLastClick()
+    {
+        Host host = new Host(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "assistant-tests-" + Guid.NewGuid().ToString("N"))).FullName);
+        try
+        {
+            host.StartServer();
+            host.Boot();
+            host.Wait(5);
+            host.Run("click mDragonKnight");
+            Assert.Equal("Your knights hall is ready, my lord. Summon your dragon knight there!", Host.Find("NpcDialogPopup(Clone)/left/content").GetComponent<UILabel>().text);
+            host.Run("click arrow");
+            host.Wait(1);
+            Assert.NotNull(Host.Find("mDragonKnight/Hint(Clone)"));
+            host.Run("click mDragonKnight");
+            host.Wait(1.5f);
+            Assert.Null(Host.Find("NpcDialogPopup(Clone)"));
+            Assert.NotNull(Host.Find("dk_detail/Hint(Clone)"));
+            Assert.True(TinyAssistantProxy.Instance.IsRunning());
+            host.Run("click dk_detail");
+            Assert.False(TinyAssistantProxy.Instance.IsRunning());
+            Assert.Null(Host.Find("Hint(Clone)"));
+            Assert.Empty(UnityEngine.EngineLoop.Exceptions);
+        }
+        finally
+        {
+            TinyAssistantProxy.Instance.Reset();
+            host.Shutdown();
+        }
+    }
+
+    [Fact]
+    public void AssistantQueuesOnlyTypesWithATaskAndResetEmptiesTheQueue()
+    {
+        TinyAssistantProxy proxy = TinyAssistantProxy.Instance;
+        proxy.AddTask(TinyAssistantProxy.AssistantType.None);
+        proxy.AddTask(TinyAssistantProxy.AssistantType.UI_POPUP_ELEMENTS, "SpeedUpPopup", "Use_Btn_Green_Large_1000");
+        Assert.False(proxy.IsRunning());
+        proxy.AddTask(TinyAssistantProxy.AssistantType.NPC_DIALOG, "dragon_knight_tutorial_1");
+        Assert.True(proxy.IsRunning());
+        proxy.Reset();
+        Assert.False(proxy.IsRunning());
+    }
+}
