@@ -234,6 +234,11 @@ public class CityManager
         return PlayerData.inst.cityId;
     }
 
+    public BuildingItem GetBuildingFromType(string type)
+    {
+        return buildings.Find(b => b.mType == type);
+    }
+
     public List<BuildingItem> GetBuildingsByType(string type)
     {
         return buildings.FindAll(b => b.mType == type);

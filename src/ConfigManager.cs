@@ -24,6 +24,10 @@ public class ConfigManager
     public ConfigQuestLinkHUD DB_QuestLinkHud = new ConfigQuestLinkHUD();
     public ConfigAllianceQuest DB_AllianceQuest = new ConfigAllianceQuest();
     public ConfigTable<NpcDialogInfo> DB_NpcDialog = new ConfigTable<NpcDialogInfo>();
+    public ConfigAssistantType DB_AssistantType = new ConfigAssistantType();
+    public ConfigAssistantGroup DB_AssistantGroup = new ConfigAssistantGroup();
+    public ConfigTable<AssistantSortInfo> DB_AssistantSort = new ConfigTable<AssistantSortInfo>();
+    public ConfigAssistantMain DB_AssistantMain = new ConfigAssistantMain();
     public ConfigTable<AchievementInfo> DB_Achievement = new ConfigTable<AchievementInfo>();
     public ConfigTable<AchievementMainInfo> DB_AchievementMain = new ConfigTable<AchievementMainInfo>();
     public ConfigTable<ValhallaAllianceAchievementInfo> DB_ValhallaAchievement = new ConfigTable<ValhallaAllianceAchievementInfo>();
@@ -83,6 +87,10 @@ public class ConfigManager
         Build("quest_link_hud.json", delegate { }, DB_QuestLinkHud.BuildDB);
         Build("alliance_quest.json", delegate { }, DB_AllianceQuest.BuildDB);
         Build("npc_dialog.json", DB_NpcDialog.Clear, DB_NpcDialog.BuildDB);
+        Build("assistant_type.json", DB_AssistantType.Clear, DB_AssistantType.BuildDB, false);
+        Build("assistant_group.json", DB_AssistantGroup.Clear, DB_AssistantGroup.BuildDB, false);
+        Build("assistant_sort.json", DB_AssistantSort.Clear, DB_AssistantSort.BuildDB, false);
+        Build("assistant_main.json", DB_AssistantMain.Clear, DB_AssistantMain.BuildDB, false);
         Build("achievement.json", DB_Achievement.Clear, DB_Achievement.BuildDB, false);
         Build("achievement_main.json", DB_AchievementMain.Clear, DB_AchievementMain.BuildDB, false);
         Build("valhalla_achievement.json", DB_ValhallaAchievement.Clear, DB_ValhallaAchievement.BuildDB, false);
