@@ -11,6 +11,8 @@ public class DragonView : SpriteView
     private Transform _parent;
     private bool _visible;
     private State _state;
+    private Vector3 _position;
+    private Vector3 _offset;
 
     public Animator animator;
     public Renderer MainRenderer;
@@ -45,6 +47,74 @@ public class DragonView : SpriteView
         _model.transform.localRotation = rotation;
         _model.transform.localScale = scale;
         Apply();
+    }
+
+    public GameObject GameObject
+    {
+        get { return _model; }
+    }
+
+    public ParticleScaler ParticleScaler
+    {
+        get { return NGUITools.AddMissingComponent<ParticleScaler>(_model); }
+    }
+
+    /// <summary>
+    /// Shows the model under the parent, now or once it has loaded.
+    /// </summary>
+    public void Mount(Transform parent)
+    {
+        _parent = parent;
+        _visible = true;
+        if (_model != null)
+        {
+            Mount(parent, Vector3.zero, Quaternion.identity, Vector3.one);
+        }
+    }
+
+    public void SetPosition(Vector3 position)
+    {
+        _position = position;
+        _model.transform.localPosition = _position + _offset;
+    }
+
+    public void SetModelOffset(Vector3 offset)
+    {
+        _offset = offset;
+        _model.transform.localPosition = _position + _offset;
+    }
+
+    public void SetModelOffset(float x, float y, float z)
+    {
+        SetModelOffset(new Vector3(x, y, z));
+    }
+
+    public void SetAlpha(float alpha)
+    {
+        if (MainRenderer != null)
+        {
+            Color color = MainRenderer.material.color;
+            color.a = alpha;
+            MainRenderer.material.color = color;
+        }
+    }
+
+    public void RotateInKingdom(Vector3 direction)
+    {
+        _model.transform.rotation = Quaternion.LookRotation(direction);
+    }
+
+    public void PlayAnimation(string state, int layer)
+    {
+        if (animator != null)
+        {
+            animator.Play(state, layer);
+        }
+    }
+
+    public void SetRendererLayer(string layer)
+    {
+        SetRendererLayer(LayerMask.NameToLayer(layer));
     }
 
     public void SetRendererLayer(int layer)

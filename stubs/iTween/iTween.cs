@@ -1,6 +1,6 @@
 // Stand-in for the iTween tweening plugin: MoveTo eases a GameObject's position over frames (world or
 // local), ValueTo sends each frame's value to its "onupdate" method, both loop when asked; Stop ends them;
-// each calls its "oncomplete" method by name on its "oncompletetarget" at each end (of every loop too).
+// FadeTo fades the object's renderer alpha after its delay; each calls its "oncomplete" method by name on its "oncompletetarget" at each end (of every loop too).
 using System;
 using System.Collections;
 using UnityEngine;
@@ -23,6 +23,7 @@ public class iTween : MonoBehaviour
 
     Hashtable args;
     bool valueTween;
+    bool fade;
     Vector3 from;
     Vector3 to;
     float elapsed;
@@ -64,6 +65,25 @@ public class iTween : MonoBehaviour
         tween.to = new Vector3(Convert.ToSingle(tween.args["to"]), 0f, 0f);
     }
 
+    public static void FadeTo(GameObject target, Hashtable args)
+    {
+        MoveTo(target, args);
+        iTween[] tweens = target.GetComponents<iTween>();
+        iTween tween = tweens[tweens.Length - 1];
+        tween.fade = true;
+        tween.from = new Vector3(target.GetComponent<Renderer>().material.color.a, 0f, 0f);
+        tween.to = new Vector3(Convert.ToSingle(tween.args["alpha"]), 0f, 0f);
+        tween.elapsed = tween.args["delay"] != null ? -Convert.ToSingle(tween.args["delay"]) : 0f;
+    }
+
+    public static void Stop(GameObject target, bool includechildren)
+    {
+        foreach (Transform child in includechildren ? target.GetComponentsInChildren<Transform>() : new[] { target.transform })
+        {
+            Stop(child.gameObject);
+        }
+    }
+
     public static void Stop(GameObject target)
     {
         foreach (iTween tween in target.GetComponents<iTween>())
@@ -103,6 +123,13 @@ public class iTween : MonoBehaviour
         if (valueTween && args["onupdate"] != null)
         {
             gameObject.SendMessage(args["onupdate"].ToString(), from.x + (to.x - from.x) * e, SendMessageOptions.DontRequireReceiver);
+        }
+        else if (fade)
+        {
+            Material material = GetComponent<Renderer>().material;
+            Color color = material.color;
+            color.a = from.x + (to.x - from.x) * e;
+            material.color = color;
         }
         else if (!valueTween)
         {

@@ -1,0 +1,10 @@
+public class SkillEffectData
+{
+    public string animation;
+    public string sourceVfx;
+    public int sourceEventId;
+    public string targetVfx;
+    public int targetEventId;
+    public bool faceTarget;
+    public float time;
+}
