@@ -1,38 +1,53 @@
-using System;
 using UnityEngine;
 
 /// <summary>
-/// A selectable tab holding one piece of data: a tap marks it selected among its siblings and hands
-/// its data to OnCategoryClicked.
+/// A selectable tab of a list: its label, its selected mark, and the data it reports when picked.
 /// </summary>
 public class Category : MonoBehaviour
 {
-    public UILabel label;
-    public GameObject selected;
-    public Action<object> OnCategoryClicked;
-    private object _data;
+    [SerializeField]
+    private UILabel _label;
+    [SerializeField]
+    private GameObject _selected;
 
-    public void SetData(object data, string text, bool isSelected)
+    private object _data;
+    public System.Action<object> OnCategoryClicked;
+
+    public void SetData(object data, string text, bool selected = false)
     {
         _data = data;
-        label.text = text;
-        Utils.SetActive(selected, isSelected);
+        _label.text = text;
+        _selected.SetActive(selected);
     }
 
     public virtual void OnCategoryClick()
     {
-        Utils.SetActive(selected, true);
+        ResetCategory();
         if (OnCategoryClicked != null)
         {
             OnCategoryClicked(_data);
         }
     }
 
+    /// <summary>
+    /// Clears the selected mark of this category and its siblings.
+    /// </summary>
     public void ResetAllCategory()
     {
-        foreach (Category category in transform.parent.GetComponentsInChildren<Category>())
+        foreach (Category category in transform.parent.GetComponentsInChildren<Category>(true))
         {
-            Utils.SetActive(category.selected, false);
+            category._selected.SetActive(false);
+        }
+    }
+
+    /// <summary>
+    /// Marks this category as the selected one among its siblings.
+    /// </summary>
+    public void ResetCategory()
+    {
+        foreach (Category category in transform.parent.GetComponentsInChildren<Category>(true))
+        {
+            category._selected.SetActive(category == this);
         }
     }
 }

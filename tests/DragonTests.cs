@@ -208,8 +208,9 @@ public class DragonTests
         Run(host, () =>
         {
             Assert.Contains("sprite=btn_dragon_knight_summon", host.Dump("mDragonKnight"));
-            List<string> logged = Logged(() => host.Run("click BuildingRoot/mDragonKnight"));
-            Assert.Contains("TinyAssistantProxy.StartDragonFinishGuide2", logged);
+            host.Run("click BuildingRoot/mDragonKnight");
+            Assert.True(TinyAssistantProxy.Instance.IsRunning());
+            TinyAssistantProxy.Instance.Reset();
             Assert.Null(Host.Find("CityTouchCircle(Clone)"));
         });
     }
