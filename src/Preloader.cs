@@ -177,6 +177,7 @@ public class Preloader : MonoBehaviour
         ActivitySevenDayPayload.Instance.Dispose();
         ActivitySevenDayPayload.Instance.Initialize();
         TimeLimitedGoalPayload.Instance.Initialize();
+        MessageHub.inst.GetPortByAction("Player:getIapPackage").SendRequest(null, (ret, data) => IAPStorePackagePayload.Instance.Decode(data));
         BeginnerAssistant.Instance.Dispose();
         BeginnerAssistant.Instance.Initialize();
         string[] adjust = CustomDefine.GetAdjustInfo();

@@ -112,7 +112,7 @@ public class ActivityTests
             host.Wait(5f);
             host.Run("click _gotoBtn");
             host.Frames(2);
-            Assert.Contains("This package cannot be bought now.", host.Dump("toast"));
+            Assert.True(UIManager.inst.IsDlgExist("IAP/IAPRecommendedPackageDialog"));
         });
     }
 
@@ -144,7 +144,11 @@ public class ActivityTests
     [Fact]
     public void ReinforcementHudCountsDownThenOffersTheHeroWhosePopupClaimIsSent()
     {
-        Play(null, host =>
+        Play(data =>
+        {
+            string path = Path.Combine(data, "config", "quest_group.json");
+            File.WriteAllText(path, File.ReadAllText(path).Replace("\"quest_group_101_end\",2,", "\"quest_group_101_end\",1,"));
+        }, host =>
         {
             Assert.Contains("remainTime  text=\"0h 1m 5", host.Dump("beginnerReinforceHud"));
             host.Wait(120f);
@@ -156,6 +160,13 @@ public class ActivityTests
             host.Wait(2f);
             Assert.Contains(Host.Server.Posts, p => p.Contains("Quest:claimAidedHero"));
             Assert.DoesNotContain("content", host.Dump("beginnerReinforceHud"));
+
+            Row("quest", "[{\"quest_id\":2102,\"status\":\"finished\"},{\"quest_id\":2103,\"status\":\"finished\"}]");
+            host.Run("open GroupQuest/GroupQuestPopupV2");
+            host.Run("click claimButton");
+            host.Run("click claimButton");
+            host.Wait(1f);
+            Assert.Contains("remainTime  text=\"0h 2m 0s\"", host.Dump("beginnerReinforceHud"));
         });
     }
 

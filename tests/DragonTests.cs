@@ -263,7 +263,7 @@ public class DragonTests
             Apply("{\"data\":{\"city_map\":[{\"building_id\":3001,\"job_id\":8001}]}}");
             Apply("{\"data\":{\"city_map\":[{\"building_id\":3001,\"job_id\":0,\"level\":3}]}}");
             host.Wait(0.5f);
-            Assert.Single(Host.Server.Posts, p => p.Contains("Player:getIapPackage"));
+            Assert.Equal(2, Host.Server.Posts.Count(p => p.Contains("Player:getIapPackage")));
             Assert.Null(Host.Find("StrongholdLevelUp(Clone)"));
             Apply("{\"data\":{\"city_map\":[{\"building_id\":3001,\"job_id\":8002}]}}");
             Apply("{\"data\":{\"city_map\":[{\"building_id\":3001,\"job_id\":0,\"level\":9}]}}");
