@@ -23,6 +23,8 @@ public class Unit_StatisticsInfo
     public string Troop_ICON;
     [Config(Name = "loc_name_id")]
     public string Troop_Name_LOC_ID;
+    [Config(Name = "image")]
+    public string Image;
     [Config(Name = "speed")]
     public float Speed;
 }

@@ -62,6 +62,24 @@ public class TutorialTests
     }
 
     [Fact]
+    public void RallySlotsShowTheSampleMembersWithTheirTroopsAndOneOpenSlot()
+    {
+        Run(Data(init => init), Temp("persistent"), host =>
+        {
+            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefab/UI/Prelude/OpeningRallySlots")).name = "RallySlots";
+            host.Frames(2);
+            string shown = host.Dump("RallySlots");
+            Assert.Equal(6, shown.Split('\n').Count(l => l.Trim().StartsWith("index ")));
+            Assert.Contains("playerName  text=\"Gawain\"", shown);
+            Assert.Contains("troopsCount  text=\"300000\"", shown);
+            Assert.Contains("labels[0]  text=\"Paladin\"", shown);
+            Assert.Contains("labels[2]  text=\"10\"", shown);
+            Assert.Equal(5, shown.Split('\n').Count(l => l.Trim().StartsWith("joinItem")));
+            Assert.Equal(1, shown.Split('\n').Count(l => l.Trim().StartsWith("emtpyItem")));
+        });
+    }
+
+    [Fact]
     public void FirstStartPlaysTheOpeningOnceThenTheCity()
     {
         string data = Data(FirstStart);

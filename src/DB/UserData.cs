@@ -18,7 +18,12 @@ namespace DB
 
         public string PortraitIconPath
         {
-            get { return "Texture/Hero/Portrait_Icon/player_portrait_icon_" + portrait; }
+            get { return GetPortraitIconPath(portrait); }
+        }
+
+        public static string GetPortraitIconPath(long portrait)
+        {
+            return "Texture/Hero/Portrait_Icon/player_portrait_icon_" + portrait;
         }
 
         /// <summary>
