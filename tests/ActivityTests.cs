@@ -19,14 +19,8 @@ public class ActivityTests
 
     static void Play(Action<string> prepare, Action<Host> run)
     {
-        string source = Path.Combine(Resources.Root, "..", "stubs", "Server", "data");
         string data = Temp("data");
-        foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
-        {
-            string target = Path.Combine(data, Path.GetRelativePath(source, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(target));
-            File.Copy(file, target);
-        }
+        TestData.CopyServerData(data);
         File.WriteAllText(Path.Combine(data, "replies", "ActivitySevenDay_getInfo.json"), "{\"ok\":1,\"time\":" + T + ",\"payload\":{\"activity_list\":[{\"activity_id\":1,\"group_id\":1,\"activity_days\":7,\"mission_end_day\":7,\"finish_day\":8}]}}");
         if (prepare != null)
         {

@@ -20,14 +20,8 @@ public class AllianceTests
 
     static void Play(Action<Host> run, bool member = true)
     {
-        string source = Path.Combine(Resources.Root, "..", "stubs", "Server", "data");
         string data = Data = Temp("data");
-        foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
-        {
-            string target = Path.Combine(data, Path.GetRelativePath(source, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(target));
-            File.Copy(file, target);
-        }
+        TestData.CopyServerData(data);
         string init = Path.Combine(data, "replies", "init.json");
         File.WriteAllText(init, File.ReadAllText(init).Replace("\"city_id\": 2001,", "\"city_id\": 2001, \"alliance_id\": " + (member ? 55 : 0) + ","));
         if (member)

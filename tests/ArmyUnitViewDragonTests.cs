@@ -10,14 +10,8 @@ public class ArmyUnitViewDragonTests
     [Fact]
     public void DragonLoadsTheModelOfItsAgeAndTurnsIntoAnIconAtLod1()
     {
-        string source = Path.Combine(Resources.Root, "..", "stubs", "Server", "data");
         string data = Path.Combine(Path.GetTempPath(), "dragon-tests-" + Guid.NewGuid().ToString("N"));
-        foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
-        {
-            string target = Path.Combine(data, Path.GetRelativePath(source, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(target));
-            File.Copy(file, target);
-        }
+        TestData.CopyServerData(data);
         File.WriteAllText(Path.Combine(data, "config", "dragon.json"), "{\"headers\":[\"id\",\"level\",\"age\",\"skill_slot\"],\"1\":[\"dragon_1\",1,1,1],\"12\":[\"dragon_12\",12,2,2]}");
         string version = Path.Combine(data, "version.json");
         File.WriteAllText(version, File.ReadAllText(version).Replace("\"npc_dialog.json\"", "\"dragon.json\": \"1\",\n        \"npc_dialog.json\""));

@@ -18,14 +18,8 @@ public class CityTests
     // The server data of the README's start; edit(text of init.json) gives the login reply of the test.
     static Host Boot(Func<string, string> edit = null, float seconds = 5f)
     {
-        string source = Path.Combine(Resources.Root, "..", "stubs", "Server", "data");
         string data = Temp("data");
-        foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
-        {
-            string target = Path.Combine(data, Path.GetRelativePath(source, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(target));
-            File.Copy(file, target);
-        }
+        TestData.CopyServerData(data);
         string init = Path.Combine(data, "replies", "init.json");
         if (edit != null)
         {

@@ -26,14 +26,8 @@ public class DragonTests
     // The README's server data; edit gets the "data" of the login reply, replies are added by action.
     static Host Boot(Action<JsonObject> edit, params string[] replies)
     {
-        string source = Path.Combine(Resources.Root, "..", "stubs", "Server", "data");
         string data = Temp("data");
-        foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
-        {
-            string target = Path.Combine(data, Path.GetRelativePath(source, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(target));
-            File.Copy(file, target);
-        }
+        TestData.CopyServerData(data);
         string init = Path.Combine(data, "replies", "init.json");
         JsonObject reply = JsonNode.Parse(File.ReadAllText(init)).AsObject();
         edit(reply["data"].AsObject());

@@ -18,14 +18,8 @@ public class QuestTests
 
     static void Play(Action<Host, string> run)
     {
-        string source = Path.Combine(Resources.Root, "..", "stubs", "Server", "data");
         string data = Temp("data");
-        foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
-        {
-            string target = Path.Combine(data, Path.GetRelativePath(source, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(target));
-            File.Copy(file, target);
-        }
+        TestData.CopyServerData(data);
         Host host = new Host(Temp("persistent"));
         host.StartServer(data);
         PlayerData.inst.QuestManager = new QuestManager();

@@ -9,14 +9,8 @@ public class TinyAssistantTests
     public void KnightHallGuidePointsAtEachTargetAndEndsOnItsLastClick()
     {
         string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "assistant-tests-" + Guid.NewGuid().ToString("N"))).FullName;
-        string source = Path.Combine(UnityEngine.Resources.Root, "..", "stubs", "Server", "data");
         string data = Path.Combine(dir, "data");
-        foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
-        {
-            string target = Path.Combine(data, Path.GetRelativePath(source, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(target));
-            File.Copy(file, target);
-        }
+        TestData.CopyServerData(data);
         string init = Path.Combine(data, "replies", "init.json");
         System.Collections.Hashtable reply = (System.Collections.Hashtable)Utils.Json2Object(File.ReadAllText(init), true);
         ((System.Collections.Hashtable)reply["data"]).Remove("dragon_knight");

@@ -26,14 +26,8 @@ public class TutorialTests
 
     static string Data(Func<string, string> edit)
     {
-        string source = Path.Combine(Resources.Root, "..", "stubs", "Server", "data");
         string data = Temp("data");
-        foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
-        {
-            string target = Path.Combine(data, Path.GetRelativePath(source, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(target));
-            File.Copy(file, target);
-        }
+        TestData.CopyServerData(data);
         string init = Path.Combine(data, "replies", "init.json");
         File.WriteAllText(init, edit(File.ReadAllText(init)));
         return data;
