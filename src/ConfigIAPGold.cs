@@ -1,25 +1,11 @@
-using System.Collections;
-using System.Collections.Generic;
-
-public class ConfigIAPGold
+public class ConfigIAPGold : ConfigTable<string, IAPGoldInfo>
 {
-    private Dictionary<string, IAPGoldInfo> _datas = new Dictionary<string, IAPGoldInfo>();
-    private ConfigParse _parse = new ConfigParse();
-
-    public void Clear()
+    public ConfigIAPGold() : base("product_id")
     {
-        _datas = new Dictionary<string, IAPGoldInfo>();
-    }
-
-    public void BuildDB(object res)
-    {
-        _parse.Parse<IAPGoldInfo, string>(res as Hashtable, "product_id", out _datas);
     }
 
     public IAPGoldInfo GetByProductId(string productId)
     {
-        IAPGoldInfo info;
-        _datas.TryGetValue(productId, out info);
-        return info;
+        return GetData(productId);
     }
 }

@@ -1,25 +1,11 @@
-using System.Collections;
-using System.Collections.Generic;
-
-public class ConfigIAPMonthCard
+public class ConfigIAPMonthCard : ConfigTable<string, IAPMonthCardInfo>
 {
-    private Dictionary<string, IAPMonthCardInfo> _datas = new Dictionary<string, IAPMonthCardInfo>();
-    private ConfigParse _parse = new ConfigParse();
-
-    public void Clear()
+    public ConfigIAPMonthCard() : base("product_id")
     {
-        _datas = new Dictionary<string, IAPMonthCardInfo>();
-    }
-
-    public void BuildDB(object res)
-    {
-        _parse.Parse<IAPMonthCardInfo, string>(res as Hashtable, "product_id", out _datas);
     }
 
     public IAPMonthCardInfo GetIAPMonthCardInfoByProductId(string productId)
     {
-        IAPMonthCardInfo info;
-        _datas.TryGetValue(productId, out info);
-        return info;
+        return GetData(productId);
     }
 }

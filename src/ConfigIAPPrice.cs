@@ -1,25 +1,11 @@
-using System.Collections;
-using System.Collections.Generic;
-
-public class ConfigIAPPrice
+public class ConfigIAPPrice : ConfigTable<string, IAPPriceInfo>
 {
-    private Dictionary<string, IAPPriceInfo> _datas = new Dictionary<string, IAPPriceInfo>();
-    private ConfigParse _parse = new ConfigParse();
-
-    public void Clear()
+    public ConfigIAPPrice() : base("product_id")
     {
-        _datas = new Dictionary<string, IAPPriceInfo>();
     }
 
-    public void BuildDB(object res)
+    public new IAPPriceInfo Get(string productId)
     {
-        _parse.Parse<IAPPriceInfo, string>(res as Hashtable, "product_id", out _datas);
-    }
-
-    public IAPPriceInfo Get(string productId)
-    {
-        IAPPriceInfo info;
-        _datas.TryGetValue(productId ?? string.Empty, out info);
-        return info;
+        return GetData(productId ?? string.Empty);
     }
 }

@@ -1,30 +1,43 @@
 using System.Collections;
 using System.Collections.Generic;
 
-public class ConfigTable<T> where T : new()
+public class ConfigTable<TKey, T> where T : new()
 {
-    protected Dictionary<long, T> datas = new Dictionary<long, T>();
+    protected Dictionary<TKey, T> datas = new Dictionary<TKey, T>();
     private ConfigParse parse = new ConfigParse();
+    private string keyColumn;
+
+    public ConfigTable(string keyColumn)
+    {
+        this.keyColumn = keyColumn;
+    }
 
     public void BuildDB(object res)
     {
-        parse.Parse<T, long>(res as Hashtable, "internalId", out datas);
+        parse.Parse<T, TKey>(res as Hashtable, keyColumn, out datas);
     }
 
-    public T GetData(long internalId)
+    public T GetData(TKey key)
     {
         T data;
-        datas.TryGetValue(internalId, out data);
+        datas.TryGetValue(key, out data);
         return data;
     }
 
-    public T Get(long internalId)
+    public T Get(TKey key)
     {
-        return GetData(internalId);
+        return GetData(key);
     }
 
     public void Clear()
     {
         datas.Clear();
+    }
+}
+
+public class ConfigTable<T> : ConfigTable<long, T> where T : new()
+{
+    public ConfigTable() : base("internalId")
+    {
     }
 }
