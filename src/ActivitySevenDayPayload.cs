@@ -170,16 +170,14 @@ public class ActivitySevenDayPayload
 	public void RecordDlgOpen(long activityId)
 	{
 		var dayIndex = GetDayIndex(activityId);
-		// Key is "<activityId>_<day>". RecordDayTabClicked and IsDayTabClicked build the same
-		// pattern, so the two kinds of mark share one key space.
-		var key = activityId + "_" + dayIndex;
+		var key = "dlg_" + activityId + "_" + dayIndex;
 		PlayerPrefsEx.SetIntByUid(key, 1);
 	}
 
 	public bool IsDlgOpenedToday(long activityId)
 	{
 		var dayIndex = GetDayIndex(activityId);
-		var key = activityId + "_" + dayIndex;
+		var key = "dlg_" + activityId + "_" + dayIndex;
 		var val = PlayerPrefsEx.GetIntByUid(key);
 		return val > 0;
 	}

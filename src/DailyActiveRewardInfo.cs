@@ -1,5 +1,5 @@
 /// <summary>
-/// One chest of the daily points bar; Ratio is its place on the bar.
+/// One chest of the daily points bar and its rewards; Ratio is its place on the bar.
 /// </summary>
 public class DailyActiveRewardInfo
 {
@@ -7,4 +7,6 @@ public class DailyActiveRewardInfo
     [Config(Name = "require_score")]
     public int RequrieScore;
     public float Ratio;
+    [Config(Name = "Rewards", CustomParse = true, CustomType = typeof(Reward))]
+    public Reward Rewards;
 }

@@ -6,7 +6,7 @@ using UnityEngine;
 
 /// <summary>
 /// Popup for the daily-activity screen. Activity rows, point labels, borders and chests are built
-/// on each show, and their lists are emptied on hide.
+/// on each show, and destroyed on hide and before the daily reset builds them again.
 /// </summary>
 public class DailyActivesDlg : Popup
 {
@@ -29,6 +29,7 @@ public class DailyActivesDlg : Popup
     private const float MAX_X = 1881f;
     private List<DailyActivyChest> chests = new List<DailyActivyChest>();
     private List<DailyActivyItem> items = new List<DailyActivyItem>();
+    private List<GameObject> marks = new List<GameObject>();
 
     public void OnCloseHandler()
     {
@@ -102,14 +103,22 @@ public class DailyActivesDlg : Popup
         for (var i = 0; i < items.Count; i++)
         {
             items[i].Clear();
+            NGUITools.Destroy(items[i].gameObject);
         }
         items.Clear();
 
         for (var i = 0; i < chests.Count; i++)
         {
             chests[i].Clear();
+            NGUITools.Destroy(chests[i].gameObject);
         }
         chests.Clear();
+
+        for (var i = 0; i < marks.Count; i++)
+        {
+            NGUITools.Destroy(marks[i]);
+        }
+        marks.Clear();
 
         RemoveEventHandler();
     }
@@ -147,6 +156,7 @@ public class DailyActivesDlg : Popup
 
     void GetDataCallBack()
     {
+        Clear();
         AddEventHandler();
         UpdateUI();
     }
@@ -253,6 +263,7 @@ public class DailyActivesDlg : Popup
         var label = go.GetComponent<UILabel>();
         label.text = data.RequrieScore.ToString();
         NGUITools.SetActive(go, true);
+        marks.Add(go);
         go.transform.localPosition = new Vector3(ratio, pointLabelPrefab.transform.localPosition.y);
 
         //创建边界
@@ -260,6 +271,7 @@ public class DailyActivesDlg : Popup
         {
             go = NGUITools.AddChild(progressBarContainer, borderPrefab.gameObject);
             NGUITools.SetActive(go, true);
+            marks.Add(go);
             go.transform.localPosition = new Vector3(ratio, borderPrefab.transform.localPosition.y);
         }
         //创建宝箱

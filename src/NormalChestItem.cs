@@ -1,9 +1,11 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
 /// A chest on a score bar: locked below its target, claimable once reached, then claimed. A tap on
-/// a claimable chest hands its index and reward index to onClaimHandler.
+/// a claimable chest hands its index and reward index to onClaimHandler; a tap on any other shows or
+/// hides its rewards.
 /// </summary>
 public class NormalChestItem : MonoBehaviour
 {
@@ -12,6 +14,9 @@ public class NormalChestItem : MonoBehaviour
     public GameObject finished;
     public GameObject claimed;
     public GameObject effect;
+    public GameObject manifest;
+    public UILabel manifestTitle;
+    public IconGroup rewards;
     public Action<int, int> onClaimHandler;
     public Action<bool> onShowManifestHandler;
     public string Title;
@@ -20,6 +25,13 @@ public class NormalChestItem : MonoBehaviour
 
     public void SetData(Reward reward)
     {
+        List<IconData> datas = new List<IconData>();
+        foreach (Reward.RewardsValuePair pair in reward.GetRewardsBySort())
+        {
+            ItemStaticInfo item = ConfigManager.inst.DB_Items.GetItem(pair.internalID);
+            datas.Add(new IconData(item.ImagePath, pair.value.ToString()) { Data = pair.internalID });
+        }
+        rewards.CreateIcon(datas);
     }
 
     public void SetTarget(long score)
@@ -65,6 +77,15 @@ public class NormalChestItem : MonoBehaviour
         if (finished.activeSelf && onClaimHandler != null)
         {
             onClaimHandler(Index, RewardIndex);
+        }
+        else if (!finished.activeSelf)
+        {
+            manifestTitle.text = Title;
+            manifest.SetActive(!manifest.activeSelf);
+            if (onShowManifestHandler != null)
+            {
+                onShowManifestHandler(manifest.activeSelf);
+            }
         }
     }
 

@@ -72,7 +72,10 @@ public class ActivityTests
             host.Frames(2);
             Assert.Contains("Unlocks at Stronghold level 10.", host.Dump("toast"));
             host.Run("click progressBarContainer/DailyActivyChest(Clone)/button");
-            Assert.True(UIManager.inst.IsPopupExist("DailyActivy/DailyActivyRewardPopUp"));
+            Assert.Contains("title  text=\"Rewards at 20 points\"\n  grid\n    DailyActivyRewardItem(Clone)\n      itemIcon  texture=item_speedup_5m\n      background\n      count  text=\"X 2\"", host.Dump("DailyActivyRewardPopUp(Clone)"));
+            host.Run("click DailyActivyRewardPopUp(Clone)/close");
+            host.Run("click grid/DailyActivyItem(Clone)/button");
+            Assert.Contains("description  text=\"Earn 5 points for every 10 done, up to 20 points a day.\"", host.Dump("DailyActivyDetailPopUp(Clone)"));
         });
     }
 
@@ -90,6 +93,7 @@ public class ActivityTests
             Assert.DoesNotContain("_notifyLoginGo", host.Dump("NewbieActivityDlg(Clone)"));
 
             host.Run("click buttons[1]");
+            Assert.Contains("_newTag\n    _label  text=\"Day 2\"", host.Dump("_dayContainer"));
             host.Run("click _claimBtn");
             host.Wait(3f);
             Hashtable quest = LastParams("ActivitySevenDay:claimQuestReward");
@@ -128,6 +132,8 @@ public class ActivityTests
             host.Wait(1f);
             Assert.Equal(2L, Convert.ToInt64(LastParams("TimeLimitedGoal:claim")["reward_id"]));
             Assert.Contains("target  text=\"300\"\n    claimed", host.Dump("chestContainer"));
+            host.Run("click chestContainer/NormalChestItem(Clone)/locked");
+            Assert.Contains("manifestTitle  text=\"Points chest\"\n      rewards\n        grid\n          iconTemplate(Clone)\n            texture  texture=item_chest_wood\n            labels[0]  text=\"1\"", host.Dump("chestContainer"));
 
             host.Wait(20f);
             Assert.Null(Host.Find("TimeLimitedGoalDlg(Clone)"));
@@ -150,6 +156,8 @@ public class ActivityTests
             Assert.Contains("remainTime  text=\"AVAILABLE\"", hud);
             Assert.Contains("redPoint", hud);
             host.Run("click beginnerReinforceHud/content");
+            host.Run("click SecondDaysHeroPopup(Clone)/detail");
+            Assert.Contains("heroName  text=\"Sir Roland\"", host.Dump("HeroBookDetailPopup(Clone)"));
             host.Run("click SecondDaysHeroPopup(Clone)/claim");
             host.Wait(2f);
             Assert.Contains(Host.Server.Posts, p => p.Contains("Quest:claimAidedHero"));
@@ -242,6 +250,20 @@ public class ActivityTests
             assistant.ClaimBeginnerReinforce();
             host.Frames(3);
             Assert.False(assistant.CanShowBeginnerReinforce());
+        });
+    }
+
+    [Fact]
+    public void DailyResetBuildsTheScreenAgainWithoutDuplicates()
+    {
+        Play(null, host =>
+        {
+            NetServerTime.inst.SetServerTime((T / 86400 + 1) * 86400 - 2);
+            host.Run("click mDailyActivyBtn");
+            host.Wait(4f);
+            Assert.Contains(Host.Server.Posts, p => p.Contains("Activity:loadTimeLimitActivity"));
+            GameObject dlg = Host.Find("DailyActiviesPopup(Clone)");
+            Assert.Equal(new[] { 4, 3, 3 }, new[] { dlg.GetComponentsInChildren<DailyActivyItem>().Length, dlg.GetComponentsInChildren<DailyActivyChest>().Length, Host.Find("progressBarContainer").GetComponentsInChildren<UILabel>().Length });
         });
     }
 }

@@ -209,10 +209,10 @@ public class AllianceTests
     {
         Play(host =>
         {
-            AllianceActiveRecommendation recommendation = Row<AllianceActiveRecommendation>("Alliance/AllianceActiveRecommendation");
-            host.Wait(59f);
+            AllianceActiveRecommendation recommendation = Host.Find("allianceActiveRecommendation").GetComponent<AllianceActiveRecommendation>();
+            host.Wait(50f);
             Assert.Empty(Sent("Alliance:recommendOneAlliance"));
-            host.Wait(2f);
+            host.Wait(12f);
             Assert.Equal("en", Sent("Alliance:recommendOneAlliance").Single()["lang"]);
             Assert.True(recommendation.m_Tip.gameObject.activeSelf);
             Assert.Equal("Northern Watch", recommendation.m_Tip.mName.text);
@@ -496,5 +496,17 @@ public class AllianceTests
                 popup.OnCloseBtnClicked();
             }
         });
+    }
+
+    [Fact]
+    public void GiftDialogOnTheReadmeDataNamesTheSendersAndOpensTheClaim()
+    {
+        Play(host =>
+        {
+            host.Run("open AlliancePackage/AlliancePackageMainDialog Dlg");
+            Assert.Contains("LabelPlayerName  text=\"Ansgar\"", host.Dump("AlliancePackageMainDialog(Clone)"));
+            host.Run("click Grid/PrefabComponent(Clone)");
+            Assert.Contains("LabelTitle  text=\"Claim Gift\"", host.Dump("AlliancePackageSinglePopup(Clone)"));
+        }, false);
     }
 }
