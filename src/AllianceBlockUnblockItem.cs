@@ -14,6 +14,8 @@ public class AllianceBlockUnblockItem : MonoBehaviour
 	public UILabel mPower;
 	public UILabel mLevel;
     public UITexture mPortrait;
+	public UIButton mBlockBtn;
+	public UIButton mUnblockBtn;
 
 	/// <summary>
 	/// Stays -1 until SetDetails runs, so a press before that would report -1.

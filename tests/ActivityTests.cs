@@ -244,4 +244,58 @@ public class ActivityTests
             Assert.False(assistant.CanShowBeginnerReinforce());
         });
     }
+
+    [Fact]
+    public void SevenDayFinalRewardClaimShowsOnlyOnTheLastDay()
+    {
+        Play(null, host =>
+        {
+            Row("activity_seven_day", "[{\"activity_id\":1,\"start_time\":" + (T - 2 * 86400 - 1000) + "}]");
+            host.Run("click activitySevenDayHud/m_RootNode");
+            Assert.DoesNotContain("_extraClaimBtn", host.Dump("_pageLogin"));
+            Row("activity_seven_day", "[{\"activity_id\":1,\"start_time\":" + (T - 6 * 86400 - 1000) + "}]");
+            host.Run("click _pageLogin/_caseFinal/_extraClaimBtn");
+            host.Wait(2f);
+            Assert.Equal(1L, Convert.ToInt64(LastParams("ActivitySevenDay:claimLoginSpecialReward")["activity_id"]));
+        });
+    }
+
+    [Fact]
+    public void HudEntriesHideWholeWhenThereIsNothingToShow()
+    {
+        Play(data =>
+        {
+            File.WriteAllText(Path.Combine(data, "replies", "ActivitySevenDay_getInfo.json"), "{\"ok\":1,\"payload\":{\"activity_list\":[]}}");
+            File.WriteAllText(Path.Combine(data, "replies", "Quest_getAidedHero.json"), "{\"ok\":1,\"payload\":{}}");
+        }, host =>
+        {
+            Assert.Equal("activitySevenDayHud\n", host.Dump("activitySevenDayHud"));
+            Assert.Equal("beginnerReinforceHud\n", host.Dump("beginnerReinforceHud"));
+            Assert.DoesNotContain("redLabel", host.Dump("timeLimitedGoalHUD"));
+        });
+    }
+
+    [Fact]
+    public void HelpButtonsShowTheHelpTheirIdNamesAndCloseButtonsCloseTheirScreens()
+    {
+        Play(null, host =>
+        {
+            host.Run("click mDailyActivyBtn");
+            host.Run("click DailyActiviesPopup(Clone)/helpButton");
+            Assert.Contains("title  text=\"Daily Activity\"", host.Dump("HelpPopup(Clone)"));
+            host.Run("click HelpPopup(Clone)/closeButton");
+            host.Run("click DailyActiviesPopup(Clone)/closeButton");
+            host.Run("click activitySevenDayHud/m_RootNode");
+            host.Run("click NewbieActivityDlg(Clone)/helpButton");
+            Assert.Contains("finished until day 7.\"", host.Dump("HelpPopup(Clone)"));
+            host.Run("click HelpPopup(Clone)/closeButton");
+            host.Run("click buttons[1]");
+            host.Run("click _chestParent/ChestSlot(Clone)/_boxClose");
+            host.Run("click NewbieActivityChestPopup(Clone)/closeButton");
+            host.Run("click NewbieActivityDlg(Clone)/closeButton");
+            host.Run("click beginnerReinforceHud/content");
+            Assert.StartsWith("clicked", host.Run("click SecondDaysHeroPopup(Clone)/closeButton"));
+            Assert.Equal(new[] { 0, 0 }, new[] { UIManager.inst.dialogStackCount, UIManager.inst.popupStackCount });
+        });
+    }
 }

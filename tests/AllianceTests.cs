@@ -192,15 +192,19 @@ public class AllianceTests
             Assert.Equal("Ber", Sent("Alliance:searchUserByAlliance").Single()["context"]);
             AllianceBlockUnblockItem[] found = dlg.mMembersSearchPage.mTable.GetComponentsInChildren<AllianceBlockUnblockItem>();
             Assert.Equal(new[] { "Bertrand", "Berta" }, found.Select(r => r.mName.text));
-            found[0].OnBlockBtnPressed();
+            Assert.DoesNotContain("mNoDataLabel", host.Dump("AllianceBlockListDlg(Clone)"));
+            host.Run("click mSearchItemPrefab(Clone)/mBlockBtn");
             host.Frames(3);
             host.Run("click mTabs/tabs[1]");
             AllianceBlockUnblockItem banned = dlg.mMemberBlockListPage.mTable.GetComponentsInChildren<AllianceBlockUnblockItem>().Single();
             Assert.Equal("Ansgar", banned.mName.text);
             Assert.Equal("6", banned.mLevel.text);
-            banned.OnUnblockBtnPressed();
+            Assert.DoesNotContain("mSearchItemPrefab", host.Dump("AllianceBlockListDlg(Clone)"));
+            host.Run("click mBlockedMemberItemPrefab(Clone)/mUnblockBtn");
             host.Frames(3);
             Assert.Equal(new[] { "ban 1004", "unban 1002" }, Sent("Alliance:banByAdmin").Select(p => p["operate"] + " " + p["banned_uid"]));
+            host.Run("click AllianceBlockListDlg(Clone)/backButton");
+            Assert.Null(Host.Find("AllianceBlockListDlg(Clone)"));
         });
     }
 
@@ -229,7 +233,7 @@ public class AllianceTests
             bool answered = false;
             ResourceRequestPopup popup = (ResourceRequestPopup)UIManager.inst.OpenPopup("Alliance/ResourceRequestPopup", new ResourceRequestPopup.Parameter { scourceType = "food", RequestCallbackEvent = (ret, data) => answered = ret });
             popup.progressBar.slider.value = 0.5f;
-            popup.OnSendBtnClicked();
+            host.Run("click ResourceRequestPopup(Clone)/sendBtn");
             host.Frames(3);
             Hashtable sent = Sent("Alliance:askForTradeHelp").Single();
             Assert.Equal("food", sent["class"]);
@@ -252,14 +256,14 @@ public class AllianceTests
             Assert.Equal(2, page.table.GetComponentsInChildren<GoodsItemRender>().Length);
             host.Run("click table/goodsTemplate(Clone)");
             page.progressBar.slider.value = 1f;
-            page.OnRequestBtnClicked();
+            host.Run("click RequestPageRender(Clone)/sendBtn");
             host.Frames(3);
             Hashtable sent = Sent("Alliance:requestMarketPlace").Single();
             Assert.Equal(3001L, sent["item_id"]);
             Assert.Equal(10L, sent["item_num"]);
             Apply("{\"data\": {\"market_place\": [{\"uid\": 1001, \"group_id\": 1, \"item_id\": 3001, \"item_num\": 10, \"request_weight\": 100, \"status\": 1}]}}");
             Assert.True(member.hasSendRequest);
-            page.OnCancelBtnClicked();
+            host.Run("click RequestPageRender(Clone)/cancelBtn");
             host.Run("click yesButton");
             host.Frames(3);
             Assert.Equal(3001L, Sent("Alliance:cancelMarketPlaceRequest").Single()["item_id"]);
@@ -289,10 +293,12 @@ public class AllianceTests
             row.onAccept = () => accepted = true;
             row.SetDetails(new AllianceInvitedApplyData { uid = 1002 });
             Assert.Equal(new[] { "Ansgar", "900", "6" }, new[] { row.mName.text, row.mPower.text, row.mLevel.text });
-            row.OnAcceptBtnPressed();
+            host.Run("click AllianceApplicantsPanel(Clone)/acceptBtn");
             host.Frames(3);
             Assert.Equal(1002L, Sent("Alliance:acceptApplication").Single()["uid"]);
             Assert.True(accepted);
+            host.Run("click AllianceApplicantsPanel(Clone)/denyBtn");
+            Assert.Equal(1002L, Sent("Alliance:denyApplication").Single()["uid"]);
         });
     }
 
@@ -309,6 +315,14 @@ public class AllianceTests
             Assert.Contains("playerName  text=\"Ansgar\"", screen);
             Assert.Contains("troopCount  text=\"150\"", screen);
             Assert.Contains("dragonLevel  text=\"12\"", screen);
+            bool expanded = false;
+            long home = 0;
+            row.onExpandMarkClick = e => expanded = e;
+            row.onSendTroopsHomeClick = uid => home = uid;
+            host.Run("click EmbassySlotBar(Clone)/BT_SlotExpend");
+            host.Run("click EmbassySlotBar(Clone)/BT_SendTroopsHome");
+            Assert.True(expanded);
+            Assert.Equal(1002L, home);
         });
     }
 
@@ -339,6 +353,8 @@ public class AllianceTests
             Assert.Contains("playerName  text=\"Ansgar\"", screen);
             Assert.Contains("troopsCount  text=\"30\"", screen);
             Assert.Contains("marchTimeLeftText  text=\"00:01:40\"", screen);
+            host.Run("click DefenseSlotBar(Clone)/BT_SlotExpend");
+            Assert.True(row.detailExpended);
         });
     }
 
@@ -349,6 +365,10 @@ public class AllianceTests
         {
             SendItemRender send = Row<SendItemRender>("Alliance/SendItemRender");
             send.SetData(new MarketPlaceData { ItemId = 3001, ItemNum = 5, ReceiveNum = 2 });
+            SendItemRender picked = null;
+            send.ItemSelectEvent = r => picked = r;
+            host.Run("click SendItemRender(Clone)/button");
+            Assert.Same(send, picked);
             AllianceMemberItemRender member = Row<AllianceMemberItemRender>("Alliance/AllianceMemberItemRender");
             member.FeedData(new AllianceMemberItemData { title = 7, name = "Ansgar", score = 40 }, false);
             AllianceFundRender fund = Row<AllianceFundRender>("Alliance/AllianceFundRender");
@@ -490,10 +510,31 @@ public class AllianceTests
                 ResourceRequestPopup popup = (ResourceRequestPopup)UIManager.inst.OpenPopup("Alliance/ResourceRequestPopup", new ResourceRequestPopup.Parameter { scourceType = cap[0] });
                 popup.progressBar.slider.value = 1f;
                 Assert.Equal(cap[2], popup.totalCount.text);
-                popup.OnSendBtnClicked();
+                host.Run("click ResourceRequestPopup(Clone)/sendBtn");
                 host.Frames(3);
                 Assert.Equal(long.Parse(cap[1]), Sent("Alliance:askForTradeHelp").Last()["amount"]);
-                popup.OnCloseBtnClicked();
+                host.Run("click ResourceRequestPopup(Clone)/closeButton");
+            }
+        });
+    }
+
+    [Fact]
+    public void EachGiftPopupClosesOnItsCloseButton()
+    {
+        Play(host =>
+        {
+            host.Run("open AlliancePackage/AlliancePackageMainDialog Dlg");
+            host.Frames(3);
+            string[][] steps = { new[] { "ButtonOneKey", "AlliancePackageOneKeyPopup" }, new[] { "ButtonPackageInfo", "AlliancePackageGloryInfoPopup" }, new[] { "Grid/PrefabComponent(Clone)", "AlliancePackageSinglePopup" }, new[] { "Grid/PrefabComponent(Clone)", "ButtonConfirm", "AlliancePackageResultPopup" }, new[] { "TabButtonBar/buttons[1]", "ButtonOneKey", "AlliancePackageConfirmPopup" } };
+            foreach (string[] step in steps)
+            {
+                foreach (string tap in step.Take(step.Length - 1))
+                {
+                    host.Run("click " + tap);
+                    host.Frames(3);
+                }
+                Assert.StartsWith("clicked", host.Run("click " + step.Last() + "(Clone)/closeButton"));
+                Assert.Null(Host.Find(step.Last() + "(Clone)"));
             }
         });
     }
