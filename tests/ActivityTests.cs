@@ -252,7 +252,9 @@ public class ActivityTests
         {
             Row("activity_seven_day", "[{\"activity_id\":1,\"start_time\":" + (T - 2 * 86400 - 1000) + "}]");
             host.Run("click activitySevenDayHud/m_RootNode");
-            Assert.DoesNotContain("_extraClaimBtn", host.Dump("_pageLogin"));
+            string login = host.Dump("_pageLogin");
+            Assert.DoesNotContain("_extraClaimBtn", login);
+            Assert.DoesNotContain("_finalReward", login);
             Row("activity_seven_day", "[{\"activity_id\":1,\"start_time\":" + (T - 6 * 86400 - 1000) + "}]");
             host.Run("click _pageLogin/_caseFinal/_extraClaimBtn");
             host.Wait(2f);
@@ -291,6 +293,7 @@ public class ActivityTests
             host.Run("click HelpPopup(Clone)/closeButton");
             host.Run("click buttons[1]");
             host.Run("click _chestParent/ChestSlot(Clone)/_boxClose");
+            Assert.DoesNotContain("_finalChest", host.Dump("NewbieActivityChestPopup(Clone)"));
             host.Run("click NewbieActivityChestPopup(Clone)/closeButton");
             host.Run("click NewbieActivityDlg(Clone)/closeButton");
             host.Run("click beginnerReinforceHud/content");
