@@ -16,7 +16,7 @@ public class AnniversaryEntrancePayload
 
     public bool IsAnniversaryCalendarExisting()
     {
-        return false;
+        return SuperLoginPayload.Instance.CanActivityShow("super_log_in_anniversary_2");
     }
 
     public bool HasEverOpenedAnniversaryOpenPopup()

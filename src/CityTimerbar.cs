@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The bar over the dragon lair telling how far the egg has come.
+/// The bar over the dragon lair telling how far the egg has come, refreshed each second.
 /// </summary>
 public class CityTimerbar : MonoBehaviour
 {
@@ -11,6 +11,20 @@ public class CityTimerbar : MonoBehaviour
     public void Open(Transform target)
     {
         transform.localPosition = Vector3.zero;
+        Oscillator.Instance.secondEvent += OnSecond;
+    }
+
+    void OnDestroy()
+    {
+        if (Oscillator.IsAvailable)
+        {
+            Oscillator.Instance.secondEvent -= OnSecond;
+        }
+    }
+
+    void OnSecond(int time)
+    {
+        RefreshDragonLabel();
     }
 
     public void RefreshDragonLabel()

@@ -7,7 +7,10 @@ public class PlayerData
 
     public long uid;
     public long cityId;
-    public bool IsInPit;
+    public bool IsInPit
+    {
+        get { return userData.IsPit; }
+    }
     public UserData userData = new UserData();
     public QuestManager QuestManager = new QuestManager();
 

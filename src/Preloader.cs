@@ -169,6 +169,8 @@ public class Preloader : MonoBehaviour
         ActivityManager.Intance.Decode(payload);
         ItemBag.Instance.Decode(payload["items"]);
         SuperLoginPayload.Instance.Decode(payload["super_login"]);
+        SuperDefendPayload.Instance.Dispose();
+        SuperDefendPayload.Instance.Initialize();
         DoomPlanPayload.Instance.Dispose();
         DoomPlanPayload.Instance.Initialize();
         ServerRelocationManager.Instance.Dispose();

@@ -60,6 +60,16 @@ public class PublicHUD : MonoBehaviour
         CitadelSystem.inst.OnDailyActivyPressed();
     }
 
+    public void OnQuestBtnPressed()
+    {
+        UI.UIManager.inst.OpenDlg("Quest/QuestDlg", null, true, true, true);
+    }
+
+    public void OnGroupQuestBtnPressed()
+    {
+        PlayerData.inst.QuestManager.OpenGroupQuest();
+    }
+
     void OnDisable()
     {
         DBManager.inst.DB_City.onDataChanged -= OnCityChanged;

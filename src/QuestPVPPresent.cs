@@ -1,3 +1,3 @@
-public class QuestPVPPresent : BasePresent
+public class QuestPVPPresent : UseStatsPresent
 {
 }

@@ -1,3 +1,3 @@
-public class QuestResearchPresent : BasePresent
+public class QuestResearchPresent : UseStatsPresent
 {
 }

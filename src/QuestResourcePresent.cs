@@ -1,3 +1,3 @@
-public class QuestResourcePresent : BasePresent
+public class QuestResourcePresent : UseStatsPresent
 {
 }

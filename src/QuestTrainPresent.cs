@@ -1,3 +1,3 @@
-public class QuestTrainPresent : BasePresent
+public class QuestTrainPresent : UseStatsPresent
 {
 }

@@ -50,6 +50,15 @@ public class SuperLoginPayload
 
     public bool HasClaimedRewardToday()
     {
+        foreach (object name in _activities.Keys)
+        {
+            long start = 0;
+            if (CanActivityShow(name.ToString()) && DB.DatabaseTools.UpdateData((Hashtable)_activities[name], "start_time", ref start)
+                && GetDailyRewardState(name.ToString(), (int)((NetServerTime.inst.ServerTimestamp - start) / 86400 + 1)) == DailyRewardState.HAS_GOT)
+            {
+                return true;
+            }
+        }
         return false;
     }
 

@@ -1,3 +1,3 @@
-public class WishBasePresent : BasePresent
+public class WishBasePresent : UseStatsPresent
 {
 }

@@ -269,4 +269,29 @@ public class CityTests
             Assert.Empty(Asked(() => Assert.Equal("Plot8", hint("LPDialog", "{\"dType\":\"Barracks/TrainTroopDlg\",\"dParaClassName\":\"TrainTroopDlg+Parameter\",\"dPara\":\"{\\\"UnitID\\\":\\\"cavalry_t1\\\"}\"}").name)));
         });
     }
+
+    [Fact]
+    public void APlayerWhoseCityIsInAPitWorldGoesToThePit()
+    {
+        Host host = Boot(init => init.Replace("\"current_world_id\": 12", "\"current_world_id\": 10001"));
+        Run(host, () =>
+        {
+            host.Run("click mKingdomBtn");
+            Assert.Equal(GameEngine.GameMode.PitMode, GameEngine.Instance.CurrentGameMode);
+        });
+    }
+
+    [Fact]
+    public void TheAnniversaryCalendarOpensItsPopupsAndTodaysClaimedSignInIsSkipped()
+    {
+        string anniversary = "\"super_login\": {\"super_log_in_anniversary_2\": {\"start_time\": 1764990000, \"end_time\": 1900000000, \"got\": [1]}},";
+        List<string> asked = null;
+        Host host = null;
+        asked = Asked(() => host = Boot(init => init.Replace("\"opening\": 0,", "\"opening\": 0, " + anniversary)));
+        Run(host, () =>
+        {
+            Assert.Equal(new[] { "SuperLogin/AnniversaryCalendarOpenPopup" }, asked);
+            Assert.Equal(new[] { "Anniversary/ActivityCalendarDlg" }, Asked(CitadelSystem.inst.OpenSignInPopUp));
+        });
+    }
 }

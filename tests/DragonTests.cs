@@ -236,6 +236,7 @@ public class DragonTests
             Assert.Contains("Summon a Dragon Knight first.", host.Dump("toast"));
             Assert.NotNull(Host.Find("mDragonKnight/Hint(Clone)"));
             GameObject dot = Host.Find("BuildingRoot/DragonKnightCave").GetComponent<BuildingControllerDragonKnightCave>().pupple;
+            Assert.False(dot.activeSelf);
             Apply("{\"data\":{\"dragon_knight\":[{\"uid\":1001,\"level\":2,\"spirit\":100}]}}");
             Assert.True(dot.activeSelf);
             Apply("{\"data\":{\"dragon_knight\":[{\"uid\":1001,\"spirit\":99}]}}");
@@ -281,6 +282,8 @@ public class DragonTests
         {
             DragonEgg egg = Host.Find("dragon_lair_12/eggroot").GetComponentInChildren<DragonEgg>(true);
             Func<string> stage = () => new[] { egg.brokenDragonEgg, egg.repaireDragonEgg, egg.completeDragonEgg }.Single(part => part.activeSelf).name;
+            Assert.Equal("brokenDragonEgg", stage());
+            Assert.False(egg.updateingObj.activeSelf);
             QuestGroupInfo group = ConfigManager.inst.DB_QuestGroup.GetData(101);
             group.Rank = 3;
             Apply("{\"data\":{\"quest\":[{\"quest_id\":2102,\"status\":\"accepted\"}]}}");
@@ -290,6 +293,41 @@ public class DragonTests
             Assert.Equal("repaireDragonEgg", stage());
             Apply("{\"data\":{\"quest\":[{\"quest_id\":2102,\"status\":\"finished\"},{\"quest_id\":2103,\"status\":\"finished\"}]}}");
             Assert.Equal("completeDragonEgg", stage());
+        });
+    }
+
+    [Fact]
+    public void TheLevelUpDialogShowsThePackCellInPlaceOfTheDescriptionAndItsTapOpensThePackage()
+    {
+        Host host = Boot(data => { });
+        Run(host, () =>
+        {
+            Apply("{\"data\":{\"city_map\":[{\"building_id\":3001,\"job_id\":8002}]}}");
+            Apply("{\"data\":{\"city_map\":[{\"building_id\":3001,\"job_id\":0,\"level\":9}]}}");
+            host.Wait(0.5f);
+            Assert.DoesNotContain("centerDesc", host.Dump("StrongholdLevelUp(Clone)"));
+            host.Run("click iapPackageButton");
+            Assert.Null(Host.Find("StrongholdLevelUp(Clone)"));
+            Assert.NotNull(Host.Find("IAPRecommendedPackageDialog(Clone)"));
+        });
+    }
+
+    [Fact]
+    public void TheEggsTimerLabelFollowsTheHatchJob()
+    {
+        Host host = Boot(data =>
+        {
+            data.Remove("dragon");
+            Lair(data)["training_job_id"] = 6001;
+            data["job"].AsArray().Add(JsonNode.Parse("{\"job_id\":6001,\"start_time\":1764999950,\"end_time\":1765000050}"));
+        });
+        Run(host, () =>
+        {
+            UILabel label = Host.Find("DraongEggBar").GetComponent<CityTimerbar>().label;
+            string before = label.text;
+            host.Wait(3f);
+            Assert.NotEqual(before, label.text);
+            Assert.Equal(Mathf.FloorToInt(Utils.GetDragonProgress() * 100) + "%", label.text);
         });
     }
 }

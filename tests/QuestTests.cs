@@ -64,6 +64,7 @@ public class QuestTests
             host.Run("click hadQuest");
             Assert.Equal(2001L, LastRequest("Quest:collectEmpireQuestReward")["quest_id"]);
             host.Wait(3f);
+            Assert.Equal("collect", Host.Find("woodCounter/animator").GetComponent<Animator>().currentStateName);
             Assert.Contains("questName  text=\"Upgrade the Barracks to level 3\"", host.Dump("questTip"));
             host.Run("click hadQuest");
             host.Wait(2f);
@@ -300,5 +301,20 @@ public class QuestTests
     static int Count(string text, string pattern)
     {
         return System.Text.RegularExpressions.Regex.Matches(text, pattern).Count;
+    }
+
+    [Fact]
+    public void HudQuestButtonOpensTheQuestDialogAndChapterButtonTheChapterWithItsProgress()
+    {
+        Play((host, data) =>
+        {
+            host.Run("click mQuestBtn");
+            Assert.NotNull(Host.Find("QuestDlg(Clone)"));
+            host.Run("click BT_Close");
+            Reply(data, "City:collectResource", "{\"ok\":1,\"data\":{\"quest\":[{\"quest_id\":2101,\"status\":\"accepted\"}],\"stats\":[{\"name\":\"troops\",\"count\":4}]}}");
+            Send(host, "City:collectResource");
+            host.Run("click mGroupQuestBtn");
+            Assert.Contains("questName  text=\"Train 10 troops\"\n      progressLabel  text=\"4/10\"", host.Dump("GroupQuestPopupV2(Clone)"));
+        });
     }
 }

@@ -285,7 +285,6 @@ public class WorldMapTests
         {
             MessageHub.inst.GetPortByAction(action).AddEvent(payload => replied.Add(action));
         }
-        SuperDefendPayload.Instance.Initialize();
         try
         {
             TileData tile = Tile(5, 100, 200, TileType.Empty, 2002, 0);
@@ -310,7 +309,6 @@ public class WorldMapTests
         }
         finally
         {
-            SuperDefendPayload.Instance.Dispose();
             host.Shutdown();
         }
     }
@@ -371,5 +369,12 @@ public class WorldMapTests
         offset.m_Offset = 2;
         host.Frames(1);
         Assert.Equal(3002, offset.m_Target.sharedMaterial.renderQueue);
+    }
+
+    [Fact]
+    public void AMarchWithoutARecordHasNoView()
+    {
+        World(GameEngine.GameMode.PVPMode);
+        Assert.Null(new March.March(++nextId).troopsView);
     }
 }

@@ -14,8 +14,8 @@ namespace March
         public MarchViewControler troopsView = null;
 
         /// <summary>
-        /// Loads the record by id. If the record is missing, the rally list stays empty, but
-        /// CreateView still runs and will read _marchData.
+        /// Loads the record by id. If the record is missing, the rally list stays empty and no
+        /// view is made.
         /// </summary>
         public March(long marchId)
         {
@@ -23,9 +23,8 @@ namespace March
             if (_marchData != null)
             {
                 InitRallyMarchId(_marchData.rallyId);
+                CreateView();
             }
-
-            CreateView();
         }
         public DB.MarchData marchData
         {
