@@ -156,7 +156,7 @@ public class ActivityTests
             Assert.DoesNotContain("content", host.Dump("beginnerReinforceHud"));
 
             Row("quest", "[{\"quest_id\":2102,\"status\":\"finished\"},{\"quest_id\":2103,\"status\":\"finished\"}]");
-            host.Run("open GroupQuest/GroupQuestPopupV2");
+            host.Run("click mGroupQuestBtn");
             host.Run("click claimButton");
             host.Run("click claimButton");
             host.Wait(1f);

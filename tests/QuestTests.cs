@@ -77,7 +77,7 @@ public class QuestTests
     {
         Play((host, data) =>
         {
-            host.Run("open Quest/QuestDlg Dlg");
+            host.Run("click mQuestBtn");
             string screen = host.Dump("QuestDlg(Clone)");
             Assert.Contains("recommendQuest\n        questName  text=\"Build 2 Farms\"", screen);
             Assert.Contains("rewardIcon  texture=item_speedup_5m", screen);
@@ -102,7 +102,7 @@ public class QuestTests
         {
             List<long> recommended = new List<long>();
             PlayerData.inst.QuestManager.OnRecommendQuestChanged += recommended.Add;
-            host.Run("open Quest/QuestDlg Dlg");
+            host.Run("click mQuestBtn");
             PlayerData.inst.QuestManager.ClaimQuest(2001);
             host.Frames(3);
             string dialog = host.Dump("QuestDlg(Clone)");
@@ -129,7 +129,7 @@ public class QuestTests
     {
         Play((host, data) =>
         {
-            host.Run("open GroupQuest/GroupQuestPopupV2");
+            host.Run("click mGroupQuestBtn");
             string screen = host.Dump("GroupQuestPopupV2(Clone)");
             Assert.Contains("title  text=\"Chapter II\"", screen);
             Assert.Contains("questName  text=\"The Walls of Camelot\"", screen);
@@ -224,7 +224,7 @@ public class QuestTests
             Assert.True(quests.IsGroupQuestsComplete());
             Assert.Null(quests.RecommendQuest);
             Assert.Empty(quests.CommonQuests);
-            host.Run("open Quest/QuestDlg Dlg");
+            host.Run("click mQuestBtn");
             Assert.Contains("recommendFinish", host.Dump("QuestDlg(Clone)"));
             Reply(data, "Quest:collectGroupQuestReward", "{\"ok\":1,\"remove\":{\"quest\":[{\"quest_id\":2101},{\"quest_id\":2102},{\"quest_id\":2103}]}}");
             Send(host, "Quest:collectGroupQuestReward");
@@ -304,13 +304,10 @@ public class QuestTests
     }
 
     [Fact]
-    public void HudQuestButtonOpensTheQuestDialogAndChapterButtonTheChapterWithItsProgress()
+    public void ChapterQuestsOfTheFiveStatCategoriesShowThePlayersProgress()
     {
         Play((host, data) =>
         {
-            host.Run("click mQuestBtn");
-            Assert.NotNull(Host.Find("QuestDlg(Clone)"));
-            host.Run("click BT_Close");
             Reply(data, "City:collectResource", "{\"ok\":1,\"data\":{\"quest\":[{\"quest_id\":2101,\"status\":\"accepted\"}],\"stats\":[{\"name\":\"troops\",\"count\":4}]}}");
             Send(host, "City:collectResource");
             host.Run("click mGroupQuestBtn");
