@@ -64,6 +64,7 @@ public class QuestTests
             host.Run("click hadQuest");
             Assert.Equal(2001L, LastRequest("Quest:collectEmpireQuestReward")["quest_id"]);
             host.Wait(3f);
+            Assert.Equal("collect", Host.Find("woodCounter/animator").GetComponent<Animator>().currentStateName);
             Assert.Contains("questName  text=\"Upgrade the Barracks to level 3\"", host.Dump("questTip"));
             host.Run("click hadQuest");
             host.Wait(2f);
@@ -76,7 +77,7 @@ public class QuestTests
     {
         Play((host, data) =>
         {
-            host.Run("open Quest/QuestDlg Dlg");
+            host.Run("click mQuestBtn");
             string screen = host.Dump("QuestDlg(Clone)");
             Assert.Contains("recommendQuest\n        questName  text=\"Build 2 Farms\"", screen);
             Assert.Contains("rewardIcon  texture=item_speedup_5m", screen);
@@ -101,7 +102,7 @@ public class QuestTests
         {
             List<long> recommended = new List<long>();
             PlayerData.inst.QuestManager.OnRecommendQuestChanged += recommended.Add;
-            host.Run("open Quest/QuestDlg Dlg");
+            host.Run("click mQuestBtn");
             PlayerData.inst.QuestManager.ClaimQuest(2001);
             host.Frames(3);
             string dialog = host.Dump("QuestDlg(Clone)");
@@ -128,7 +129,7 @@ public class QuestTests
     {
         Play((host, data) =>
         {
-            host.Run("open GroupQuest/GroupQuestPopupV2");
+            host.Run("click mGroupQuestBtn");
             string screen = host.Dump("GroupQuestPopupV2(Clone)");
             Assert.Contains("title  text=\"Chapter II\"", screen);
             Assert.Contains("questName  text=\"The Walls of Camelot\"", screen);
@@ -223,7 +224,7 @@ public class QuestTests
             Assert.True(quests.IsGroupQuestsComplete());
             Assert.Null(quests.RecommendQuest);
             Assert.Empty(quests.CommonQuests);
-            host.Run("open Quest/QuestDlg Dlg");
+            host.Run("click mQuestBtn");
             Assert.Contains("recommendFinish", host.Dump("QuestDlg(Clone)"));
             Reply(data, "Quest:collectGroupQuestReward", "{\"ok\":1,\"remove\":{\"quest\":[{\"quest_id\":2101},{\"quest_id\":2102},{\"quest_id\":2103}]}}");
             Send(host, "Quest:collectGroupQuestReward");
@@ -300,5 +301,17 @@ public class QuestTests
     static int Count(string text, string pattern)
     {
         return System.Text.RegularExpressions.Regex.Matches(text, pattern).Count;
+    }
+
+    [Fact]
+    public void ChapterQuestsOfTheFiveStatCategoriesShowThePlayersProgress()
+    {
+        Play((host, data) =>
+        {
+            Reply(data, "City:collectResource", "{\"ok\":1,\"data\":{\"quest\":[{\"quest_id\":2101,\"status\":\"accepted\"}],\"stats\":[{\"name\":\"troops\",\"count\":4}]}}");
+            Send(host, "City:collectResource");
+            host.Run("click mGroupQuestBtn");
+            Assert.Contains("questName  text=\"Train 10 troops\"\n      progressLabel  text=\"4/10\"", host.Dump("GroupQuestPopupV2(Clone)"));
+        });
     }
 }
