@@ -98,7 +98,6 @@ public class ActivityTests
             host.Run("click NewbieActivityChestPopup(Clone)/_claimBtn");
             host.Wait(3f);
             Assert.Equal(1L, Convert.ToInt64(LastParams("ActivitySevenDay:openChest")["index"]));
-            Assert.Contains("m_NotifyValue  text=\"1\"", host.Dump("activitySevenDayHud"));
 
             Host.Find("_dayContainer").GetComponentsInChildren<ActivitySevenDayCategoryOfDay>()[2].OnCategoryClick();
             host.Frames(2);
@@ -107,6 +106,8 @@ public class ActivityTests
             host.Run("click _gotoBtn");
             host.Frames(2);
             Assert.True(UIManager.inst.IsDlgExist("IAP/IAPRecommendedPackageDialog"));
+            host.Run("click BT_Close");
+            Assert.Contains("m_NotifyValue  text=\"1\"", host.Dump("activitySevenDayHud"));
         });
     }
 
@@ -144,6 +145,7 @@ public class ActivityTests
             File.WriteAllText(path, File.ReadAllText(path).Replace("\"quest_group_101_end\",2,", "\"quest_group_101_end\",1,"));
         }, host =>
         {
+            host.Wait(1f);
             Assert.Contains("remainTime  text=\"0h 1m 5", host.Dump("beginnerReinforceHud"));
             host.Wait(120f);
             string hud = host.Dump("beginnerReinforceHud");

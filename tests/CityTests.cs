@@ -269,4 +269,20 @@ public class CityTests
             Assert.Empty(Asked(() => Assert.Equal("Plot8", hint("LPDialog", "{\"dType\":\"Barracks/TrainTroopDlg\",\"dParaClassName\":\"TrainTroopDlg+Parameter\",\"dPara\":\"{\\\"UnitID\\\":\\\"cavalry_t1\\\"}\"}").name)));
         });
     }
+
+    [Fact]
+    public void ALinkToAFullRuralAreaShowsTheWarningPopup()
+    {
+        Host host = Boot(init => init.Replace("\"city_map\": [", "\"city_map\": [{\"building_id\":3008,\"city_id\":2001,\"type\":\"mine\",\"slot_id\":103,\"level\":1},{\"building_id\":3009,\"city_id\":2001,\"type\":\"farm\",\"slot_id\":104,\"level\":1},"));
+        Run(host, () =>
+        {
+            host.Run("link " + Link("LPFocusPlot", "{\"Zone\":1,\"buildingType\":\"mine\"}"));
+            host.Frames(1);
+            Assert.Null(Host.Find("Hint(Clone)"));
+            Assert.Equal("SingleButtonPopup(Clone)\n  title  text=\"WARNING\"\n  description  text=\"The rural area has no free plot left.\"\n  button\n", host.Dump("SingleButtonPopup(Clone)"));
+            host.Run("click SingleButtonPopup(Clone)/button");
+            Assert.Equal(0, UIManager.inst.popupStackCount);
+            Apply("{\"remove\":{\"city_map\":[{\"building_id\":3008},{\"building_id\":3009}]}}");
+        });
+    }
 }

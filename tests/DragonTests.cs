@@ -292,4 +292,18 @@ public class DragonTests
             Assert.Equal("completeDragonEgg", stage());
         });
     }
+
+    [Fact]
+    public void TheCityDragonGrowsAsItsPathBringsItNearerTheCamera()
+    {
+        Host host = Boot(data => { });
+        Run(host, () =>
+        {
+            Transform dragon = Host.Find("CityDragonMotionPath(Clone)/dragon_1(Clone)").transform;
+            Assert.Equal(1f, dragon.localScale.x, 3);
+            dragon.parent.position = new Vector3(0, 0, -1600);
+            host.Frames(1);
+            Assert.Equal(1.6f, dragon.localScale.y, 3);
+        });
+    }
 }

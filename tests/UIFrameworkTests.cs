@@ -82,7 +82,7 @@ public class UIFrameworkTests
         UIManager.inst.ShowSystemBlocker("FullScreenWait");
         host.Frames(1);
         Assert.True(UIManager.inst.HasSystemBlocker);
-        Assert.NotNull(Host.Find("FullScreenWait(Clone)"));
+        Assert.Equal("FullScreenWait(Clone)\n  normalWait\n", host.Dump("FullScreenWait(Clone)"));
         UIManager.inst.HideSystemBlocker("FullScreenWait");
         host.Frames(1);
         Assert.False(UIManager.inst.HasSystemBlocker);
@@ -179,5 +179,19 @@ public class UIFrameworkTests
         GameObject go = new GameObject(name);
         go.transform.SetParent(parent.transform, false);
         return typeof(T) == typeof(Transform) ? (T)(Component)go.transform : go.AddComponent<T>();
+    }
+
+    [Fact]
+    public void ADialogHidesTheHudAndTracesItsPageUntilItCloses()
+    {
+        Host host = Boot();
+        host.Wait(2f);
+        Ixnelix.IxnelixBi.Instance.traced.Clear();
+        host.Run("open TimeLimitedGoal/TimeLimitedGoalDlg Dlg");
+        Assert.False(UIManager.inst.publicHUD.IsShow);
+        host.Run("click TimeLimitedGoalDlg(Clone)/BT_Close");
+        Assert.True(UIManager.inst.publicHUD.IsShow);
+        Assert.Equal(new[] { "open_page", "close_page" }, Ixnelix.IxnelixBi.Instance.traced.Select(t => t.Split(' ')[0]));
+        Assert.All(Ixnelix.IxnelixBi.Instance.traced, t => Assert.Contains("\"page_id\":\"TimeLimitedGoalDlg(Clone)\",", t));
     }
 }

@@ -124,6 +124,7 @@ namespace UI
             }
             dlg.dialogType = dlgType;
             _dialogStack.Add(dlg);
+            OperationTrace.TraceOpenPage(dlg.name, AutoOpen, null);
             dlg.Open(param);
             dlg.OnShow(param);
         }
@@ -191,6 +192,7 @@ namespace UI
             popup.popupType = popupType;
             popup.ID = ++_popupSeed;
             _popupStack.Add(popup);
+            OperationTrace.TraceOpenPage(popup.name, AutoOpen, null);
             popup.Open(param);
             popup.OnShow(param);
             return popup;
@@ -204,6 +206,7 @@ namespace UI
                 return;
             }
             _popupStack.Remove(popup);
+            OperationTrace.TraceClosePage(popup.name, AutoOpen);
             popup.OnHide(param);
             popup.Close(param);
             Destroy(popup.gameObject);
@@ -302,6 +305,7 @@ namespace UI
         {
             Dialog dlg = _dialogStack[_dialogStack.Count - 1];
             _dialogStack.RemoveAt(_dialogStack.Count - 1);
+            OperationTrace.TraceClosePage(dlg.name, AutoOpen);
             dlg.OnHide(param);
             dlg.Close(param);
             Destroy(dlg.gameObject);
@@ -309,6 +313,10 @@ namespace UI
 
         private void PublicHudStateChange(bool show)
         {
+            if (publicHUD != null)
+            {
+                publicHUD.gameObject.SetActive(show);
+            }
             if (onPublicHudStateChange != null)
             {
                 onPublicHudStateChange(show);
