@@ -498,8 +498,8 @@ public class LoadBaseState : IState
     }
 
     /// <summary>
-    /// A path containing ".zip" is saved as received, LZMA-decoded beside it, and then removed; any
-    /// other path is written as is. WriteFileSuccess is reset first, so it always reflects this
+    /// A path containing ".zip" is saved as received and LZMA-decoded beside it; any other path is
+    /// written as is. WriteFileSuccess is reset first, so it always reflects this
     /// call only. Only an IOException is caught: it is treated as insufficient space and ends with
     /// the quit dialog.
     /// </summary>
@@ -513,33 +513,8 @@ public class LoadBaseState : IState
                 Utils.WriteFile(path, bytes);
 
                 // The target is the path cut at the first ".zip". For example, "data/cfg.json.zip"
-                // becomes "data/cfg.json".
-                string unzip = path.Substring(0, path.IndexOf(ZIP_MARK));
-                Decoder zipDecoder = new Decoder();
-                FileStream fin = new FileStream(path, FileMode.Open);
-                FileStream fout = new FileStream(unzip, FileMode.Create);
-
-                // The header is read in stream order: 5 bytes of decoder properties, then 8 bytes
-                // of uncompressed length. The decoder starts right after these 13 bytes.
-                byte[] zip_properties = new byte[5];
-                fin.Read(zip_properties, 0, 5);
-
-                byte[] filelength = new byte[8];
-                fin.Read(filelength, 0, 8);
-
-                // BitConverter uses the machine's byte order to read the length.
-                long fileLengthLong = BitConverter.ToInt64(filelength, 0);
-                zipDecoder.SetDecoderProperties(zip_properties);
-                zipDecoder.Code(fin, fout, fin.Length, fileLengthLong, null);
-
-                fout.Flush();
-                fout.Close();
-                fin.Close();
-
-                // The archive is deleted only after decoding succeeds, so only the unpacked file
-                // is left.
-                File.Delete(path); //del .zip
-                
+                // becomes "data/cfg.json". The archive is kept beside it.
+                Utils.WriteFile(path.Substring(0, path.IndexOf(ZIP_MARK)), Unzip(bytes));
                 WriteFileSuccess = true;
             }
             else
@@ -557,6 +532,27 @@ public class LoadBaseState : IState
     }
 
     protected bool WriteFileSuccess { get; set; }
+
+    protected static byte[] Unzip(byte[] bytes)
+    {
+        Decoder zipDecoder = new Decoder();
+        MemoryStream fin = new MemoryStream(bytes);
+        MemoryStream fout = new MemoryStream();
+
+        // The header is read in stream order: 5 bytes of decoder properties, then 8 bytes
+        // of uncompressed length. The decoder starts right after these 13 bytes.
+        byte[] zip_properties = new byte[5];
+        fin.Read(zip_properties, 0, 5);
+
+        byte[] filelength = new byte[8];
+        fin.Read(filelength, 0, 8);
+
+        // BitConverter uses the machine's byte order to read the length.
+        long fileLengthLong = BitConverter.ToInt64(filelength, 0);
+        zipDecoder.SetDecoderProperties(zip_properties);
+        zipDecoder.Code(fin, fout, fin.Length, fileLengthLong, null);
+        return fout.ToArray();
+    }
 
     protected void WriteException()
     {

@@ -178,12 +178,13 @@ public class LoadConfigFilesState : LoadBaseState
     {
         //parse data
         InfoData data = li as InfoData;
-        string str = System.Text.Encoding.UTF8.GetString(data.data);
+        string str = System.Text.Encoding.UTF8.GetString(data.url.Contains(ZIP_MARK) ? Unzip(data.data) : data.data);
         str = str.TrimEnd();
         // A payload counts as valid only if it ends with '}' after trailing whitespace is trimmed.
         // Anything else is reported and retried.
         if (!str.EndsWith("}"))
         {
+            IsFail = true;
             failNames.Add(data.url);
             SendRumData(data.url, data.download, "Invalid data");
         }

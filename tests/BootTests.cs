@@ -144,6 +144,15 @@ public class BootTests
     }
 
     [Fact]
+    public void AConfigFileCutShortLeadsToTheRetryDialog()
+    {
+        string data = ServerData();
+        Write(data, "config/address.json", "{\"100000\":");
+        Host host = Boot(data, Temp("persistent"), 10f);
+        Run(host, () => Assert.Contains("content  text=\"Game data failed to load.\"", host.Dump()));
+    }
+
+    [Fact]
     public void AnLzmaPackedConfigIsUnpackedAndRead()
     {
         string data = ServerData();
@@ -160,7 +169,6 @@ public class BootTests
         file.Write(BitConverter.GetBytes((long)text.Length), 0, 8);
         byte[] body = packed.ToArray();
         file.Write(body, 0, body.Length);
-        file.WriteByte((byte)'}');
         File.WriteAllBytes(Path.Combine(data, "config", "address.json.zip"), file.ToArray());
         Write(data, "version.json", File.ReadAllText(Path.Combine(data, "version.json")).Replace("\"address.json\"", "\"address.json.zip\""));
         string persistent = Temp("persistent");
@@ -168,7 +176,7 @@ public class BootTests
         {
             Assert.Equal(GameEngine.GameMode.CityMode, GameEngine.Instance.CurrentGameMode);
             Assert.True(ConfigManager.inst.DB_Address.IsBuilding(700001));
-            Assert.False(File.Exists(Path.Combine(persistent, "address.json.zip")));
+            Assert.True(File.Exists(Path.Combine(persistent, "address.json.zip")));
         });
     }
 }

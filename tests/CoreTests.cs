@@ -68,6 +68,9 @@ public class CoreTests
             Assert.InRange(NetServerTime.inst.ServerTimestamp, 1700000000, 1700000001);
             host.Wait(3f);
             Assert.InRange(NetServerTime.inst.ServerTimestamp, 1700000003, 1700000004);
+            RequestManager.inst.SendRequest("Quest:unknown", null);
+            host.Frames(2);
+            Assert.InRange(NetServerTime.inst.ServerTimestamp, 1700000003, 1700000004);
         });
     }
 

@@ -42,6 +42,7 @@ namespace Player
                 dataFolder = FindServerData(Directory.GetCurrentDirectory()) ?? FindServerData(AppContext.BaseDirectory);
             }
             server = new GameServer(dataFolder, new Uri(SettingReader.Instance.GetServerUrl()).Port);
+            server.Seconds = () => Time.time;
             server.Start();
         }
 
@@ -85,6 +86,19 @@ namespace Player
         }
 
         public string Run(string line)
+        {
+            try
+            {
+                return Command(line);
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+                return "failed: " + line + ": " + e.Message + "\n";
+            }
+        }
+
+        string Command(string line)
         {
             string[] words = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
             string arg = words.Length > 1 ? line.Substring(line.IndexOf(' ') + 1).Trim() : null;

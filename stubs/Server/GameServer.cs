@@ -1,9 +1,11 @@
 // Stand-in for the game's servers and CDN: a small HTTP server on 127.0.0.1. GET serves the files of its
 // data folder (a missing bundle is a blank 200, any other missing file 404). POST /api takes
 // {"action": name, "params": {...}} and answers with replies/<action>.json (':' becomes '_'), else
-// {"ok":1}; a reply without "time" gets the server's unix time. The body of each POST is kept, in order.
+// {"ok":1}; a reply without "time" gets the time of the run's clock, which a reply's own "time" sets and
+// Seconds (the seconds played so far) moves on. The body of each POST is kept, in order.
 using System;
 using System.Collections.Concurrent;
+using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Text;
@@ -17,6 +19,9 @@ namespace Server
     {
         readonly HttpListener listener = new HttpListener();
         Task loop;
+        long clock = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+
+        public Func<double> Seconds;
 
         public readonly ConcurrentQueue<string> Posts = new ConcurrentQueue<string>();
 
@@ -29,6 +34,8 @@ namespace Server
         {
             DataFolder = Path.GetFullPath(dataFolder);
             Port = port;
+            Stopwatch watch = Stopwatch.StartNew();
+            Seconds = () => watch.Elapsed.TotalSeconds;
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
         }
 
@@ -119,9 +126,13 @@ namespace Server
             }
             string file = Path.Combine(DataFolder, "replies", action.Replace(':', '_') + ".json");
             JsonObject reply = File.Exists(file) ? JsonNode.Parse(File.ReadAllText(file)).AsObject() : new JsonObject { ["ok"] = 1 };
-            if (!reply.ContainsKey("time"))
+            if (reply.ContainsKey("time"))
             {
-                reply["time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+                clock = (long)reply["time"] - (long)Seconds();
+            }
+            else
+            {
+                reply["time"] = clock + (long)Seconds();
             }
             return reply.ToJsonString();
         }
