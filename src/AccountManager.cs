@@ -93,5 +93,6 @@ public class AccountManager
 
     public void ShowVerification()
     {
+        OfflineVerificationPayload.Instance.ShowVerification();
     }
 }

@@ -43,6 +43,7 @@ public class LoginState : LoadBaseState
         if (!IsFail && CheckResult(info))
         {
             Finish();
+            RefreshProgress();
             Preloader.OnLoginFinish(Utils.Json2Object(Encryptor.LoaderDecode(info), true) as Hashtable);
         }
     }

@@ -128,6 +128,7 @@ public class OTABundleUpdateState : LoadBaseState
             return;
         }
         base.Finish();
+        RefreshProgress();
         BundleManager.Instance.onBundleLoaded -= OnBundleLoadFinished;
     }
 

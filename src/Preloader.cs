@@ -91,13 +91,22 @@ public class Preloader : MonoBehaviour
         }
         NetApi.inst.ConfigFilesVersion = version["config_version"].ToString();
         NetApi.inst.Manifest = version["manifest"];
+        string localList = NetApi.inst.BuildLocalPath("ConfigVersionList.json");
+        _localConfigVerHt = (File.Exists(localList) ? Utils.Json2Object(File.ReadAllText(localList), true) as Hashtable : null) ?? new Hashtable();
         VersionManager.Instance.Newversionlist.Clear();
         foreach (DictionaryEntry e in (Hashtable)version["bundles"])
         {
-            VersionManager.Instance.Newversionlist[e.Key.ToString()] = e.Value.ToString();
+            string cached = NetApi.inst.BuildLocalPath("bundles/" + e.Key);
+            if (File.Exists(cached) && !e.Value.ToString().Equals(_localConfigVerHt[e.Key]))
+            {
+                File.Delete(cached);
+            }
+            if (!File.Exists(cached))
+            {
+                VersionManager.Instance.Newversionlist[e.Key.ToString()] = e.Value.ToString();
+            }
+            _localConfigVerHt[e.Key] = e.Value.ToString();
         }
-        string localList = NetApi.inst.BuildLocalPath("ConfigVersionList.json");
-        _localConfigVerHt = (File.Exists(localList) ? Utils.Json2Object(File.ReadAllText(localList), true) as Hashtable : null) ?? new Hashtable();
         SplashScreen(SplashDataConfig.GetTipFromPhaseKey(SplashDataConfig.Phase.BunldeInfoVersion), SplashDataConfig.GetValue(SplashDataConfig.Phase.BunldeInfoVersion));
         Enter(new LoadBundlesState(++step));
     }
@@ -133,8 +142,8 @@ public class Preloader : MonoBehaviour
 
     public void OnLoadConfigFilesFinish()
     {
-        BundleManager.Instance.onBundleLoaded += OnOtaBundleLoaded;
         Enter(new OTABundleUpdateState(++step));
+        BundleManager.Instance.onBundleLoaded += OnOtaBundleLoaded;
         OnOtaBundleLoaded(null, true);
     }
 
@@ -180,6 +189,7 @@ public class Preloader : MonoBehaviour
         MessageHub.inst.GetPortByAction("Player:getIapPackage").SendRequest(null, (ret, data) => IAPStorePackagePayload.Instance.Decode(data));
         BeginnerAssistant.Instance.Dispose();
         BeginnerAssistant.Instance.Initialize();
+        RequestManager.inst.DispatchPushes(reply);
         string[] adjust = CustomDefine.GetAdjustInfo();
         if (adjust.Length >= 3)
         {

@@ -66,6 +66,11 @@ public class RequestManager
         {
             MessageHub.inst.GetPortByAction(info.Action).Dispatch(payload);
         }
+        DispatchPushes(reply);
+    }
+
+    public void DispatchPushes(Hashtable reply)
+    {
         ArrayList pushes = reply["pushes"] as ArrayList;
         if (pushes != null)
         {

@@ -99,6 +99,7 @@ public class BootTests
             string screen = maintenance.Dump();
             Assert.Contains("title  text=\"Maintenance\"", screen);
             Assert.Contains("60 more minutes", screen);
+            Assert.Equal(0.9f, UIManager.inst.splashScreen.progressBar.value);
             Assert.NotEqual(GameEngine.GameMode.CityMode, GameEngine.Instance.CurrentGameMode);
         });
 
@@ -178,5 +179,47 @@ public class BootTests
             Assert.True(ConfigManager.inst.DB_Address.IsBuilding(700001));
             Assert.True(File.Exists(Path.Combine(persistent, "address.json.zip")));
         });
+    }
+
+    [Fact]
+    public void ASuspectCheckPushInTheLoginReplyOpensTheVerificationAsEachCollectionDoes()
+    {
+        string data = ServerData();
+        Write(data, "replies/init.json", File.ReadAllText(Path.Combine(data, "replies", "init.json")).Replace("\"data\": {", "\"pushes\": [{\"action\": \"suspect_check\", \"payload\": {}}], \"data\": {\"suspect\": [{\"uid\": 1001, \"type\": 2}],"));
+        Host host = Boot(data, Temp("persistent"));
+        Run(host, () =>
+        {
+            Assert.Equal(GameEngine.GameMode.CityMode, GameEngine.Instance.CurrentGameMode);
+            Assert.True(UIManager.inst.IsPopupExist("PhoneVerificationPopup"));
+            host.Run("click farm_101");
+            host.Run("fingerup");
+            Assert.Equal(2, UIManager.inst.popupStackCount);
+        });
+    }
+
+    [Fact]
+    public void TheOtaStepIsReportedAndTheLoadingBarEndsFull()
+    {
+        System.Collections.Generic.List<string> bi = new System.Collections.Generic.List<string>();
+        Application.LogCallback log = (text, stack, type) => bi.Add(text);
+        Application.logMessageReceived += log;
+        Host host = Boot(ServerData(), Temp("persistent"));
+        Application.logMessageReceived -= log;
+        Run(host, () =>
+        {
+            Assert.Contains(bi, t => t.StartsWith("[BI] loading {\"d_c1\":{\"value\":\"5\""));
+            Assert.Equal(1f, UIManager.inst.splashScreen.progressBar.value);
+        });
+    }
+
+    [Fact]
+    public void ABundleWhoseVersionChangedIsFetchedAgain()
+    {
+        string data = ServerData();
+        string persistent = Temp("persistent");
+        Run(Boot(data, persistent), () => { });
+        Write(data, "bundles/ota+kingdom_1.assetbundle", "v2");
+        Write(data, "version.json", File.ReadAllText(Path.Combine(data, "version.json")).Replace("\"ota+kingdom_1.assetbundle\": \"1\"", "\"ota+kingdom_1.assetbundle\": \"2\""));
+        Run(Boot(data, persistent), () => Assert.Equal("v2", File.ReadAllText(Path.Combine(persistent, "bundles", "ota+kingdom_1.assetbundle"))));
     }
 }
