@@ -34,6 +34,10 @@ public class AccountManager
 
     public void AddGift(string key, string value)
     {
+        if (Gift == null)
+        {
+            Gift = new Dictionary<string, string>();
+        }
         Gift[key] = value;
     }
 
@@ -50,8 +54,9 @@ public class AccountManager
         info["serverName"] = "K" + PlayerData.inst.userData.world_id;
         info["roleId"] = PlayerData.inst.uid.ToString();
         info["roleName"] = PlayerData.inst.userData.userName;
-        info["roleLevel"] = "0";
-        info["vip"] = "0";
+        DB.HeroData hero = DB.DBManager.inst.DB_hero.Get(PlayerData.inst.uid);
+        info["roleLevel"] = (hero == null ? 0 : hero.level).ToString();
+        info["vip"] = PlayerData.inst.userData.vip.ToString();
         return info;
     }
 

@@ -1676,6 +1676,7 @@ public class CitadelSystem : MonoBehaviour
                         if (CMP.gameObject.activeSelf)
                         {
                             cityanimgo.SetActive(true);
+                            TutorialManagerEx.Instance.CheckFirstTutorial();
                         }
                         else
                         {

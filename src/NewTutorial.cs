@@ -71,6 +71,11 @@ public class NewTutorial
         }
     }
 
+    public string Tutorial
+    {
+        get { return _tutorial; }
+    }
+
     public NewTutorialRecord GetNewRecord()
     {
         return _record;

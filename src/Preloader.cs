@@ -180,6 +180,10 @@ public class Preloader : MonoBehaviour
         MessageHub.inst.GetPortByAction("Player:getIapPackage").SendRequest(null, (ret, data) => IAPStorePackagePayload.Instance.Decode(data));
         BeginnerAssistant.Instance.Dispose();
         BeginnerAssistant.Instance.Initialize();
+        TutorialManagerEx.Instance.Dispose();
+        TutorialManagerEx.Instance.Initialize();
+        TinyAssistantProxy.Instance.Dipose();
+        TinyAssistantProxy.Instance.Initialize();
         string[] adjust = CustomDefine.GetAdjustInfo();
         if (adjust.Length >= 3)
         {

@@ -441,7 +441,7 @@ public class TinyAssistantProxy
                     canUseSpeedupArtifact = true,
                     canUseCommonSpeedup = true
                 };
-                AddTask(AssistantType.NPC_DIALOG, Utils.XLAT("tutorial_speed_up"));
+                AddTask(AssistantType.NPC_DIALOG, "tutorial_speed_up");
                 // The build id becomes the task's `ExtraData` through the third-param parse in
                 // `AddTask`.
                 AddTask(AssistantType.BUILDING, building.mType, "march_speedup", buildId.ToString());

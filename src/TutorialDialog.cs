@@ -542,8 +542,8 @@ public class TutorialDialog : MonoBehaviour, ITutorial
     #endregion
 
     /// <summary>
-    /// Marks the whole pipeline that contains this step's group as "finished", so a skipped step is
-    /// not retried. Only the first matching pipeline is updated.
+    /// Marks the running pipeline that contains this step's group as "finished", so a skipped step is
+    /// not retried.
     /// </summary>
     private void ForceSkipProcess()
     {
@@ -556,7 +556,7 @@ public class TutorialDialog : MonoBehaviour, ITutorial
             {
                 // This is a substring match, so a group name contained inside another step name
                 // also matches.
-                if (k.Value[i].Contains(names[0]))
+                if (k.Value[i].Contains(names[0]) && k.Key == NewTutorial.Instance.Tutorial)
                 {
                     string ret = "finished";
 

@@ -54,6 +54,8 @@ public class EventTests
         Play(data =>
         {
             ChapterSix(data);
+            string drops = Path.Combine(data, "config", "drop_main.json");
+            File.WriteAllText(drops, File.ReadAllText(drops).Replace("}", ", \"7\": [501, 1, 0, 1, 1, 1], \"8\": [501, 2, 0, 1, 1, 3], \"9\": [501, 3, 0, 1, 1, 4], \"10\": [501, 4, 0, 1, 1, 5]}"));
             Reply(data, "PlanDoom:getInfo", "{\"ok\":1,\"payload\":{\"progress\":10,\"status\":0}}");
             Reply(data, "PlanDoom:merge", "{\"ok\":1,\"payload\":{\"status\":1}}");
         }, host =>
@@ -73,7 +75,12 @@ public class EventTests
             host.Run("click chestClose");
             host.Run("click claimBt");
             Assert.Equal("Complete the map first.", UIManager.inst.toast.m_Content.text);
-            Assert.Contains("labels[0]  text=\"Definite: 1-3 [ffffff]5m Speedup[-]\"", host.Dump("DommsdayRewardsPopup(Clone)"));
+            string rows = host.Dump("DommsdayRewardsPopup(Clone)");
+            Assert.Contains("labels[0]  text=\"Definite: 1-3 [ffffff]5m Speedup[-]\"", rows);
+            foreach (string chance in new[] { "Low", "Lower", "Medium", "Higher", "High" })
+            {
+                Assert.Contains("text=\"" + chance + ": 1 ", rows);
+            }
             host.Run("click DommsdayRewardsPopup(Clone)/closeButton");
             host.Run("click combineButton");
             host.Wait(2f);
@@ -159,11 +166,10 @@ public class EventTests
             host.Frames(3);
             Assert.Null(Host.Find("itemRoot"));
             Assert.NotNull(Host.Find("fatherChristmasAnim/fatherChristmas"));
-            FirstAnniversaryEntranceUI entrance = Host.Find("FirstAnniversaryEntranceUI").GetComponent<FirstAnniversaryEntranceUI>();
-            entrance.OnEntranceClicked();
+            host.Run("click FirstAnniversaryEntranceUI");
             Assert.Null(Host.Find("FirstAnniversaryPopup(Clone)"));
             SuperLoginPayload.Instance.Decode(new Hashtable { { "super_log_in_1_year_celebration", new Hashtable { { "start_time", 0L }, { "end_time", 1900000000L } } } });
-            entrance.OnEntranceClicked();
+            host.Run("click FirstAnniversaryEntranceUI");
             Assert.NotNull(Host.Find("FirstAnniversaryPopup(Clone)"));
         });
     }
@@ -171,7 +177,7 @@ public class EventTests
     [Fact]
     public void GoBackPopupCountsDownListsItsConditionsAndGoBackIsSent()
     {
-        Play(data => { }, host =>
+        Play(data => Reply(data, "kingdomMigrate:goBack", "{\"ok\":1,\"data\":{\"user\":[{\"uid\":1001,\"world_id\":7}]}}"), host =>
         {
             UserData user = PlayerData.inst.userData;
             user.world_id = PlayerData.inst.CityData.Location.K;
@@ -182,12 +188,17 @@ public class EventTests
             Assert.Contains("LabelTime  text=\"Go back within: 00:01:05\"\n  LabelCondition  text=\"No alliance: not met\\nOwn kingdom: met\\nMarches home: met\\nNo auction hold: met\"\n  ButtonConfirm\n    LabelButtonConfirm  text=\"GO BACK TO #7\"", host.Dump("ServerRelocationRepentPopup(Clone)"));
             host.Wait(2f);
             Assert.Equal("Go back within: 00:01:03", Host.Find("LabelTime").GetComponent<UILabel>().text);
-            user.allianceId = 0;
             host.Run("click ButtonConfirm");
-            Assert.NotNull(Host.Find("ServerRelocationConfirmPopup(Clone)"));
-            ServerRelocationManager.Instance.RequestGoBack(null);
+            Assert.Contains("title  text=\"ALERT\"\n  content  text=\"Leave your alliance before going back.\"", host.Dump("ChooseConfirmationBox(Clone)"));
+            Assert.Contains("text=\"OKAY\"", host.Dump("ChooseConfirmationBox(Clone)"));
+            host.Run("click centerButton");
+            user.allianceId = 0;
+            host.Run("click ButtonConfirm");            Assert.Contains("LabelButtonConfirm  text=\"GO BACK TO #7\"", host.Dump("ServerRelocationConfirmPopup(Clone)"));
+            host.Run("click ServerRelocationConfirmPopup(Clone)/ButtonConfirm");
             host.Frames(3);
             Assert.Contains(Host.Server.Posts, p => p.Contains("kingdomMigrate:goBack"));
+            Assert.Null(Host.Find("ServerRelocationConfirmPopup(Clone)"));
+            Assert.Equal("You are back in kingdom #7.", UIManager.inst.toast.m_Content.text);
         });
     }
 

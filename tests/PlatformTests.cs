@@ -284,9 +284,9 @@ public class PlatformTests
     {
         Run(ServerData(), true, host =>
         {
-            ClipboardPopup popup = (ClipboardPopup)UIManager.inst.OpenPopup("ClipboardPopup", new ClipboardPopup.Parameter { str = "hello", uid = 77 });
+            UIManager.inst.OpenPopup("ClipboardPopup", new ClipboardPopup.Parameter { str = "hello", uid = 77 });
             Assert.Null(Host.Find("reportTranslateBtn"));
-            popup.OnCopyBtnClick();
+            host.Run("click copyBtn");
             Assert.Equal("hello", GUIUtility.systemCopyBuffer);
             Assert.Equal(0, UIManager.inst.popupStackCount);
 
@@ -295,8 +295,11 @@ public class PlatformTests
             host.Run("click yesButton");
             Assert.Contains("text=\"Thank you for the correction.\"", host.Dump("toast"));
 
-            popup = (ClipboardPopup)UIManager.inst.OpenPopup("ClipboardPopup", new ClipboardPopup.Parameter { uid = 77 });
-            popup.OnReportBtnClicked();
+            UIManager.inst.OpenPopup("ClipboardPopup", new ClipboardPopup.Parameter { uid = 77 });
+            host.Run("click closeBtn");
+            Assert.Equal(0, UIManager.inst.popupStackCount);
+            UIManager.inst.OpenPopup("ClipboardPopup", new ClipboardPopup.Parameter { uid = 77 });
+            host.Run("click reportBtn");
             host.Run("click okayButton");
             host.Frames(2);
             Assert.Equal(77L, Posted(host, "Player:reportIcon").Single()["report_uid"]);
@@ -347,6 +350,22 @@ public class PlatformTests
             new GameObject("ServerTime").AddComponent<ServerTimeDisplayer>();
             host.Frames(1);
             Assert.Equal("ServerTime  gui=\"ServerTime : " + NetServerTime.inst.ServerTimestamp + "\"\n", host.Dump("ServerTime"));
+        });
+    }
+
+    [Fact]
+    public void PaymentDataCarriesThePlayersLevelAndVipAndAnAttributionGiftFollowsALoginWithoutOne()
+    {
+        ResetAdjust();
+        string data = ServerData();
+        Write(data, "replies/init.json", File.ReadAllText(Path.Combine(data, "replies", "init.json")).Replace("\"gift\"", "\"vip\": 3, \"no_gift\""));
+        Run(data, true, host =>
+        {
+            Dictionary<string, string> info = AccountManager.Instance.GetUserInfo();
+            Assert.Equal("5", info["roleLevel"]);
+            Assert.Equal("3", info["vip"]);
+            Adjust.started.attributionChangedDelegate(new AdjustAttribution { clickLabel = "SPRING" });
+            Assert.Equal("SPRING", AccountManager.Instance.Gift["label"]);
         });
     }
 }

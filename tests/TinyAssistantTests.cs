@@ -56,4 +56,28 @@ public class TinyAssistantTests
         proxy.Reset();
         Assert.False(proxy.IsRunning());
     }
+
+    [Fact]
+    public void AnUpgradeThatStartsAJobOpensTheSpeedUpGuide()
+    {
+        string data = Path.Combine(Path.GetTempPath(), "assistant-tests-" + Guid.NewGuid().ToString("N"));
+        TestData.CopyServerData(data);
+        Host host = new Host(Path.Combine(data, "persistent"));
+        try
+        {
+            host.StartServer(data);
+            host.Boot();
+            host.Wait(5);
+            RequestManager.inst.Apply((System.Collections.Hashtable)Utils.Json2Object("{\"data\":{\"job\":[{\"job_id\":8101,\"start_time\":1764990000,\"end_time\":1893456000}],\"city_map\":[{\"building_id\":3001,\"job_id\":8101}]}}", true));
+            host.Frames(2);
+            Assert.Equal("This will take a while, my lord. Speed it up!", Host.Find("NpcDialogPopup(Clone)/left/content").GetComponent<UILabel>().text);
+            Assert.True(TinyAssistantProxy.Instance.IsRunning());
+            Assert.Empty(UnityEngine.EngineLoop.Exceptions);
+        }
+        finally
+        {
+            TinyAssistantProxy.Instance.Reset();
+            host.Shutdown();
+        }
+    }
 }

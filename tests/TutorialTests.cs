@@ -183,4 +183,68 @@ public class TutorialTests
             TutorialManager.Instance.Terminate();
         });
     }
+
+    // The beginner steps, with step 2 pointing at the given HUD part (null: at nothing, a step that gives up at once).
+    static void PointStepTwoAt(string part, Action run)
+    {
+        TutorialData step = NewTutorial.Instance.DataSource.seqData[0].tData[1];
+        string parent = step.parent;
+        step.parent = part == null ? "nowhere" : "UIManager/uiRoot/ui2DCamera/PublicHUD(Clone)/" + part;
+        step.stopWait = part == null;
+        try
+        {
+            run();
+        }
+        finally
+        {
+            step.parent = parent;
+            step.stopWait = false;
+        }
+    }
+
+    [Fact]
+    public void AStuckStepMarksThePipelineThatRunsFinished()
+    {
+        Run(Data(NewCity), Temp("persistent"), host => PointStepTwoAt(null, () =>
+        {
+            host.Run("click npcButton");
+            host.Wait(3f);
+            Assert.False(TutorialManager.Instance.IsRunning);
+            Assert.Equal("finished", NewTutorial.Instance.GetRecordPoint("testb_beginner"));
+        }));
+    }
+
+    [Fact]
+    public void APointerOnTheQuestTipClaimsTheQuest()
+    {
+        Run(Data(NewCity), Temp("persistent"), host => PointStepTwoAt("questTip/hadQuest", () =>
+        {
+            host.Run("click npcButton");
+            host.Wait(2.5f);
+            host.Run("click triggerButton");
+            host.Frames(3);
+            Assert.Contains(Host.Server.Posts, p => p.Contains("Quest:collectEmpireQuestReward"));
+        }));
+    }
+
+    [Fact]
+    public void TheBurningCityGoesOutWhenAReplyEndsTheFirstChapter()
+    {
+        string data = Data(init => init);
+        string quests = Path.Combine(data, "config", "quest.json"), groups = Path.Combine(data, "config", "quest_group.json");
+        File.WriteAllText(quests, File.ReadAllText(quests).Replace(",101,", ",296,").Replace("]}", "],\n\"2201\":[\"quest_next\",3,1,\"\",\"train\",0,0,0,0,0,0,\"\",0,\"troops\",10,101,0,\"\",\"\"]}"));
+        File.WriteAllText(groups, File.ReadAllText(groups).Replace("]}", "],\n\"296\":[\"296\",3001,5,3002,1,\"\",\"\",0,0,0,0,\"\",\"\",1,\"\"]}"));
+        File.WriteAllText(Path.Combine(data, "replies", "Quest_collectEmpireQuestReward.json"), "{\"ok\":1,\"data\":{\"quest\":[{\"quest_id\":2201,\"status\":\"accepted\"}]},\"remove\":{\"quest\":[{\"quest_id\":2101},{\"quest_id\":2102},{\"quest_id\":2103}]}}");
+        Run(data, Temp("persistent"), host =>
+        {
+            Assert.NotNull(Host.Find("fx_new_city_fire(Clone)"));
+            Assert.Null(Host.Find("CityAnimation(Clone)"));
+            host.Run("click closeButton");
+            host.Wait(3.5f);
+            host.Run("click hadQuest");
+            host.Frames(3);
+            Assert.Null(Host.Find("fx_new_city_fire(Clone)"));
+            Assert.NotNull(Host.Find("CityAnimation(Clone)"));
+        });
+    }
 }

@@ -40,6 +40,7 @@ namespace DB
         }
         public long CTime;
         public long LastWorldID;
+        public long vip;
         public Hashtable AuctionHoldGoldDic = new Hashtable();
         public RelocationData RelocationInfo;
 
@@ -58,6 +59,7 @@ namespace DB
             DatabaseTools.UpdateData(hashtable, "icon", ref Icon);
             DatabaseTools.UpdateData(hashtable, "lord_title", ref LordTitle);
             DatabaseTools.UpdateData(hashtable, "last_world_id", ref LastWorldID);
+            DatabaseTools.UpdateData(hashtable, "vip", ref vip);
             AuctionHoldGoldDic = hashtable["auction_hold_gold"] as Hashtable ?? AuctionHoldGoldDic;
             Hashtable relocation = hashtable["relocation"] as Hashtable;
             if (relocation != null)
