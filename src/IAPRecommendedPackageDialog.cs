@@ -1,4 +1,7 @@
+using System.Collections;
+using System.Text;
 using UI;
+using UnityEngine;
 
 public class IAPRecommendedPackageDialog : Dialog
 {
@@ -7,5 +10,67 @@ public class IAPRecommendedPackageDialog : Dialog
         public IAPStorePackage package;
         public bool closeAfterPurchase;
         public bool fixPackage;
+    }
+
+    public UITexture packageIcon;
+    public UILabel packageName;
+    public UILabel packageContent;
+    public UILabel price;
+
+    private IAPStorePackage _package;
+
+    public override void OnShow(UIControler.UIParameter orgParam)
+    {
+        base.OnShow(orgParam);
+        Parameter param = orgParam as Parameter;
+        if (param != null)
+        {
+            _package = param.package;
+        }
+        if (_package == null)
+        {
+            return;
+        }
+        BuilderFactory.Instance.HandyBuild(packageIcon, _package.group.IconPath, null, true, false, string.Empty);
+        packageName.text = Utils.XLAT(_package.group.name);
+        StringBuilder content = new StringBuilder();
+        if (_package.items != null)
+        {
+            foreach (DictionaryEntry item in _package.items)
+            {
+                ItemStaticInfo info = ConfigManager.inst.DB_Items.GetItem(long.Parse(item.Key.ToString()));
+                if (info != null)
+                {
+                    content.AppendLine(info.LocName + " x" + item.Value);
+                }
+            }
+        }
+        packageContent.text = content.ToString().TrimEnd();
+        IAPPriceInfo priceInfo = ConfigManager.inst.DB_IAPPrice.Get(_package.productId);
+        double cny = 0;
+        if (priceInfo != null)
+        {
+            cny = priceInfo.cny;
+        }
+        else
+        {
+            PaymentManager.Instance.GetDefaultPrices().TryGetValue(_package.productId ?? string.Empty, out cny);
+        }
+        price.text = string.Format("CNY {0}", cny);
+    }
+
+    public void OnBuyClick()
+    {
+        if (_package == null)
+        {
+            return;
+        }
+        string throughCargo = PlayerData.inst.uid + "|" + _package.id + "|" + PlayerData.inst.userData.world_id;
+        PaymentManager.Instance.Buy(_package.productId, throughCargo, gameObject.name);
+    }
+
+    private void OnPaymentPurchaseError(string json)
+    {
+        UIManager.inst.toast.Show(Utils.XLAT("toast_iap_purchase_failed"));
     }
 }

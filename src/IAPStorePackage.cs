@@ -1,4 +1,9 @@
+using System.Collections;
+
 public class IAPStorePackage
 {
+    public int id;
+    public string productId;
+    public Hashtable items;
     public IAPPackageGroupInfo group;
 }

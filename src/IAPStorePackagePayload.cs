@@ -22,7 +22,7 @@ public class IAPStorePackagePayload
     public IAPStorePackage RecommendedPackage;
 
     /// <summary>
-    /// The package list: rows of "id" and "group_id".
+    /// The package list: rows of "id", "group_id", "product_id" and "items" (item id to count).
     /// </summary>
     public void Decode(object orgData)
     {
@@ -35,8 +35,11 @@ public class IAPStorePackagePayload
         foreach (Hashtable row in rows)
         {
             IAPStorePackage package = new IAPStorePackage();
+            package.id = (int)Utils.TryParseLong(row, "id");
+            package.productId = row["product_id"] as string;
+            package.items = row["items"] as Hashtable;
             package.group = ConfigManager.inst.DB_IAPPackageGroup.GetData(Utils.TryParseLong(row, "group_id"));
-            _packages[(int)Utils.TryParseLong(row, "id")] = package;
+            _packages[package.id] = package;
         }
     }
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Funplus.Abstract;
+using Ixnelix;
 
 public class PaymentManager
 {
@@ -40,6 +41,25 @@ public class PaymentManager
         if (wrapper != null && wrapper.CanMakePurchases())
         {
             wrapper.RestoreIAPCompletedTransactions();
+        }
+    }
+
+    /// <summary>
+    /// Buys through the channel's store wrapper, else through the publisher's payment SDK; the result
+    /// is sent to the named object as OnPaymentPurchaseSuccess or OnPaymentPurchaseError.
+    /// </summary>
+    public void Buy(string productId, string throughCargo, string resultObject)
+    {
+        BasePaymentWrapper wrapper = CustomDefine.PaymentWrapper;
+        if (wrapper != null)
+        {
+            wrapper.SetGameObject(resultObject);
+            wrapper.Buy(productId, PlayerData.inst.userData.world_id.ToString(), throughCargo);
+        }
+        else
+        {
+            IxnelixPayment.Instance.SetGameObject(resultObject);
+            IxnelixPayment.Instance.Buy(productId, throughCargo);
         }
     }
 }

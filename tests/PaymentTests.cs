@@ -91,4 +91,32 @@ public class PaymentTests
         Assert.Equal(CustomDefine.ChannelEnum.None, CustomDefine.Channel);
         Assert.Null(CustomDefine.PaymentWrapper);
     }
+
+    [Fact]
+    public void RecommendedPackageShowsItsNameContentsAndPriceAndItsPurchaseEndsUnpaid()
+    {
+        string data = Path.Combine(Folder(), "data");
+        TestData.CopyServerData(data);
+        Host host = new Host(Path.Combine(data, "persistent"));
+        try
+        {
+            host.StartServer(data);
+            host.Boot();
+            host.Wait(5);
+            UI.UIManager.inst.OpenDlg("IAP/IAPRecommendedPackageDialog", new IAPRecommendedPackageDialog.Parameter { package = IAPStorePackagePayload.Instance.GetPackageByGroupId(1) }, true, true, true);
+            host.Frames(2);
+            string shown = host.Dump("IAPRecommendedPackageDialog(Clone)");
+            Assert.Contains("packageName  text=\"Stronghold Pack\"", shown);
+            Assert.Contains("5m Speedup x10", shown);
+            Assert.Contains("Wooden Chest x2", shown);
+            Assert.Contains("price  text=\"CNY 30\"", shown);
+            host.Run("click buyButton");
+            Assert.Equal("The payment did not go through.", UI.UIManager.inst.toast.m_Content.text);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+        finally
+        {
+            host.Shutdown();
+        }
+    }
 }

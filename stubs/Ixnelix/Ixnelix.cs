@@ -1,5 +1,7 @@
 // Stand-in for the publisher's analytics and payment SDK (Ixnelix): there is no analytics backend here, so
-// the BI events it is given are logged and held, the Adjust id logged; the payment side names no store wrapper.
+// the BI events it is given are logged and held, the Adjust id logged; the payment side names no store wrapper,
+// and as no store is reachable, billing answers unpaid: a purchase ends in OnPaymentPurchaseError to the object
+// set by SetGameObject.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -76,6 +78,23 @@ namespace Ixnelix
         public string WrapperName
         {
             get { return string.Empty; }
+        }
+
+        string targetName;
+
+        public void SetGameObject(string gameObjectName)
+        {
+            targetName = gameObjectName;
+        }
+
+        public void Buy(string productId, string throughCargo)
+        {
+            Debug.Log("[IxnelixPayment] " + productId + " (" + throughCargo + ") is not paid: no store here");
+            GameObject target = targetName == null ? null : GameObject.Find(targetName);
+            if (target != null)
+            {
+                target.BroadcastMessage("OnPaymentPurchaseError", "{\"errorCode\":9999,\"errorMsg\":\"unpaid\",\"errorLocalizedMsg\":\"\"}");
+            }
         }
     }
 }
