@@ -55,7 +55,7 @@ public class EventTests
         {
             ChapterSix(data);
             string drops = Path.Combine(data, "config", "drop_main.json");
-            File.WriteAllText(drops, File.ReadAllText(drops).Replace("}", ", \"7\": [501, 1, 0, 1, 1, 1], \"8\": [501, 2, 0, 1, 1, 3], \"9\": [501, 3, 0, 1, 1, 4], \"10\": [501, 4, 0, 1, 1, 5]}"));
+            File.WriteAllText(drops, File.ReadAllText(drops).Replace("}", ", \"7\": [501, 3001, 0, 1, 1, 1], \"8\": [501, 3002, 0, 1, 1, 3], \"9\": [501, 3001, 0, 1, 1, 4], \"10\": [501, 3002, 0, 1, 1, 5]}"));
             Reply(data, "PlanDoom:getInfo", "{\"ok\":1,\"payload\":{\"progress\":10,\"status\":0}}");
             Reply(data, "PlanDoom:merge", "{\"ok\":1,\"payload\":{\"status\":1}}");
         }, host =>

@@ -93,29 +93,30 @@ public class PaymentTests
     }
 
     [Fact]
-    public void RecommendedPackageShowsItsNameContentsAndPriceAndItsPurchaseEndsUnpaid()
+    public void SevenDayPaymentTaskShowsThePackageWhosePurchaseEndsUnpaid()
     {
         string data = Path.Combine(Folder(), "data");
         TestData.CopyServerData(data);
+        File.WriteAllText(Path.Combine(data, "replies", "ActivitySevenDay_getInfo.json"), "{\"ok\":1,\"time\":1765000000,\"payload\":{\"activity_list\":[{\"activity_id\":1,\"group_id\":1,\"activity_days\":7,\"mission_end_day\":7,\"finish_day\":8}]}}");
         Host host = new Host(Path.Combine(data, "persistent"));
         try
         {
             host.StartServer(data);
             host.Boot();
             host.Wait(5);
-            UI.UIManager.inst.OpenDlg("IAP/IAPRecommendedPackageDialog", new IAPRecommendedPackageDialog.Parameter { package = IAPStorePackagePayload.Instance.GetPackageByGroupId(1) }, true, true, true);
+            host.Run("click activitySevenDayHud/m_RootNode");
+            host.Run("click buttons[1]");
+            host.Run("click _gotoBtn");
             host.Frames(2);
-            string shown = host.Dump("IAPRecommendedPackageDialog(Clone)");
-            Assert.Contains("packageName  text=\"Stronghold Pack\"", shown);
-            Assert.Contains("5m Speedup x10", shown);
-            Assert.Contains("Wooden Chest x2", shown);
-            Assert.Contains("price  text=\"CNY 30\"", shown);
+            Assert.Contains("packageName  text=\"Newbie package\"\n  packageContent  text=\"5m Speedup x3\"", host.Dump("IAPRecommendedPackageDialog(Clone)"));
+            Assert.Contains("price  text=\"CNY 6\"", host.Dump("IAPRecommendedPackageDialog(Clone)"));
             host.Run("click buyButton");
             Assert.Equal("The payment did not go through.", UI.UIManager.inst.toast.m_Content.text);
             Assert.Empty(EngineLoop.Exceptions);
         }
         finally
         {
+            UI.UIManager.inst.CloseDlg();
             host.Shutdown();
         }
     }
