@@ -191,6 +191,10 @@ public class Preloader : MonoBehaviour
         MessageHub.inst.GetPortByAction("Player:getIapPackage").SendRequest(null, (ret, data) => IAPStorePackagePayload.Instance.Decode(data));
         BeginnerAssistant.Instance.Dispose();
         BeginnerAssistant.Instance.Initialize();
+        TutorialManagerEx.Instance.Dispose();
+        TutorialManagerEx.Instance.Initialize();
+        TinyAssistantProxy.Instance.Dipose();
+        TinyAssistantProxy.Instance.Initialize();
         RequestManager.inst.DispatchPushes(reply);
         string[] adjust = CustomDefine.GetAdjustInfo();
         if (adjust.Length >= 3)
