@@ -35,6 +35,7 @@ public class QuestTests
         {
             UIManager.inst.CloseDlg();
             UIManager.inst.CloseAllPopup();
+            CityManager.inst.buildings.Clear();
             host.Shutdown();
         }
     }
