@@ -101,10 +101,7 @@ public class Preloader : MonoBehaviour
             {
                 File.Delete(cached);
             }
-            if (!File.Exists(cached))
-            {
-                VersionManager.Instance.Newversionlist[e.Key.ToString()] = e.Value.ToString();
-            }
+            VersionManager.Instance.Newversionlist[e.Key.ToString()] = e.Value.ToString();
             _localConfigVerHt[e.Key] = e.Value.ToString();
         }
         SplashScreen(SplashDataConfig.GetTipFromPhaseKey(SplashDataConfig.Phase.BunldeInfoVersion), SplashDataConfig.GetValue(SplashDataConfig.Phase.BunldeInfoVersion));

@@ -194,6 +194,7 @@ public class BootTests
             host.Run("click farm_101");
             host.Run("fingerup");
             Assert.Equal(2, UIManager.inst.popupStackCount);
+            RequestManager.inst.Apply((Hashtable)Utils.Json2Object("{\"remove\":{\"suspect\":[{\"uid\":1001}]}}", true));
         });
     }
 
@@ -203,11 +204,13 @@ public class BootTests
         System.Collections.Generic.List<string> bi = new System.Collections.Generic.List<string>();
         Application.LogCallback log = (text, stack, type) => bi.Add(text);
         Application.logMessageReceived += log;
-        Host host = Boot(ServerData(), Temp("persistent"));
+        string data = ServerData(), persistent = Temp("persistent");
+        Run(Boot(data, persistent), () => { });
+        Host host = Boot(data, persistent);
         Application.logMessageReceived -= log;
         Run(host, () =>
         {
-            Assert.Contains(bi, t => t.StartsWith("[BI] loading {\"d_c1\":{\"value\":\"5\""));
+            Assert.Equal(2, bi.FindAll(t => t.StartsWith("[BI] loading {\"d_c1\":{\"value\":\"5\"")).Count);
             Assert.Equal(1f, UIManager.inst.splashScreen.progressBar.value);
         });
     }
