@@ -50,16 +50,10 @@ public class SuperLoginPayload
 
     public bool HasClaimedRewardToday()
     {
-        foreach (object name in _activities.Keys)
-        {
-            long start = 0;
-            if (CanActivityShow(name.ToString()) && DB.DatabaseTools.UpdateData((Hashtable)_activities[name], "start_time", ref start)
-                && GetDailyRewardState(name.ToString(), (int)((NetServerTime.inst.ServerTimestamp - start) / 86400 + 1)) == DailyRewardState.HAS_GOT)
-            {
-                return true;
-            }
-        }
-        return false;
+        Hashtable activity = _activities["super_log_in_anniversary_2"] as Hashtable;
+        long start = 0;
+        return activity != null && DB.DatabaseTools.UpdateData(activity, "start_time", ref start)
+            && GetDailyRewardState("super_log_in_anniversary_2", (int)((NetServerTime.inst.ServerTimestamp - start) / 86400 + 1)) == DailyRewardState.HAS_GOT;
     }
 
     public DailyRewardState GetDailyRewardState(string activityName, int day)

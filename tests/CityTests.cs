@@ -310,4 +310,12 @@ public class CityTests
             Apply("{\"remove\":{\"city_map\":[{\"building_id\":3008},{\"building_id\":3009}]}}");
         });
     }
+
+    [Fact]
+    public void AnotherSignInClaimedTodayLeavesTheAnniversarySignInPopup()
+    {
+        string logins = "\"super_login\": {\"super_log_in_anniversary_2\": {\"start_time\": 1764990000, \"end_time\": 1900000000, \"got\": []}, \"super_log_in_christmas\": {\"start_time\": 1764990000, \"end_time\": 1900000000, \"got\": [1]}},";
+        Host host = Boot(init => init.Replace("\"opening\": 0,", "\"opening\": 0, " + logins));
+        Run(host, () => Assert.Equal(new[] { "SuperLogin/SecondAnniversarySignPopup" }, Asked(CitadelSystem.inst.OpenSignInPopUp)));
+    }
 }
