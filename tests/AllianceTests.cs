@@ -233,6 +233,7 @@ public class AllianceTests
             bool answered = false;
             ResourceRequestPopup popup = (ResourceRequestPopup)UIManager.inst.OpenPopup("Alliance/ResourceRequestPopup", new ResourceRequestPopup.Parameter { scourceType = "food", RequestCallbackEvent = (ret, data) => answered = ret });
             popup.progressBar.slider.value = 0.5f;
+            Assert.Contains("Request Resources", host.Dump("ResourceRequestPopup(Clone)"));
             host.Run("click ResourceRequestPopup(Clone)/sendBtn");
             host.Frames(3);
             Hashtable sent = Sent("Alliance:askForTradeHelp").Single();
@@ -299,6 +300,8 @@ public class AllianceTests
             Assert.True(accepted);
             host.Run("click AllianceApplicantsPanel(Clone)/denyBtn");
             Assert.Equal(1002L, Sent("Alliance:denyApplication").Single()["uid"]);
+            host.Run("click AllianceApplicantsPanel(Clone)/profileBtn");
+            Assert.Contains("mName  text=\"Ansgar\"\n  mPower  text=\"900\"\n  mLevel  text=\"6\"", host.Dump("PlayerProfileDlgDetail(Clone)"));
         });
     }
 
