@@ -192,6 +192,6 @@ public class UIFrameworkTests
         host.Run("click TimeLimitedGoalDlg(Clone)/BT_Close");
         Assert.True(UIManager.inst.publicHUD.IsShow);
         Assert.Equal(new[] { "open_page", "close_page" }, Ixnelix.IxnelixBi.Instance.traced.Select(t => t.Split(' ')[0]));
-        Assert.All(Ixnelix.IxnelixBi.Instance.traced, t => Assert.Contains("\"page_id\":\"TimeLimitedGoalDlg(Clone)\",", t));
+        Assert.All(Ixnelix.IxnelixBi.Instance.traced, t => Assert.Contains("\"page_id\":\"TimeLimitedGoalDlg(Clone)\"", t));
     }
 }
