@@ -193,7 +193,8 @@ public class EventTests
             Assert.Contains("text=\"OKAY\"", host.Dump("ChooseConfirmationBox(Clone)"));
             host.Run("click centerButton");
             user.allianceId = 0;
-            host.Run("click ButtonConfirm");            Assert.Contains("LabelButtonConfirm  text=\"GO BACK TO #7\"", host.Dump("ServerRelocationConfirmPopup(Clone)"));
+            host.Run("click ButtonConfirm");
+            Assert.Contains("LabelButtonConfirm  text=\"GO BACK TO #7\"", host.Dump("ServerRelocationConfirmPopup(Clone)"));
             host.Run("click ServerRelocationConfirmPopup(Clone)/ButtonConfirm");
             host.Frames(3);
             Assert.Contains(Host.Server.Posts, p => p.Contains("kingdomMigrate:goBack"));

@@ -62,14 +62,17 @@ public class TinyAssistantTests
     {
         string data = Path.Combine(Path.GetTempPath(), "assistant-tests-" + Guid.NewGuid().ToString("N"));
         TestData.CopyServerData(data);
+        File.WriteAllText(Path.Combine(data, "replies", "City_collectResource.json"), "{\"ok\":1,\"data\":{\"job\":[{\"job_id\":8101,\"start_time\":1764990000,\"end_time\":1893456000}],\"city_map\":[{\"building_id\":3001,\"job_id\":8101}]}}");
         Host host = new Host(Path.Combine(data, "persistent"));
         try
         {
             host.StartServer(data);
             host.Boot();
             host.Wait(5);
-            RequestManager.inst.Apply((System.Collections.Hashtable)Utils.Json2Object("{\"data\":{\"job\":[{\"job_id\":8101,\"start_time\":1764990000,\"end_time\":1893456000}],\"city_map\":[{\"building_id\":3001,\"job_id\":8101}]}}", true));
-            host.Frames(2);
+            host.Run("click closeButton");
+            host.Run("click farm_101");
+            host.Run("fingerup");
+            host.Wait(1);
             Assert.Equal("This will take a while, my lord. Speed it up!", Host.Find("NpcDialogPopup(Clone)/left/content").GetComponent<UILabel>().text);
             Assert.True(TinyAssistantProxy.Instance.IsRunning());
             Assert.Empty(UnityEngine.EngineLoop.Exceptions);
