@@ -5,23 +5,39 @@ using Xunit;
 
 public class TinyAssistantTests
 {
-    [Fact]
-    public void KnightHallGuidePointsAtEachTargetAndEndsOnItsLastClick()
+    static void Play(Action<string> edit, Action<Host> run)
     {
-        string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "assistant-tests-" + Guid.NewGuid().ToString("N"))).FullName;
-        string data = Path.Combine(dir, "data");
+        string data = Path.Combine(Path.GetTempPath(), "assistant-tests-" + Guid.NewGuid().ToString("N"), "data");
         TestData.CopyServerData(data);
-        string init = Path.Combine(data, "replies", "init.json");
-        System.Collections.Hashtable reply = (System.Collections.Hashtable)Utils.Json2Object(File.ReadAllText(init), true);
-        ((System.Collections.Hashtable)reply["data"]).Remove("dragon_knight");
-        File.WriteAllText(init, Utils.Object2Json(reply));
-        DB.DBManager.inst.DB_DragonKnight.Datas.Clear();
-        Host host = new Host(Path.Combine(dir, "persistent"));
+        edit(data);
+        Host host = new Host(Path.Combine(Path.GetDirectoryName(data), "persistent"));
         try
         {
             host.StartServer(data);
             host.Boot();
             host.Wait(5);
+            run(host);
+            Assert.Empty(UnityEngine.EngineLoop.Exceptions);
+        }
+        finally
+        {
+            TinyAssistantProxy.Instance.Reset();
+            host.Shutdown();
+        }
+    }
+
+    [Fact]
+    public void KnightHallGuidePointsAtEachTargetAndEndsOnItsLastClick()
+    {
+        Play(data =>
+        {
+            string init = Path.Combine(data, "replies", "init.json");
+            System.Collections.Hashtable reply = (System.Collections.Hashtable)Utils.Json2Object(File.ReadAllText(init), true);
+            ((System.Collections.Hashtable)reply["data"]).Remove("dragon_knight");
+            File.WriteAllText(init, Utils.Object2Json(reply));
+            DB.DBManager.inst.DB_DragonKnight.Datas.Clear();
+        }, host =>
+        {
             host.Run("click mDragonKnight");
             Assert.Equal("Your knights hall is ready, my lord. Summon your dragon knight there!", Host.Find("NpcDialogPopup(Clone)/left/content").GetComponent<UILabel>().text);
             host.Run("click arrow");
@@ -35,13 +51,7 @@ public class TinyAssistantTests
             host.Run("click dk_detail");
             Assert.False(TinyAssistantProxy.Instance.IsRunning());
             Assert.Null(Host.Find("Hint(Clone)"));
-            Assert.Empty(UnityEngine.EngineLoop.Exceptions);
-        }
-        finally
-        {
-            TinyAssistantProxy.Instance.Reset();
-            host.Shutdown();
-        }
+        });
     }
 
     [Fact]
@@ -60,27 +70,14 @@ public class TinyAssistantTests
     [Fact]
     public void AnUpgradeThatStartsAJobOpensTheSpeedUpGuide()
     {
-        string data = Path.Combine(Path.GetTempPath(), "assistant-tests-" + Guid.NewGuid().ToString("N"));
-        TestData.CopyServerData(data);
-        File.WriteAllText(Path.Combine(data, "replies", "City_collectResource.json"), "{\"ok\":1,\"data\":{\"job\":[{\"job_id\":8101,\"start_time\":1764990000,\"end_time\":1893456000}],\"city_map\":[{\"building_id\":3001,\"job_id\":8101}]}}");
-        Host host = new Host(Path.Combine(data, "persistent"));
-        try
+        Play(data => File.WriteAllText(Path.Combine(data, "replies", "City_collectResource.json"), "{\"ok\":1,\"data\":{\"job\":[{\"job_id\":8101,\"start_time\":1764990000,\"end_time\":1893456000}],\"city_map\":[{\"building_id\":3001,\"job_id\":8101}]}}"), host =>
         {
-            host.StartServer(data);
-            host.Boot();
-            host.Wait(5);
             host.Run("click closeButton");
             host.Run("click farm_101");
             host.Run("fingerup");
             host.Wait(1);
             Assert.Equal("This will take a while, my lord. Speed it up!", Host.Find("NpcDialogPopup(Clone)/left/content").GetComponent<UILabel>().text);
             Assert.True(TinyAssistantProxy.Instance.IsRunning());
-            Assert.Empty(UnityEngine.EngineLoop.Exceptions);
-        }
-        finally
-        {
-            TinyAssistantProxy.Instance.Reset();
-            host.Shutdown();
-        }
+        });
     }
 }
