@@ -461,7 +461,7 @@ public class CustomDefine
                 // Every other special channel, such as OFFICIAL, TAPTAP or FIREBASE, uses the
                 // Alipay/WeChat wrapper.
                 default:
-                    return AlipayWechatAndroid.Instance;
+                    return WechatPayAndroid.Instance;
             }
         }
     }

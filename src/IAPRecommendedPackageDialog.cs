@@ -65,7 +65,8 @@ public class IAPRecommendedPackageDialog : Dialog
         {
             return;
         }
-        string throughCargo = PlayerData.inst.uid + "|" + _package.id + "|" + PlayerData.inst.userData.world_id;
+        string serverId = PlayerData.inst.userData.world_id.ToString();
+        string throughCargo = PlayerData.inst.uid + "|" + _package.id + "|" + serverId + "|" + serverId;
         PaymentManager.Instance.Buy(_package.productId, throughCargo, gameObject.name);
     }
 

@@ -11,6 +11,8 @@ public class PaymentManager
     public bool IsOpenConfigMerge;
     public string Project = string.Empty;
 
+    private BasePaymentWrapper _startedWrapper;
+
     public static PaymentManager Instance
     {
         get
@@ -45,7 +47,7 @@ public class PaymentManager
     }
 
     /// <summary>
-    /// Buys through the channel's store wrapper, else through the publisher's payment SDK; the result
+    /// Buys through the channel's store wrapper, started on its first purchase, else through the publisher's payment SDK; the result
     /// is sent to the named object as OnPaymentPurchaseSuccess or OnPaymentPurchaseError.
     /// </summary>
     public void Buy(string productId, string throughCargo, string resultObject)
@@ -54,6 +56,11 @@ public class PaymentManager
         if (wrapper != null)
         {
             wrapper.SetGameObject(resultObject);
+            if (_startedWrapper != wrapper)
+            {
+                wrapper.StartHelper();
+                _startedWrapper = wrapper;
+            }
             wrapper.Buy(productId, PlayerData.inst.userData.world_id.ToString(), throughCargo);
         }
         else

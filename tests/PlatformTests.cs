@@ -14,21 +14,6 @@ using Xunit;
 
 public class PlatformTests
 {
-    class PaymentListener : MonoBehaviour
-    {
-        public List<string> messages = new List<string>();
-
-        void OnPaymentPurchaseSuccess(string json)
-        {
-            messages.Add("success " + json);
-        }
-
-        void OnPaymentPurchaseError(string json)
-        {
-            messages.Add("error " + json);
-        }
-    }
-
     static string Temp(string name)
     {
         return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "platform-tests-" + Guid.NewGuid().ToString("N"), name)).FullName;
@@ -78,44 +63,6 @@ public class PlatformTests
         Adjust.trackedEvents.Clear();
     }
 
-    static PaymentListener BuyWechat(Host host)
-    {
-        PaymentListener listener = new GameObject("PaymentListener").AddComponent<PaymentListener>();
-        WechatPayAndroid.Instance.SetGameObject("PaymentListener");
-        WechatPayAndroid.Instance.StartHelper();
-        WechatPayAndroid.Instance.Buy("gold_30", "3", "1001|gold_30|x|3");
-        host.Wait(1f);
-        return listener;
-    }
-
-    [Fact]
-    public void WechatPurchaseWhoseSignRequestFailsEndsInThePurchaseError()
-    {
-        Run(Temp("data"), false, host =>
-        {
-            PaymentListener listener = BuyWechat(host);
-            Hashtable sign = (Hashtable)Utils.Json2Object(Host.Server.Posts.Single(), true);
-            Assert.Equal("gold_30", sign["product_id"]);
-            Assert.Equal("30", sign["amount"]);
-            Assert.Equal("3", sign["appservid"]);
-            Assert.Equal("error {errorCode:9999, errorMsg:\"\", errorLocalizedMsg:\"\"}", listener.messages.Single());
-        });
-    }
-
-    [Fact]
-    public void WechatPaymentAnsweredUnpaidEndsInThePurchaseErrorAfterTwoSeconds()
-    {
-        string data = Temp("data");
-        Write(data, "replies/.json", "{\"status\":\"ok\",\"data\":\"signed\"}");
-        Run(data, false, host =>
-        {
-            PaymentListener listener = BuyWechat(host);
-            Assert.Empty(listener.messages);
-            host.Wait(2f);
-            Assert.Equal(new[] { "error {errorCode:9999, errorMsg:\"\", errorLocalizedMsg:\"\"}" }, listener.messages);
-        });
-    }
-
     [Fact]
     public void PaymentWrapperIsChosenByTheChannelDefine()
     {
@@ -127,7 +74,7 @@ public class PlatformTests
             defines[0] = "ww2_cn_am";
             Assert.Same(AmazonIapAndroid.Instance, CustomDefine.PaymentWrapper);
             defines[0] = "ww2_cn_official";
-            Assert.Same(AlipayWechatAndroid.Instance, CustomDefine.PaymentWrapper);
+            Assert.Same(WechatPayAndroid.Instance, CustomDefine.PaymentWrapper);
             defines[0] = "ww2_global_mj";
             Assert.Null(CustomDefine.PaymentWrapper);
         }

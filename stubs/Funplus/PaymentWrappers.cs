@@ -1,6 +1,6 @@
-// Stand-in for the publisher SDK's store payment wrappers (Amazon, Samsung, OneStore, Hero,
-// Alipay/WeChat). No store is reachable here, so billing answers unpaid: the product list is empty
-// and every purchase ends in the purchase-error message to the object set by SetGameObject.
+// Stand-in for the publisher SDK's store payment wrappers (Amazon, Samsung, OneStore, Hero). No store
+// is reachable here, so billing answers unpaid: the product list is empty and every purchase ends in the
+// purchase-error message to the object set by SetGameObject.
 using Funplus.Abstract;
 using UnityEngine;
 
@@ -93,10 +93,6 @@ namespace Funplus
     }
 
     public class HeroIapAndroid : UnpaidPaymentWrapper<HeroIapAndroid>
-    {
-    }
-
-    public class AlipayWechatAndroid : UnpaidPaymentWrapper<AlipayWechatAndroid>
     {
     }
 }

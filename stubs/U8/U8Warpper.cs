@@ -26,7 +26,9 @@ public class U8Warpper
 
     public void Pay(U8PayParams payParams, string goName, string method)
     {
-        Debug.Log("[U8] pay " + payParams.productId + " \"" + payParams.productName + "\" " + payParams.price + ": not paid, no channel store here");
+        Debug.Log("[U8] pay " + payParams.productId + " \"" + payParams.productName + "\" " + payParams.price + " x" + payParams.buyNum
+            + ", server " + payParams.serverId + " (" + payParams.serverName + "), role " + payParams.roleId + " \"" + payParams.roleName
+            + "\" level " + payParams.roleLevel + ", vip " + payParams.vip + ", extension " + payParams.extension + ": not paid, no channel store here");
         GameObject go = GameObject.Find(goName);
         if (go == null)
         {
