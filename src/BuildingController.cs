@@ -78,6 +78,10 @@ public class BuildingController : MonoBehaviour
         CCBPair = CityCircleBtnCollection.Instance.CircleBtnPair;
         paraList.Add(CCBPair["info"]);
         paraList.Add(CCBPair["upgrade"]);
+        if (JobManager.Instance.GetUnfinishedJob(SpeedUpJobID))
+        {
+            paraList.Add(CCBPair["actionSpeedup"]);
+        }
         string[] keys;
         if (TypeButtons.TryGetValue(mBuildingItem.mType, out keys))
         {
@@ -86,6 +90,26 @@ public class BuildingController : MonoBehaviour
                 paraList.Add(CCBPair[key]);
             }
         }
+    }
+
+    /// <summary>
+    /// The job that the touch circle's speed-up button speeds up: the building's own job.
+    /// </summary>
+    public virtual long SpeedUpJobID
+    {
+        get { return mBuildingItem == null ? 0 : mBuildingItem.mBuildingJobID; }
+    }
+
+    public void OpenSpeedUpPopup()
+    {
+        SpeedUpPopUp.Parameter param = new SpeedUpPopUp.Parameter()
+        {
+            jobId = SpeedUpJobID,
+            speedupType = ItemBag.ItemType.building_speedup,
+            canUseSpeedupArtifact = true,
+            canUseCommonSpeedup = true
+        };
+        UIManager.inst.OpenPopup("SpeedUpPopup", param);
     }
 
     public virtual bool IsIdleState()

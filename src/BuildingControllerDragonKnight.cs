@@ -287,6 +287,11 @@ public class BuildingControllerDragonKnight : BuildingControllerNew
         ftl.Add(CCBPair["dk_armory"]);
     }
 
+    public override long SpeedUpJobID
+    {
+        get { return PlayerData.inst.dragonKnightData == null ? 0 : PlayerData.inst.dragonKnightData.ForgeJobId; }
+    }
+
     private void OnUseGoldSpeedUpBtnClicked()
     {
         DragonKnightData dragonKnightData = PlayerData.inst.dragonKnightData;

@@ -36,7 +36,7 @@ public class CityCircleBtnCollection
         Add("research", "btn_research", "id_research", () => UIManager.inst.publicHUD.OnResearchBtnPressed());
         Add("trade", "btn_trade", "id_trade", () => UIManager.inst.publicHUD.OnTradeBtnPressed());
         Add("dk_detail", "btn_dragon_knight_details", "id_dragon_knight_details", () => UIManager.inst.OpenDlg("DragonKnight/DragonKnightProfileDlg", null, true, true, true));
-        Add("actionSpeedup", "btn_speedup", "id_speedup", () => UIManager.inst.OpenPopup("SpeedUpPopup", null));
+        Add("actionSpeedup", "btn_speedup", "march_speedup", () => BuildingController.mSelectedBuildingController.OpenSpeedUpPopup());
         Add("dk_forge", "btn_forge", "id_forge", () => UIManager.inst.OpenDlg("Equipment/EquipmentForgeDlg", null, true, true, true));
         Add("dk_enhance", "btn_enhance", "id_enhance", () => UIManager.inst.OpenDlg("Equipment/EquipmentEnhanceDlg", null, true, true, true));
         Add("dk_armory", "btn_armory", "id_armory", () => UIManager.inst.OpenDlg("Equipment/EquipmentTreasuryDlg", null, true, true, true));

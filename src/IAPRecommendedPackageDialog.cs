@@ -36,12 +36,14 @@ public class IAPRecommendedPackageDialog : Dialog
         StringBuilder content = new StringBuilder();
         if (_package.items != null)
         {
-            foreach (DictionaryEntry item in _package.items)
+            ArrayList itemIds = new ArrayList(_package.items.Keys);
+            itemIds.Sort();
+            foreach (object itemId in itemIds)
             {
-                ItemStaticInfo info = ConfigManager.inst.DB_Items.GetItem(long.Parse(item.Key.ToString()));
+                ItemStaticInfo info = ConfigManager.inst.DB_Items.GetItem(long.Parse(itemId.ToString()));
                 if (info != null)
                 {
-                    content.AppendLine(info.LocName + " x" + item.Value);
+                    content.AppendLine(info.LocName + " x" + _package.items[itemId]);
                 }
             }
         }

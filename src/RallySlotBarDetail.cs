@@ -7,7 +7,7 @@ public class RallySlotBarDetail : MonoBehaviour
 
     public void Setup(Unit unit)
     {
-        troopName.text = unit.Class;
+        troopName.text = unit.Definition == null ? unit.Class : I2.Loc.ScriptLocalization.Get(unit.Definition.Troop_Name_LOC_ID, true);
         troopCount.text = unit.Count.ToString();
     }
 }

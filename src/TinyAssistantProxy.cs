@@ -83,9 +83,12 @@ public class TinyAssistantProxy
         }
     }
 
-    private void OnCreateBuilding(CityManager.BuildingItem build,long buildId)
+    private void OnCreateBuilding(CityManager.BuildingItem build,long jobId)
     {
-        StartSpeedUpGuide(buildId);
+        if (jobId > 0)
+        {
+            StartSpeedUpGuide(build.mBuildingId);
+        }
     }
 
     /// <summary>

@@ -78,7 +78,7 @@ public static class Utils
         {
             return 0f;
         }
-        return job.Duration() <= 0 ? 1f : 1f - (float)job.LeftTime() / job.Duration();
+        return job.Duration() <= 0 ? 1f : (float)(job.Duration() - job.LeftTime()) / job.Duration();
     }
 
     public static Coroutine ExecuteInSecs(float seconds, Action action)

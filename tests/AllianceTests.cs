@@ -317,6 +317,8 @@ public class AllianceTests
             string screen = host.Dump("EmbassySlotBar(Clone)");
             Assert.Contains("playerName  text=\"Ansgar\"", screen);
             Assert.Contains("troopCount  text=\"150\"", screen);
+            Assert.Contains("troopName  text=\"Cavalry\"\n      troopCount  text=\"50\"", screen);
+            Assert.Contains("troopName  text=\"Infantry\"\n      troopCount  text=\"100\"", screen);
             Assert.Contains("dragonLevel  text=\"12\"", screen);
             bool expanded = false;
             long home = 0;
@@ -348,13 +350,14 @@ public class AllianceTests
     {
         Play(host =>
         {
-            Apply("{\"time\": 1765000000, \"data\": {\"march\": [{\"march_id\": 502, \"owner_uid\": 1002, \"type\": \"reinforce\", \"state\": \"marching\", \"start_time\": 1764999900, \"end_time\": 1765000100, \"troops\": {\"infantry_t1\": 30}}]}}");
+            Apply("{\"time\": 1765000000, \"data\": {\"march\": [{\"march_id\": 502, \"owner_uid\": 1002, \"type\": \"reinforce\", \"state\": \"marching\", \"start_time\": 1764999900, \"end_time\": 1765000100, \"troops\": {\"infantry_t1\": 30, \"cavalry_t1\": 20}}]}}");
             DefenseSlotBar row = Row<DefenseSlotBar>("Alliance/DefenseSlotBar");
             host.Frames(1);
             row.Setup(0, 502);
             string screen = host.Dump("DefenseSlotBar(Clone)");
             Assert.Contains("playerName  text=\"Ansgar\"", screen);
-            Assert.Contains("troopsCount  text=\"30\"", screen);
+            Assert.Contains("troopsCount  text=\"50\"", screen);
+            Assert.Contains("100\n      troopName  text=\"Cavalry\"\n      troopCount  text=\"20\"\n    101\n      troopName  text=\"Infantry\"", screen);
             Assert.Contains("marchTimeLeftText  text=\"00:01:40\"", screen);
             host.Run("click DefenseSlotBar(Clone)/BT_SlotExpend");
             Assert.True(row.detailExpended);

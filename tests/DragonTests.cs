@@ -217,6 +217,10 @@ public class DragonTests
         {
             Assert.DoesNotContain("btn_finish_forging", host.Dump("mDragonKnight"));
             host.Run("click BuildingRoot/mDragonKnight");
+            host.Run("click actionSpeedup");
+            Assert.Equal(Utils.FormatTime(JobManager.Instance.GetJob(5101).LeftTime()), Host.Find("SpeedUpPopup(Clone)/timeLabel").GetComponent<UILabel>().text);
+            host.Run("click SpeedUpPopup(Clone)/BT_Close");
+            host.Run("click BuildingRoot/mDragonKnight");
             host.Run("click id_gold_speedup");
             long gold = ItemBag.CalculateCost(JobManager.Instance.GetJob(5101).LeftTime(), 0, 5101);
             host.Run("click GoldConsumePopup(Clone)/confirmButton");
@@ -308,7 +312,7 @@ public class DragonTests
             Assert.DoesNotContain("centerDesc", host.Dump("StrongholdLevelUp(Clone)"));
             host.Run("click iapPackageButton");
             Assert.Null(Host.Find("StrongholdLevelUp(Clone)"));
-            Assert.NotNull(Host.Find("IAPRecommendedPackageDialog(Clone)"));
+            Assert.Contains("packageContent  text=\"5m Speedup x10\\nWooden Chest x2\"", host.Dump("IAPRecommendedPackageDialog(Clone)"));
         });
     }
 
@@ -324,10 +328,12 @@ public class DragonTests
         Run(host, () =>
         {
             UILabel label = Host.Find("DraongEggBar").GetComponent<CityTimerbar>().label;
-            string before = label.text;
-            host.Wait(3f);
-            Assert.NotEqual(before, label.text);
-            Assert.Equal(Mathf.FloorToInt(Utils.GetDragonProgress() * 100) + "%", label.text);
+            long now = NetServerTime.inst.ServerTimestamp;
+            Apply("{\"data\":{\"job\":[{\"job_id\":6001,\"start_time\":" + (now - 1) + ",\"end_time\":" + (now + 9) + "}]}}");
+            host.Wait(1f);
+            Assert.Equal("20%", label.text);
+            host.Wait(2f);
+            Assert.Equal("40%", label.text);
         });
     }
 

@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.IO;
+using System.Linq;
 using Player;
 using Xunit;
 
@@ -22,6 +24,8 @@ public class TinyAssistantTests
         finally
         {
             TinyAssistantProxy.Instance.Reset();
+            DB.DBManager.inst.DB_CityMap.Datas.Clear();
+            JobManager.Instance.Datas.Clear();
             host.Shutdown();
         }
     }
@@ -67,17 +71,75 @@ public class TinyAssistantTests
         Assert.False(proxy.IsRunning());
     }
 
-    [Fact]
-    public void AnUpgradeThatStartsAJobOpensTheSpeedUpGuide()
+    static void Reply(string data, string action, string json)
     {
-        Play(data => File.WriteAllText(Path.Combine(data, "replies", "City_collectResource.json"), "{\"ok\":1,\"data\":{\"job\":[{\"job_id\":8101,\"start_time\":1764990000,\"end_time\":1893456000}],\"city_map\":[{\"building_id\":3001,\"job_id\":8101}]}}"), host =>
+        File.WriteAllText(Path.Combine(data, "replies", action + ".json"), json);
+    }
+
+    static string Label(string path)
+    {
+        return Host.Find(path).GetComponent<UILabel>().text;
+    }
+
+    [Fact]
+    public void AnUpgradeThatStartsAJobGuidesThroughTheBuildingsSpeedUpButtonToTheSpeedUpRequest()
+    {
+        Play(data =>
+        {
+            Reply(data, "City_collectResource", "{\"ok\":1,\"data\":{\"city_map\":[{\"building_id\":3007,\"job_id\":8101}],\"job\":[{\"job_id\":8101,\"start_time\":1764990000,\"end_time\":1765003600}]}}");
+            Reply(data, "City_speedUpByGold", "{\"ok\":1,\"data\":{\"job\":[{\"job_id\":8101,\"end_time\":1765001200}]}}");
+        }, host =>
         {
             host.Run("click closeButton");
             host.Run("click farm_101");
             host.Run("fingerup");
             host.Wait(1);
-            Assert.Equal("This will take a while, my lord. Speed it up!", Host.Find("NpcDialogPopup(Clone)/left/content").GetComponent<UILabel>().text);
-            Assert.True(TinyAssistantProxy.Instance.IsRunning());
+            Assert.Equal("This will take a while, my lord. Speed it up!", Label("NpcDialogPopup(Clone)/left/content"));
+            host.Run("click arrow");
+            host.Wait(2);
+            Assert.NotNull(Host.Find("barracks_7/Hint(Clone)"));
+            host.Run("click barracks_7");
+            host.Wait(1.5f);
+            Assert.NotNull(Host.Find("actionSpeedup/Hint(Clone)"));
+            host.Run("click actionSpeedup");
+            host.Wait(1.5f);
+            Assert.StartsWith("0:59:", Label("SpeedUpPopup(Clone)/timeLabel"));
+            Assert.NotNull(Host.Find("Use_Btn_Green_Large_1000/Hint(Clone)"));
+            host.Run("click Use_Btn_Green_Large_1000");
+            host.Wait(1);
+            Assert.Contains(Host.Server.Posts, p => p.Contains("\"City:speedUpByGold\"") && p.Contains("\"job_id\":8101") && p.Contains("\"gold\":60"));
+            Assert.StartsWith("0:19:", Label("SpeedUpPopup(Clone)/timeLabel"));
+            Assert.False(TinyAssistantProxy.Instance.IsRunning());
+        });
+    }
+
+    [Fact]
+    public void ANewBuildingsJobStartsTheGuideOnThatBuilding()
+    {
+        Play(data => Reply(data, "City_collectResource", "{\"ok\":1,\"data\":{\"city_map\":[{\"building_id\":3010,\"city_id\":2001,\"type\":\"farm\",\"slot_id\":103,\"level\":0,\"job_id\":8401}],\"job\":[{\"job_id\":8401,\"start_time\":1764990000,\"end_time\":1765007200}]}}"), host =>
+        {
+            Assert.False(TinyAssistantProxy.Instance.IsRunning());
+            host.Run("click farm_101");
+            host.Run("fingerup");
+            host.Wait(1);
+            host.Run("click arrow");
+            host.Wait(2);
+            Assert.NotNull(Host.Find("farm_103/Hint(Clone)"));
+        });
+    }
+
+    [Fact]
+    public void AJobThatIsAlreadyOverGetsNoGuideWhenTheReplyListsItsBuildingFirst()
+    {
+        Play(data => { }, host =>
+        {
+            ArrayList rows = (ArrayList)Utils.Json2Object("[{\"building_id\":3007,\"job_id\":8101}]", true);
+            ArrayList jobs = (ArrayList)Utils.Json2Object("[{\"job_id\":8101,\"start_time\":1764990000,\"end_time\":1764999000}]", true);
+            Hashtable tables = Enumerable.Range(1, 64).Select(n => new Hashtable(n) { { "job", jobs }, { "city_map", rows } }).First(t => (string)t.Keys.Cast<object>().First() == "city_map");
+            RequestManager.inst.Apply(new Hashtable { { "data", tables } });
+            host.Wait(1);
+            Assert.False(TinyAssistantProxy.Instance.IsRunning());
+            Assert.Null(Host.Find("NpcDialogPopup(Clone)"));
         });
     }
 }

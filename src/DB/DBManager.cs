@@ -52,8 +52,13 @@ namespace DB
             }
         }
 
+        /// <summary>
+        /// A reply's tables are applied in the order they are added here, jobs first, so that a job
+        /// is in before the rows that name it.
+        /// </summary>
         private DBManager()
         {
+            AddTable("job", JobManager.Instance.UpdateDatas, JobManager.Instance.RemoveDatas);
             AddTable(OfflineVerificationData.Params.KEY, DB_OfflineVerification.UpdateDatas, DB_OfflineVerification.RemoveDatas);
             AddTable("rally", DB_Rally.UpdateDatas, DB_Rally.RemoveDatas);
             AddTable("alliance", DB_Alliance.UpdateDatas, DB_Alliance.RemoveDatas);
@@ -81,7 +86,6 @@ namespace DB
             AddTable("daily_active_point", DB_DailyActives.UpdatePoint, delegate { });
             AddTable("activity_seven_day", DB_ActivitySevenDay.UpdateDatas, DB_ActivitySevenDay.RemoveDatas);
             AddTable("activity_seven_day_quest", DB_ActivitySevenDayQuest.UpdateDatas, DB_ActivitySevenDayQuest.RemoveDatas);
-            AddTable("job", JobManager.Instance.UpdateDatas, JobManager.Instance.RemoveDatas);
         }
 
         public InventoryDB GetInventory(BagType type)
@@ -108,12 +112,11 @@ namespace DB
 
         private void Dispatch(Dictionary<string, Action<object, long>> tables, Hashtable datas, long updateTime)
         {
-            foreach (DictionaryEntry entry in datas)
+            foreach (KeyValuePair<string, Action<object, long>> table in tables)
             {
-                Action<object, long> table;
-                if (tables.TryGetValue(entry.Key.ToString(), out table))
+                if (datas.ContainsKey(table.Key))
                 {
-                    table(entry.Value, updateTime);
+                    table.Value(datas[table.Key], updateTime);
                 }
             }
         }

@@ -16,10 +16,12 @@ namespace DB
             }
             troops = new Dictionary<string, Unit>();
             totalCount = 0;
-            foreach (DictionaryEntry entry in orgData)
+            ArrayList keys = new ArrayList(orgData.Keys);
+            keys.Sort();
+            foreach (object key in keys)
             {
-                string id = entry.Key.ToString();
-                int count = (int)System.Convert.ToInt64(entry.Value);
+                string id = key.ToString();
+                int count = (int)System.Convert.ToInt64(orgData[key]);
                 Unit_StatisticsInfo definition = ConfigManager.inst.DB_Unit_Statistics.GetData(id);
                 troops[id] = definition != null ? new Unit(definition, count) : new Unit(id, 0, count);
                 totalCount += count;
