@@ -47,8 +47,9 @@ public class PaymentManager
     }
 
     /// <summary>
-    /// Buys through the channel's store wrapper, started on its first purchase, else through the publisher's payment SDK; the result
-    /// is sent to the named object as OnPaymentPurchaseSuccess or OnPaymentPurchaseError.
+    /// Buys through the channel's store wrapper, started on its first purchase, else through the
+    /// publisher's payment SDK; the result is sent to the named object as OnPaymentPurchaseSuccess or
+    /// OnPaymentPurchaseError.
     /// </summary>
     public void Buy(string productId, string throughCargo, string resultObject)
     {
