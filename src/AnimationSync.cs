@@ -15,9 +15,8 @@ public class AnimationSync : MonoBehaviour {
     public void Sync()
     {   
         Debug.LogWarning("current name is "+GetComponent<SpriteRenderer>().sprite.name);
-        // Moves the parent onto this object, then sets this object's local offset to one unit on
-        // each axis.
+        // Moves the parent onto this object, then puts this object back on the parent's origin.
         transform.parent.position = transform.position;
-        transform.localPosition = Vector3.one;
+        transform.localPosition = Vector3.zero;
     }    
 }

@@ -63,6 +63,7 @@ public class DiceTenWinPopup : Popup
         // restored when the player has enough props.
         _dicePlayCostTextColor = _diceTenLabel.color;
 
+        _isPopupHide = false;
         UpdateUI();
     }
 
@@ -73,6 +74,8 @@ public class DiceTenWinPopup : Popup
         // Set before clearing so the delayed start in UpdateUI does not launch the check coroutine
         // after the popup is gone.
         _isPopupHide = true;
+        // The designed colour goes back on the label, so the next show does not capture red.
+        _diceTenLabel.color = _dicePlayCostTextColor;
         ClearData();
         // Runs on every hide, whether closed by the close, okay or play-ten button.
         ExecuteTenWinFinished();

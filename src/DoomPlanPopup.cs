@@ -140,6 +140,7 @@ public class DoomPlanPopup : Popup
     {
         if (container != null)
         {
+            _list.Clear();
             var childCount = container.transform.childCount;
             for (int i = 0; i < childCount; i ++)
             {

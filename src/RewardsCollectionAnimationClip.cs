@@ -627,12 +627,13 @@ public class RewardsCollectionAnimationClip : MonoBehaviour
         vfx.gameObject.transform.localPosition = go.transform.localPosition;
         iTween.MoveTo(vfx.gameObject, param);
 
-        // No listener is raised for packages or seven-day points. Only the clone is destroyed, and
-        // the fly effect is not deleted here.
+        // No listener is raised for packages or seven-day points; the clone and the fly effect
+        // are removed once it lands.
         yield return new WaitForSeconds(RewardsCollectionAnimator.Instance.flyTime);
 
         go.transform.parent = null;
         GameObject.Destroy(go);
+        VfxManager.Instance.Delete(flySfx);
     }
 
     IEnumerator PlaySevenDayCollectionAnimation(UnityEngine.Object obj, long points)
@@ -667,6 +668,7 @@ public class RewardsCollectionAnimationClip : MonoBehaviour
 
         go.transform.parent = null;
         GameObject.Destroy(go);
+        VfxManager.Instance.Delete(flySfx);
     }
 
     IEnumerator PlayBlessCollectionAnimation(UnityEngine.Object obj, long blessing)

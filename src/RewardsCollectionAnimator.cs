@@ -118,6 +118,7 @@ public class RewardsCollectionAnimator : MonoBehaviour
     {
         items.Clear();
         items2.Clear();
+        itemsTL.Clear();
         Ress.Clear();
         scores.Clear();
     }
@@ -252,14 +253,15 @@ public class RewardsCollectionAnimator : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs when a clip finishes. Detaches and destroys the clip object, hides the blocker, and
-    /// removes leftover children named "canbedelete".
+    /// Runs when a clip finishes. Detaches and destroys the clip object, hides the blocker once no
+    /// other clip is still playing, and removes leftover children named "canbedelete".
     /// </summary>
     void OnClipFinished(GameObject tar)
     {
         tar.transform.parent = null;
         GameObject.Destroy(tar);
-        blocker.SetActive(false);
+        if (GetComponentInChildren<RewardsCollectionAnimationClip>() == null)
+            blocker.SetActive(false);
 
         // Destroy takes effect at the end of the frame, so childCount and the indices stay stable
         // during this loop.

@@ -30,13 +30,12 @@ public class SimpleSpriteAnimator : MonoBehaviour
         currentAnimation = animations[0];
         UpdateDelay(currentAnimation);
 
-        // The first frame is assigned only when the renderer is found here, not when it is set in
-        // the inspector.
+        // A renderer not set in the inspector is found here; either way the first frame shows.
         if (!spriteRenderer)
         {
             spriteRenderer = GetComponent<SpriteRenderer>();
-            spriteRenderer.sprite = currentAnimation.frames[0];
         }
+        spriteRenderer.sprite = currentAnimation.frames[0];
     }
 
     void Update()

@@ -252,12 +252,12 @@ public class SuperDefendPayload
 			UI.UIManager.inst.toast.Show (msg, null, 3f, false);
             return;
         }
-        // This only toasts and does not return, so the change-leader popup still opens for the
-        // current leader.
+        // The current leader only gets a toast; the change-leader popup is not opened for them.
         if (OwnerId == PlayerData.inst.uid) 
 		{
 			string msg = Utils.XLAT("toast_mega_defense_activated");
 			UI.UIManager.inst.toast.Show (msg, null, 3f, false);
+            return;
         }
         
         GameConfigInfo data = ConfigManager.inst.DB_GameConfig.GetData ("super_defense_captain_change_gold_cost");
@@ -337,11 +337,10 @@ public class SuperDefendPayload
                     switch (tileData.TileType) 
                     {
                         case TileType.AllianceFortress:
-                            // Assumes fortress or temple data is present for these tile types,
-                            // unlike OwnerId, which null-checks it.
-                            return marchData.ownerUid == tileData.FortressData.AcOwnerUid;
+                            // Fortress or temple data not yet loaded means no leader, as in OwnerId.
+                            return tileData.FortressData != null && marchData.ownerUid == tileData.FortressData.AcOwnerUid;
                         case TileType.AllianceTemple:
-                            return marchData.ownerUid == tileData.TempleData.AcOwnerUid;
+                            return tileData.TempleData != null && marchData.ownerUid == tileData.TempleData.AcOwnerUid;
                     }
                 }
 			    return marchData.ownerUid == tileData.OwnerID;
@@ -421,7 +420,7 @@ public class SuperDefendPayload
 		if (ret) 
 		{	
 			Hashtable hashtable = data as Hashtable;
-			if (hashtable != null && hashtable.ContainsKey("super_defend")) {
+			if (hashtable != null && hashtable.ContainsKey("super_defend") && TileData != null) {
 				long endTime;
 				// The server returns the new absolute end time. It is written into the shared map
 				// tile so LeftTime updates without a refetch; a parse failure stores 0.

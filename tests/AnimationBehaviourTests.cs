@@ -137,6 +137,6 @@ public class AnimationBehaviourTests
         Assert.Equal("City", Application.loadedLevelName);
         child.AddComponent<AnimationSync>().Sync();
         Assert.Equal(new Vector3(3, 4, 0), root.transform.position);
-        Assert.Equal(new Vector3(4, 5, 1), child.transform.position);
+        Assert.Equal(new Vector3(3, 4, 0), child.transform.position);
     }
 }

@@ -27,7 +27,8 @@ public class WorldMapTests
         { "boss_dragon", "Dragon" },
         { "toast_chat_share_coordinates_invalid", "Invalid coordinates" },
         { "toast_mega_garrison_activated", "Mega garrison" },
-        { "toast_building_mega_garrison_activated", "Your garrison is under mega defence" }
+        { "toast_building_mega_garrison_activated", "Your garrison is under mega defence" },
+        { "toast_mega_defense_activated", "You lead this mega defence" }
     };
 
     static string Folder()
@@ -305,6 +306,11 @@ public class WorldMapTests
             confirm(() => SuperDefendPayload.Instance.IncreaseDefenseTime(), "50");
             Assert.Equal(new[] { "PVP:startSuperDefend", "PVP:exchangeSuperDefendOwner", "PVP:increaseSuperDefendTime" }, replied);
             Assert.Equal(1900000000, tile.SuperDefend);
+            tile.OwnerID = 1001;
+            SuperDefendPayload.Instance.ReplaceDefenseLeader();
+            host.Frames(1);
+            Assert.False(UIManager.inst.IsPopupExist("SuperDoubleButtonPopup"));
+            Assert.Equal("You lead this mega defence", UIManager.inst.toast.m_Content.text);
             Assert.Empty(EngineLoop.Exceptions);
         }
         finally
