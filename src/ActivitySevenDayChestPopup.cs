@@ -45,6 +45,7 @@ public class ActivitySevenDayChestPopup : Popup
     public override void OnClose(UIControler.UIParameter orgParam)
     {
         base.OnClose(orgParam);
+        StopCoroutine();
         ClearIconCache();
         _pool.Clear();
     }

@@ -176,7 +176,7 @@ public class ActivitySevenDayTaskItem : ComponentRenderBase
 
     public void OnGotoClick()
     {
-        // An IAP task opens the package dialog and then still falls through to the quest link
+        // An IAP task opens the package dialog and stays there; other tasks follow the quest link
         // below when Goto resolves.
         if (isIapTask)
         {
@@ -192,6 +192,7 @@ public class ActivitySevenDayTaskItem : ComponentRenderBase
             UIManager.inst.OpenDlg("IAP/IAPRecommendedPackageDialog",
                 recommendParam,
                 true, true, true);
+            return;
         }
 
         QuestLinkHUDInfo goctoInfo = ConfigManager.inst.DB_QuestLinkHud.GetQuestLinkHudInfo(_questInfo.Goto);

@@ -156,6 +156,9 @@ public class DailyActivesDlg : Popup
 
     void GetDataCallBack()
     {
+        // A dialog closed while the reload was pending stays as OnHide left it.
+        if (this == null)
+            return;
         Clear();
         AddEventHandler();
         UpdateUI();

@@ -226,6 +226,7 @@ public class GroupQuestPopupV2 : Popup
 	{
 		GameObject go = Utils.DuplicateGOB(rewardIcon.gameObject, rewardTabel.transform);
 		QuestRewardSlotEmpire renderer = go.GetComponent<QuestRewardSlotEmpire>();
+		_rewardItems.Add(renderer);
 		Utils.SetActive(go, true);
 		return renderer;
 	}

@@ -107,13 +107,13 @@ public class QuestManager
             OnRecommendQuestChanged(_recommendQuest);
     }
     /// <summary>
-    /// Only quests with status 1 can be claimed. quest is dereferenced before its null check, so
-    /// the timer-quest branch is reached only if that check passes.
+    /// Only quests with status 1 can be claimed; a quest absent from the quest table is claimed as
+    /// a timer quest.
     /// </summary>
     public void ClaimQuest(long questId)
     {
         QuestData2 quest = DBManager.inst.DB_Quest.Get(questId);
-        if (quest.Status != 1)
+        if (quest != null && quest.Status != 1)
             return;
 
         // Stays empty when the quest type is neither 1 nor 2 and no timer quest matches, and the

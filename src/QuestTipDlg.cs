@@ -172,14 +172,14 @@ public class QuestTipDlg : MonoBehaviour
 
     private bool _isHideWaitForClaim = false;
     /// <summary>
-    /// A hidden tip keeps only a claim listener, added in OnDisable. That listener is dropped here
-    /// first, so re-enabling never subscribes OnFinishTask twice.
+    /// A hidden tip keeps its one claim listener, which OnDisable sets again without doubling it.
+    /// The listeners are set once each here, so a claim never runs OnFinishTask twice.
     /// </summary>
     void OnEnable()
     {
         if(_isHideWaitForClaim)
         {
-            RemoveHideEventHandler();
+            AddEventHandler();
             _isHideWaitForClaim = false;
         }
         Refresh();
@@ -275,6 +275,7 @@ public class QuestTipDlg : MonoBehaviour
 
     private void AddEventWhenHide()
     {
+        PlayerData.inst.QuestManager.OnQuestClaimed -= OnFinishTask;
         PlayerData.inst.QuestManager.OnQuestClaimed += OnFinishTask;        
     }
 

@@ -80,9 +80,8 @@ public class TimeLimitedGoalDlg : UI.Dialog
 			item.OnItemReady = OnTargetItemReady;
 			item.SetData (data);
 			item.SetTitle (data.Title);
-			// A history entry is only looked for when the history list has more entries than the
-			// current index.
-			if (datas != null && datas.Count > i) {
+			// The history entry of the same Type, wherever it sits in the history list.
+			if (datas != null) {
 				
 				for (int j = 0; j < datas.Count; j++) {
 					if (datas[j].Type == data.Type) {

@@ -87,6 +87,12 @@ public class TimeLimitedGoalItemRenderer : MonoBehaviour
 	// 创建列表
 	private void CreateItems ()
 	{
+		// Rows from an earlier SetData go first, so a redraw does not add them twice.
+		for (int i = 0; i < items.Count; i++) {
+			items [i].Dispose ();
+			NGUITools.Destroy (items [i].gameObject);
+		}
+		items.Clear ();
 		if (_data.IsParent) {
 			for (int i = 0; i < _data.ChildrenCount; i++) {
 				TimeLimitedGoalUIData data = _data.Children [i];

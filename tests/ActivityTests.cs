@@ -82,7 +82,11 @@ public class ActivityTests
     [Fact]
     public void SevenDayEntryOpensTheDialogAndItsClaimsSendTheirFieldsAndUpdateTheBadges()
     {
-        Play(null, host =>
+        Play(data =>
+        {
+            string path = Path.Combine(data, "config", "activity_seven_day_quest_main.json");
+            File.WriteAllText(path, File.ReadAllText(path).Replace("[\"102\", 11, 2, 1, 0,", "[\"102\", 11, 2, 1, 1,"));
+        }, host =>
         {
             Assert.Contains("m_NotifyValue  text=\"3\"", host.Dump("activitySevenDayHud"));
             host.Run("click activitySevenDayHud/m_RootNode");
@@ -139,6 +143,20 @@ public class ActivityTests
             host.Wait(20f);
             Assert.Null(Host.Find("TimeLimitedGoalDlg(Clone)"));
             Assert.DoesNotContain("m_RootNode", host.Dump("timeLimitedGoalHUD"));
+        });
+    }
+
+    [Fact]
+    public void TimeLimitedGoalShowsTheHistoryInTheGroupOfItsType()
+    {
+        Play(data =>
+        {
+            string path = Path.Combine(data, "replies", "TimeLimitedGoal_getInfo.json");
+            File.WriteAllText(path, File.ReadAllText(path).Replace("\"pre_targets\": [{\"type\": 1", "\"pre_targets\": [{\"type\": 2"));
+        }, host =>
+        {
+            host.Run("click timeLimitedGoalHUD/m_RootNode");
+            Assert.Equal("targetTable\n  TargetGroup(Clone)\n    title  text=\"Defeat monsters\"\n  TargetGroup(Clone)\n    title  text=\"Train troops\"\n    history\n", host.Dump("targetTable"));
         });
     }
 
