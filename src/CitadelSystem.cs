@@ -1876,8 +1876,19 @@ public class CitadelSystem : MonoBehaviour
         BuildingMoveManager.Instance.Dispose();
         TimerBarManager.Instance.Terminate();
         LinkerHub.Instance.Dispose();
-        // The event listeners added in InitCity for the finger, DB and splash screen are not
-        // removed here.
+        DB.DBManager.inst.DB_hero.onDataChanged -= OnInfoChanged;
+        DB.DBManager.inst.DB_Dragon.onDataChanged -= OnInfoChanged;
+        // The UI may already be destroyed when the engine goes down.
+        if (UIManager.inst != null)
+        {
+            UIManager.inst.GetComponent<FingerUpDetector>().OnFingerUp -= HandleOnFingerEvent;
+            UIManager.inst.onPublicHudStateChange -= OnPublicHudShow;
+            UIManager.inst.splashScreen.onSplashScreenHide -= OpenDragonLevelUpPopUp;
+            UIManager.inst.splashScreen.onSplashScreenHide -= OpenLordLevelUpPopUp;
+            UIManager.inst.splashScreen.onSplashScreenHide -= OpenSignInPopUp;
+            UIManager.inst.splashScreen.onSplashScreenHide -= OpenRecommend;
+            UIManager.inst.splashScreen.onSplashScreenHide -= OpenActivitySevenDay;
+        }
         GameObject.Destroy(_singleton.gameObject);
         _singleton = null;
     }

@@ -106,6 +106,21 @@ public class CityTests
     }
 
     [Fact]
+    public void AfterALogoutTheCityComesBackAndAsksForItsLoginPopupsOnce()
+    {
+        Host host = Boot();
+        Run(host, () =>
+        {
+            Assert.Single(Asked(() =>
+            {
+                AccountManager.Instance.LogoutNow();
+                host.Wait(6f);
+            }));
+            Assert.True(CitadelSystem.inst.Initialized);
+        });
+    }
+
+    [Fact]
     public void ATappedBuildingOpensItsTouchCircleAndTheMapOrAnEmptyPlotClosesIt()
     {
         Host host = Boot();
