@@ -2,8 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Runs in edit mode too, so Update also runs in the editor and expects Init to have created
-/// dragonView.
+/// Runs in edit mode too, so Update also runs in the editor; it does nothing until Init has
+/// created dragonView.
 /// </summary>
 [ExecuteInEditMode]
 public class DragonCityAnimationController : MonoBehaviour
@@ -130,6 +130,10 @@ public class DragonCityAnimationController : MonoBehaviour
 
     void Update()
     {
+        if (null == dragonView)
+        {
+            return;
+        }
         if (null != scalar)
         {
             dragonView.SetScale(scalar.GetScale());
