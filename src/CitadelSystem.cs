@@ -321,13 +321,13 @@ public class CitadelSystem : MonoBehaviour
                 cc.dragSmoothEaseFactor = _dragFactorCache;
                 _dragFactorCache = 0;
             }
+            _inFocusState = false;
 
             if (cp.isreord)
             {
                 cp.isreord = false;
                 cc.TargetZoom = cp.zoom;
 
-                _inFocusState = false;
                 IsInZoomState = false;
             }
             yield break;
@@ -2009,6 +2009,7 @@ public class CitadelSystem : MonoBehaviour
     }
 
     List<long> collectionList = new List<long>();
+    bool isCollecting = false;
     public List<long> CollectionList { get { return collectionList; } }
 
     private void OnInfoChanged(long id)
@@ -2324,16 +2325,19 @@ public class CitadelSystem : MonoBehaviour
         if (UIManager.inst.dialogStackCount == 0)
         {
             UIManager.inst.cityCamera.LockInput = false;
-            if(collectionList.Count > 0)
+            if(collectionList.Count > 0 && !isCollecting)
             {
+                isCollecting = true;
+                long[] ids = collectionList.ToArray();
                 Hashtable hashtable = new Hashtable();
-                hashtable["building_ids"] = collectionList.ToArray();
+                hashtable["building_ids"] = ids;
                 AccountManager.Instance.ShowVerification();
                 MessageHub.inst.GetPortByAction("City:collectResource").SendRequest(hashtable, (bool ret, object obj) =>
                 {
-                    // The list is cleared when the reply comes, so IDs added while waiting are
-                    // lost.
-                    collectionList.Clear();
+                    // Only the IDs sent leave the list when the reply comes; IDs added while
+                    // waiting go out on the next lift.
+                    isCollecting = false;
+                    collectionList.RemoveAll(id => Array.IndexOf(ids, id) >= 0);
                     if(obj==null){
                         return;
                     }

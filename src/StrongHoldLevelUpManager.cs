@@ -29,9 +29,11 @@ public class StrongHoldLevelUpManager
     private void OnLoadCallBack(bool ret, object data)
     {
         // Levels 3 and below never get the level-up dialog, even though the fetch still happens.
+        // A failed fetch keeps the packages already known.
         if(PlayerData.inst.CityData.mStronghold.mLevel > 3)
         {
-            IAPStorePackagePayload.Instance.Decode(data);
+            if (ret)
+                IAPStorePackagePayload.Instance.Decode(data);
             UI.UIManager.inst.OpenDlg("StrongholdLevelUp/StrongholdLevelUp", null, true, true, true);
         }
     }
