@@ -721,6 +721,10 @@ public class TutorialDialog : MonoBehaviour, ITutorial
                     // shows up or waitTime runs out.
                     needWait = true;
                     break;
+                default:
+                    // Other trigger types advance when the waitTime countdown in OnUpdate runs out.
+                    needWait = true;
+                    break;
             }
         }
         else

@@ -181,7 +181,7 @@ public class TutorialManager : MonoBehaviour
         // Each finished dialog removes the head step and opens the next one.
         TutorialScript.onFinished += NextStep;
 
-        IsRunning = true;
+        isRunning = true;
 
         CityCamera camera = UI.UIManager.inst.cityCamera;
         // Zoom settings are cached here and put back in Terminate.

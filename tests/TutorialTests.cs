@@ -177,9 +177,12 @@ public class TutorialTests
     {
         Run(Data(init => init), Temp("persistent"), host =>
         {
+            int started = 0;
+            TutorialManager.Instance.onTutotialStart += () => started++;
             NewTutorial.Instance.InitTutorial("testb_beginner");
             NewTutorial.Instance.LoadTutorialData(record);
             Assert.Equal(queued, string.Join(" ", TutorialManager.Instance.DataQueue.Select(step => step.name)));
+            Assert.Equal(1, started);
             TutorialManager.Instance.Terminate();
         });
     }
@@ -212,6 +215,29 @@ public class TutorialTests
             Assert.False(TutorialManager.Instance.IsRunning);
             Assert.Equal("finished", NewTutorial.Instance.GetRecordPoint("testb_beginner"));
         }));
+    }
+
+    [Fact]
+    public void AStepWithATriggerTypeMovesOnOnceItsWaitRunsOut()
+    {
+        Run(Data(NewCity), Temp("persistent"), host =>
+        {
+            TutorialData step = NewTutorial.Instance.DataSource.seqData[0].tData[0];
+            step.triggerType = 2;
+            try
+            {
+                host.Run("click npcButton");
+                host.Wait(3f);
+                Assert.Null(Host.Find("Tutorial(Clone)/clickGroup/arrow"));
+                host.Wait(5f);
+                Assert.NotNull(Host.Find("Tutorial(Clone)/clickGroup/arrow"));
+                Assert.Equal("Tutorial_start.2", NewTutorial.Instance.GetRecordPoint("testb_beginner"));
+            }
+            finally
+            {
+                step.triggerType = 0;
+            }
+        });
     }
 
     [Fact]
