@@ -174,6 +174,8 @@ public class OpeningCinematicManager : MonoBehaviour
                 {
                     AssetManager.Instance.LoadAsync(terrainpath, (objterrain, retterrain) =>
                     {
+                        if (!isRunning)
+                            return;
                         GameObject gotr = Utils.DuplicateGOB(objterrain as UnityEngine.GameObject, broadGo.transform);
                         gotr.transform.localScale = UnityEngine.Vector3.one;
                         AssetManager.Instance.UnLoadAsset(terrainpath);
@@ -183,6 +185,9 @@ public class OpeningCinematicManager : MonoBehaviour
                 // scene has something to show.
                 AssetManager.Instance.LoadAsync(citypath, (objcity, retcity) =>
                 {
+                    // A skip while the city loads has already ended the intro and destroyed the board.
+                    if (!isRunning)
+                        return;
                     GameObject gocy = Utils.DuplicateGOB(objcity as UnityEngine.GameObject, broadGo.transform);
                     gocy.name = "OpeningCity";
                     gocy.transform.localScale = UnityEngine.Vector3.one;

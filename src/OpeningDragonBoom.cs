@@ -3,7 +3,8 @@ using UI;
 using System;
 
 /// <summary>
-/// Moves a dragon-fire effect from source to target over movetime seconds, then removes the effect.
+/// Moves a dragon-fire effect from source to target over movetime seconds, then removes the effect
+/// and calls OnFinishHandler.
 /// </summary>
 public class OpeningDragonBoom : MonoBehaviour
 {
@@ -45,6 +46,11 @@ public class OpeningDragonBoom : MonoBehaviour
         if (_isDestroy)
             return;
         VfxManager.Instance.Delete(_vfxId);
+        if (OnFinishHandler != null)
+        {
+            OnFinishHandler.Invoke();
+            OnFinishHandler = null;
+        }
    }
 
     private void OnDestroy()
