@@ -276,7 +276,7 @@ public class BeginnerAssistant
 
     private void ResetMarchId()
     {
-        // Runs at the start of every CreateFakeMarchData, so ClearFakeData only reaches entries
+        // Runs each time CreateFakeMarchData stages a march, so ClearFakeData only reaches entries
         // stored under the most recent id.
         FAKE_MARCH_ID = NetServerTime.inst.ServerTimestamp;
         FAKE_WATCH_TOWER_ID = NetServerTime.inst.ServerTimestamp;
@@ -396,12 +396,12 @@ public class BeginnerAssistant
     /// </summary>
     public void CreateFakeMarchData(long startTime, long endTime)
     {
-        // A fresh id is taken first, so the existence check runs against the new id.
-        ResetMarchId();
+        // The existence check runs against the current id; a fresh id is taken only for a new march.
         if (DBManager.inst.DB_March.Get(FAKE_MARCH_ID) != null)
         {
             return;
         }
+        ResetMarchId();
         long id = FAKE_MARCH_ID;
         GameConfigInfo configSetting = ConfigManager.inst.DB_GameConfig.GetData("enemy_invade_troops_march_time");
         if (configSetting != null)

@@ -214,12 +214,12 @@ public class TinyAssistantProxy
 
     public void Reset()
     {
+        Clear();
         if (_current != null)
         {
             _current.Finish();
             _current = null;
         }
-        Clear();
     }
 
     public void Next()
@@ -246,13 +246,13 @@ public class TinyAssistantProxy
 
     public void Dipose()
     {
+        Clear();
+
         if (_current != null)
         {
             _current.Finish();
             _current = null;
         }
-
-        Clear();
 
         if (PlayerData.inst.CityData != null)
         {

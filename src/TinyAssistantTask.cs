@@ -208,6 +208,10 @@ public class TinyAssistantUITask : TinyAssistantTask
     {
         Oscillator.Instance.secondEvent -= OnProcess;
         UIManager.inst.OnWindowClear -= OnWindowClear;
+        if (_button != null)
+        {
+            EventDelegate.Remove(_button.onClick, OnClick);
+        }
     }
 
     protected override LPBase GetLinkHudData()

@@ -25,22 +25,27 @@ public class TinyAssistantTests
         {
             TinyAssistantProxy.Instance.Reset();
             DB.DBManager.inst.DB_CityMap.Datas.Clear();
+            DB.DBManager.inst.DB_March.Datas.Clear();
+            DB.DBManager.inst.DB_WatchTower.Datas.Clear();
             JobManager.Instance.Datas.Clear();
             host.Shutdown();
         }
     }
 
+    // A player without a dragon knight: a tap on the knights hall starts the summon guide.
+    static void WithoutKnight(string data)
+    {
+        string init = Path.Combine(data, "replies", "init.json");
+        System.Collections.Hashtable reply = (System.Collections.Hashtable)Utils.Json2Object(File.ReadAllText(init), true);
+        ((System.Collections.Hashtable)reply["data"]).Remove("dragon_knight");
+        File.WriteAllText(init, Utils.Object2Json(reply));
+        DB.DBManager.inst.DB_DragonKnight.Datas.Clear();
+    }
+
     [Fact]
     public void KnightHallGuidePointsAtEachTargetAndEndsOnItsLastClick()
     {
-        Play(data =>
-        {
-            string init = Path.Combine(data, "replies", "init.json");
-            System.Collections.Hashtable reply = (System.Collections.Hashtable)Utils.Json2Object(File.ReadAllText(init), true);
-            ((System.Collections.Hashtable)reply["data"]).Remove("dragon_knight");
-            File.WriteAllText(init, Utils.Object2Json(reply));
-            DB.DBManager.inst.DB_DragonKnight.Datas.Clear();
-        }, host =>
+        Play(WithoutKnight, host =>
         {
             host.Run("click mDragonKnight");
             Assert.Equal("Your knights hall is ready, my lord. Summon your dragon knight there!", Host.Find("NpcDialogPopup(Clone)/left/content").GetComponent<UILabel>().text);
@@ -114,6 +119,24 @@ public class TinyAssistantTests
     }
 
     [Fact]
+    public void AGuideStartedOverARunningOneLeavesNoStepOfTheOldOneRunning()
+    {
+        Play(data =>
+        {
+            WithoutKnight(data);
+            Reply(data, "City_collectResource", "{\"ok\":1,\"data\":{\"city_map\":[{\"building_id\":3007,\"job_id\":8101}],\"job\":[{\"job_id\":8101,\"start_time\":1764990000,\"end_time\":1765003600}]}}");
+        }, host =>
+        {
+            host.Run("click farm_101");
+            host.Run("click mDragonKnight");
+            host.Run("fingerup");
+            host.Wait(2);
+            Assert.Contains("Speed it up!", host.Dump("ui2DCamera"));
+            Assert.Null(Host.Find("mDragonKnight/Hint(Clone)"));
+        });
+    }
+
+    [Fact]
     public void ANewBuildingsJobStartsTheGuideOnThatBuilding()
     {
         Play(data => Reply(data, "City_collectResource", "{\"ok\":1,\"data\":{\"city_map\":[{\"building_id\":3010,\"city_id\":2001,\"type\":\"farm\",\"slot_id\":103,\"level\":0,\"job_id\":8401}],\"job\":[{\"job_id\":8401,\"start_time\":1764990000,\"end_time\":1765007200}]}}"), host =>
@@ -125,6 +148,25 @@ public class TinyAssistantTests
             host.Run("click arrow");
             host.Wait(2);
             Assert.NotNull(Host.Find("farm_103/Hint(Clone)"));
+        });
+    }
+
+    [Fact]
+    public void ASecondFakeMarchJobStagesNoSecondMarch()
+    {
+        Play(data =>
+        {
+            string init = Path.Combine(data, "replies", "init.json");
+            File.WriteAllText(init, File.ReadAllText(init).Replace("\"job\": [", "\"job\": [{\"job_id\":9001,\"event_type\":3,\"start_time\":1765000000,\"end_time\":1765003600},"));
+            Reply(data, "City_collectResource", "{\"ok\":1,\"data\":{\"job\":[{\"job_id\":9002,\"event_type\":3,\"start_time\":1765000010,\"end_time\":1765003600}]}}");
+        }, host =>
+        {
+            Func<int> staged = () => DB.DBManager.inst.DB_March.Datas.Values.Count(m => m.type == DB.MarchData.MarchType.monster_attack);
+            Assert.Equal(1, staged());
+            host.Run("click farm_101");
+            host.Run("fingerup");
+            host.Wait(1);
+            Assert.Equal(1, staged());
         });
     }
 
