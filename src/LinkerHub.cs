@@ -291,6 +291,7 @@ public class LinkerHub : MonoBehaviour
         UIManager.inst.CloseDlg(null);
         var fplot = new LPFocusPlot();
         fplot.Zone = lpbobj.zone;
+        fplot.buildingType = lpbobj.buildingType;
         StartCoroutine(FocusPlot(fplot));
     }
 

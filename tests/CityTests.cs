@@ -267,6 +267,7 @@ public class CityTests
             Assert.Equal("farm_101", hint("LPUpgrade", "{\"buildingType\":\"farm\",\"TarLvl\":7}").name);
             Assert.Equal("farm_101", hint("LPNothing", "{}").name);
             Assert.Empty(Asked(() => Assert.Equal("Plot8", hint("LPDialog", "{\"dType\":\"Barracks/TrainTroopDlg\",\"dParaClassName\":\"TrainTroopDlg+Parameter\",\"dPara\":\"{\\\"UnitID\\\":\\\"cavalry_t1\\\"}\"}").name)));
+            Assert.Equal("stables", Host.Find("Plot8/Hint(Clone)").GetComponent<HintPrefab>().Para);
         });
     }
 
