@@ -51,8 +51,8 @@ public class CRSpline
     public void AddSplinePoint(Vector3 v)
     {
         vp.Add(new V3(v));
-        // Step is 1/Count, so with 4 points each segment covers 0.25 of t.
-        delta_t = 1f / vp.Count;
+        // N points make N-1 segments, so with 4 points each segment covers a third of t.
+        delta_t = 1f / Mathf.Max(1, vp.Count - 1);
     }
 
     // /获取基于Spline方程的插值点

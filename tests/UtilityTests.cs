@@ -60,15 +60,15 @@ public class UtilityTests
         {
             spline.AddSplinePoint(p);
         }
-        Assert.Equal(points[1], spline.GetInterpolatedSplinePoint(0.25f));
-        Assert.Equal(points[2], spline.GetInterpolatedSplinePoint(0.5f));
+        Assert.Equal(points[1], spline.GetInterpolatedSplinePoint(1f / 3));
+        Assert.Equal(points[2], spline.GetInterpolatedSplinePoint(2f / 3));
 
         EnvelopeGraph graph = new EnvelopeGraph();
         graph.AddItem(new Vector2(0, 0));
         graph.AddItem(new Vector2(10, 1));
         Assert.Equal(0.3f, graph.GetValue(3f), 4);
         graph.SetSpline(spline);
-        Assert.Equal(1f, graph.GetValue(2.5f), 4);
+        Assert.Equal(1.5f, graph.GetValue(5f), 4);
         Assert.Equal(0f, graph.GetValue(11f));
     }
 
