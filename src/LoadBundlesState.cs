@@ -37,7 +37,7 @@ public class LoadBundlesState:LoadBaseState
     int COMPLETE_COUNT = 0;
     /// <summary>
     /// Requests in flight. It is capped per frame by SplashDataConfig.CACHE_BUNDLE_COUT_FRAME and
-    /// drops by one on every load callback, success or failure.
+    /// drops by one on every load callback of its bundles, success or failure.
     /// </summary>
     int current = 0;
     int total = 0;
@@ -218,6 +218,13 @@ public class LoadBundlesState:LoadBaseState
 
     void OnBundleLoadFinished(string name, bool success)
     {
+        // BundleManager raises this for every bundle, so bundles not owned by this state are
+        // ignored.
+        int dot = name.IndexOf('.');
+        if (!currentBundles.ContainsKey(dot > -1 ? name.Substring(0, dot) : name))
+        {
+            return;
+        }
         // Failures also lower the count, so a failed bundle frees its slot for the retry.
         --current;
         if (success)

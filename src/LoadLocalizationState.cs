@@ -126,7 +126,7 @@ public class LoadLocalizationState:LoadBaseState
             return;
         }
         // Dispatch is capped the same way as in LoadBundlesState. current is lowered on every load
-        // callback.
+        // callback of its bundles.
         while (current < SplashDataConfig.CACHE_BUNDLE_COUT_FRAME && bundleNames.Count > 0)
         {
             ++current;
@@ -137,6 +137,13 @@ public class LoadLocalizationState:LoadBaseState
 
     void OnBundleLoadFinished(string name, bool success)
     {
+        // BundleManager raises this for every bundle, so bundles not owned by this state are
+        // ignored.
+        int dot = name.IndexOf('.');
+        if (!currentBundles.ContainsKey(dot > -1 ? name.Substring(0, dot) : name))
+        {
+            return;
+        }
         --current;
         if (success)
         {

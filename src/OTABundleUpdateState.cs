@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Collections;
+using I2.Loc;
 
 public class OTABundleUpdateState : LoadBaseState
 {
@@ -51,6 +52,11 @@ public class OTABundleUpdateState : LoadBaseState
             return;
         }
         InitOTAList();
+        if (otaversionStack.Count == 0)
+        {
+            Finish();
+            return;
+        }
         BeginUpdateOTABundle();
     }
 
@@ -83,8 +89,10 @@ public class OTABundleUpdateState : LoadBaseState
                 }
             }
         }
-        else
+        else if (cachingOtaBundle.Contains(name))
         {
+            // The failed pack is fetched again when the player retries; the queue waits for it.
+            NetWorkDetector.Instance.RetryTip(delegate { BundleManager.Instance.CacheBundle(name); }, ScriptLocalization.Get("data_error_title", true), ScriptLocalization.Get("data_error_loading2_description", true));
         }
     }
 

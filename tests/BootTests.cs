@@ -216,6 +216,50 @@ public class BootTests
     }
 
     [Fact]
+    public void WithoutIncrementalBundlesTheOtaStepStillEnds()
+    {
+        System.Collections.Generic.List<string> bi = new System.Collections.Generic.List<string>();
+        Application.LogCallback log = (text, stack, type) => bi.Add(text);
+        string data = ServerData();
+        Write(data, "version.json", File.ReadAllText(Path.Combine(data, "version.json")).Replace("\"ota+kingdom_1.assetbundle\": \"1\"", ""));
+        Application.logMessageReceived += log;
+        Host host = Boot(data, Temp("persistent"));
+        Application.logMessageReceived -= log;
+        Run(host, () =>
+        {
+            Assert.Single(bi, t => t.StartsWith("[BI] loading {\"d_c1\":{\"value\":\"5\""));
+            Assert.Equal(GameEngine.GameMode.CityMode, GameEngine.Instance.CurrentGameMode);
+        });
+    }
+
+    [Fact]
+    public void ABundleThatFailsToDownloadLeadsToTheRetryDialogAndRetryFetchesIt()
+    {
+        string data = ServerData();
+        string persistent = Temp("persistent");
+        Run(Boot(data, persistent), () => { });
+        Write(data, "version.json", File.ReadAllText(Path.Combine(data, "version.json")).Replace("\"ota+kingdom_1.assetbundle\": \"1\"", "\"ota+kingdom_1.assetbundle\": \"2\""));
+        Host host = new Host(persistent);
+        host.StartServer(data);
+        host.Boot();
+        while (HockeyAppCustomLogHeader.LoadingState != "LoadBundlesState")
+        {
+            host.Frames(1);
+        }
+        host.Shutdown();
+        host.Wait(3f);
+        Run(host, () =>
+        {
+            Assert.Contains("content  text=\"Resources failed to load.\"", host.Dump());
+            host.StartServer(data);
+            host.Run("click centerButton");
+            host.Wait(3f);
+            Assert.Equal(GameEngine.GameMode.CityMode, GameEngine.Instance.CurrentGameMode);
+            Assert.True(File.Exists(Path.Combine(persistent, "bundles", "ota+kingdom_1.assetbundle")));
+        });
+    }
+
+    [Fact]
     public void ABundleWhoseVersionChangedIsFetchedAgain()
     {
         string data = ServerData();
