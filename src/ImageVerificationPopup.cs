@@ -67,6 +67,10 @@ public class ImageVerificationPopup : Popup
 	public override void OnHide(UIControler.UIParameter orgParam)
 	{
 		base.OnHide(orgParam);
+		for (int i = 0; i < _allButtons.Length; ++i)
+		{
+			_allButtons[i].onClick.Clear();
+		}
 		MessageHub.inst.GetPortByAction("suspect:checkOfflineAnswer").RemoveEvent(OnVerificationResponse);
 		MessageHub.inst.GetPortByAction("suspect:refreshQuestion").RemoveEvent(OneRefreshVerificationCodeResponse);
 	}
@@ -95,14 +99,11 @@ public class ImageVerificationPopup : Popup
 		if (refresh)
 		{
 			bool alreadyRefreshed = false;
-			// The refresh response only sets the flag when the result is true; on a failed result
-			// this coroutine keeps waiting until the next LoadVerificationCode stops it.
+			// Either result ends the wait; after a failed refresh the current question's picture is
+			// loaded again.
 			RequestManager.inst.SendRequest("suspect:refreshQuestion", null, (bool result, object data) =>
 			{
-				if (result)
-				{
-					alreadyRefreshed = true;
-				}
+				alreadyRefreshed = true;
 			});
 			while (!alreadyRefreshed)
 			{
@@ -136,6 +137,8 @@ public class ImageVerificationPopup : Popup
 				--time;
 			}
 		}
+		// Refresh is enabled again even when every attempt failed, so the player can ask again.
+		_buttonRefresh.isEnabled = true;
 		if (GameEngine.IsReady())
 		{
 			UIManager.inst.HideSystemBlocker("FullScreenWait");

@@ -144,6 +144,7 @@ public class PhoneVerificationPopup : Popup
 		}
 		// The cooldown starts as soon as a valid number is sent, before any response arrives.
 		_leftCdTime = _cdTime;
+		_buttonGetCode.isEnabled = false;
 
 		Hashtable hashtable = new Hashtable();
 		hashtable["tel"] = _inputPhoneNumber.value;

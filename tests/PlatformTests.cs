@@ -184,6 +184,28 @@ public class PlatformTests
     }
 
     [Fact]
+    public void ThePicturePuzzleCanBeRefreshedAfterItsPictureOrTheRefreshFails()
+    {
+        string data = SuspectData(1);
+        string picture = Path.Combine(data, "verification", "q7.jpg");
+        File.Move(picture, picture + ".later");
+        Run(data, true, host =>
+        {
+            PushSuspectCheck(host);
+            host.Wait(2f);
+            Assert.DoesNotContain("_buttonRefresh  disabled", host.Dump("ImageVerificationPopup(Clone)"));
+            Assert.Null(Host.Find("FullScreenWait(Clone)"));
+
+            File.Move(picture + ".later", picture);
+            Write(data, "replies/suspect_refreshQuestion.json", "{\"ok\":0}");
+            host.Run("click _buttonRefresh");
+            host.Wait(1f);
+            Assert.Contains("_verificationTexture  texture=q7\n  _buttonRefresh\n", host.Dump("ImageVerificationPopup(Clone)"));
+            Assert.Null(Host.Find("FullScreenWait(Clone)"));
+        });
+    }
+
+    [Fact]
     public void SuspectCheckOfTypeTwoOpensThePhonePopupThatChecksTheNumberAndCoolsDown()
     {
         Run(SuspectData(2), true, host =>
