@@ -272,8 +272,9 @@ public class U8IapAndroid : BasePaymentWrapper {
         pp.productName = productName;
         pp.buyNum = 1;
         var priceString = productData["price_amount"].ToString();
-        var iPrice = 0;
-        int.TryParse(priceString, out iPrice);
+        double dPrice = 0;
+        double.TryParse(priceString, out dPrice);
+        var iPrice = Mathf.RoundToInt((float)dPrice);
         Log("Product price is " + iPrice);
         pp.price = iPrice;
         Dictionary<string, string> userInfo =

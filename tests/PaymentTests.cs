@@ -106,6 +106,25 @@ public class PaymentTests
     }
 
     [Fact]
+    public void U8PurchaseOfAProductPricedWithCentsSendsItsPrice()
+    {
+        BuyPackage("ww2_cn_u8", data =>
+        {
+            File.WriteAllText(Path.Combine(data, "config", "iap_platform.json"), "{\"headers\":[\"product_id\",\"platform\"],\"2\":[\"gold_6\",\"wechat\"]}");
+            File.WriteAllText(Path.Combine(data, "config", "iap_price_default.json"), "{\"headers\":[\"product_id\",\"cny\"],\"7\":[\"gold_6\",5.99]}");
+            Edit(Path.Combine(data, "version.json"), version =>
+            {
+                version["configs"]["iap_platform.json"] = "1";
+                version["configs"]["iap_price_default.json"] = "1";
+            });
+        }, (host, logged) =>
+        {
+            host.Run("click buyButton");
+            Assert.StartsWith("[U8] pay gold_6 \"Newbie package\" 6 x1", logged.Single(l => l.StartsWith("[U8] pay")));
+        });
+    }
+
+    [Fact]
     public void OfficialChannelAsksThePaymentServerToSignThenWechatPayAnswersUnpaid()
     {
         BuyPackage("ww2_cn_official", data => { }, (host, logged) =>
