@@ -325,6 +325,7 @@ using UI;
                 // Without the warning flag, the warning label is deactivated.
                 if ((p.displayType & PanelChangeType.ChoiceWarning) > 0)
                 {
+                    panel.Choice_Warning.gameObject.SetActive(true);
                     panel.Choice_Warning.text = p.warningText;
                 }
                 else

@@ -34,7 +34,7 @@ public class TouchKeyboardAdaptor : UIWidget
         Rect rect = TouchScreenKeyboard.area;
         // Converts the keyboard height from screen pixels to widget units: a 600 px keyboard on a
         // 1200 px screen with height 800 lifts the bottom by 400.
-        bottomAnchor.Set(0, -rect.height / Screen.height * height);
+        bottomAnchor.Set(0, rect.height / Screen.height * height);
     }
 
     private void Revert()

@@ -13,7 +13,7 @@ public class UILabelPostProcess
 
         // Matches one to four digits on each side of a colon; longer numbers match only in part.
         string pattern = @"\d{1,4}:\d{1,4}";
-        MatchCollection matches = Regex.Matches(uiLabel.text, pattern);
+        MatchCollection matches = Regex.Matches(uiLabel.processedText, pattern);
 
         if (template == null || matches.Count < 1)
             return;
@@ -77,6 +77,8 @@ public class UILabelPostProcess
                 {
                     rowNum++;
                     posX = width;
+                    realText.Append(ch);
+                    continue;
                 }
                 float glyphWidth = NGUIText.GetGlyphWidth(ch, 0) + charSpacing;
                 // A non-positive glyph width falls back to the font size so the line still

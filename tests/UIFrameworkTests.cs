@@ -107,6 +107,17 @@ public class UIFrameworkTests
     }
 
     [Fact]
+    public void AChoiceBlockerShowsItsWarningAfterOneWithoutIt()
+    {
+        Host host = Boot();
+        UIManager.inst.ShowSystemBlocker("CommonBlocker", new CommonBlocker.Parameter { type = CommonBlocker.CommonBlockerType.choice, descriptionText = "Leave?" });
+        host.Run("click Choice_LeftButton");
+        UIManager.inst.ShowSystemBlocker("CommonBlocker", new CommonBlocker.Parameter { type = CommonBlocker.CommonBlockerType.choice, displayType = CommonBlocker.Parameter.DEFUALT_CHOICE | CommonBlocker.PanelChangeType.ChoiceWarning, warningText = "No way back" });
+        host.Frames(1);
+        Assert.Contains("Choice_Warning  text=\"No way back\"", host.Dump("CommonBlocker(Clone)"));
+    }
+
+    [Fact]
     public void ToastsWaitForLoadingThenShowOneAfterAnotherAndFade()
     {
         Host host = Boot();
