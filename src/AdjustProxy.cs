@@ -46,7 +46,7 @@ public class AdjustProxy
         AdjustConfig config = new AdjustConfig(this.appToken, GetEnironment());
         config.setLogLevel(AdjustLogLevel.Suppress);
         if (!string.IsNullOrEmpty(trackerToken)) config.setDefaultTracker(trackerToken);
-        config.setLogLevel(AdjustLogLevel.Verbose);
+        if (GetEnironment() != AdjustEnvironment.Production) config.setLogLevel(AdjustLogLevel.Verbose);
         config.setSendInBackground(this.sendInBackground);
         config.setEventBufferingEnabled(this.eventBuffering);
         config.setLaunchDeferredDeeplink(this.launchDeferredDeeplink);

@@ -26,10 +26,11 @@ public class DebugConsole : MonoBehaviour
         _instance = this;
         DebugMenu menu = GetComponent<DebugMenu>();
 
-        // parameters[0] is read with no length check, so "-spi" without an argument throws.
+        // "-spi" without an argument does nothing.
         AddToCommandDictionary("-spi", (string[] parameters) =>
         {
-            menu.AddEquipment(parameters[0]);
+            if (parameters.Length > 0)
+                menu.AddEquipment(parameters[0]);
         });
 
         AddToCommandDictionary("help", ShowCommands);
