@@ -290,6 +290,7 @@ public class AlliancePackageMainDialog : Dialog
         long page = AlliancePackageManager.Instance.PrevPage();
         Pager.SetPage((int)page);
 
+        isRequesting = false;
         RequestLoadInBatch();
     }
     void OnPagerRight()
@@ -297,6 +298,7 @@ public class AlliancePackageMainDialog : Dialog
         long page = AlliancePackageManager.Instance.NextPage();
         Pager.SetPage((int)page);
 
+        isRequesting = false;
         RequestLoadInBatch();
     }
 
@@ -304,8 +306,9 @@ public class AlliancePackageMainDialog : Dialog
     {
         _state = state;
 
-        // The request goes out before the label changes. If a request is already pending, no new
-        // load is made for the new tab, and the list stays as the earlier response leaves it.
+        // The request goes out before the label changes. A load still pending, for the other tab
+        // or from before the dialog was hidden, does not hold back the load for this tab.
+        isRequesting = false;
         RequestLoadInBatch();
 
         if (_state == State.Claim)
@@ -409,7 +412,8 @@ public class AlliancePackageMainDialog : Dialog
 
     /// <summary>
     /// The isRequesting flag blocks overlapping loads and is cleared by the load-complete
-    /// callbacks, which the manager raises for failed loads too.
+    /// callbacks, which the manager raises for failed loads too; a tab switch or page turn clears
+    /// it first.
     /// </summary>
     void RequestLoadInBatch()
     {

@@ -79,7 +79,7 @@ public class AlliancePackageOneKeyPopup : Popup
             packageIDList[i] = data.PackageID;
         }
 
-        // This honor total is summed but not used below; the glory animation uses a fixed amount.
+        // The glory animation shows the honor total of the claimed packages.
         long honor = 0;
         for (int i = 0; i < _packageDataList.Count; ++i)
         {
@@ -116,7 +116,7 @@ public class AlliancePackageOneKeyPopup : Popup
                 Rewards = dic,
             });
 
-            RewardsCollectionAnimator.Instance.CollectGlory(100, true);
+            RewardsCollectionAnimator.Instance.CollectGlory((int)honor, true);
         });
     }
 

@@ -423,6 +423,26 @@ public class AllianceTests
     }
 
     [Fact]
+    public void ATabTappedOrTheDialogShownAgainWhileAPageLoadsLoadsItsOwnList()
+    {
+        Play(host =>
+        {
+            host.Run("open AlliancePackage/AlliancePackageMainDialog Dlg");
+            UICamera.Notify(Host.Find("TabButtonBar/buttons[1]"), "OnClick", null);
+            UICamera.Notify(Host.Find("TabButtonBar/buttons[0]"), "OnClick", null);
+            host.Frames(3);
+            Assert.Equal(2, Sent("AllianceGift:loadClaimable").Count);
+            Assert.Equal(2, Host.Find("ScrollView/Grid").GetComponentsInChildren<AlliancePackageComponent>().Length);
+            UICamera.Notify(Host.Find("TabButtonBar/buttons[1]"), "OnClick", null);
+            host.Run("open Alliance/AllianceBlockListDlg Dlg");
+            host.Run("click AllianceBlockListDlg(Clone)/backButton");
+            host.Frames(3);
+            Assert.Equal(3, Sent("AllianceGift:loadClaimable").Count);
+            Assert.Equal(2, Host.Find("ScrollView/Grid").GetComponentsInChildren<AlliancePackageComponent>().Length);
+        });
+    }
+
+    [Fact]
     public void HonourBarShowsTheProgressTowardsTheNextTier()
     {
         Play(host =>
