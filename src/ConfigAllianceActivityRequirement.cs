@@ -20,6 +20,7 @@ public class ConfigAllianceActivityRequirement
     public void BuildDB(object res)
     {
         parse.Parse<AllianceActivityRequirementInfo, string>(res as Hashtable, "ID", out datas, out dicByUniqueId);
+        dicByActivityMainID = null;
     }
 
     #region Interface
@@ -107,7 +108,7 @@ public class ConfigAllianceActivityRequirement
             }
 
         }
-        return dicByActivityMainID[internalID];
+        return dicByActivityMainID.ContainsKey(internalID) ? dicByActivityMainID[internalID] : new List<AllianceActivityRequirementInfo>();
     }
 
 

@@ -21,6 +21,8 @@ public class ConfigAllianceActivityReward
     public void BuildDB(object res)
     {
         parse.Parse<AllianceActivityReward, string>(res as Hashtable, "ID", out datas, out dicByUniqueId);
+        dicByMainInternalID = null;
+        rewardInfoMap = null;
     }
 
     #region Interface
@@ -48,8 +50,8 @@ public class ConfigAllianceActivityReward
     }
 
     /// <summary>
-    /// Assumes one row per sub activity: Add throws on the first duplicate ActivityMainSubInfo_ID,
-    /// and an absent id throws on lookup.
+    /// With one row per alliance level of a sub activity, the row with the highest internal id is
+    /// kept; an absent id gives null.
     /// </summary>
     public AllianceActivityReward GetDataByMainInternalID(long internalID)
     {
@@ -58,10 +60,12 @@ public class ConfigAllianceActivityReward
             dicByMainInternalID = new Dictionary<long, AllianceActivityReward>();
             foreach (KeyValuePair<long, AllianceActivityReward> item in dicByUniqueId)
             {
-                dicByMainInternalID.Add(item.Value.ActivityMainSubInfo_ID, item.Value);
+                dicByMainInternalID[item.Value.ActivityMainSubInfo_ID] = item.Value;
             }
         }
-        return dicByMainInternalID[internalID];
+        AllianceActivityReward reward = null;
+        dicByMainInternalID.TryGetValue(internalID, out reward);
+        return reward;
     }
 
     /// <summary>
@@ -89,8 +93,7 @@ public class ConfigAllianceActivityReward
     }
 
     /// <summary>
-    /// A second string-keyed map built lazily from the same rows as datas; never reset after a
-    /// rebuild.
+    /// A second string-keyed map built lazily from the same rows as datas; reset by a rebuild.
     /// </summary>
     private Dictionary<string, AllianceActivityReward> rewardInfoMap;
     public AllianceActivityReward GetDataByID(string id)

@@ -40,7 +40,7 @@ public class AlliancePackageInfo
 
 /// <summary>
 /// Gift package table. The daily and package lists are built lazily on first request and cached
-/// from then on.
+/// until the table is cleared.
 /// </summary>
 public class ConfigAlliancePackage
 {
@@ -58,8 +58,6 @@ public class ConfigAlliancePackage
     /// <param name="res">Res.</param>
     public void BuildDB(object res)
     {
-        // Parsing again replaces the dictionaries but not the cached lists, so the lists keep
-        // whatever was built before.
         parse.Parse<AlliancePackageInfo, string>(res as Hashtable, "ID", out datas, out dicByUniqueId);
     }
 
@@ -141,5 +139,8 @@ public class ConfigAlliancePackage
             dicByUniqueId.Clear();
             dicByUniqueId = null;
         }
+
+        dailyInfoList = null;
+        packageInfoList = null;
     }
 }

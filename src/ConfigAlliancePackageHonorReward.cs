@@ -87,5 +87,7 @@ public class ConfigAlliancePackageHonorReward
             dicByUniqueId.Clear();
             dicByUniqueId = null;
         }
+
+        dataList = null;
     }
 }

@@ -62,8 +62,7 @@ public class AllianceTechInfo
     [Config(Name = "change_ore_chance")]
     public float ChangeOreChance;
     /// <summary>
-    /// Indices above maxExpIndex return TotalExp. Any other index returns the value at maxExpIndex,
-    /// whatever the argument is.
+    /// Indices above maxExpIndex return TotalExp; any other index returns its own exp value.
     /// </summary>
     public int GetExp(int index)
     {
@@ -71,7 +70,7 @@ public class AllianceTechInfo
         {
             return TotalExp;
         }
-        return exps[maxExpIndex];
+        return exps[index];
     }
     public string ImagePath
     {

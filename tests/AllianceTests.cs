@@ -18,10 +18,14 @@ public class AllianceTests
         return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "alliance-tests-" + Guid.NewGuid().ToString("N"), name)).FullName;
     }
 
-    static void Play(Action<Host> run, bool member = true)
+    static void Play(Action<Host> run, bool member = true, Action<string> edit = null)
     {
         string data = Data = Temp("data");
         TestData.CopyServerData(data);
+        if (edit != null)
+        {
+            edit(data);
+        }
         string init = Path.Combine(data, "replies", "init.json");
         File.WriteAllText(init, File.ReadAllText(init).Replace("\"city_id\": 2001,", "\"city_id\": 2001, \"alliance_id\": " + (member ? 55 : 0) + ","));
         if (member)
@@ -511,7 +515,10 @@ public class AllianceTests
             Assert.Equal(100, c.DB_AlliancePackageHonorReward.GetInfo("honor_1").RequireHonorPoint);
             Assert.Equal(11, c.DB_AllianceActivityMainSub.GetData("sub_gather").internalId);
             Assert.Equal("req_gather", c.DB_AllianceActivityRequirement.GetRequireByActivityMainID(11).Single().ID);
+            Assert.Empty(c.DB_AllianceActivityRequirement.GetRequireByActivityMainID(12));
             Assert.Equal(31, c.DB_AllianceActivityReward.GetDataByID("reward_gather_1").internalId);
+            Assert.Equal(11, c.DB_AllianceActivityReward.GetDataByMainInternalID(11).ActivityMainSubInfo_ID);
+            Assert.Equal("reward_gather_2", c.DB_AllianceActivityReward.GetCurrentStepReward(11, 2).ID);
             Assert.Equal("rank_2", c.DB_AllianceActivityRankReward.GetRewardInfo(1, 5).ID);
             Assert.Equal(3002, c.DB_AllianceActivityChest.GetDataByAllianceLevel(1).ChestId);
             Assert.Equal(new[] { "smelt_a", "smelt_b" }, c.DB_AllianceHeroHallSmelter.GetInfoList().Select(i => i.id));
@@ -523,6 +530,31 @@ public class AllianceTests
             Assert.Equal(new long[] { 3001 }, c.DB_DropMain.GetDropMainDataListByDropGroupId(501).Where(d => d.Chance > 0).Select(d => d.ItemId));
             c.DB_TradeAssistanceMain.GetByGroupId(1).Clear();
             Assert.Equal(2, c.DB_TradeAssistanceMain.GetByGroupId(1).Count);
+        });
+    }
+
+    [Fact]
+    public void GiftTablesListTheConfigOfTheLatestStart()
+    {
+        ConfigManager c = ConfigManager.inst;
+        Play(host => Assert.Equal(new[] { 2, 2, 2 }, new[] { c.DB_AlliancePackage.GetAllDailyInfo().Count, c.DB_AlliancePackage.GetAllPackageInfo().Count, c.DB_AlliancePackageHonorReward.GetAllInfo().Count }));
+        Play(host =>
+        {
+            Assert.Equal(new[] { "daily_chest" }, c.DB_AlliancePackage.GetAllDailyInfo().Select(i => i.ID));
+            Assert.Equal(new[] { "gift_iron" }, c.DB_AlliancePackage.GetAllPackageInfo().Select(i => i.ID));
+            Assert.Equal(new long[] { 100 }, c.DB_AlliancePackageHonorReward.GetAllInfo().Select(i => i.RequireHonorPoint));
+        }, true, data =>
+        {
+            foreach (string[] drop in new[] { new[] { "alliance_package.json", "102", "202" }, new[] { "alliance_package_honor_reward.json", "2" } })
+            {
+                string file = Path.Combine(data, "config", drop[0]);
+                Hashtable table = (Hashtable)Utils.Json2Object(File.ReadAllText(file), true);
+                foreach (string row in drop.Skip(1))
+                {
+                    table.Remove(row);
+                }
+                File.WriteAllText(file, Utils.Object2Json(table));
+            }
         });
     }
 

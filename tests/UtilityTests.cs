@@ -113,6 +113,13 @@ public class UtilityTests
     }
 
     [Fact]
+    public void AllianceTechGivesTheExpOfTheAskedLevel()
+    {
+        AllianceTechInfo tech = new AllianceTechInfo { exps = new[] { 0, 10, 20, 30, 0, 0 }, maxExpIndex = 3, TotalExp = 60 };
+        Assert.Equal(new[] { 10, 20, 30, 60 }, new[] { tech.GetExp(1), tech.GetExp(2), tech.GetExp(3), tech.GetExp(4) });
+    }
+
+    [Fact]
     public void ReplaceColorAndZScaleComputeFromTheirSettings()
     {
         new Host();
