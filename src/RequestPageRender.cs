@@ -176,8 +176,8 @@ public class RequestPageRender : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Unlike IsRequestingInGroup, this matches the first entry in the group whether or not it is
-	/// requesting; the result is null when no render has that item id.
+	/// Matches the first requesting entry in the group, as IsRequestingInGroup does; the result is
+	/// null when no render has that item id.
 	/// </summary>
 	GoodsItemRender GetRequestingItem()
 	{
@@ -187,7 +187,7 @@ public class RequestPageRender : MonoBehaviour
 		
 		for (int i = 0; i < marketPlaceDatas.Count; i++)
 		{
-			if (marketPlaceDatas[i].DataKey.GroupId == groupInfo.internalId)
+			if (marketPlaceDatas[i].DataKey.GroupId == groupInfo.internalId && marketPlaceDatas[i].IsRequesting)
 			{
 				ret = GetByItemId(marketPlaceDatas[i].ItemId);
 				break;

@@ -288,6 +288,19 @@ public class AllianceTests
     }
 
     [Fact]
+    public void GoodsRequestPageOpensOnTheItemBeingRequested()
+    {
+        Play(host =>
+        {
+            RequestPageRender page = Row<RequestPageRender>("Alliance/RequestPageRender");
+            MarketPlaceDataKey key = new MarketPlaceDataKey { Uid = 1001, GroupId = 1 };
+            List<MarketPlaceData> goods = new List<MarketPlaceData> { new MarketPlaceData { DataKey = key, ItemId = 3002, ItemNum = 1 }, new MarketPlaceData { DataKey = key, ItemId = 3001, ItemNum = 4, IsRequesting = true } };
+            page.ShowContent(new TradeAssistanceGroupInfo { internalId = 1, requestWeight = 100 }, new MutualAidMemberData { memberData = new AllianceMemberData { uid = 1001 }, memberGoods = goods });
+            Assert.Equal(ConfigManager.inst.DB_Items.GetItem(3001).LocName, page.itemNameRight.text);
+        });
+    }
+
+    [Fact]
     public void ApplicantRowShowsTheApplicantAndAccepts()
     {
         Play(host =>
