@@ -55,7 +55,9 @@ public class ButtonBar : MonoBehaviour {
 		grid = gameObject.GetComponent<UIGrid>();
 		grid.arrangement = UIGrid.Arrangement.Horizontal;
 		grid.hideInactive = true;
-		_children = new List<Transform>();
+		// Buttons already saved under the bar are taken in, so the first rebuild pools and reuses
+		// them instead of adding count more.
+		_children = grid.GetChildList();
 	}
 
 	void ReCreate() {
@@ -79,6 +81,8 @@ public class ButtonBar : MonoBehaviour {
 		grid.repositionNow = true;
 		grid.Reposition();
 
+		if (_selectedIndex >= _children.Count)
+			_selectedIndex = 0;
         ResetSelected();
 	}
 

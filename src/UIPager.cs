@@ -124,11 +124,17 @@ public class UIPager : MonoBehaviour {
     }
 
     private void OnEnable() {
+        if (!_isValid) {
+            return;
+        }
         UIEventListener.Get(ButtonLeft.gameObject).onClick = OnLeftClick;
         UIEventListener.Get(ButtonRight.gameObject).onClick = OnRightClick;
     }
 
     private void OnDisable() {
+        if (!_isValid) {
+            return;
+        }
         UIEventListener.Get(ButtonLeft.gameObject).onClick = null;
         UIEventListener.Get(ButtonRight.gameObject).onClick = null;
     }

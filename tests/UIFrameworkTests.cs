@@ -141,6 +141,12 @@ public class UIFrameworkTests
         Assert.Equal(new[] { true, false, false }, grid.GetChildList().Select(t => t.GetComponent<UIToggle>().value));
         bar.SelectedIndex = 2;
         Assert.Equal(new[] { false, false, true }, grid.GetChildList().Select(t => t.GetComponent<UIToggle>().value));
+        bar.count = 1;
+        host.Frames(1);
+        Assert.Equal(new[] { true }, grid.GetChildList().Select(t => t.GetComponent<UIToggle>().value));
+        ButtonBar saved = Object.Instantiate(bar);
+        host.Frames(1);
+        Assert.Single(saved.GetComponent<UIGrid>().GetChildList());
     }
 
     [Fact]
