@@ -18,10 +18,14 @@ public class AllianceTests
         return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "alliance-tests-" + Guid.NewGuid().ToString("N"), name)).FullName;
     }
 
-    static void Play(Action<Host> run, bool member = true)
+    static void Play(Action<Host> run, bool member = true, Action<string> edit = null)
     {
         string data = Data = Temp("data");
         TestData.CopyServerData(data);
+        if (edit != null)
+        {
+            edit(data);
+        }
         string init = Path.Combine(data, "replies", "init.json");
         File.WriteAllText(init, File.ReadAllText(init).Replace("\"city_id\": 2001,", "\"city_id\": 2001, \"alliance_id\": " + (member ? 55 : 0) + ","));
         if (member)
@@ -284,6 +288,19 @@ public class AllianceTests
     }
 
     [Fact]
+    public void GoodsRequestPageOpensOnTheItemBeingRequested()
+    {
+        Play(host =>
+        {
+            RequestPageRender page = Row<RequestPageRender>("Alliance/RequestPageRender");
+            MarketPlaceDataKey key = new MarketPlaceDataKey { Uid = 1001, GroupId = 1 };
+            List<MarketPlaceData> goods = new List<MarketPlaceData> { new MarketPlaceData { DataKey = key, ItemId = 3002, ItemNum = 1 }, new MarketPlaceData { DataKey = key, ItemId = 3001, ItemNum = 4, IsRequesting = true } };
+            page.ShowContent(new TradeAssistanceGroupInfo { internalId = 1, requestWeight = 100 }, new MutualAidMemberData { memberData = new AllianceMemberData { uid = 1001 }, memberGoods = goods });
+            Assert.Equal(ConfigManager.inst.DB_Items.GetItem(3001).LocName, page.itemNameRight.text);
+        });
+    }
+
+    [Fact]
     public void ApplicantRowShowsTheApplicantAndAccepts()
     {
         Play(host =>
@@ -423,6 +440,26 @@ public class AllianceTests
     }
 
     [Fact]
+    public void ATabTappedOrTheDialogShownAgainWhileAPageLoadsLoadsItsOwnList()
+    {
+        Play(host =>
+        {
+            host.Run("open AlliancePackage/AlliancePackageMainDialog Dlg");
+            UICamera.Notify(Host.Find("TabButtonBar/buttons[1]"), "OnClick", null);
+            UICamera.Notify(Host.Find("TabButtonBar/buttons[0]"), "OnClick", null);
+            host.Frames(3);
+            Assert.Equal(2, Sent("AllianceGift:loadClaimable").Count);
+            Assert.Equal(2, Host.Find("ScrollView/Grid").GetComponentsInChildren<AlliancePackageComponent>().Length);
+            UICamera.Notify(Host.Find("TabButtonBar/buttons[1]"), "OnClick", null);
+            host.Run("open Alliance/AllianceBlockListDlg Dlg");
+            host.Run("click AllianceBlockListDlg(Clone)/backButton");
+            host.Frames(3);
+            Assert.Equal(3, Sent("AllianceGift:loadClaimable").Count);
+            Assert.Equal(2, Host.Find("ScrollView/Grid").GetComponentsInChildren<AlliancePackageComponent>().Length);
+        });
+    }
+
+    [Fact]
     public void HonourBarShowsTheProgressTowardsTheNextTier()
     {
         Play(host =>
@@ -491,7 +528,10 @@ public class AllianceTests
             Assert.Equal(100, c.DB_AlliancePackageHonorReward.GetInfo("honor_1").RequireHonorPoint);
             Assert.Equal(11, c.DB_AllianceActivityMainSub.GetData("sub_gather").internalId);
             Assert.Equal("req_gather", c.DB_AllianceActivityRequirement.GetRequireByActivityMainID(11).Single().ID);
+            Assert.Empty(c.DB_AllianceActivityRequirement.GetRequireByActivityMainID(12));
             Assert.Equal(31, c.DB_AllianceActivityReward.GetDataByID("reward_gather_1").internalId);
+            Assert.Equal(11, c.DB_AllianceActivityReward.GetDataByMainInternalID(11).ActivityMainSubInfo_ID);
+            Assert.Equal("reward_gather_2", c.DB_AllianceActivityReward.GetCurrentStepReward(11, 2).ID);
             Assert.Equal("rank_2", c.DB_AllianceActivityRankReward.GetRewardInfo(1, 5).ID);
             Assert.Equal(3002, c.DB_AllianceActivityChest.GetDataByAllianceLevel(1).ChestId);
             Assert.Equal(new[] { "smelt_a", "smelt_b" }, c.DB_AllianceHeroHallSmelter.GetInfoList().Select(i => i.id));
@@ -503,6 +543,31 @@ public class AllianceTests
             Assert.Equal(new long[] { 3001 }, c.DB_DropMain.GetDropMainDataListByDropGroupId(501).Where(d => d.Chance > 0).Select(d => d.ItemId));
             c.DB_TradeAssistanceMain.GetByGroupId(1).Clear();
             Assert.Equal(2, c.DB_TradeAssistanceMain.GetByGroupId(1).Count);
+        });
+    }
+
+    [Fact]
+    public void GiftTablesListTheConfigOfTheLatestStart()
+    {
+        ConfigManager c = ConfigManager.inst;
+        Play(host => Assert.Equal(new[] { 2, 2, 2 }, new[] { c.DB_AlliancePackage.GetAllDailyInfo().Count, c.DB_AlliancePackage.GetAllPackageInfo().Count, c.DB_AlliancePackageHonorReward.GetAllInfo().Count }));
+        Play(host =>
+        {
+            Assert.Equal(new[] { "daily_chest" }, c.DB_AlliancePackage.GetAllDailyInfo().Select(i => i.ID));
+            Assert.Equal(new[] { "gift_iron" }, c.DB_AlliancePackage.GetAllPackageInfo().Select(i => i.ID));
+            Assert.Equal(new long[] { 100 }, c.DB_AlliancePackageHonorReward.GetAllInfo().Select(i => i.RequireHonorPoint));
+        }, true, data =>
+        {
+            foreach (string[] drop in new[] { new[] { "alliance_package.json", "102", "202" }, new[] { "alliance_package_honor_reward.json", "2" } })
+            {
+                string file = Path.Combine(data, "config", drop[0]);
+                Hashtable table = (Hashtable)Utils.Json2Object(File.ReadAllText(file), true);
+                foreach (string row in drop.Skip(1))
+                {
+                    table.Remove(row);
+                }
+                File.WriteAllText(file, Utils.Object2Json(table));
+            }
         });
     }
 
