@@ -58,8 +58,7 @@ public static class OperationTrace
 		Hashtable hashtable = new Hashtable();
 		hashtable["rank_id"] = rankId;
 		hashtable["rank_order"] = rewardData;
-		object parameter = hashtable;
-		TraceAction("rank_detail", (Hashtable)parameter);
+		TraceAction("rank_detail", hashtable);
 	}
 
 	public static void TraceClick(string areaId, Hashtable appendParameter = null)
@@ -69,8 +68,7 @@ public static class OperationTrace
 		// client_version.
 		Hashtable hashtable = appendParameter ?? new Hashtable();
 		hashtable["area_id"] = areaId;
-		object parameter = hashtable;
-		TraceAction("click_area", (Hashtable)parameter);
+		TraceAction("click_area", hashtable);
 	}
 
 	/// <summary>
@@ -100,8 +98,7 @@ public static class OperationTrace
 		// Flags are sent as 0 or 1 rather than booleans.
 		hashtable["auto_open"] = ((!autoOpen) ? 0 : 1);
 		hashtable["parameter"] = additiveParameter;
-		Hashtable parameter = hashtable;
-		TraceAction("open_page", parameter, true);
+		TraceAction("open_page", hashtable, true);
 	}
 
 	public static void TraceClosePage(string pageId, bool autoOpen)
@@ -114,8 +111,7 @@ public static class OperationTrace
 		Hashtable hashtable = new Hashtable();
 		hashtable["page_id"] = pageId;
 		hashtable["auto_open"] = ((!autoOpen) ? 0 : 1);
-		Hashtable parameter = hashtable;
-		TraceAction("close_page", parameter);
+		TraceAction("close_page", hashtable);
 	}
 
 	public static void TraceViewShopItemDetail(string page, string packageId, int packageOrder, int totalPackageCount, double price, bool isSubscribe, double discount, long remainTime, long leftCount, long maxCount)
@@ -133,8 +129,7 @@ public static class OperationTrace
 		hashtable["payment_wrapper"] = IxnelixPayment.Instance.WrapperName;
 		hashtable["left_count"] = leftCount;
 		hashtable["max_count"] = maxCount;
-		Hashtable parameter = hashtable;
-		TraceAction("view_shop_item_detail", parameter);
+		TraceAction("view_shop_item_detail", hashtable);
 	}
 
 	public static void TraceBuyShopItem(string page, string packageId, int packageOrder, int totalPackageCount, double price, bool isSubscribe, double discount, long remainTime, long leftCount, long maxCount)
@@ -151,8 +146,7 @@ public static class OperationTrace
 		hashtable["payment_wrapper"] = IxnelixPayment.Instance.WrapperName;
 		hashtable["left_count"] = leftCount;
 		hashtable["max_count"] = maxCount;
-		Hashtable parameter = hashtable;
-		TraceAction("buy_shop_item", parameter);
+		TraceAction("buy_shop_item", hashtable);
 	}
 
 	/// <summary>
