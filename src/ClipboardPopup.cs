@@ -107,13 +107,10 @@ public class ClipboardPopup : Popup
 
     protected void OnConfirmReportIcon()
     {
-        Hashtable postData;
-        Hashtable postData1 = new Hashtable();
+        Hashtable postData = new Hashtable();
 
-            postData1.Add("report_uid", targetUid);
+            postData.Add("report_uid", targetUid);
  
-
-        postData = postData1;
 
         RequestManager.inst.SendRequest("Player:reportIcon", postData, OnReportCallback, true);
     }

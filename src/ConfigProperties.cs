@@ -17,8 +17,6 @@ public class ConfigProperties
         private System.Collections.Generic.Dictionary<string, string> ShortKey2ID = new System.Collections.Generic.Dictionary<string, string>();
 		private Dictionary<string, long> PropertyIDs = new Dictionary<string, long>();
 
-        public ConfigProperties() { }
-
         /// <summary>
         /// Expects a Hashtable with a "headers" ArrayList of column names plus one ArrayList per
         /// row, keyed by a value that parses as a long. Rows with a non-numeric key or a non-list

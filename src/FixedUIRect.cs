@@ -67,8 +67,7 @@ public class FixedUIRect : MonoBehaviour
 					// height: with 0.965 and 750 high, a 13.125 shift.
 					float height = (1f - IPHONE_X_SAVE_RASIO) * panel.root.manualHeight / 2;
 					this.gameObject.transform.localPosition = new Vector3(0,height);
-					float width = IPHONE_X_SAVE_RASIO;
-					this.gameObject.transform.localScale = width * Vector3.one;
+					this.gameObject.transform.localScale = IPHONE_X_SAVE_RASIO * Vector3.one;
 				}
 				else
 				{

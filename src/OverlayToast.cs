@@ -58,8 +58,7 @@ public class OverlayToast : MonoBehaviour
 		toastItem.content = content;
 		toastItem.duration = duration;
 		toastItem.onclose = onclose;
-		ToastItem item = toastItem;
-		m_Queue.Enqueue(item);
+		m_Queue.Enqueue(toastItem);
 	}
 
 	private void Update()

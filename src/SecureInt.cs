@@ -6,13 +6,9 @@ using UnityEngine;
 	public class SecureInt {
 		int mValue;
 		int mSeed;
-		public SecureInt(){
-		}
 		public int val {
 			get { 
-				int value = mValue - mSeed;
-
-				return value;
+				return mValue - mSeed;
 			}
 
 			set { 

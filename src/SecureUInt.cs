@@ -8,15 +8,11 @@ using System;
 	public class SecureUInt {
 		UInt32 mValue;
 		int mSeed;
-		public SecureUInt(){
-		}
     public UInt32 val
     {
         get
         {
-            UInt32 value = mValue - (UInt32)mSeed;
-
-            return value;
+            return mValue - (UInt32)mSeed;
         }
 
         set

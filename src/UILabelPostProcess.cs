@@ -139,8 +139,7 @@ public class UILabelPostProcess
         float space = NGUIText.GetGlyphWidth(' ', 0) + spaceingX;
         // Rounds up so the placeholder is never narrower than the coordinate, e.g. 37 units over
         // 10-unit spaces gives 4; with no space width it uses 4.
-        int num = space > 0 ? Mathf.CeilToInt(length/space) : 4;
-        return num;
+        return space > 0 ? Mathf.CeilToInt(length/space) : 4;
     }
     #endregion
 }

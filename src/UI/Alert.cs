@@ -17,7 +17,7 @@ namespace UI
                 type = CommonBlocker.CommonBlockerType.error,
                 displayType = CommonBlocker.PanelChangeType.errorWarningDescription,
                 descriptionText = description
-            } as UIControler.UIParameter);
+            });
         
             return true;
         }
@@ -30,7 +30,7 @@ namespace UI
                 displayType = CommonBlocker.PanelChangeType.errorWarningDescription | CommonBlocker.PanelChangeType.errorWarningTitle,
                 descriptionText = description,
                 errorTitleText = title
-            } as UIControler.UIParameter);
+            });
         
             return true;
         }
