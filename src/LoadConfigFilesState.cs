@@ -133,8 +133,8 @@ public class LoadConfigFilesState : LoadBaseState
 
     class InfoData
     {
+        public string fileName;
         public string url;
-        public string download;
         public byte[] data;
     }
 
@@ -155,8 +155,8 @@ public class LoadConfigFilesState : LoadBaseState
             // validation still goes to failNames for retry.
             Preloader._localConfigVerHt[info.Action] = Preloader._remoteConfigVerHt[info.Action];
             InfoData data = new InfoData();
-            data.url = info.Action;
-            data.download = info.URL;
+            data.fileName = info.Action;
+            data.url = info.URL;
             data.data = info.ResData;
             ParseConfig(data);
         }
@@ -174,23 +174,23 @@ public class LoadConfigFilesState : LoadBaseState
         NetWorkDetector.Instance.SaveRUMData("cdn_config_error", url+"/fileName="+fileName+"/detail="+detail, "404", 0, 0, 0, string.Empty, 0, 0);
     }
 
-    void ParseConfig(object li)
+    void ParseConfig(object infoData)
     {
         //parse data
-        InfoData data = li as InfoData;
-        string str = System.Text.Encoding.UTF8.GetString(data.url.Contains(ZIP_MARK) ? Unzip(data.data) : data.data);
+        InfoData data = infoData as InfoData;
+        string str = System.Text.Encoding.UTF8.GetString(data.fileName.Contains(ZIP_MARK) ? Unzip(data.data) : data.data);
         str = str.TrimEnd();
         // A payload counts as valid only if it ends with '}' after trailing whitespace is trimmed.
         // Anything else is reported and retried.
         if (!str.EndsWith("}"))
         {
             IsFail = true;
-            failNames.Add(data.url);
-            SendRumData(data.url, data.download, "Invalid data");
+            failNames.Add(data.fileName);
+            SendRumData(data.fileName, data.url, "Invalid data");
         }
         else
         {
-            WriteFile(NetApi.inst.BuildLocalPath(data.url), data.data);
+            WriteFile(NetApi.inst.BuildLocalPath(data.fileName), data.data);
             // Counted as complete once WriteFile is called. The write result is checked only in
             // UpdateEventHandler.
             COMPLETE_COUNT++;
