@@ -349,7 +349,7 @@ public class LoadBundlesState:LoadBaseState
 
     private float GetBunldeProgress()
     {
-        float current = 0;
+        float progress = 0;
         foreach (var pair in bundleBatch)
         {
             LoaderBatch batch = pair.Value;
@@ -360,12 +360,12 @@ public class LoadBundlesState:LoadBaseState
 
         foreach (var pair in bundleProgress)
         {
-            current += pair.Value;
+            progress += pair.Value;
         }
         // Divides by total. This is reached only from a success callback, after total has been
         // set.
-        current /= total;
-        return current;
+        progress /= total;
+        return progress;
     }
 
     protected override void Finish()

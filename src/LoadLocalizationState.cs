@@ -221,7 +221,7 @@ public class LoadLocalizationState:LoadBaseState
 
     private float GetBunldeProgress()
     {
-        float current = 0;
+        float progress = 0;
         foreach (var pair in bundleBatch)
         {
             LoaderBatch batch = pair.Value;
@@ -230,11 +230,11 @@ public class LoadLocalizationState:LoadBaseState
 
         foreach (var pair in bundleProgress)
         {
-            current += pair.Value;
+            progress += pair.Value;
         }
         // Called only after a success, when total is at least 1.
-        current /= total;
-        return current;
+        progress /= total;
+        return progress;
     }
 
     protected override void Finish()

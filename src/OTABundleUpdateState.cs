@@ -99,13 +99,13 @@ public class OTABundleUpdateState : LoadBaseState
     void InitOTAList()
     {
         List<string> list = new List<string>();
-        foreach (KeyValuePair<string, string> li in VersionManager.Instance.Newversionlist)
+        foreach (KeyValuePair<string, string> entry in VersionManager.Instance.Newversionlist)
         {
-            if (li.Key.Contains("ota+"))//ota+
+            if (entry.Key.Contains("ota+"))//ota+
             {
                 // Assumes each "ota+" key contains ".assetbundle". Otherwise IndexOf returns -1
                 // and Substring throws.
-                string bundlename = li.Key.Substring(0, li.Key.IndexOf(".assetbundle"));
+                string bundlename = entry.Key.Substring(0, entry.Key.IndexOf(".assetbundle"));
                 list.Add(bundlename);
             }
         }
