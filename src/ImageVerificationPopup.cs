@@ -114,12 +114,12 @@ public class ImageVerificationPopup : Popup
 		// verification data.
 		string url = NetApi.inst.BuildVerificationImageUrl(_parameter.questionId + ".jpg");
 		// Up to 10 download attempts; each failed or textureless attempt uses one.
-		int time = 10;
+		int attemptsLeft = 10;
 		if (GameEngine.IsReady())
 		{
 			UIManager.inst.ShowSystemBlocker("FullScreenWait");
 		}
-		while (time > 0)
+		while (attemptsLeft > 0)
 		{
 			WWW www = new WWW(url);
 			yield return www;
@@ -134,7 +134,7 @@ public class ImageVerificationPopup : Popup
 			}
 			else
 			{
-				--time;
+				--attemptsLeft;
 			}
 		}
 		// Refresh is enabled again even when every attempt failed, so the player can ask again.

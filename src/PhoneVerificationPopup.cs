@@ -128,9 +128,9 @@ public class PhoneVerificationPopup : Popup
 	/// <summary>
 	/// Any non-empty code passes; the server does the real check.
 	/// </summary>
-	protected bool IsValidVerificationCode(string coutryCode)
+	protected bool IsValidVerificationCode(string code)
 	{
-		return !string.IsNullOrEmpty(coutryCode);
+		return !string.IsNullOrEmpty(code);
 	}
 
 	public void OnButtonGetVerificationCodeClicked()
