@@ -103,9 +103,9 @@ public class DebugConsole : MonoBehaviour
     public void EnterCommand(string entry)
     {
         unParsedEntry = entry;
-        string tentry = entry.Trim();
+        string trimmedEntry = entry.Trim();
 
-        if (string.IsNullOrEmpty(tentry))
+        if (string.IsNullOrEmpty(trimmedEntry))
         {
             return;
         }
@@ -114,7 +114,7 @@ public class DebugConsole : MonoBehaviour
         RecordEntry(unParsedEntry);
         // Split on single spaces, so doubled spaces produce empty tokens that are passed on as
         // parameters.
-        string[] tokens = tentry.Split(' ');
+        string[] tokens = trimmedEntry.Split(' ');
 
         if (tokens.Length == 0 || !commandDictionary.ContainsKey(tokens[0]))
         {
@@ -130,7 +130,7 @@ public class DebugConsole : MonoBehaviour
         commandDictionary[tokens[0]](parameters);
     }
 
-    void ShowCommands(string[] obj)
+    void ShowCommands(string[] parameters)
     {
         foreach (var d in commandDictionary.Keys)
         {

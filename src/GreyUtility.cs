@@ -22,8 +22,8 @@ public class GreyUtility
 			child.color = new Color(0f,0f,1f,1f);
 		}
 
-		UI2DSprite[] ui2DTexture = obj.GetComponentsInChildren<UI2DSprite>();
-		foreach (var child in ui2DTexture)
+		UI2DSprite[] ui2DSprite = obj.GetComponentsInChildren<UI2DSprite>();
+		foreach (var child in ui2DSprite)
 		{
 			child.color = new Color(0,0f,1f,1f);
 		}
@@ -62,8 +62,8 @@ public class GreyUtility
 			child.color = color;
 		}
 
-		UI2DSprite[] ui2DTexture = obj.GetComponentsInChildren<UI2DSprite>();
-		foreach (var child in ui2DTexture)
+		UI2DSprite[] ui2DSprite = obj.GetComponentsInChildren<UI2DSprite>();
+		foreach (var child in ui2DSprite)
 		{
 			child.color = color;
 		}
@@ -91,8 +91,8 @@ public class GreyUtility
 		{
 			child.color = Color.white;
 		}
-		UI2DSprite[] ui2DTexture = obj.GetComponentsInChildren<UI2DSprite>();
-		foreach (var child in ui2DTexture)
+		UI2DSprite[] ui2DSprite = obj.GetComponentsInChildren<UI2DSprite>();
+		foreach (var child in ui2DSprite)
 		{
 			child.color = Color.white;
 		}

@@ -186,8 +186,8 @@ public class LogPipeline
     public static string GenerateFilePath()
     {
         string folder = GenerateFolder();
-        string path = GenerateFileName();
-        return string.Format("{0}/{1}", folder, path);
+        string fileName = GenerateFileName();
+        return string.Format("{0}/{1}", folder, fileName);
     }
 
     public static string GenerateFolder()
