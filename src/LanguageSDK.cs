@@ -21,7 +21,7 @@ public class LanguageSDK
     }
 
     private Dictionary<string, FunplusLanguage> _languageMap = new Dictionary<string, FunplusLanguage>();
-    private Dictionary<string, FunplusLanguage> _languageMap2 = new Dictionary<string, FunplusLanguage>();
+    private Dictionary<string, FunplusLanguage> _languageCodeMap = new Dictionary<string, FunplusLanguage>();
 
     public LanguageSDK()
     {
@@ -42,9 +42,9 @@ public class LanguageSDK
         {
             return _languageMap[local];
         }
-        if (_languageMap2.ContainsKey(local))
+        if (_languageCodeMap.ContainsKey(local))
         {
-            return _languageMap2[local];
+            return _languageCodeMap[local];
         }
         return FunplusLanguage.English;
     }
@@ -92,24 +92,24 @@ public class LanguageSDK
         _languageMap.Add(SystemLanguage.Thai.ToString(), FunplusLanguage.Thai);
         _languageMap.Add(SystemLanguage.Turkish.ToString(), FunplusLanguage.Turkish);
         // Short codes; Chinese needs the region form, so a bare "zh" falls back to English.
-        _languageMap2.Add("zh-CN", FunplusLanguage.SimplifiedChinese);
-        _languageMap2.Add("zh-TW", FunplusLanguage.TraditionalChinese);
-        _languageMap2.Add("nl", FunplusLanguage.Dutch);
-        _languageMap2.Add("en", FunplusLanguage.English);
-        _languageMap2.Add("fr", FunplusLanguage.French);
-        _languageMap2.Add("de", FunplusLanguage.German);
-        _languageMap2.Add("id", FunplusLanguage.Indonesian);
-        _languageMap2.Add("pt", FunplusLanguage.Portuguese);
-        _languageMap2.Add("it", FunplusLanguage.Italian);
-        _languageMap2.Add("ja", FunplusLanguage.Japanese);
-        _languageMap2.Add("ko", FunplusLanguage.Korean);
-        _languageMap2.Add("no", FunplusLanguage.Norwegian);
-        _languageMap2.Add("pl", FunplusLanguage.Polish);
-        _languageMap2.Add("ru", FunplusLanguage.Russian);
-        _languageMap2.Add("es", FunplusLanguage.Spanish);
-        _languageMap2.Add("sv", FunplusLanguage.Swedish);
-        _languageMap2.Add("th", FunplusLanguage.Thai);
-        _languageMap2.Add("tr", FunplusLanguage.Turkish);
-        _languageMap2.Add("ar", FunplusLanguage.Arabic);
+        _languageCodeMap.Add("zh-CN", FunplusLanguage.SimplifiedChinese);
+        _languageCodeMap.Add("zh-TW", FunplusLanguage.TraditionalChinese);
+        _languageCodeMap.Add("nl", FunplusLanguage.Dutch);
+        _languageCodeMap.Add("en", FunplusLanguage.English);
+        _languageCodeMap.Add("fr", FunplusLanguage.French);
+        _languageCodeMap.Add("de", FunplusLanguage.German);
+        _languageCodeMap.Add("id", FunplusLanguage.Indonesian);
+        _languageCodeMap.Add("pt", FunplusLanguage.Portuguese);
+        _languageCodeMap.Add("it", FunplusLanguage.Italian);
+        _languageCodeMap.Add("ja", FunplusLanguage.Japanese);
+        _languageCodeMap.Add("ko", FunplusLanguage.Korean);
+        _languageCodeMap.Add("no", FunplusLanguage.Norwegian);
+        _languageCodeMap.Add("pl", FunplusLanguage.Polish);
+        _languageCodeMap.Add("ru", FunplusLanguage.Russian);
+        _languageCodeMap.Add("es", FunplusLanguage.Spanish);
+        _languageCodeMap.Add("sv", FunplusLanguage.Swedish);
+        _languageCodeMap.Add("th", FunplusLanguage.Thai);
+        _languageCodeMap.Add("tr", FunplusLanguage.Turkish);
+        _languageCodeMap.Add("ar", FunplusLanguage.Arabic);
     }
 }
