@@ -334,7 +334,7 @@ public class ActivitySevenDayForWarPanel : ComponentRenderBase {
         // saved data are never shown.
         foreach (ActivitySevenDayQuestMainInfo quest in quests) {
             ActivitySevenDayQuestData questData = DB.DBManager.inst.DB_ActivitySevenDayQuest.Get(activityId, quest.internalId, _selectDayIndex);
-            if (questData != null && questData.Status == 1L) {
+            if (questData != null && questData.Status == (long)ActivitySevenDayQuestStatus.Completed) {
                 ActivitySevenDayTaskItem item = AddTaskItem(quest, _activityInfo.activityId, _selectDayIndex);
                 item.gameObject.SetActive(true);
                 _taskCache.Add(item);

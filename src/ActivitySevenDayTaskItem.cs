@@ -146,7 +146,7 @@ public class ActivitySevenDayTaskItem : ComponentRenderBase
                 }
                 _claimBtn.gameObject.SetActive(false);
                 break;
-            case 1:
+            case (long)ActivitySevenDayQuestStatus.Completed:
                 _gotoBtn.gameObject.SetActive(false);
                 _claimBtn.gameObject.SetActive(true);
                 _claimedText.gameObject.SetActive(false);

@@ -113,7 +113,7 @@ public class QuestManager
     public void ClaimQuest(long questId)
     {
         QuestData2 quest = DBManager.inst.DB_Quest.Get(questId);
-        if (quest != null && quest.Status != 1)
+        if (quest != null && quest.Status != (int)Quest_Status.finished)
             return;
 
         // Stays empty when the quest type is neither 1 nor 2 and no timer quest matches, and the
@@ -565,7 +565,7 @@ public class QuestManager
     /// </summary>
     public void NoticeQuestFinish(QuestData2 quest)
     {
-        if (quest.Status != 1)
+        if (quest.Status != (int)Quest_Status.finished)
             return;
 
         if (OnQuestCompleted != null)
