@@ -43,7 +43,7 @@ public class ActivitySevenDayPayload
 			var serverTime = NetServerTime.inst.ServerTimestamp;
 			// Seconds left until the mission stage ends: start + missionEndDay days - now, floored
 			// at 0. With start 1000 and missionEndDay 5, that is 1000 + 432000 - now.
-			var left = dbData.StartTime + missionEndDay * 24 * 3600 - serverTime;
+			var left = dbData.StartTime + missionEndDay * DAY_SECONDS - serverTime;
 			left = Math.Max(0, left);
 			return left;
 		}
@@ -56,7 +56,7 @@ public class ActivitySevenDayPayload
 				return 0;
 			}
 			var serverTime = NetServerTime.inst.ServerTimestamp;
-			var left = dbData.StartTime + totalDays * 24 * 3600 - serverTime;
+			var left = dbData.StartTime + totalDays * DAY_SECONDS - serverTime;
 			left = Math.Max(0, left);
 			return left;
 		}
@@ -70,8 +70,7 @@ public class ActivitySevenDayPayload
 			}
 			// Start timestamp of day dayIndex, where day 1 starts at StartTime; day 3 is StartTime
 			// + 172800.
-			var countSeconds = dbData.StartTime + (dayIndex - 1) * 24 * 3600;
-			return countSeconds;
+			return dbData.StartTime + (dayIndex - 1) * DAY_SECONDS;
 		}
 
 		public string GetEntranceIcon()
@@ -351,10 +350,9 @@ public class ActivitySevenDayPayload
 		// Days are whole 86400-second blocks from StartTime, starting at 1, with no cap at
 		// activityDays. 90000 seconds elapsed gives 1 + 1 = day 2; a start in the future is
 		// clamped to day 1.
-		var passDays = NetServerTime.inst.ServerTimestamp - dbData.StartTime;
-		passDays = Math.Max(0, passDays);
-		var dayIndex = 1 + passDays / DAY_SECONDS;
-		return dayIndex;
+		var passedSeconds = NetServerTime.inst.ServerTimestamp - dbData.StartTime;
+		passedSeconds = Math.Max(0, passedSeconds);
+		return 1 + passedSeconds / DAY_SECONDS;
 	}
 
 	public bool IsLoginRewardClaimed(long activityId,long dayIndex)
