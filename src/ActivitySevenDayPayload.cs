@@ -223,10 +223,10 @@ public class ActivitySevenDayPayload
 		}
 
 		// 特殊节点
-		ActivityInfo todayInfo = Instance.GetActivityInfo(activityId);
+		ActivityInfo activityInfo = Instance.GetActivityInfo(activityId);
 		// The final reward adds a badge only on the exact final day, not on later days, where
 		// dayIndex is no longer capped.
-		if (todayInfo != null && !IsFinalRewardClaimed(activityId) && dayIndex == todayInfo.activityDays)
+		if (activityInfo != null && !IsFinalRewardClaimed(activityId) && dayIndex == activityInfo.activityDays)
 		{
 			count++;
 		}
@@ -236,8 +236,8 @@ public class ActivitySevenDayPayload
 
 	public int GetTotalForWarPoints(long activityId)
 	{
-		var todayInfo = GetActivityInfo(activityId);
-		if (todayInfo == null)
+		var activityInfo = GetActivityInfo(activityId);
+		if (activityInfo == null)
 		{
 			return 0;
 		}
@@ -246,15 +246,15 @@ public class ActivitySevenDayPayload
 		long dayIndex = GetDayIndex(activityId);
 		// Counts completed quests for each day up to today; future days are left out even when
 		// their data exists.
-		for (int i = 1; i <= todayInfo.activityDays; i++)
+		for (int i = 1; i <= activityInfo.activityDays; i++)
 		{
 			// 可以查看前一天（已经结束）的和今日的
 			if (i <= dayIndex)
 			{
-				count += GetTotalRedPointsByDay(activityId, todayInfo.groupId, i);
+				count += GetTotalRedPointsByDay(activityId, activityInfo.groupId, i);
 			}
 		}
-		count += GetTotalChestPoints(activityId, todayInfo.groupId);
+		count += GetTotalChestPoints(activityId, activityInfo.groupId);
 		return count;
 	}
 
@@ -291,9 +291,9 @@ public class ActivitySevenDayPayload
 		return count;
 	}
 
-	public int GetTotalRedPointsByCategory(long activityId,long dayIndex, long tabIndex)
+	public int GetTotalRedPointsByCategory(long activityId,long dayIndex, long tabId)
 	{
-		var questInfos = ConfigManager.inst.DB_ActivitySevenDayQuestMain.GetQuestsByTab(tabIndex);
+		var questInfos = ConfigManager.inst.DB_ActivitySevenDayQuestMain.GetQuestsByTab(tabId);
 		if (questInfos == null)
 		{
 			return 0;
@@ -390,8 +390,8 @@ public class ActivitySevenDayPayload
 				}
 				foreach (var activityInfo in _activityInfos)
 				{
-					var completeDays = GetDayIndex(activityInfo.activityId);
-					if (completeDays <= activityInfo.activityDays &&
+					var dayIndex = GetDayIndex(activityInfo.activityId);
+					if (dayIndex <= activityInfo.activityDays &&
 						!IsDlgOpenedToday(activityInfo.activityId))
 					{
 						ActivitySevenDayDlg.Parameter parameter = new ActivitySevenDayDlg.Parameter();

@@ -114,14 +114,14 @@ public class ActivitySevenDayTaskItem : ComponentRenderBase
         string questValue = string.Empty;
         // Progress is clamped to 0..Goal, so 12 of goal 10 shows as "(10/10)" and anything under
         // the goal is tinted red, e.g. "(3/10)".
-        float pr = Mathf.Clamp(_questDB.Progress, 0, _questDB.Goal);
-        if (pr < _questDB.Goal)
+        float progress = Mathf.Clamp(_questDB.Progress, 0, _questDB.Goal);
+        if (progress < _questDB.Goal)
         {
-            questValue = string.Format("([ff0000]{0}[-]/{1})", pr, _questDB.Goal);
+            questValue = string.Format("([ff0000]{0}[-]/{1})", progress, _questDB.Goal);
         }
         else
         {
-            questValue = string.Format("({0}/{1})", pr, _questDB.Goal);
+            questValue = string.Format("({0}/{1})", progress, _questDB.Goal);
         }
         _progressValue.text = Utils.XLAT("event_seven_day_progress") + questValue;
 
