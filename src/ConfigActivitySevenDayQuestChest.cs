@@ -15,7 +15,7 @@ public class ConfigActivitySevenDayQuestChest
     /// </summary>
     private readonly ConfigParse parse = new ConfigParse();
     private Dictionary<string, ConfigActivitySevenDayQuestChestInfo> datas;
-    private Dictionary<long, ConfigActivitySevenDayQuestChestInfo> dicByUniqueId;
+    private Dictionary<long, ConfigActivitySevenDayQuestChestInfo> dicByInternalId;
 
     /// <summary>
     /// Build the DB.
@@ -25,7 +25,7 @@ public class ConfigActivitySevenDayQuestChest
     /// </param>
     public void BuildDB(object res)
     {
-        parse.Parse<ConfigActivitySevenDayQuestChestInfo, string>(res as Hashtable, "ID", out datas, out dicByUniqueId);
+        parse.Parse<ConfigActivitySevenDayQuestChestInfo, string>(res as Hashtable, "ID", out datas, out dicByInternalId);
     }
 
     /// <summary>
@@ -40,8 +40,8 @@ public class ConfigActivitySevenDayQuestChest
     public ConfigActivitySevenDayQuestChestInfo GetData(long id)
     {
         // Throws if BuildDB has not run or Clear has nulled the maps; a missing id returns null.
-        if (dicByUniqueId.ContainsKey(id))
-            return dicByUniqueId[id];
+        if (dicByInternalId.ContainsKey(id))
+            return dicByInternalId[id];
         return null;
     }
 
@@ -104,10 +104,10 @@ public class ConfigActivitySevenDayQuestChest
             datas = null;
         }
 
-        if(dicByUniqueId != null)
+        if(dicByInternalId != null)
         {
-            dicByUniqueId.Clear();
-            dicByUniqueId = null;
+            dicByInternalId.Clear();
+            dicByInternalId = null;
         }
     }
 }

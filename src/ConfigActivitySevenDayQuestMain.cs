@@ -7,18 +7,18 @@ public class ConfigActivitySevenDayQuestMain
 {
     private readonly ConfigParse parse = new ConfigParse();
     private Dictionary<string, ActivitySevenDayQuestMainInfo> datas;
-    private Dictionary<long, ActivitySevenDayQuestMainInfo> dicByUniqueId;
+    private Dictionary<long, ActivitySevenDayQuestMainInfo> dicByInternalId;
 
     public void BuildDB(object res)
     {
-        parse.Parse<ActivitySevenDayQuestMainInfo, string>(res as Hashtable, "ID", out datas, out dicByUniqueId);
+        parse.Parse<ActivitySevenDayQuestMainInfo, string>(res as Hashtable, "ID", out datas, out dicByInternalId);
     }
 
     #region Interface
     public ActivitySevenDayQuestMainInfo GetData(long id)
     {
-        if (dicByUniqueId.ContainsKey(id))
-            return dicByUniqueId[id];
+        if (dicByInternalId.ContainsKey(id))
+            return dicByInternalId[id];
         return null;
     }
 
@@ -74,10 +74,10 @@ public class ConfigActivitySevenDayQuestMain
             datas = null;
         }
 
-        if(dicByUniqueId != null)
+        if(dicByInternalId != null)
         {
-            dicByUniqueId.Clear();
-            dicByUniqueId = null;
+            dicByInternalId.Clear();
+            dicByInternalId = null;
         }
     }
 }

@@ -7,18 +7,18 @@ public class ConfigActivitySevenDayQuestTab
 {
     private readonly ConfigParse parse = new ConfigParse();
     private Dictionary<string, ConfigActivitySevenDayQuestTabInfo> datas;
-    private Dictionary<long, ConfigActivitySevenDayQuestTabInfo> dicByUniqueId;
+    private Dictionary<long, ConfigActivitySevenDayQuestTabInfo> dicByInternalId;
 
     public void BuildDB(object res)
     {
-        parse.Parse<ConfigActivitySevenDayQuestTabInfo, string>(res as Hashtable, "ID", out datas, out dicByUniqueId);
+        parse.Parse<ConfigActivitySevenDayQuestTabInfo, string>(res as Hashtable, "ID", out datas, out dicByInternalId);
     }
 
     #region Interface
     public ConfigActivitySevenDayQuestTabInfo GetData(long id)
     {
-        if (dicByUniqueId.ContainsKey(id))
-            return dicByUniqueId[id];
+        if (dicByInternalId.ContainsKey(id))
+            return dicByInternalId[id];
         return null;
     }
 
@@ -62,10 +62,10 @@ public class ConfigActivitySevenDayQuestTab
             datas = null;
         }
 
-        if(dicByUniqueId != null)
+        if(dicByInternalId != null)
         {
-            dicByUniqueId.Clear();
-            dicByUniqueId = null;
+            dicByInternalId.Clear();
+            dicByInternalId = null;
         }
     }
 }

@@ -180,7 +180,7 @@ public class QuestGroupInfo
 public class ConfigQuestGroup
 {
     private Dictionary<string, QuestGroupInfo> datas;
-    private Dictionary<long, QuestGroupInfo> dicByUniqueId;
+    private Dictionary<long, QuestGroupInfo> dicByInternalId;
     private ConfigParse parse = new ConfigParse();
     public ConfigQuestGroup() { }
 
@@ -188,14 +188,14 @@ public class ConfigQuestGroup
     {
         // Builds the map keyed by the text ID, plus a second map that GetData(long) reads by
         // internal ID.
-        parse.Parse<QuestGroupInfo, string>(res as Hashtable, "ID", out datas, out dicByUniqueId);
+        parse.Parse<QuestGroupInfo, string>(res as Hashtable, "ID", out datas, out dicByInternalId);
     }
 
     public QuestGroupInfo GetData(long internalId)
     {
-        if (dicByUniqueId.ContainsKey(internalId))
+        if (dicByInternalId.ContainsKey(internalId))
         {
-            return dicByUniqueId[internalId];
+            return dicByInternalId[internalId];
         }
         return null;
     }
@@ -232,10 +232,10 @@ public class ConfigQuestGroup
             datas.Clear();
             datas = null;
         }
-        if (dicByUniqueId != null)
+        if (dicByInternalId != null)
         {
-            dicByUniqueId.Clear();
-            dicByUniqueId = null;
+            dicByInternalId.Clear();
+            dicByInternalId = null;
         }
 
     }
