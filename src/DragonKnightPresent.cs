@@ -16,8 +16,8 @@ public class DragonKnightPresent
     /// </summary>
     public override void Refresh()
     {
-        string str = Formula;
-        if (str == "rank")
+        string formula = Formula;
+        if (formula == "rank")
         {
             DB.StatsData stats = DB.DBManager.inst.DB_Stats.Get("dk_rank_achievement");
             long questCount = Count;

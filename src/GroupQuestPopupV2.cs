@@ -109,7 +109,7 @@ public class GroupQuestPopupV2 : Popup
 	/// Any quest change re-checks group completion before redrawing, so the claim button and its
 	/// glow stay in step with the data.
 	/// </summary>
-	private void OnDataChange(long quest)
+	private void OnDataChange(long questId)
 	{
 		claimButton.isEnabled = DBManager.inst.DB_Quest.IsGroupQuestsComplete();
 		if (claimButtonEffect != null)
@@ -141,13 +141,13 @@ public class GroupQuestPopupV2 : Popup
 		{
 			Utils.SetActive(claimButtonEffect, claimButton.isEnabled);
 		}
-		List<QuestData2> questds = DBManager.inst.DB_Quest.GroupQuests;
+		List<QuestData2> quests = DBManager.inst.DB_Quest.GroupQuests;
 		// With no grouped quests the labels, rewards and rows keep their previous contents.
-		if(questds != null && questds.Count > 0)
+		if(quests != null && quests.Count > 0)
 		{
 
 			// The group is taken from the first quest; all listed quests are assumed to share it.
-			QuestInfo questInfo = ConfigManager.inst.DB_Quest.GetData(questds[0].QuestID);
+			QuestInfo questInfo = ConfigManager.inst.DB_Quest.GetData(quests[0].QuestID);
 			groupId = questInfo.groupId;
 			QuestGroupInfo info = ConfigManager.inst.DB_QuestGroup.GetData((long)questInfo.groupId);
 
@@ -158,9 +158,9 @@ public class GroupQuestPopupV2 : Popup
 
 			// Rows are reused by index, so a refresh only adds rows when the list grows; surplus
 			// rows from a longer earlier list stay as they were.
-			for(int i = 0 ; i < questds.Count; i ++)
+			for(int i = 0 ; i < quests.Count; i ++)
 			{
-				QuestData2 quest = questds[i];
+				QuestData2 quest = quests[i];
 				GroupQuestItemRenderer item = GetItem(i);
 				item.name = "quest_" + quest.Info.ID;
 				item.UpdateUI(quest);

@@ -249,8 +249,8 @@ public class QuestDlg : Dialog
 		title.text = ScriptLocalization.Get("id_uppercase_quests",true);
 
 	    
-                List<QuestData2> ads = DBManager.inst.DB_Quest.CommonQuests;
-		if(ads == null || ads.Count == 0)
+                List<QuestData2> quests = DBManager.inst.DB_Quest.CommonQuests;
+		if(quests == null || quests.Count == 0)
 		{
 			NGUITools.SetActive(commonFinish, true);
 			NGUITools.SetActive(commonContent, false);
@@ -261,10 +261,10 @@ public class QuestDlg : Dialog
 			for(int i = 0 ; i < commonQuests.Length ; i++)
 			{
 				QuestItemRenderer renderer = commonQuests[i];
-				if(i < ads.Count)
+				if(i < quests.Count)
 				{
 					NGUITools.SetActive(renderer.gameObject, true);
-					renderer.SetData(ads[i].QuestID);
+					renderer.SetData(quests[i].QuestID);
 				}else
 				{
 					NGUITools.SetActive(renderer.gameObject, false);

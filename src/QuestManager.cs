@@ -119,7 +119,7 @@ public class QuestManager
         // Stays empty when the quest type is neither 1 nor 2 and no timer quest matches, and the
         // empty action is still sent.
         string action = string.Empty;
-        TimerQuestData time = DBManager.inst.DB_Local_TimerQuest.Get(questId);
+        TimerQuestData timerQuest = DBManager.inst.DB_Local_TimerQuest.Get(questId);
         if (quest != null)
         {
             switch(quest.Type)
@@ -134,7 +134,7 @@ public class QuestManager
             // leaves it claimed on the client.
             quest.Claim();
         }
-        else if (time != null)
+        else if (timerQuest != null)
         {
             action = "Quest:collectTimerQuestReward";
         }
@@ -148,8 +148,8 @@ public class QuestManager
                     QuestRewardAgent agent = null;
                     if (quest != null)
                         agent = quest.RewardAgent;
-                    else if (time != null)
-                        agent = time.RewardAgent;
+                    else if (timerQuest != null)
+                        agent = timerQuest.RewardAgent;
                     // Listeners get the reward agent, the new completed count and a fresh
                     // recommended quest before the reward animation starts.
                     SendClaimEventHandler(agent);
@@ -278,10 +278,10 @@ public class QuestManager
             }
             else if (reward is ResourceReward)
             {
-                ResourceReward rewardValue = reward as ResourceReward;
+                ResourceReward resourceReward = reward as ResourceReward;
                 ResRewardsInfo.Data rrd = new ResRewardsInfo.Data();
                 rrd.count = reward.GetValue();
-                rrd.rt = ResRewardsInfo.GetEnumType(rewardValue.type);
+                rrd.rt = ResRewardsInfo.GetEnumType(resourceReward.type);
                 RewardsCollectionAnimator.Instance.Ress.Add(rrd);
             }
         }
