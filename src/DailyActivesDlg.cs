@@ -260,14 +260,14 @@ public class DailyActivesDlg : Popup
     {
         // x position along the bar from the reward's Ratio. For example, origin 0, width 800 and
         // Ratio 0.5 gives 400.
-        float ratio = orgin.x + width * data.Ratio;
+        float x = orgin.x + width * data.Ratio;
         //创建Label
         var go = NGUITools.AddChild(progressBarContainer, pointLabelPrefab.gameObject);
         var label = go.GetComponent<UILabel>();
         label.text = data.RequrieScore.ToString();
         NGUITools.SetActive(go, true);
         marks.Add(go);
-        go.transform.localPosition = new Vector3(ratio, pointLabelPrefab.transform.localPosition.y);
+        go.transform.localPosition = new Vector3(x, pointLabelPrefab.transform.localPosition.y);
 
         //创建边界
         if (needBorder)
@@ -275,7 +275,7 @@ public class DailyActivesDlg : Popup
             go = NGUITools.AddChild(progressBarContainer, borderPrefab.gameObject);
             NGUITools.SetActive(go, true);
             marks.Add(go);
-            go.transform.localPosition = new Vector3(ratio, borderPrefab.transform.localPosition.y);
+            go.transform.localPosition = new Vector3(x, borderPrefab.transform.localPosition.y);
         }
         //创建宝箱
         go = NGUITools.AddChild(progressBarContainer, chestPrefab.gameObject);
@@ -286,7 +286,7 @@ public class DailyActivesDlg : Popup
         chest.SetData(data);
         chest.SetScale(GetScale());
         chests.Add(chest);
-        go.transform.localPosition = new Vector3(ratio, chestPrefab.transform.localPosition.y);
+        go.transform.localPosition = new Vector3(x, chestPrefab.transform.localPosition.y);
     }
 
     /// <summary>
@@ -386,16 +386,16 @@ public class DailyActivesDlg : Popup
 
     int CompareItemWithUpdateTime(DailyActivyInfo a, DailyActivyInfo b)
     {
-        // Only called for Ongoing rows, which always have a record, so A and B are not null here.
-        var A = DBManager.inst.DB_DailyActives.Get(a.internalId);
-        var B = DBManager.inst.DB_DailyActives.Get(b.internalId);
+        // Only called for Ongoing rows, which always have a record, so neither lookup is null here.
+        var activeA = DBManager.inst.DB_DailyActives.Get(a.internalId);
+        var activeB = DBManager.inst.DB_DailyActives.Get(b.internalId);
         // A tie on update time falls back to score, then to id, so the order of ongoing rows is
         // deterministic.
-        if (A.UpdateTime == B.UpdateTime)
+        if (activeA.UpdateTime == activeB.UpdateTime)
         {
             return CompareItemWithScore(a, b);
         }
-        return A.UpdateTime.CompareTo(B.UpdateTime);
+        return activeA.UpdateTime.CompareTo(activeB.UpdateTime);
     }
 
     int CompareItemWithScore(DailyActivyInfo a, DailyActivyInfo b)
