@@ -287,29 +287,29 @@ public class TimeLimitedGoalDlg : UI.Dialog
 		List<TimeLimitGoalMainInfo> chests = TimeLimitedGoalPayload.Instance.GetChests();
 		int count = chests.Count;
 		long maxScore = TimeLimitedGoalPayload.Instance.MaxScore;
-		float timeProgress = 0;
+		float chestRatio = 0;
 
 		int foundCount = 0;
 		float percentage = 0;
 		long lastTargetScore = 0;
 
 		for(int i = 0;i<count;i++) {
-			TimeLimitGoalMainInfo obj = chests[i];
+			TimeLimitGoalMainInfo chestInfo = chests[i];
 			// Throws if the chest list grew after the dialog was built.
 			NormalChestItem chest = _chests [i];
-			bool hasClaim = TimeLimitedGoalPayload.Instance.HasClaim (obj.internalId);
-			chest.SetData (obj.GetReward ());
-			chest.SetTarget (obj.Score);
+			bool hasClaim = TimeLimitedGoalPayload.Instance.HasClaim (chestInfo.internalId);
+			chest.SetData (chestInfo.GetReward ());
+			chest.SetTarget (chestInfo.Score);
 			chest.Index = i;
-			chest.RewardIndex = (int)obj.internalId;
+			chest.RewardIndex = (int)chestInfo.internalId;
 			
-			if (maxScore < obj.Score) {
+			if (maxScore < chestInfo.Score) {
 				chest.ShowLock ();
 				// Only the first locked chest sets the partial fill for its segment.
 				if(percentage == 0) {
 					// Fraction of the segment between the last reached target and this one, e.g.
 					// last 100, target 300, score 250 gives 0.75.
-					percentage = (maxScore - lastTargetScore) * 1.0f / (obj.Score - lastTargetScore);
+					percentage = (maxScore - lastTargetScore) * 1.0f / (chestInfo.Score - lastTargetScore);
 				}
 			} else {
 				
@@ -318,11 +318,11 @@ public class TimeLimitedGoalDlg : UI.Dialog
 				} else {
 					chest.ShowFinish ();
 				}
-				lastTargetScore = obj.Score;
+				lastTargetScore = chestInfo.Score;
 				foundCount ++;
 			}
 			
-			timeProgress = (i + 1) * 1.0f / count;
+			chestRatio = (i + 1) * 1.0f / count;
 		}
 		// Each chest owns 1/count of the bar. With 4 chests, 2 reached and 0.75 partial, the bar
 		// shows 0.5 + 0.1875 = 0.6875. It divides by zero when there are no chests.
@@ -338,13 +338,13 @@ public class TimeLimitedGoalDlg : UI.Dialog
 
 	void RefreshTime ()
 	{
-		long timestamp = TimeLimitedGoalPayload.Instance.RemainTime;
+		long remainSeconds = TimeLimitedGoalPayload.Instance.RemainTime;
 		// The dialog closes itself once the event time is used up.
-		if (timestamp <= 0) {
+		if (remainSeconds <= 0) {
 			UI.UIManager.inst.CloseDlg ();
 			return;
 		}
-		string dayAndTime = Utils.XLAT ("event_begins_in_status", 0,Utils.FormatTime (timestamp, true, true, true));
+		string dayAndTime = Utils.XLAT ("event_begins_in_status", 0,Utils.FormatTime (remainSeconds, true, true, true));
 		remainTime.text = dayAndTime;
 	}
 
@@ -359,27 +359,27 @@ public class TimeLimitedGoalDlg : UI.Dialog
 		long maxScore = TimeLimitedGoalPayload.Instance.MaxScore;
 		Vector3 fPos = progressBar.foregroundWidget.transform.localPosition;
 		int fWidth = progressBar.foregroundWidget.width;
-		float timeProgress = 0;
+		float chestRatio = 0;
 
 		int foundCount = 0;
 		float percentage = 0;
 		long lastTargetScore = 0;
 		for(int i = 0;i<count;i++) {
-			TimeLimitGoalMainInfo obj = chests[i];
+			TimeLimitGoalMainInfo chestInfo = chests[i];
 			NormalChestItem chest = GetChestItem ();
 			chest.onClaimHandler = OnClaimaHandler;
 			chest.Title = Utils.XLAT("event_limits_points_chest");
 			chest.onShowManifestHandler = onShowManifestHandler;
-			bool hasClaim = TimeLimitedGoalPayload.Instance.HasClaim (obj.internalId);
-			chest.SetData (obj.GetReward ());
-			chest.SetTarget (obj.Score);
+			bool hasClaim = TimeLimitedGoalPayload.Instance.HasClaim (chestInfo.internalId);
+			chest.SetData (chestInfo.GetReward ());
+			chest.SetTarget (chestInfo.Score);
 			chest.Index = i;
-			chest.RewardIndex = (int)obj.internalId;
+			chest.RewardIndex = (int)chestInfo.internalId;
 			
-			if (maxScore < obj.Score) {
+			if (maxScore < chestInfo.Score) {
 				chest.ShowLock ();
 				if(percentage == 0) {
-					percentage = (maxScore - lastTargetScore) * 1.0f / (obj.Score - lastTargetScore);
+					percentage = (maxScore - lastTargetScore) * 1.0f / (chestInfo.Score - lastTargetScore);
 				}
 			} else {
 				
@@ -388,14 +388,14 @@ public class TimeLimitedGoalDlg : UI.Dialog
 				} else {
 					chest.ShowFinish ();
 				}
-				lastTargetScore = obj.Score;
+				lastTargetScore = chestInfo.Score;
 				foundCount ++;
 			}
 			
-			timeProgress = (i + 1) * 1.0f / count;
+			chestRatio = (i + 1) * 1.0f / count;
 			
 			// e.g. fPos.x -200, width 400, 4 chests: x positions are -100, 0, 100 and 200.
-			float xPosition = fPos.x + fWidth * timeProgress;
+			float xPosition = fPos.x + fWidth * chestRatio;
 			
 			Vector3 pos = Vector3.zero;
 			pos.x = xPosition;

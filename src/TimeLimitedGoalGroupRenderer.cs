@@ -11,7 +11,7 @@ public class TimeLimitedGoalGroupRenderer : MonoBehaviour
 	public UIScrollView scroll;
 	private bool _isDrity;
 	private bool _isDestroy;
-	private List<TimeLimitedGoalItemRenderer> list = new List<TimeLimitedGoalItemRenderer> ();
+	private List<TimeLimitedGoalItemRenderer> items = new List<TimeLimitedGoalItemRenderer> ();
 	
 	public void Refresh ()
 	{
@@ -42,7 +42,7 @@ public class TimeLimitedGoalGroupRenderer : MonoBehaviour
 		GameObject go = Utils.DuplicateGOB (itemPrefabl.gameObject, grid.transform, true);
 		go.SetActive (true);
 		TimeLimitedGoalItemRenderer item = go.GetComponent<TimeLimitedGoalItemRenderer> ();
-		list.Add (item);
+		items.Add (item);
 		return item;
 	}
 
