@@ -98,7 +98,7 @@ public class TimeLimitedGoalHUD : MonoBehaviour
 			m_VfxName = vfxName;
 			m_VFX = AssetManager.Instance.HandyLoad (VFX_PATH + vfxName, typeof(GameObject)) as GameObject;
 			if (m_VFX) {
-				m_VFX = GameObject.Instantiate (m_VFX) as GameObject;
+				m_VFX = GameObject.Instantiate (m_VFX);
 				m_VFX.transform.parent = m_RootNode.transform;
 				m_VFX.transform.localPosition = Vector3.zero;
 				m_VFX.transform.localScale = Vector3.one;
