@@ -28,7 +28,6 @@ public class ActivitySevenDayDlg : UI.Dialog {
     /// guard and draws a page.
     /// </summary>
     private int _currentIndex = -1;
-    public ActivitySevenDayDlg() {}
     public override void OnOpen(UI.UIControler.UIParameter orgParam = null) {
         base.OnOpen(orgParam);
         ActivitySevenDayDlg.Parameter param = orgParam as ActivitySevenDayDlg.Parameter;
@@ -160,6 +159,5 @@ public class ActivitySevenDayDlg : UI.Dialog {
     }
     public class Parameter : UI.Dialog.DialogParameter {
         public long activityId;
-        public Parameter() {}
     }
 }

@@ -51,7 +51,6 @@ public class ActivitySevenDayForWarPanel : ComponentRenderBase {
     /// on the same day.
     /// </summary>
     private long _selectDayIndex = -1L;
-    public ActivitySevenDayForWarPanel() {}
     public override void Init() {
         base.Init();
         _activityInfo = data as ActivitySevenDayPayload.ActivityInfo;

@@ -12,7 +12,6 @@ public class ActivitySevenDayHud : UnityEngine.MonoBehaviour {
     private UnityEngine.GameObject m_VFX;
     private ActivitySevenDayPayload.ActivityInfo _activityInfo;
     private string m_VfxName = string.Empty;
-    public ActivitySevenDayHud() {}
     private void Start() {
         m_Start = true;
         UpdateUI();

@@ -182,7 +182,6 @@ public class ConfigQuestGroup
     private Dictionary<string, QuestGroupInfo> datas;
     private Dictionary<long, QuestGroupInfo> dicByInternalId;
     private ConfigParse parse = new ConfigParse();
-    public ConfigQuestGroup() { }
 
     public void BuildDB(System.Object res)
     {
