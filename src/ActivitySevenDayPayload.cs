@@ -43,7 +43,7 @@ public class ActivitySevenDayPayload
 			var serverTime = NetServerTime.inst.ServerTimestamp;
 			// Seconds left until the mission stage ends: start + missionEndDay days - now, floored
 			// at 0. With start 1000 and missionEndDay 5, that is 1000 + 432000 - now.
-			var left = dbData.StartTime + missionEndDay * 24 * 3600 - serverTime;
+			var left = dbData.StartTime + missionEndDay * DAY_SECONDS - serverTime;
 			left = Math.Max(0, left);
 			return left;
 		}
@@ -56,7 +56,7 @@ public class ActivitySevenDayPayload
 				return 0;
 			}
 			var serverTime = NetServerTime.inst.ServerTimestamp;
-			var left = dbData.StartTime + totalDays * 24 * 3600 - serverTime;
+			var left = dbData.StartTime + totalDays * DAY_SECONDS - serverTime;
 			left = Math.Max(0, left);
 			return left;
 		}
@@ -70,8 +70,7 @@ public class ActivitySevenDayPayload
 			}
 			// Start timestamp of day dayIndex, where day 1 starts at StartTime; day 3 is StartTime
 			// + 172800.
-			var countSeconds = dbData.StartTime + (dayIndex - 1) * 24 * 3600;
-			return countSeconds;
+			return dbData.StartTime + (dayIndex - 1) * DAY_SECONDS;
 		}
 
 		public string GetEntranceIcon()
@@ -224,10 +223,10 @@ public class ActivitySevenDayPayload
 		}
 
 		// 特殊节点
-		ActivityInfo todayInfo = Instance.GetActivityInfo(activityId);
+		ActivityInfo activityInfo = Instance.GetActivityInfo(activityId);
 		// The final reward adds a badge only on the exact final day, not on later days, where
 		// dayIndex is no longer capped.
-		if (todayInfo != null && !IsFinalRewardClaimed(activityId) && dayIndex == todayInfo.activityDays)
+		if (activityInfo != null && !IsFinalRewardClaimed(activityId) && dayIndex == activityInfo.activityDays)
 		{
 			count++;
 		}
@@ -237,8 +236,8 @@ public class ActivitySevenDayPayload
 
 	public int GetTotalForWarPoints(long activityId)
 	{
-		var todayInfo = GetActivityInfo(activityId);
-		if (todayInfo == null)
+		var activityInfo = GetActivityInfo(activityId);
+		if (activityInfo == null)
 		{
 			return 0;
 		}
@@ -247,15 +246,15 @@ public class ActivitySevenDayPayload
 		long dayIndex = GetDayIndex(activityId);
 		// Counts completed quests for each day up to today; future days are left out even when
 		// their data exists.
-		for (int i = 1; i <= todayInfo.activityDays; i++)
+		for (int i = 1; i <= activityInfo.activityDays; i++)
 		{
 			// 可以查看前一天（已经结束）的和今日的
 			if (i <= dayIndex)
 			{
-				count += GetTotalRedPointsByDay(activityId, todayInfo.groupId, i);
+				count += GetTotalRedPointsByDay(activityId, activityInfo.groupId, i);
 			}
 		}
-		count += GetTotalChestPoints(activityId, todayInfo.groupId);
+		count += GetTotalChestPoints(activityId, activityInfo.groupId);
 		return count;
 	}
 
@@ -292,9 +291,9 @@ public class ActivitySevenDayPayload
 		return count;
 	}
 
-	public int GetTotalRedPointsByCategory(long activityId,long dayIndex, long tabIndex)
+	public int GetTotalRedPointsByCategory(long activityId,long dayIndex, long tabId)
 	{
-		var questInfos = ConfigManager.inst.DB_ActivitySevenDayQuestMain.GetQuestsByTab(tabIndex);
+		var questInfos = ConfigManager.inst.DB_ActivitySevenDayQuestMain.GetQuestsByTab(tabId);
 		if (questInfos == null)
 		{
 			return 0;
@@ -351,10 +350,9 @@ public class ActivitySevenDayPayload
 		// Days are whole 86400-second blocks from StartTime, starting at 1, with no cap at
 		// activityDays. 90000 seconds elapsed gives 1 + 1 = day 2; a start in the future is
 		// clamped to day 1.
-		var passDays = NetServerTime.inst.ServerTimestamp - dbData.StartTime;
-		passDays = Math.Max(0, passDays);
-		var dayIndex = 1 + passDays / DAY_SECONDS;
-		return dayIndex;
+		var passedSeconds = NetServerTime.inst.ServerTimestamp - dbData.StartTime;
+		passedSeconds = Math.Max(0, passedSeconds);
+		return 1 + passedSeconds / DAY_SECONDS;
 	}
 
 	public bool IsLoginRewardClaimed(long activityId,long dayIndex)
@@ -392,8 +390,8 @@ public class ActivitySevenDayPayload
 				}
 				foreach (var activityInfo in _activityInfos)
 				{
-					var completeDays = GetDayIndex(activityInfo.activityId);
-					if (completeDays <= activityInfo.activityDays &&
+					var dayIndex = GetDayIndex(activityInfo.activityId);
+					if (dayIndex <= activityInfo.activityDays &&
 						!IsDlgOpenedToday(activityInfo.activityId))
 					{
 						ActivitySevenDayDlg.Parameter parameter = new ActivitySevenDayDlg.Parameter();
