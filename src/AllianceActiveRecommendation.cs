@@ -9,10 +9,7 @@ using DB;
 public class AllianceActiveRecommendation : MonoBehaviour
 {
     public const float ONE_MINUTE = 60f;
-    /// <summary>
-    /// 300 seconds, which is five minutes despite the name.
-    /// </summary>
-    public const float FIVETEEN_MINUTES = 300f;
+    public const float FIVE_MINUTES = 300f;
 
     public AllianceRecommendTip m_Tip;
 
@@ -65,7 +62,7 @@ public class AllianceActiveRecommendation : MonoBehaviour
 
     void OnTipHide()
     {
-        StartRecommendJob(FIVETEEN_MINUTES);
+        StartRecommendJob(FIVE_MINUTES);
     }
 
     void StartRecommendJob(float delay)
@@ -117,12 +114,12 @@ public class AllianceActiveRecommendation : MonoBehaviour
                     }
                     else
                     {
-                        StartRecommendJob(FIVETEEN_MINUTES);
+                        StartRecommendJob(FIVE_MINUTES);
                     }
                 }
                 else
                 {
-                    StartRecommendJob(FIVETEEN_MINUTES);
+                    StartRecommendJob(FIVE_MINUTES);
                 }
             },
             false);
