@@ -27,10 +27,8 @@ public class AllianceMemberItemRender : MonoBehaviour
         get{ return data;}
     }
 
-    public void FeedData(AllianceMemberItemData data, bool isRewardReady) {
-        // The argument named isRewardReady is stored as isRewardNotReady as passed, so true greys
-        // out the row.
-        isRewardNotReady = isRewardReady;
+    public void FeedData(AllianceMemberItemData data, bool isRewardNotReady) {
+        this.isRewardNotReady = isRewardNotReady;
         this.FeedData(data);
     }
 
