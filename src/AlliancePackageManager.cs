@@ -80,11 +80,11 @@ public class AlliancePackageManager
     {
         Hashtable postData = new Hashtable();
         postData["page"] = page;
-        RequestManager.inst.SendRequest("AllianceGift:loadClaimable", postData, (bool ret, object obj) =>
+        RequestManager.inst.SendRequest("AllianceGift:loadClaimable", postData, (bool ret, object data) =>
         {
             // The page data is decoded before the listeners are told, so handlers read the new
             // PackageDataList; a failed load keeps the list and still tells them.
-            if (ret) DecodeData(obj);
+            if (ret) DecodeData(data);
 
             if (OnRequestLoadCanClaim != null)
 				OnRequestLoadCanClaim();
@@ -94,9 +94,9 @@ public class AlliancePackageManager
     {
         Hashtable postData = new Hashtable();
         postData["page"] = page;
-        RequestManager.inst.SendRequest("AllianceGift:loadSendable", postData, (bool ret, object obj) =>
+        RequestManager.inst.SendRequest("AllianceGift:loadSendable", postData, (bool ret, object data) =>
         {
-            if (ret) DecodeData(obj);
+            if (ret) DecodeData(data);
 
             if (OnRequestLoadCanSend != null)
                 OnRequestLoadCanSend();
@@ -111,12 +111,12 @@ public class AlliancePackageManager
         postData["gift_ids"] = dataGiftList;
         postData["page"] = page;
 
-        RequestManager.inst.SendRequest("AllianceGift:claim", postData, (bool ret, object obj) =>
+        RequestManager.inst.SendRequest("AllianceGift:claim", postData, (bool ret, object data) =>
         {
             // On failure neither the listeners, the callback nor the reload runs.
             if (!ret) return;
 
-            var rewards = DecodeRewards(obj);
+            var rewards = DecodeRewards(data);
             if (OnRequestClaim != null)
             {
                 OnRequestClaim();
@@ -140,7 +140,7 @@ public class AlliancePackageManager
         postData["anonymous"] = anonymous;
         postData["page"] = page;
 
-        RequestManager.inst.SendRequest("AllianceGift:send", postData, (bool ret, object obj) =>
+        RequestManager.inst.SendRequest("AllianceGift:send", postData, (bool ret, object data) =>
         {
             if (!ret) return;
 
@@ -166,16 +166,16 @@ public class AlliancePackageManager
         // count.
         if (hash.ContainsKey("claimable_amount"))
         {
-            long value = 0;
-            DatabaseTools.UpdateData(hash, "claimable_amount", ref value);
-            CanClaimCount = value;
+            long claimableAmount = 0;
+            DatabaseTools.UpdateData(hash, "claimable_amount", ref claimableAmount);
+            CanClaimCount = claimableAmount;
         }
 
         if (hash.ContainsKey("sendable_amount"))
         {
-            long value2 = 0;
-            DatabaseTools.UpdateData(hash, "sendable_amount", ref value2);
-            CanSendCount = value2;
+            long sendableAmount = 0;
+            DatabaseTools.UpdateData(hash, "sendable_amount", ref sendableAmount);
+            CanSendCount = sendableAmount;
         }
     }
     void DecodeData(object data)
@@ -201,11 +201,11 @@ public class AlliancePackageManager
 
         for (int i = 0; i < itemsList.Count; ++i)
         {
-            object packageData = itemsList[i];
+            object item = itemsList[i];
 
-            AlliancePackageData packageInfo = new AlliancePackageData();
-            packageInfo.Decode(packageData);
-            _packageDataList.Add(packageInfo);
+            AlliancePackageData packageData = new AlliancePackageData();
+            packageData.Decode(item);
+            _packageDataList.Add(packageData);
         }
     }
     Dictionary<long, long> DecodeRewards(object data)
