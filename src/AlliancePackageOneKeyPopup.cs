@@ -27,7 +27,7 @@ public class AlliancePackageOneKeyPopup : Popup
 
         for (int i = 0; i < _packageDataList.Count; ++i)
         {
-            AlliancePackageComponent child = (UnityEngine.Object.Instantiate(PrefabItem.gameObject) as GameObject).GetComponent<AlliancePackageComponent>();
+            AlliancePackageComponent child = UnityEngine.Object.Instantiate(PrefabItem.gameObject).GetComponent<AlliancePackageComponent>();
             child.transform.SetParent(Grid.transform);
             child.transform.localPosition = Vector3.zero;
             child.transform.localScale = Vector3.one;

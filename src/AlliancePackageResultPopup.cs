@@ -23,7 +23,7 @@ public class AlliancePackageResultPopup : Popup
 
         foreach (var itemID in _rewards.Keys)
         {
-            ItemIconRenderer child = (UnityEngine.Object.Instantiate(PrefabItem.gameObject) as GameObject).GetComponent<ItemIconRenderer>();
+            ItemIconRenderer child = UnityEngine.Object.Instantiate(PrefabItem.gameObject).GetComponent<ItemIconRenderer>();
             child.transform.SetParent(Grid.transform);
             child.transform.localPosition = Vector3.zero;
             child.transform.localScale = Vector3.one;

@@ -87,7 +87,7 @@ public class AlliancePackageSinglePopup : Popup
             }
             // Icons are cloned from the template and added to the grid; the template itself is
             // hidden below after the loop.
-            ItemIconRenderer itemRenderer = (UnityEngine.GameObject.Instantiate(PrefabItem.gameObject) as UnityEngine.GameObject).GetComponent<ItemIconRenderer>();
+            ItemIconRenderer itemRenderer = UnityEngine.GameObject.Instantiate(PrefabItem.gameObject).GetComponent<ItemIconRenderer>();
             itemRenderer.transform.SetParent(Grid.transform);
             itemRenderer.transform.localPosition = UnityEngine.Vector3.zero;
             itemRenderer.transform.localScale = UnityEngine.Vector3.one;

@@ -235,7 +235,7 @@ public class RequestPageRender : MonoBehaviour
 	{
 		for (int i = 0; i < mainList.Count; i++)
 		{
-			GameObject obj = GameObject.Instantiate(goodsTemplate) as GameObject;
+			GameObject obj = GameObject.Instantiate(goodsTemplate);
 			obj.transform.parent = table.transform;
 			obj.transform.localPosition = Vector3.zero;
 			obj.transform.localScale = Vector3.one;
