@@ -87,17 +87,17 @@ public class AlliancePackageOneKeyPopup : Popup
             honor += data.PackageInfo.HonorPoint;
         }
 
-        AlliancePackageManager.Instance.RequestClaim(packageIDList, AlliancePackageManager.Instance.Page, (Dictionary<long, long> dic) =>
+        AlliancePackageManager.Instance.RequestClaim(packageIDList, AlliancePackageManager.Instance.Page, (Dictionary<long, long> rewards) =>
         {
             // A null dictionary means the response had no rewards, so no animation or result popup
             // is shown.
-            if (dic == null) return;
+            if (rewards == null) return;
 
             RewardsCollectionAnimator.Instance.Clear();
 
-            foreach (var itemId in dic.Keys)
+            foreach (var itemId in rewards.Keys)
             {
-                var itemNum = dic[itemId];
+                var itemNum = rewards[itemId];
 
                 // Every rewarded item ID must exist in the item config, because its image path is
                 // read directly.
@@ -113,7 +113,7 @@ public class AlliancePackageOneKeyPopup : Popup
             UIManager.inst.CloseTopPopup(null);
             UIManager.inst.OpenPopup("AlliancePackage/AlliancePackageResultPopup", new AlliancePackageResultPopup.Parameter()
             {
-                Rewards = dic,
+                Rewards = rewards,
             });
 
             RewardsCollectionAnimator.Instance.CollectGlory((int)honor, true);

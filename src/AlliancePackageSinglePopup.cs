@@ -138,10 +138,10 @@ public class AlliancePackageSinglePopup : Popup
             long[] ids = new long[] { _packageID };
             // The popup is closed before the result is checked, so it closes on a null result too,
             // just without rewards.
-            AlliancePackageManager.Instance.RequestClaim(ids, AlliancePackageManager.Instance.Page, delegate (Dictionary<long, long> dic) {
+            AlliancePackageManager.Instance.RequestClaim(ids, AlliancePackageManager.Instance.Page, delegate (Dictionary<long, long> rewards) {
                 UIManager.inst.ClosePopup(ID, null);
 
-                if (dic == null)
+                if (rewards == null)
                 {
                     return;
                 }
@@ -149,9 +149,9 @@ public class AlliancePackageSinglePopup : Popup
                 // The collection animator is cleared first so only this claim's items are queued
                 // for the animation.
                 RewardsCollectionAnimator.Instance.Clear();
-                foreach (long item_id in dic.Keys)
+                foreach (long item_id in rewards.Keys)
                 {
-                    var item_count = dic[item_id];
+                    var item_count = rewards[item_id];
                     ItemStaticInfo itemInfo = ConfigManager.inst.DB_Items.GetItem(item_id);
                     // Counts are cast to int for the animator; the result popup still receives the
                     // full long values.
@@ -160,7 +160,7 @@ public class AlliancePackageSinglePopup : Popup
                 }
                 RewardsCollectionAnimator.Instance.CollectItems(false);
 
-                UIManager.inst.OpenPopup("AlliancePackage/AlliancePackageResultPopup", new AlliancePackageResultPopup.Parameter() { Rewards = dic });
+                UIManager.inst.OpenPopup("AlliancePackage/AlliancePackageResultPopup", new AlliancePackageResultPopup.Parameter() { Rewards = rewards });
             });
         }
         else if (_displayState == DisplayState.PreviewGlory)
