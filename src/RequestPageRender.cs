@@ -235,12 +235,12 @@ public class RequestPageRender : MonoBehaviour
 	{
 		for (int i = 0; i < mainList.Count; i++)
 		{
-			GameObject obj = GameObject.Instantiate(goodsTemplate);
-			obj.transform.parent = table.transform;
-			obj.transform.localPosition = Vector3.zero;
-			obj.transform.localScale = Vector3.one;
-			obj.SetActive(true);
-			GoodsItemRender render = obj.GetComponent<GoodsItemRender>();
+			GameObject goodsItem = GameObject.Instantiate(goodsTemplate);
+			goodsItem.transform.parent = table.transform;
+			goodsItem.transform.localPosition = Vector3.zero;
+			goodsItem.transform.localScale = Vector3.one;
+			goodsItem.SetActive(true);
+			GoodsItemRender render = goodsItem.GetComponent<GoodsItemRender>();
 			render.ItemSelectEvent += OnItemSelectHandler;
 			render.FeedData(mainList[i]);
 			renderList.Add(render);
