@@ -108,12 +108,12 @@ public class DefenseSlotBar : MonoBehaviour
                 {
                     for (int i = _details.Count, count = _marchData.troopsInfo.troops.Count; i < count; ++i)
                     {
-                        GameObject org = NGUITools.AddChild(panel.detailContainer.gameObject, panel.detailBarOrg.gameObject);
+                        GameObject row = NGUITools.AddChild(panel.detailContainer.gameObject, panel.detailBarOrg.gameObject);
                         // Row i sits (i + 1) row-heights below the container, leaving the first
                         // slot free for the title.
-                        org.transform.localPosition = new Vector3(0, -(i + 1) * panel.detailBarOrgWidget.height);
-                        org.name = string.Format("{0}", 100 + i);
-                        var detail = org.GetComponent<RallySlotBarDetail>();
+                        row.transform.localPosition = new Vector3(0, -(i + 1) * panel.detailBarOrgWidget.height);
+                        row.name = string.Format("{0}", 100 + i);
+                        var detail = row.GetComponent<RallySlotBarDetail>();
                         _details.Add(detail);
                     }
                 }

@@ -155,10 +155,10 @@ public class EmbassySlotBar : MonoBehaviour
                 // are reused.
                 for (int i = _details.Count + 1; i <= data.marchData.troopsInfo.troops.Count; i++)
                 {
-                    GameObject org = NGUITools.AddChild(panel.DetailContainer.gameObject, panel.DetailBarOrg.gameObject);
-                    org.transform.localPosition = new Vector3(0, -i * panel.DetailBarOrgWidget.height);
-                    org.name = string.Format("slot_{0}", 1000 + i);
-                    var detail = org.GetComponent<EmbassySlotBarDetail>();
+                    GameObject row = NGUITools.AddChild(panel.DetailContainer.gameObject, panel.DetailBarOrg.gameObject);
+                    row.transform.localPosition = new Vector3(0, -i * panel.DetailBarOrgWidget.height);
+                    row.name = string.Format("slot_{0}", 1000 + i);
+                    var detail = row.GetComponent<EmbassySlotBarDetail>();
                     _details.Add(detail);
                 }
                 int _count = 0;
