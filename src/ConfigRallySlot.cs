@@ -17,10 +17,6 @@ public class ConfigRallySlot
     int[] itemRequireInternal = new int[MAX_SLOT_NUM];
     int[] itemRequireCount = new int[MAX_SLOT_NUM];
 
-    public ConfigRallySlot()
-    {
-    }
-
     public void BuildDB(System.Object res)
     {
         Hashtable hashtable = res as Hashtable;
@@ -68,7 +64,7 @@ public class ConfigRallySlot
         }
         else
         {
-            return 0;
+            return INVALID_ID;
         }
     }
 
