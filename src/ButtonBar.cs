@@ -143,8 +143,7 @@ public class ButtonBar : MonoBehaviour {
 
 	UIToggle GetToggle(Transform trans) {
 		GameObject obj = trans.gameObject;
-		UIToggle toggle = obj.GetComponent<UIToggle>();
-		return toggle;
+		return obj.GetComponent<UIToggle>();
 	}
 
 	/// <summary>
