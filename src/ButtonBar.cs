@@ -91,20 +91,20 @@ public class ButtonBar : MonoBehaviour {
 	/// new child of the prefab only when the pool holds no live object.
 	/// </summary>
 	GameObject GetItem() {
-		GameObject obj = null;
+		GameObject item = null;
 		if(pools.Count > 0) {
 			while (pools.Count > 0) {
-				obj = pools.Pop();
-				if(obj != null) {
-					NGUITools.SetActive(obj, true);
-					return obj;
+				item = pools.Pop();
+				if(item != null) {
+					NGUITools.SetActive(item, true);
+					return item;
 				}
 			}
-			obj = NGUITools.AddChild(gameObject, toggleItemPrefab.gameObject);
+			item = NGUITools.AddChild(gameObject, toggleItemPrefab.gameObject);
 		} else {
-			obj = NGUITools.AddChild(gameObject, toggleItemPrefab.gameObject);
+			item = NGUITools.AddChild(gameObject, toggleItemPrefab.gameObject);
 		}
-		return obj;
+		return item;
 	}
 
 	/// <summary>
