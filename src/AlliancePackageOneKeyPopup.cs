@@ -27,7 +27,7 @@ public class AlliancePackageOneKeyPopup : Popup
 
         for (int i = 0; i < _packageDataList.Count; ++i)
         {
-            AlliancePackageComponent child = (UnityEngine.Object.Instantiate(PrefabItem.gameObject) as GameObject).GetComponent<AlliancePackageComponent>();
+            AlliancePackageComponent child = UnityEngine.Object.Instantiate(PrefabItem.gameObject).GetComponent<AlliancePackageComponent>();
             child.transform.SetParent(Grid.transform);
             child.transform.localPosition = Vector3.zero;
             child.transform.localScale = Vector3.one;
@@ -87,17 +87,17 @@ public class AlliancePackageOneKeyPopup : Popup
             honor += data.PackageInfo.HonorPoint;
         }
 
-        AlliancePackageManager.Instance.RequestClaim(packageIDList, AlliancePackageManager.Instance.Page, (Dictionary<long, long> dic) =>
+        AlliancePackageManager.Instance.RequestClaim(packageIDList, AlliancePackageManager.Instance.Page, (Dictionary<long, long> rewards) =>
         {
             // A null dictionary means the response had no rewards, so no animation or result popup
             // is shown.
-            if (dic == null) return;
+            if (rewards == null) return;
 
             RewardsCollectionAnimator.Instance.Clear();
 
-            foreach (var itemId in dic.Keys)
+            foreach (var itemId in rewards.Keys)
             {
-                var itemNum = dic[itemId];
+                var itemNum = rewards[itemId];
 
                 // Every rewarded item ID must exist in the item config, because its image path is
                 // read directly.
@@ -113,7 +113,7 @@ public class AlliancePackageOneKeyPopup : Popup
             UIManager.inst.CloseTopPopup(null);
             UIManager.inst.OpenPopup("AlliancePackage/AlliancePackageResultPopup", new AlliancePackageResultPopup.Parameter()
             {
-                Rewards = dic,
+                Rewards = rewards,
             });
 
             RewardsCollectionAnimator.Instance.CollectGlory((int)honor, true);
