@@ -48,12 +48,12 @@ public class CitadelSystem : MonoBehaviour
         }
     }
 
-    internal bool CheckSlotHasBuilding(int s)
+    internal bool CheckSlotHasBuilding(int slotId)
     {
         foreach (var gob in gobBuildings)
         {
             var b = gob.GetComponent<BuildingController>();
-            if (b.mBuildingItem != null && s == b.mBuildingItem.mSlotid)
+            if (b.mBuildingItem != null && slotId == b.mBuildingItem.mSlotid)
                 return true;
         }
 
@@ -270,22 +270,22 @@ public class CitadelSystem : MonoBehaviour
         IsInZoomState = true;
 
         var cc = UIManager.inst.cityCamera;
-        var _c = UIManager.inst.cityCamera.GetComponent<Camera>();
+        var camera = UIManager.inst.cityCamera.GetComponent<Camera>();
 
         // The zoom is set to the target size for a moment so that the viewport point of the UI
         // widget maps to world space at the final zoom. The old size is put back right after, and
         // TargetZoom then zooms in smoothly.
-        float current = _c.orthographicSize;
+        float current = camera.orthographicSize;
         // A zoom of 0, the default, is clamped to zoomMinDis.
         float result = Mathf.Clamp(zoom, cc.zoomMinDis, cc.zoomMaxDis);
-        _c.orthographicSize = result;
+        camera.orthographicSize = result;
 
         // The widget's position is taken through the 2D UI camera and replayed through the city
         // camera. Goto then brings the building under the widget.
         var vp = UIManager.inst.ui2DCamera.WorldToViewportPoint(tar.transform.position);
 
-        var wp = _c.ViewportToWorldPoint(vp);
-        _c.orthographicSize = current;
+        var wp = camera.ViewportToWorldPoint(vp);
+        camera.orthographicSize = current;
 
         cp.cwpos = cc.transform.position;
         cp.zoom = current;
@@ -494,9 +494,9 @@ public class CitadelSystem : MonoBehaviour
     /// Makes a copy of the prefab with its collider and controller turned off, so the copy shows
     /// the building without reacting to clicks or running building logic.
     /// </summary>
-    private GameObject GetFAB(CityMapPrefabs CMP, GameObject buildingType, int level)
+    private GameObject GetFAB(CityMapPrefabs CMP, GameObject prefab, int level)
     {
-        GameObject go = Utils.DuplicateGOB(buildingType);
+        GameObject go = Utils.DuplicateGOB(prefab);
         go.transform.parent = BuildingRoot;
         go.GetComponent<BuildingController>().SetLevel(level);
         go.GetComponent<Collider>().enabled = false;
@@ -821,11 +821,11 @@ public class CitadelSystem : MonoBehaviour
                     titleid = "id_train";
                 CityCircleBtnPara para = new CityCircleBtnPara(AtlasType.Gui_2, "btn_finish_forging", titleid, new EventDelegate(() =>
                 {
-                    EquipmentManager.Instance.CollectEquipment(BagType.Hero, (arg1, arg2) =>
+                    EquipmentManager.Instance.CollectEquipment(BagType.Hero, (ret, orgData) =>
                     {
-                        if (arg1)
+                        if (ret)
                         {
-                            Hashtable result = arg2 as Hashtable;
+                            Hashtable result = orgData as Hashtable;
                             UIManager.inst.OpenPopup("Equipment/EquipmentForgeSuccessfullyPopup", new EquipmentForgeSuccessfullyPopup.Parameter()
                             {
                                 bagType = BagType.Hero,
@@ -1617,7 +1617,7 @@ public class CitadelSystem : MonoBehaviour
         cityTroopAnimManager = mCMP.GetComponent<CityTroopsAnimManager>();
         paradeGroundManager = mCMP.transform.FindChild("ParadeGround").gameObject.GetComponent<ParadeGroundManager>();
         paradeGroundManager.FreshCityTroops();			
-        cityTroopAnimManager.onTroopArraived += (TroopType arg1, long arg2) => {paradeGroundManager.AddMoreTroops(arg1,arg2);};
+        cityTroopAnimManager.onTroopArraived += (TroopType troopType, long count) => {paradeGroundManager.AddMoreTroops(troopType,count);};
 
         RuralBlock[] ruralblocks = mCMP.GetComponentsInChildren<RuralBlock>(true);
         foreach (RuralBlock rb in ruralblocks)
@@ -1635,28 +1635,28 @@ public class CitadelSystem : MonoBehaviour
         // Clearing first leaves only this handler on the static plot click event.
         CityPlotController.onPlotClicked = null;
         CityPlotController.onPlotClicked += OnPlotClicked;
-        BuildingController bgcall = CMP.mStrongholdBuilding.GetComponent<BuildingController>();
-        bgcall.onBuildingSelected += OnBuildingSelected;
+        BuildingController fixedBuilding = CMP.mStrongholdBuilding.GetComponent<BuildingController>();
+        fixedBuilding.onBuildingSelected += OnBuildingSelected;
         // The fixed map buildings join the registry here. OnCreateBuilding's duplicate checks keep
         // each one in the list only once.
         if (!gobBuildings.Contains(CMP.mStrongholdBuilding))
             gobBuildings.Add(CMP.mStrongholdBuilding);
-        bgcall = CMP.mWallBuilding.GetComponent<BuildingController>();
-        bgcall.onBuildingSelected += OnBuildingSelected;
+        fixedBuilding = CMP.mWallBuilding.GetComponent<BuildingController>();
+        fixedBuilding.onBuildingSelected += OnBuildingSelected;
         if (!gobBuildings.Contains(CMP.mWallBuilding))
             gobBuildings.Add(CMP.mWallBuilding);
 
-        bgcall = CMP.mParadeGround.GetComponent<BuildingController>();
-        bgcall.onBuildingSelected += OnBuildingSelected;
+        fixedBuilding = CMP.mParadeGround.GetComponent<BuildingController>();
+        fixedBuilding.onBuildingSelected += OnBuildingSelected;
         if (!gobBuildings.Contains(CMP.mParadeGround))
             gobBuildings.Add(CMP.mParadeGround);
 
-        bgcall = CMP.mWatchTowerBuilding.GetComponent<BuildingController>();
-        bgcall.onBuildingSelected += OnBuildingSelected;
+        fixedBuilding = CMP.mWatchTowerBuilding.GetComponent<BuildingController>();
+        fixedBuilding.onBuildingSelected += OnBuildingSelected;
         if (!gobBuildings.Contains(CMP.mWatchTowerBuilding))
             gobBuildings.Add(CMP.mWatchTowerBuilding);
-        bgcall = CMP.mDragonLairBuilding.GetComponent<BuildingController>();
-        bgcall.onBuildingSelected += OnBuildingSelected;
+        fixedBuilding = CMP.mDragonLairBuilding.GetComponent<BuildingController>();
+        fixedBuilding.onBuildingSelected += OnBuildingSelected;
         if (!gobBuildings.Contains(CMP.mDragonLairBuilding))
             gobBuildings.Add(CMP.mDragonLairBuilding);
 
