@@ -376,8 +376,7 @@ public class CitadelSystem : MonoBehaviour
         long lvl = BuildingController.mSelectedBuildingItem.mLevel;
         // The config key joins type and level, for example "barracks_7".
         string key = type + "_" + lvl;
-        BuildingInfo baseInfo = ConfigManager.inst.DB_Building.GetData(key);
-        return baseInfo;
+        return ConfigManager.inst.DB_Building.GetData(key);
     }
 
     private void OnTrainTroopsPressed()
