@@ -253,10 +253,10 @@ public class BuildingControllerDragonKnight : BuildingControllerNew
     /// Button order here is the order shown in the touch circle; the speed-up and gold buttons sit
     /// only between detail and forge while a forge job runs.
     /// </summary>
-    public override void AddActionButton(ref List<CityCircleBtnPara> ftl)
+    public override void AddActionButton(ref List<CityCircleBtnPara> paraList)
     {
         CCBPair = CityCircleBtnCollection.Instance.CircleBtnPair;
-        ftl.Add(CCBPair["dk_detail"]);
+        paraList.Add(CCBPair["dk_detail"]);
         CCBPair["dk_detail"].showRedPoint = DragonKnightSystem.Instance.HasEnoughtTalentPointToDistribute
             || DragonKnightSystem.Instance.HasSlotCanBeEquiped
             || DragonKnightSystem.Instance.HasEnoughMaterialToEnhance;
@@ -264,7 +264,7 @@ public class BuildingControllerDragonKnight : BuildingControllerNew
         DragonKnightData dragonKnightData = PlayerData.inst.dragonKnightData;
         if (dragonKnightData != null && dragonKnightData.ForgeJobId > 0)
         {
-            ftl.Add(CCBPair["actionSpeedup"]);
+            paraList.Add(CCBPair["actionSpeedup"]);
 
             var forginJob = JobManager.Instance.GetSingleJobByClass(JobEvent.JOB_DK_FORGE);
             // A job with no time left gets no gold button, so the popup is never built for a zero
@@ -278,13 +278,13 @@ public class BuildingControllerDragonKnight : BuildingControllerNew
 
                 CityCircleBtnPara goldSpeedBtnPara = new CityCircleBtnPara(AtlasType.Gui_2, "gold_speed_up",
                    "id_gold_speedup", new EventDelegate(this, "OnUseGoldSpeedUpBtnClicked"), true, null, goldBoostPrefab, gbraData);
-                ftl.Add(goldSpeedBtnPara);
+                paraList.Add(goldSpeedBtnPara);
             }
         }
 
-        ftl.Add(CCBPair["dk_forge"]);
-        ftl.Add(CCBPair["dk_enhance"]);
-        ftl.Add(CCBPair["dk_armory"]);
+        paraList.Add(CCBPair["dk_forge"]);
+        paraList.Add(CCBPair["dk_enhance"]);
+        paraList.Add(CCBPair["dk_armory"]);
     }
 
     public override long SpeedUpJobID

@@ -23,12 +23,12 @@ public class BuildingControllerDragonLair : BuildingControllerNew
 	DragonView _dragonView;
 	public const string dragonmotionpath = "Prefab/City/CityDragonMotionPath";
 
-	override public void AddActionButton(ref List<CityCircleBtnPara> ftl)
+	override public void AddActionButton(ref List<CityCircleBtnPara> paraList)
 	{
-		base.AddActionButton(ref ftl);
-		ftl.Add(CCBPair["dragonPhantom"]);
-		ftl.Add(CCBPair["dragonSkillEnhance"]);
-		ftl.Add(CCBPair["dragonSkill"]);
+		base.AddActionButton(ref paraList);
+		paraList.Add(CCBPair["dragonPhantom"]);
+		paraList.Add(CCBPair["dragonSkillEnhance"]);
+		paraList.Add(CCBPair["dragonSkill"]);
 		// Skill buttons stay in the list but are disabled until a dragon exists, so the circle
 		// layout does not shift.
 		if (PlayerData.inst.dragonData == null)
