@@ -67,7 +67,7 @@ public class BuildingControllerDragonLair : BuildingControllerNew
 		}
 	}
 
-	void CreateTimber()
+	void CreateEggTimerBar()
 	{
 		// The egg timer bar is shown only with no dragon and while the building is not under
 		// construction; otherwise an existing bar is hidden.
@@ -207,10 +207,10 @@ public class BuildingControllerDragonLair : BuildingControllerNew
 			{
 				return;
 			}
-			Animator[] arms = dragonmotionroot.GetComponentsInChildren<Animator>();
-			foreach (var arm in arms)
+			Animator[] animators = dragonmotionroot.GetComponentsInChildren<Animator>();
+			foreach (var animator in animators)
 			{
-				arm.enabled = false;
+				animator.enabled = false;
 			}
 			// This fixed still pose is shared with the no-quest-group case below; change both
 			// together.
@@ -232,10 +232,10 @@ public class BuildingControllerDragonLair : BuildingControllerNew
 			{
 				return;
 			}
-			Animator[] arms = dragonmotionroot.GetComponentsInChildren<Animator>();
-			foreach (var arm in arms)
+			Animator[] animators = dragonmotionroot.GetComponentsInChildren<Animator>();
+			foreach (var animator in animators)
 			{
-				arm.enabled = false;
+				animator.enabled = false;
 			}
 			dragonmotionroot.transform.localRotation = Quaternion.Euler(-6f, 9f, 3f);
 			dragonmotionroot.transform.localPosition = new Vector3(200f, -48f, -180f);
@@ -253,14 +253,14 @@ public class BuildingControllerDragonLair : BuildingControllerNew
 		// during construction.
 		if (PlayerData.inst.dragonData == null && progress >= 1f)
 		{
-			CityCircleBtnPara cccpPara = new CityCircleBtnPara(AtlasType.Gui_2, "btn_finish_dragon",
+			CityCircleBtnPara para = new CityCircleBtnPara(AtlasType.Gui_2, "btn_finish_dragon",
 				"id_train", new EventDelegate(() =>
 				{
 					PlayerData.inst.dragonController.CollectDragon(mBuildingID, OnCollectDragon);
 				}));
 			// A button already open is kept, so repeated calls at full progress show one.
 			if (!collectionUI)
-				collectionUI = CollectionUIManager.Instance.OpenCollectionUI(collectionroot.transform, cccpPara, CollectionUI.CollectionType.TrainSoldier);
+				collectionUI = CollectionUIManager.Instance.OpenCollectionUI(collectionroot.transform, para, CollectionUI.CollectionType.TrainSoldier);
 		}
 		else if(!mBuildingItem.mInBuilding && null != collectionUI)
 		{
@@ -353,7 +353,7 @@ public class BuildingControllerDragonLair : BuildingControllerNew
 		JobHandle job = JobManager.Instance.GetJob(mBuildingItem != null ? mBuildingItem.mTrainingJobID : 0);
 		if (job != null && !job.IsFinished())
 		{
-			CreateTimber();
+			CreateEggTimerBar();
 			if (mBuildingItem != null)
 			{
 				int leftTime = (int)job.LeftTime();
