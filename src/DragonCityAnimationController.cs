@@ -81,11 +81,11 @@ public class DragonCityAnimationController : MonoBehaviour
         }
     }
 
-    void OnDragonViewStateChange(SpriteView.State arg1, SpriteView.State arg2)
+    void OnDragonViewStateChange(SpriteView.State oldState, SpriteView.State newState)
     {
         // Only the Loaded to Displayed transition triggers the entry animation and notifies
         // listeners, so it fires once per load.
-        if (arg1 == SpriteView.State.Loaded && arg2 == SpriteView.State.Displayed)
+        if (oldState == SpriteView.State.Loaded && newState == SpriteView.State.Displayed)
         {
             dragonView.SetAnimationStateTrigger("EnterCity");
             if (dragonView.MainRenderer)
@@ -99,16 +99,16 @@ public class DragonCityAnimationController : MonoBehaviour
         }
     }
 
-    private void DragonView_OnAnimationEvent(AnimationEvent obj)
+    private void DragonView_OnAnimationEvent(AnimationEvent animationEvent)
     {
         if (dragonView.animator == null)
             return;
-        if (!string.IsNullOrEmpty(obj.stringParameter) && !string.Equals(_curAnimationName, obj.stringParameter))
+        if (!string.IsNullOrEmpty(animationEvent.stringParameter) && !string.Equals(_curAnimationName, animationEvent.stringParameter))
         {
             // A fade time of zero or less falls back to 0.1 seconds; repeated events for the
             // current animation are ignored.
-            dragonView.animator.CrossFade(obj.stringParameter, obj.floatParameter <= 0 ? 0.1f : obj.floatParameter);
-            _curAnimationName = obj.stringParameter;
+            dragonView.animator.CrossFade(animationEvent.stringParameter, animationEvent.floatParameter <= 0 ? 0.1f : animationEvent.floatParameter);
+            _curAnimationName = animationEvent.stringParameter;
         }
     }
 
