@@ -27,14 +27,14 @@ public class DragonEgg : MonoBehaviour
         int playedBase = 0;
         for (int i = stepnum - 1; i > 0; i--)
         {
-            float prs = (float)i / (float)stepnum;
-            if (progress < prs)
+            float stepFraction = (float)i / (float)stepnum;
+            if (progress < stepFraction)
                 playedBase = stepnum - i;
             // Time until the remaining fraction reaches i/stepnum; zero or less means that step
             // has already passed.
-            float t = lefttime - (1 - prs) * duration;
-            if (t > 0)
-                StartCoroutine(PlayState(t, i));
+            float delay = lefttime - (1 - stepFraction) * duration;
+            if (delay > 0)
+                StartCoroutine(PlayState(delay, i));
         }
         if(playedBase != 0)
         {
