@@ -74,8 +74,7 @@ public class DoomPlanItem : MonoBehaviour
 
                     // Example: with from 0 and to 1 swapped, and half the time left, Lerp(1, 0,
                     // 0.5) gives 0.5.
-                    float value = Mathf.Lerp(fromValue, toValue, residueTime / time);
-                    return value;
+                    return Mathf.Lerp(fromValue, toValue, residueTime / time);
                 }
                 else
                 {

@@ -342,8 +342,7 @@ public class DoomPlanPayload
             get
             {
                 var template = "quest_collect_progress_num";
-                string content = Utils.XLAT(template, 0, _progress + "/" + MAX_COUNT);
-                return content;
+                return Utils.XLAT(template, 0, _progress + "/" + MAX_COUNT);
             }
         }
     }
