@@ -182,7 +182,7 @@ public class DoomPlanPayload
     private bool CanClaim()
     {
         // Claimable only at status COMBINE, one step before CLAIM.
-        if (_plan != null && _plan.Status == DoomPlanData.CLAIM - 1)
+        if (_plan != null && _plan.Status == DoomPlanData.COMBINE)
         {
             return true;
         }
