@@ -201,8 +201,8 @@ public class DoomPlanPayload
     public void ShowRewards()
     {
         DoomPlanRewardsPopup.Parameter param = new DoomPlanRewardsPopup.Parameter();
-        GameConfigInfo g = ConfigManager.inst.DB_GameConfig.GetData("quest_group_final_king_arthur_will_lineage_chest");
-        param.itemId = g.ValueString;
+        GameConfigInfo chestConfig = ConfigManager.inst.DB_GameConfig.GetData("quest_group_final_king_arthur_will_lineage_chest");
+        param.itemId = chestConfig.ValueString;
         param.claimAction = "PlanDoom:claimReward";
         param.title = Utils.XLAT("id_chest_claim");
         param.canClaim = CanClaim();
