@@ -35,7 +35,7 @@ public class DoomPlanPopup : Popup
 
     public GameObject chestOpen;
 
-    private long _count = 0;
+    private long _finishedCount = 0;
 
     private List<DoomPlanItem> _list = new List<DoomPlanItem>();
 
@@ -70,10 +70,10 @@ public class DoomPlanPopup : Popup
 
     private void HideChestEffect()
     {
-        var animation = chestClose.GetComponent<Animator>();
-        if (animation != null)
+        var animator = chestClose.GetComponent<Animator>();
+        if (animator != null)
         {
-            animation.enabled = false;
+            animator.enabled = false;
         }
         var fx = Utils.FindChild(chestClose, "FX");
         if (fx != null)
@@ -86,15 +86,15 @@ public class DoomPlanPopup : Popup
     {
         OnCloseHandler();
 
-        LPTile value = new LPTile();
+        LPTile tile = new LPTile();
         var point = WonderUtils.GetWonderLocation();
-        value.x = point.X;
-        value.k = PlayerData.inst.CityData.Location.K;
-        value.y = point.Y;
+        tile.x = point.X;
+        tile.k = PlayerData.inst.CityData.Location.K;
+        tile.y = point.Y;
 
         LinkerPara para = new LinkerPara();
         para.classname = "LPTile";
-        para.content = Utils.Object2Json(value);
+        para.content = Utils.Object2Json(tile);
         LinkerHub.Instance.Distribute(Utils.Object2Json(para));
     }
 
@@ -102,7 +102,7 @@ public class DoomPlanPopup : Popup
     {
         // The counter is reset before the moves start so completion is counted from zero for this
         // merge.
-        _count = 0;
+        _finishedCount = 0;
         for (int i = 0; i < _list.Count; i++)
         {
             _list[i].OnFinishAction = OnItemFinish;
@@ -112,10 +112,10 @@ public class DoomPlanPopup : Popup
 
     private void OnItemFinish()
     {
-        _count ++;
+        _finishedCount ++;
         // The UI refreshes only after every fragment has reported, so it switches to the merged
         // map once all of them have flown in.
-        if (_count == _list.Count)
+        if (_finishedCount == _list.Count)
         {
             if (combineEffect != null)
             {
@@ -146,8 +146,8 @@ public class DoomPlanPopup : Popup
             {
                 // Children must be named Fragment_1 through Fragment_N; a missing name makes
                 // GetComponent fail on a null object.
-                var obj = Utils.FindChild(container, "Fragment_" + (i + 1));
-                var item = obj.GetComponent<DoomPlanItem>();
+                var fragment = Utils.FindChild(container, "Fragment_" + (i + 1));
+                var item = fragment.GetComponent<DoomPlanItem>();
                 if (item != null)
                 {
                     _list.Add(item);
