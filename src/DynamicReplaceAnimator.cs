@@ -3,22 +3,22 @@ using UnityEngine;
 
 public class DynamicReplaceAnimator
 {
-    public virtual void PlayReplaceAnimation(DynamicReplaceItem ori, object args)
+    public virtual void PlayReplaceAnimation(DynamicReplaceItem original, object args)
     {
         // The copy flies out while the original is reinitialised with the new data.
-        GameObject go = Utils.DuplicateGOB(ori.gameObject);
-        var bs = NGUIMath.CalculateRelativeWidgetBounds(ori.transform);
-        var pos = ori.transform.localPosition;
-        pos.x -= bs.size.x;
+        GameObject copy = Utils.DuplicateGOB(original.gameObject);
+        var bounds = NGUIMath.CalculateRelativeWidgetBounds(original.transform);
+        var pos = original.transform.localPosition;
+        pos.x -= bounds.size.x;
         // The original is shifted left by its own width before flying in.
-        ori.transform.localPosition = pos;
+        original.transform.localPosition = pos;
 
-        DynamicReplaceItem drs = go.GetComponent<DynamicReplaceItem>();
+        DynamicReplaceItem copyItem = copy.GetComponent<DynamicReplaceItem>();
 
-        drs.FlyOut(); 
+        copyItem.FlyOut(); 
 
-        ori.Init(args);
-        ori.FlyIn(()=>
+        original.Init(args);
+        original.FlyIn(()=>
         {
         });       
     }

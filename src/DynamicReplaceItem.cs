@@ -10,9 +10,9 @@ public abstract class DynamicReplaceItem : MonoBehaviour
     public virtual void FlyOut(System.Action action = null)
     {
         // Only measures and logs the bounds; subclasses supply the motion.
-        var bs = NGUIMath.CalculateRelativeWidgetBounds(this.transform);
+        var bounds = NGUIMath.CalculateRelativeWidgetBounds(this.transform);
 
-        UnityEngine.Debug.LogWarning("sts is " + bs.size.x + "====" + bs.size.y);
+        UnityEngine.Debug.LogWarning("sts is " + bounds.size.x + "====" + bounds.size.y);
     }
 
     public virtual void FlyIn(System.Action action = null)
