@@ -19,15 +19,15 @@ public class ServerRelocationRepentPopup : Popup
 
         // All four go-back conditions are evaluated up front so the label can show each one as met
         // or not met, unlike CheckRepentConditions, which stops at the first failure.
-        bool a = ServerRelocationManager.Instance.CheckAlliance();
-        bool k = ServerRelocationManager.Instance.CheckKingdom();
-        bool m = ServerRelocationManager.Instance.CheckMarch();
-        bool h = ServerRelocationManager.Instance.CheckAuction();
+        bool noAlliance = ServerRelocationManager.Instance.CheckAlliance();
+        bool inOwnKingdom = ServerRelocationManager.Instance.CheckKingdom();
+        bool noMarches = ServerRelocationManager.Instance.CheckMarch();
+        bool noAuctionHold = ServerRelocationManager.Instance.CheckAuction();
         LabelCondition.text = Utils.XLAT("event_relocate_no_alliance_now_name",
-            "0", a ? Utils.XLAT("event_relocate_confirm_achieved_status") : Utils.XLAT("event_relocate_confirm_not_achieved_status"),
-            "1", k ? Utils.XLAT("event_relocate_confirm_achieved_status") : Utils.XLAT("event_relocate_confirm_not_achieved_status"),
-            "2", m ? Utils.XLAT("event_relocate_confirm_achieved_status") : Utils.XLAT("event_relocate_confirm_not_achieved_status"),
-            "3", h ? Utils.XLAT("event_relocate_confirm_achieved_status") : Utils.XLAT("event_relocate_confirm_not_achieved_status"));
+            "0", noAlliance ? Utils.XLAT("event_relocate_confirm_achieved_status") : Utils.XLAT("event_relocate_confirm_not_achieved_status"),
+            "1", inOwnKingdom ? Utils.XLAT("event_relocate_confirm_achieved_status") : Utils.XLAT("event_relocate_confirm_not_achieved_status"),
+            "2", noMarches ? Utils.XLAT("event_relocate_confirm_achieved_status") : Utils.XLAT("event_relocate_confirm_not_achieved_status"),
+            "3", noAuctionHold ? Utils.XLAT("event_relocate_confirm_achieved_status") : Utils.XLAT("event_relocate_confirm_not_achieved_status"));
 
         UIEventListener.Get(ButtonConfirm.gameObject).onClick = OnConfirmClick;
         UIEventListener.Get(ButtonCancel.gameObject).onClick = OnCancelClick;
@@ -83,9 +83,9 @@ public class ServerRelocationRepentPopup : Popup
     private void OnSecond(int second)
     {
         // Clamped at zero so an expired window shows 0 and not a negative time.
-        long delt = Math.Max(0, ServerRelocationManager.Instance.GetRepentTime() - NetServerTime.inst.ServerTimestamp);
-        LabelTime.text = Utils.XLAT("event_relocate_return_time_status") + Utils.FormatTime(delt, true, false, true);
-        if (delt <= 0)
+        long leftTime = Math.Max(0, ServerRelocationManager.Instance.GetRepentTime() - NetServerTime.inst.ServerTimestamp);
+        LabelTime.text = Utils.XLAT("event_relocate_return_time_status") + Utils.FormatTime(leftTime, true, false, true);
+        if (leftTime <= 0)
         {
             // The button is only ever disabled here, never re-enabled, so it stays off for the
             // rest of this showing.
