@@ -449,10 +449,10 @@ public class ServerRelocationManager
 
     public bool CheckFortress()
     {
-        long level = PlayerData.inst.CityData.GetHighestBuildingLevelFor("stronghold");
-        long lv = ActivityManager.Intance.OutRelocationData.StrongholdLevel; 
+        long strongholdLevel = PlayerData.inst.CityData.GetHighestBuildingLevelFor("stronghold");
+        long levelLimit = ActivityManager.Intance.OutRelocationData.StrongholdLevel; 
         // Strictly greater, so a stronghold exactly at the configured level fails.
-        return level > lv;
+        return strongholdLevel > levelLimit;
     }
 
     public bool CheckAlliance()
