@@ -48,8 +48,8 @@ public class RewardsCollectionAnimator : MonoBehaviour
             // starts hidden until a batch actually plays.
             if (_instance == null)
             {
-                var gob = AssetManager.Instance.HandyLoad(collectPrefab, null) as GameObject;
-                _instance = Utils.DuplicateGOB(gob, UI.UIManager.inst.ui2DOverlayCamera.transform, true).GetComponent<RewardsCollectionAnimator>();
+                var prefab = AssetManager.Instance.HandyLoad(collectPrefab, null) as GameObject;
+                _instance = Utils.DuplicateGOB(prefab, UI.UIManager.inst.ui2DOverlayCamera.transform, true).GetComponent<RewardsCollectionAnimator>();
                 _instance.blocker.SetActive(false);
                 if (null == _instance)
                     throw new System.ArgumentException("RewardsCollectionAnimator hasn't been created yet.");
@@ -132,22 +132,22 @@ public class RewardsCollectionAnimator : MonoBehaviour
         {
             // Cleared before the clip starts, so anything queued afterwards forms the next batch.
             canLateUpdate = false;
-            GameObject ob = new GameObject("messi");
-            ob.transform.parent = this.transform;
-            ob.transform.localScale = Vector3.one;
-            RewardsCollectionAnimationClip clip = ob.AddComponent<RewardsCollectionAnimationClip>();
+            GameObject clipObject = new GameObject("messi");
+            clipObject.transform.parent = this.transform;
+            clipObject.transform.localScale = Vector3.one;
+            RewardsCollectionAnimationClip clip = clipObject.AddComponent<RewardsCollectionAnimationClip>();
             clip.onAllCollectFinished += OnClipFinished;
 			blocker.SetActive(needBlocker);
 
-            // Counts the groups started. List-based groups start gapTime * c later to stagger
-            // them, while single-value groups start at once.
-            int c = 0;
+            // Counts the groups started. List-based groups start gapTime * startedGroups later to
+            // stagger them, while single-value groups start at once.
+            int startedGroups = 0;
 
             if (needCollectXP)
             {
                 clip.mXP = mXP;
                 clip.StartCoroutine(clip.BeginCollectXP(0));
-                c++;
+                startedGroups++;
                 needCollectXP = false;
             }
 
@@ -155,7 +155,7 @@ public class RewardsCollectionAnimator : MonoBehaviour
             {
                 clip.mPower = mPower;
                 clip.StartCoroutine(clip.BeginCollectPower(0));
-                c++;
+                startedGroups++;
                 needCollectPower = false;
             }
 
@@ -163,7 +163,7 @@ public class RewardsCollectionAnimator : MonoBehaviour
             {
                 clip.mBlessing = mBlessing;
                 clip.StartCoroutine(clip.BeginCollectBlessing(0));
-                c++;
+                startedGroups++;
                 needCollectBlessing = false;
             }
 
@@ -171,7 +171,7 @@ public class RewardsCollectionAnimator : MonoBehaviour
             {
                 clip.mSevenDayPoints = mSevenDayPoints;
                 clip.StartCoroutine(clip.BeginCollectSevenDayPoints(0));
-                c++;
+                startedGroups++;
                 needCollectSevenDayPoint = false;
             }
 
@@ -179,7 +179,7 @@ public class RewardsCollectionAnimator : MonoBehaviour
             {
                 clip.iapPackageIcon = mIapPackageIcon;
                 clip.StartCoroutine(clip.BeginCollectIapPackage(0));
-                c++;
+                startedGroups++;
                 needCollectIapPackage = false;
             }
 
@@ -188,8 +188,8 @@ public class RewardsCollectionAnimator : MonoBehaviour
                 // The clip keeps this list object. A fresh list replaces it below, so rewards
                 // queued later can't change the running animation.
                 clip.items = items;
-                clip.StartCoroutine(clip.BeginCollectItem(gapTime * c));
-                c++;
+                clip.StartCoroutine(clip.BeginCollectItem(gapTime * startedGroups));
+                startedGroups++;
                 needCollectItem = false;
                 items = new List<ItemRewardInfo.Data>();
             }
@@ -197,8 +197,8 @@ public class RewardsCollectionAnimator : MonoBehaviour
             if (needCollectItem2)
             {
                 clip.items2 = items2;
-                clip.StartCoroutine(clip.BeginCollectItem2(gapTime * c));
-                c++;
+                clip.StartCoroutine(clip.BeginCollectItem2(gapTime * startedGroups));
+                startedGroups++;
                 needCollectItem2 = false;
                 items2 = new List<Item2RewardInfo.Data>();
             }
@@ -206,8 +206,8 @@ public class RewardsCollectionAnimator : MonoBehaviour
             if (needCollectItemTL)
             {
                 clip.itemsTL = itemsTL;
-                clip.StartCoroutine(clip.BeginCollectItemTL(gapTime * c));
-                c++;
+                clip.StartCoroutine(clip.BeginCollectItemTL(gapTime * startedGroups));
+                startedGroups++;
                 needCollectItemTL = false;
                 itemsTL = new List<Item2RewardInfo.Data>();
             }
@@ -215,8 +215,8 @@ public class RewardsCollectionAnimator : MonoBehaviour
             if (needCollectRes)
             {
                 clip.Ress = Ress;
-                clip.StartCoroutine(clip.BeginCollectRes(gapTime * c));
-                c++;
+                clip.StartCoroutine(clip.BeginCollectRes(gapTime * startedGroups));
+                startedGroups++;
                 needCollectRes = false;
                 Ress = new List<ResRewardsInfo.Data>();
             }
@@ -224,15 +224,15 @@ public class RewardsCollectionAnimator : MonoBehaviour
             if (needCollectCoin)
             {
                 clip.StartCoroutine(clip.BeginCollectCoins(0));
-                c++;
+                startedGroups++;
                 needCollectCoin = false;
             }
 
             if (needCollectScore)
             {
                 clip.scores = scores;
-                clip.StartCoroutine(clip.BeginCollectScore(gapTime * c));
-                c++;
+                clip.StartCoroutine(clip.BeginCollectScore(gapTime * startedGroups));
+                startedGroups++;
                 needCollectScore = false;
                 scores = new List<RewardScoreInfo.Data>();
             }
@@ -241,13 +241,13 @@ public class RewardsCollectionAnimator : MonoBehaviour
             {
                 clip.mGlory = mGlory;
                 clip.StartCoroutine(clip.BeginCollectGlory(0));
-                c++;
+                startedGroups++;
                 needCollectGlory = false;
             }
 
-            // With the defaults and c = 3: 2 * 2 + 1 + 0.5 + 1 + 0.5 = 7.0 s. The finish callback
-            // then fires, which hides the blocker and destroys the clip.
-            float endTime = (c - 1) * gapTime + spreadTime + holdTime + foldTime + 0.5f;
+            // With the defaults and startedGroups = 3: 2 * 2 + 1 + 0.5 + 1 + 0.5 = 7.0 s. The finish
+            // callback then fires, which hides the blocker and destroys the clip.
+            float endTime = (startedGroups - 1) * gapTime + spreadTime + holdTime + foldTime + 0.5f;
             clip.StartCoroutine(clip.InvokeFinishCallback(endTime));
         }
     }
@@ -256,10 +256,10 @@ public class RewardsCollectionAnimator : MonoBehaviour
     /// Runs when a clip finishes. Detaches and destroys the clip object, hides the blocker once no
     /// other clip is still playing, and removes leftover children named "canbedelete".
     /// </summary>
-    void OnClipFinished(GameObject tar)
+    void OnClipFinished(GameObject clipObject)
     {
-        tar.transform.parent = null;
-        GameObject.Destroy(tar);
+        clipObject.transform.parent = null;
+        GameObject.Destroy(clipObject);
         if (GetComponentInChildren<RewardsCollectionAnimationClip>() == null)
             blocker.SetActive(false);
 
@@ -267,11 +267,11 @@ public class RewardsCollectionAnimator : MonoBehaviour
         // during this loop.
         for (int i = 0; i < this.transform.childCount; i++)
         {
-            var t = this.transform.GetChild(i);
-            if ("canbedelete" == t.name)
+            var child = this.transform.GetChild(i);
+            if ("canbedelete" == child.name)
             {
-                t.gameObject.SetActive(false);
-                GameObject.Destroy(t.gameObject);
+                child.gameObject.SetActive(false);
+                GameObject.Destroy(child.gameObject);
             }
         }
     }
@@ -403,40 +403,40 @@ public class RewardsCollectionAnimator : MonoBehaviour
     /// Maps a resource key to its type. The match is exact and case-sensitive, and an unknown key
     /// returns null, so callers must check.
     /// </summary>
-    internal ResRewardsInfo.Data GetRRID(KeyValuePair<string, int> sd)
+    internal ResRewardsInfo.Data GetRRID(KeyValuePair<string, int> resource)
     {
-        if ("food" == sd.Key)
+        if ("food" == resource.Key)
             return new ResRewardsInfo.Data()
             {
-                count = sd.Value,
+                count = resource.Value,
                 rt = ResRewardsInfo.ResType.Food,
             };
 
-        if ("wood" == sd.Key)
+        if ("wood" == resource.Key)
             return new ResRewardsInfo.Data()
             {
-                count = sd.Value,
+                count = resource.Value,
                 rt = ResRewardsInfo.ResType.Wood
             };
 
-        if ("ore" == sd.Key)
+        if ("ore" == resource.Key)
             return new ResRewardsInfo.Data()
             {
-                count = sd.Value,
+                count = resource.Value,
                 rt = ResRewardsInfo.ResType.Ore
             };
 
-        if ("silver" == sd.Key)
+        if ("silver" == resource.Key)
             return new ResRewardsInfo.Data()
             {
-                count = sd.Value,
+                count = resource.Value,
                 rt = ResRewardsInfo.ResType.Silver
             };
 
-        if ("steel" == sd.Key)
+        if ("steel" == resource.Key)
             return new ResRewardsInfo.Data()
             {
-                count = sd.Value,
+                count = resource.Value,
                 rt = ResRewardsInfo.ResType.Steel
             };
         return null;
