@@ -849,10 +849,10 @@ public class RewardsCollectionAnimationClip : MonoBehaviour
     /// <summary>
     /// The parameter is the glory amount, labelled with "+" just like XP.
     /// </summary>
-    IEnumerator PlayGloryCollectionAnimation(UnityEngine.Object obj, int xp)
+    IEnumerator PlayGloryCollectionAnimation(UnityEngine.Object obj, int glory)
     {
         GameObject go = Utils.DuplicateGOB(obj as GameObject, transform.parent);
-        go.GetComponentInChildren<UILabel>().text = "+" + xp.ToString();
+        go.GetComponentInChildren<UILabel>().text = "+" + glory.ToString();
         go.transform.localPosition = RewardsCollectionAnimator.Instance.gloryPointRoot.transform.localPosition;
 
         yield return new WaitForSeconds(RewardsCollectionAnimator.Instance.spreadTime + RewardsCollectionAnimator.Instance.holdTime);
