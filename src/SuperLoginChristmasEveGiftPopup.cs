@@ -41,7 +41,7 @@ public class SuperLoginChristmasEveGiftPopup : UI.Popup
 
         // On success the owner is notified before this popup closes, so the calendar refreshes
         // against the new reward state.
-        SuperLoginPayload.Instance.ReceiveDailyReward(_mainInfo.day, "super_log_in_christmas", (ret, datd) => 
+        SuperLoginPayload.Instance.ReceiveDailyReward(_mainInfo.day, "super_log_in_christmas", (ret, data) => 
         {
             if (ret)
             {

@@ -68,10 +68,10 @@ public class SuperLoginChristmasEvePopup : UI.Popup
         var superLoginMainList = ConfigManager.inst.DB_SuperLoginMain.GetSuperLoginMainInfoListByGroup("super_log_in_christmas");
         if (superLoginMainList != null)
         {
-            var _mainInfo = superLoginMainList.Find(x => x.day == 25);
-            if (_mainInfo != null)
+            var eveDayInfo = superLoginMainList.Find(x => x.day == 25);
+            if (eveDayInfo != null)
             {
-                return _mainInfo.RewardState == SuperLoginPayload.DailyRewardState.HAS_GOT;
+                return eveDayInfo.RewardState == SuperLoginPayload.DailyRewardState.HAS_GOT;
             }
         }
 
