@@ -54,17 +54,17 @@ public class AnimationLoop : StateMachineBehaviour
 		// unnumbered state gives null.
 		for (int i = 1; i < 30; i++)
         {
-        	string str1 = "State"+i;
+        	string numberedStateName = "State"+i;
 
-            if(stateInfo.IsName(str1))
+            if(stateInfo.IsName(numberedStateName))
             {
             	nextStateName = "State"+(i+1).ToString();
 
             	int nextStateNameHash = Animator.StringToHash(nextStateName);
 
-            	bool nextState = animator.HasState(layerIndex,nextStateNameHash);
+            	bool hasNextState = animator.HasState(layerIndex,nextStateNameHash);
 
-            	if (nextState)
+            	if (hasNextState)
             		return nextStateName;
             	else 
             		return "State1";
