@@ -66,13 +66,13 @@ public class SuperDefendPayload
     {
 		_troops = troops;
 		TileData = tileData;
-        Data = null;
+        FortressData = null;
         IsAcMarch = isAcMarch;
     }
 
     public void SetData(AllianceFortressData data,TileData tileData,bool isAcMarch = false)
     {
-        Data = data;
+        FortressData = data;
         TileData = tileData;
 		_troops = null;
         IsAcMarch = isAcMarch;
@@ -98,7 +98,7 @@ public class SuperDefendPayload
         }
     }
 
-    private AllianceFortressData Data { get; set;}
+    private AllianceFortressData FortressData { get; set;}
 
     /// <summary>
     /// Seconds until the active defense ends. This goes negative once it has expired and is 0 when
@@ -161,7 +161,7 @@ public class SuperDefendPayload
     {
         // The actions need either troops or fortress data, and a tile that still exists on the
         // map.
-        if ((Data == null && _troops == null) || TileData == null)
+        if ((FortressData == null && _troops == null) || TileData == null)
         {
             return;
         }
@@ -224,9 +224,9 @@ public class SuperDefendPayload
     /// </summary>
     private bool HasJoin()
     {
-        if (Data != null)
+        if (FortressData != null)
         {
-            return AllianceBuildUtils.HasJoin(Data);
+            return AllianceBuildUtils.HasJoin(FortressData);
         }
         if (_troops != null) 
 		{
@@ -242,7 +242,7 @@ public class SuperDefendPayload
 
     public void ReplaceDefenseLeader(bool isAcMarch = false,System.Action callBack = null)
     {
-        if ((Data == null && _troops == null) || TileData == null)
+        if ((FortressData == null && _troops == null) || TileData == null)
         {
             return;
         }
@@ -351,7 +351,7 @@ public class SuperDefendPayload
 
     public void IncreaseDefenseTime(bool isAcMarch = false,System.Action callBack = null)
     {
-		if ((Data == null && _troops == null) || TileData == null)
+		if ((FortressData == null && _troops == null) || TileData == null)
 		{
 			return;
 		}
