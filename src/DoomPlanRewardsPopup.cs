@@ -31,7 +31,7 @@ public class DoomPlanRewardsPopup : Popup
     private System.Action _OnClaimAction;
 	private HubPort _port;
 
-    private List<Icon> _totals = new List<Icon>();
+    private List<Icon> _icons = new List<Icon>();
     private List<string> _subItems = new List<string>();
 	private Dictionary<string, long> _minCounts = new Dictionary<string, long>();
 	private Dictionary<string, long> _maxCounts = new Dictionary<string, long>();
@@ -159,12 +159,12 @@ public class DoomPlanRewardsPopup : Popup
 
     private void Dispose()
 	{
-		for(int i = 0; i < _totals.Count; i ++)
+		for(int i = 0; i < _icons.Count; i ++)
 		{
-			_totals[i].Dispose();
+			_icons[i].Dispose();
 		}
 
-		_totals.Clear();
+		_icons.Clear();
 	}
 
 	private void CreateItems()
@@ -206,7 +206,7 @@ public class DoomPlanRewardsPopup : Popup
 
 		Icon itemIcon = pickBoxItemGo.GetComponent<Icon>();
 		itemIcon.StopAutoFillName();
-		_totals.Add(itemIcon);
+		_icons.Add(itemIcon);
 		return itemIcon;
 	}
 
@@ -223,8 +223,8 @@ public class DoomPlanRewardsPopup : Popup
 		{
 			long min = _minCounts[key];
 			ItemStaticInfo info = ConfigManager.inst.DB_Items.GetItem(itemID);
-			string data = GetItemDesc(itemID, key);
-			IconData iconData = new IconData(info.ImagePath, data, min.ToString());
+			string desc = GetItemDesc(itemID, key);
+			IconData iconData = new IconData(info.ImagePath, desc, min.ToString());
 			iconData.Data = itemID;
 			return iconData;
         }
