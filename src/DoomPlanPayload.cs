@@ -182,7 +182,7 @@ public class DoomPlanPayload
     private bool CanClaim()
     {
         // Claimable only at status COMBINE, one step before CLAIM.
-        if (_plan != null && _plan.Status == DoomPlanData.CLAIM - 1)
+        if (_plan != null && _plan.Status == DoomPlanData.COMBINE)
         {
             return true;
         }
@@ -201,8 +201,8 @@ public class DoomPlanPayload
     public void ShowRewards()
     {
         DoomPlanRewardsPopup.Parameter param = new DoomPlanRewardsPopup.Parameter();
-        GameConfigInfo g = ConfigManager.inst.DB_GameConfig.GetData("quest_group_final_king_arthur_will_lineage_chest");
-        param.itemId = g.ValueString;
+        GameConfigInfo chestConfig = ConfigManager.inst.DB_GameConfig.GetData("quest_group_final_king_arthur_will_lineage_chest");
+        param.itemId = chestConfig.ValueString;
         param.claimAction = "PlanDoom:claimReward";
         param.title = Utils.XLAT("id_chest_claim");
         param.canClaim = CanClaim();
@@ -342,8 +342,7 @@ public class DoomPlanPayload
             get
             {
                 var template = "quest_collect_progress_num";
-                string content = Utils.XLAT(template, 0, _progress + "/" + MAX_COUNT);
-                return content;
+                return Utils.XLAT(template, 0, _progress + "/" + MAX_COUNT);
             }
         }
     }
