@@ -8,7 +8,7 @@ public class ConfigAllianceActivityMainSub
     /// No Clear here, so the maps live until BuildDB replaces them.
     /// </summary>
     Dictionary<string, AllianceActivitySubInfo> datas;
-    Dictionary<long, AllianceActivitySubInfo> dicByUniqueId;
+    Dictionary<long, AllianceActivitySubInfo> dicByInternalId;
     ConfigParse parse = new ConfigParse();
     /// <summary>
     /// Build the DB.
@@ -18,7 +18,7 @@ public class ConfigAllianceActivityMainSub
     /// </param>
     public void BuildDB (object res)
     {
-        parse.Parse<AllianceActivitySubInfo,string>(res as Hashtable, "ID", out datas,out dicByUniqueId);
+        parse.Parse<AllianceActivitySubInfo,string>(res as Hashtable, "ID", out datas,out dicByInternalId);
     }
     
     /// <summary>
@@ -33,8 +33,8 @@ public class ConfigAllianceActivityMainSub
     public AllianceActivitySubInfo GetData(long id)
     {
         // Throws if BuildDB has not run; an unknown id returns null.
-        if(dicByUniqueId.ContainsKey(id))
-            return dicByUniqueId[id];
+        if(dicByInternalId.ContainsKey(id))
+            return dicByInternalId[id];
         
         return null;
     }

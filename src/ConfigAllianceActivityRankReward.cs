@@ -10,7 +10,7 @@ public class ConfigAllianceActivityRankReward
     /// ActivityMainSubInfo_ID 0.
     /// </summary>
     public Dictionary<string, AllianceActivityRankRewardInfo> datas;
-    Dictionary<long, AllianceActivityRankRewardInfo> dicByUniqueId;
+    Dictionary<long, AllianceActivityRankRewardInfo> dicByInternalId;
     ConfigParse parse = new ConfigParse();
 
     /// <summary>
@@ -21,7 +21,7 @@ public class ConfigAllianceActivityRankReward
     /// </param>
     public void BuildDB(object res)
     {
-        parse.Parse<AllianceActivityRankRewardInfo,string>(res as Hashtable, "ID", out datas,out dicByUniqueId);
+        parse.Parse<AllianceActivityRankRewardInfo,string>(res as Hashtable, "ID", out datas,out dicByInternalId);
     }
 
     /// <summary>
@@ -108,8 +108,8 @@ public class ConfigAllianceActivityRankReward
     /// </param>
     public AllianceActivityRankRewardInfo GetData(long id)
     {
-        if (dicByUniqueId.ContainsKey(id))
-            return dicByUniqueId[id];
+        if (dicByInternalId.ContainsKey(id))
+            return dicByInternalId[id];
         return null;
     }
 

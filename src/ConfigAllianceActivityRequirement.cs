@@ -7,7 +7,7 @@ using I2.Loc;
 public class ConfigAllianceActivityRequirement
 {
     Dictionary<string, AllianceActivityRequirementInfo> datas;
-    Dictionary<long, AllianceActivityRequirementInfo> dicByUniqueId;
+    Dictionary<long, AllianceActivityRequirementInfo> dicByInternalId;
     // 按任务类型ID索引
     Dictionary<long, List<AllianceActivityRequirementInfo>> dicByActivityMainID;
     ConfigParse parse = new ConfigParse();
@@ -19,7 +19,7 @@ public class ConfigAllianceActivityRequirement
     /// </param>
     public void BuildDB(object res)
     {
-        parse.Parse<AllianceActivityRequirementInfo, string>(res as Hashtable, "ID", out datas, out dicByUniqueId);
+        parse.Parse<AllianceActivityRequirementInfo, string>(res as Hashtable, "ID", out datas, out dicByInternalId);
         dicByActivityMainID = null;
     }
 
@@ -35,8 +35,8 @@ public class ConfigAllianceActivityRequirement
     /// </param>
     public AllianceActivityRequirementInfo GetData(long id)
     {
-        if (dicByUniqueId.ContainsKey(id))
-            return dicByUniqueId[id];
+        if (dicByInternalId.ContainsKey(id))
+            return dicByInternalId[id];
         return null;
     }
 
@@ -51,7 +51,7 @@ public class ConfigAllianceActivityRequirement
 
         AllianceActivitySubInfo info = ConfigManager.inst.DB_AllianceActivityMainSub.GetData(id);
 
-        foreach (var item in dicByUniqueId.Values)
+        foreach (var item in dicByInternalId.Values)
         {
             if (item.ActivityMainSubInfo_ID == info.internalId)
             {
@@ -91,7 +91,7 @@ public class ConfigAllianceActivityRequirement
         if (dicByActivityMainID == null)
         {
             dicByActivityMainID = new Dictionary<long, List<AllianceActivityRequirementInfo>>();
-            foreach (KeyValuePair<long, AllianceActivityRequirementInfo> item in dicByUniqueId)
+            foreach (KeyValuePair<long, AllianceActivityRequirementInfo> item in dicByInternalId)
             {
                 long mainId = item.Value.ActivityMainSubInfo_ID;
                 if (!dicByActivityMainID.ContainsKey(mainId))

@@ -5,7 +5,7 @@ using UnityEngine;
 public class ConfigAllianceActivityReward
 {
     Dictionary<string, AllianceActivityReward> datas;
-    Dictionary<long, AllianceActivityReward> dicByUniqueId;
+    Dictionary<long, AllianceActivityReward> dicByInternalId;
 
     /// <summary>
     /// 根据MainSub的internalID索引
@@ -20,7 +20,7 @@ public class ConfigAllianceActivityReward
     /// </param>
     public void BuildDB(object res)
     {
-        parse.Parse<AllianceActivityReward, string>(res as Hashtable, "ID", out datas, out dicByUniqueId);
+        parse.Parse<AllianceActivityReward, string>(res as Hashtable, "ID", out datas, out dicByInternalId);
         dicByMainInternalID = null;
         rewardInfoMap = null;
     }
@@ -37,8 +37,8 @@ public class ConfigAllianceActivityReward
     /// </param>
     public AllianceActivityReward GetData(long id)
     {
-        if (dicByUniqueId.ContainsKey(id))
-            return dicByUniqueId[id];
+        if (dicByInternalId.ContainsKey(id))
+            return dicByInternalId[id];
         return null;
     }
 
@@ -58,7 +58,7 @@ public class ConfigAllianceActivityReward
         if (dicByMainInternalID == null)
         {
             dicByMainInternalID = new Dictionary<long, AllianceActivityReward>();
-            foreach (KeyValuePair<long, AllianceActivityReward> item in dicByUniqueId)
+            foreach (KeyValuePair<long, AllianceActivityReward> item in dicByInternalId)
             {
                 dicByMainInternalID[item.Value.ActivityMainSubInfo_ID] = item.Value;
             }
@@ -77,7 +77,7 @@ public class ConfigAllianceActivityReward
     public AllianceActivityReward GetCurrentStepReward(long id, long lev)
     {
         AllianceActivitySubInfo info = ConfigManager.inst.DB_AllianceActivityMainSub.GetData(id);
-        foreach (var item in dicByUniqueId.Values)
+        foreach (var item in dicByInternalId.Values)
         {
             if (item == null)
                 continue;
@@ -101,7 +101,7 @@ public class ConfigAllianceActivityReward
         if (rewardInfoMap == null)
         {
             rewardInfoMap = new Dictionary<string, AllianceActivityReward>();
-            foreach (KeyValuePair<long, AllianceActivityReward> item in dicByUniqueId)
+            foreach (KeyValuePair<long, AllianceActivityReward> item in dicByInternalId)
             {
                 rewardInfoMap.Add(item.Value.ID, item.Value);
             }

@@ -9,14 +9,14 @@ using System.Collections;
 public class ConfigAllianceHeroHallSmelter
 {
     Dictionary<string, AllianceHeroHallSmelterInfo> _datas;
-    Dictionary<long, AllianceHeroHallSmelterInfo> _dicByUniqueId;
+    Dictionary<long, AllianceHeroHallSmelterInfo> _dicByInternalId;
     List<AllianceHeroHallSmelterInfo> _allianceHeroHallSmelterInfoList = new List<AllianceHeroHallSmelterInfo>();
 
     public void BuildDB(object res)
     {
         ConfigParse parse = new ConfigParse();
         // The key column here is "id", where the other alliance configs pass "ID".
-        parse.Parse<AllianceHeroHallSmelterInfo, string>(res as Hashtable, "id", out _datas, out _dicByUniqueId);
+        parse.Parse<AllianceHeroHallSmelterInfo, string>(res as Hashtable, "id", out _datas, out _dicByInternalId);
         var ie = _datas.Values.GetEnumerator();
         while (ie.MoveNext())
         {
@@ -41,9 +41,9 @@ public class ConfigAllianceHeroHallSmelter
         {
             _datas.Clear();
         }
-        if (_dicByUniqueId != null)
+        if (_dicByInternalId != null)
         {
-            _dicByUniqueId.Clear();
+            _dicByInternalId.Clear();
         }
         if (_allianceHeroHallSmelterInfoList != null)
         {
@@ -64,9 +64,9 @@ public class ConfigAllianceHeroHallSmelter
     }
     public AllianceHeroHallSmelterInfo Get(long interalId)
     {
-        if (_dicByUniqueId.ContainsKey(interalId))
+        if (_dicByInternalId.ContainsKey(interalId))
         {
-            return _dicByUniqueId[interalId];
+            return _dicByInternalId[interalId];
         }
         return null;
     }

@@ -47,7 +47,7 @@ public class ConfigAlliancePackage
     private ConfigParse parse = new ConfigParse();
 
     private Dictionary<string, AlliancePackageInfo> datas;
-    private Dictionary<long, AlliancePackageInfo> dicByUniqueId;
+    private Dictionary<long, AlliancePackageInfo> dicByInternalId;
 
     private List<AlliancePackageInfo> dailyInfoList = null;
     private List<AlliancePackageInfo> packageInfoList = null;
@@ -58,13 +58,13 @@ public class ConfigAlliancePackage
     /// <param name="res">Res.</param>
     public void BuildDB(object res)
     {
-        parse.Parse<AlliancePackageInfo, string>(res as Hashtable, "ID", out datas, out dicByUniqueId);
+        parse.Parse<AlliancePackageInfo, string>(res as Hashtable, "ID", out datas, out dicByInternalId);
     }
 
     public AlliancePackageInfo GetInfo(long internalID)
     {
         AlliancePackageInfo info = null;
-        dicByUniqueId.TryGetValue(internalID, out info);
+        dicByInternalId.TryGetValue(internalID, out info);
         return info;
     }
 
@@ -134,10 +134,10 @@ public class ConfigAlliancePackage
             datas = null;
         }
 
-        if (dicByUniqueId != null)
+        if (dicByInternalId != null)
         {
-            dicByUniqueId.Clear();
-            dicByUniqueId = null;
+            dicByInternalId.Clear();
+            dicByInternalId = null;
         }
 
         dailyInfoList = null;

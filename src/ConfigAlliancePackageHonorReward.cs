@@ -25,7 +25,7 @@ public class ConfigAlliancePackageHonorReward
     private ConfigParse parse = new ConfigParse();
 
     private Dictionary<string, AlliancePackageHonorRewardInfo> datas;
-    private Dictionary<long, AlliancePackageHonorRewardInfo> dicByUniqueId;
+    private Dictionary<long, AlliancePackageHonorRewardInfo> dicByInternalId;
 
     private List<AlliancePackageHonorRewardInfo> dataList = null;
 
@@ -35,13 +35,13 @@ public class ConfigAlliancePackageHonorReward
     /// <param name="res">Res.</param>
     public void BuildDB(object res)
     {
-        parse.Parse<AlliancePackageHonorRewardInfo, string>(res as Hashtable, "ID", out datas, out dicByUniqueId);
+        parse.Parse<AlliancePackageHonorRewardInfo, string>(res as Hashtable, "ID", out datas, out dicByInternalId);
     }
 
     public AlliancePackageHonorRewardInfo GetInfo(long internalID)
     {
         AlliancePackageHonorRewardInfo info = null;
-        dicByUniqueId.TryGetValue(internalID, out info);
+        dicByInternalId.TryGetValue(internalID, out info);
         return info;
     }
 
@@ -82,10 +82,10 @@ public class ConfigAlliancePackageHonorReward
             datas = null;
         }
 
-        if (dicByUniqueId != null)
+        if (dicByInternalId != null)
         {
-            dicByUniqueId.Clear();
-            dicByUniqueId = null;
+            dicByInternalId.Clear();
+            dicByInternalId = null;
         }
 
         dataList = null;
