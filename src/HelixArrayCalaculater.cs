@@ -92,8 +92,7 @@ public static class HelixArrayCalaculater {
         int loopIndex = GetLoopIndex(index);
         if (loopIndex == 0)
             return res;
-        res = GetResult(index, loopIndex);
-        return res;
+        return GetResult(index, loopIndex);
     }
 
     /// <summary>

@@ -66,7 +66,7 @@ public class OpeningDragonBoom : MonoBehaviour
             // The ratio passes 1 on the last frame; Lerp clamps it, and position is then snapped
             // to endPosition.
             var factor = (Time.time - beginMoveTime) / movetime;
-            transform.position = Vector3.Lerp(startPosition, endPosition, (float)factor);
+            transform.position = Vector3.Lerp(startPosition, endPosition, factor);
             if (Time.time - beginMoveTime >= movetime)
             {
                 VfxManager.Instance.Delete(_vfxId);

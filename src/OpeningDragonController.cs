@@ -74,7 +74,7 @@ public class OpeningDragonController : MonoBehaviour
         if (ts == TroopState.Move)
         {
             var factor = (Time.time - beginMoveTime) / movetime;
-            _marchView.transform.position = Vector3.Lerp(md.startPosition, md.moveTargetPosition, (float)factor);
+            _marchView.transform.position = Vector3.Lerp(md.startPosition, md.moveTargetPosition, factor);
             if (Time.time - beginMoveTime >= movetime)
             {
                 _marchView.transform.position = md.moveTargetPosition;
@@ -214,11 +214,9 @@ public class OpeningDragonController : MonoBehaviour
 
     Vector3 CalcPoint(Vector3 point, int dir)
     {
-        Vector3 fromTo;
         float radius = 0f;
         var deltaPoint = GetDeltaPosition(ref radius);
-        fromTo = point + (float)dir * deltaPoint;
-        return fromTo;
+        return point + (float)dir * deltaPoint;
     }
 
     /// <summary>
@@ -232,9 +230,7 @@ public class OpeningDragonController : MonoBehaviour
         fromTo.Normalize();
 
         radius = CITY_RADIUS; //city default 
-        var deltaPoint = fromTo * radius;
-
-        return deltaPoint;
+        return fromTo * radius;
     }
     public void ReleaseTroops()
     {

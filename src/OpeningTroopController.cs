@@ -93,7 +93,7 @@ public class OpeningTroopController : MonoBehaviour
 			// Fraction of the move elapsed; values past 1 are clamped by Lerp, and the exact
 			// target is snapped to on the final frame.
 			float num = (Time.time - beginMoveTime) / movetime;
-			_marchView.transform.position = Vector3.Lerp(md.startPosition, md.moveTargetPosition, (float)num);
+			_marchView.transform.position = Vector3.Lerp(md.startPosition, md.moveTargetPosition, num);
 			if (Time.time - beginMoveTime >= movetime)
 			{
 				_marchView.transform.position = md.moveTargetPosition;
@@ -191,8 +191,7 @@ public class OpeningTroopController : MonoBehaviour
 		Animator[] componentsInChildren = GetComponentsInChildren<Animator>();
 		if (componentsInChildren != null)
 		{
-			Animator[] array = componentsInChildren;
-			foreach (Animator animator in array)
+			foreach (Animator animator in componentsInChildren)
 			{
 				animator.enabled = sts;
 			}

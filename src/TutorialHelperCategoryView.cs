@@ -33,8 +33,7 @@ public class TutorialHelperCategoryView : MonoBehaviour
     {
         get
         {
-            AssistantGroupInfo info = ConfigManager.inst.DB_AssistantGroup.Get(_categoryId);
-            return info;
+            return ConfigManager.inst.DB_AssistantGroup.Get(_categoryId);
         }
     }
 

@@ -282,8 +282,7 @@ public class TutorialHelperContentSlot : MonoBehaviour
         // Pooled sub-rows are drawn at 95% scale.
         obj.transform.localScale = Vector3.one * 0.95f;
 
-        TutorialHelperContentSubSlot slot = obj.GetComponent<TutorialHelperContentSubSlot>();
-        return slot;
+        return obj.GetComponent<TutorialHelperContentSubSlot>();
     }
 
     #endregion

@@ -207,7 +207,7 @@ public class TutorialManager : MonoBehaviour
         if (null == dialog)
         {
             // 创建Dialog
-            Object TutorialPrefab = AssetManager.Instance.HandyLoad("Prefab/UI/Dialogs/Tutorial/Tutorial") as Object;
+            Object TutorialPrefab = AssetManager.Instance.HandyLoad("Prefab/UI/Dialogs/Tutorial/Tutorial");
             dialog = Instantiate(TutorialPrefab) as GameObject;
 
             dialog.transform.parent = UIManager.inst.ui2DOverlayCamera.transform;
@@ -412,11 +412,11 @@ public class TutorialManager : MonoBehaviour
 			
 			UICamera cam = u2Overlaycamera;
 
-            cam.eventReceiverMask |= ((LayerMask) (1 << (int)GameEngine.Instance.TutorialLayer));
+            cam.eventReceiverMask |= ((LayerMask) (1 << GameEngine.Instance.TutorialLayer));
 		}else {
 			u2camera.eventReceiverMask = cacheUI2DCamera;
 			ccamera.eventReceiverMask = cacheCityCamera;
-			tcamera.eventReceiverMask = cacheTileCamera | (1 << (int)GameEngine.Instance.TileLayer | 1 << (int)GameEngine.Instance.PVPUILayer);
+			tcamera.eventReceiverMask = cacheTileCamera | (1 << GameEngine.Instance.TileLayer | 1 << GameEngine.Instance.PVPUILayer);
 
 			u2Overlaycamera.eventReceiverMask = cacheUIOverlay2DCamera;
 		}

@@ -185,7 +185,7 @@ public class TutorialManagerEx
             _vfxObj = AssetManager.Instance.HandyLoad(_vfxPath + _vfxName, typeof(GameObject)) as GameObject;
             if (_vfxObj != null)
             {
-                _vfxObj = GameObject.Instantiate(_vfxObj) as GameObject;
+                _vfxObj = GameObject.Instantiate(_vfxObj);
                 _vfxObj.transform.localPosition = Vector3.zero;
                 _vfxObj.transform.localScale = Vector3.one;
             }
