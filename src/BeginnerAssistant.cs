@@ -47,10 +47,6 @@ public class BeginnerAssistant
 
     private string _heroId = string.Empty;
 
-    public BeginnerAssistant()
-    {
-    }
-
     /// <summary>
     /// Order matters: the destroyed flag is cleared first so the load reply is not dropped, then
     /// any existing job is staged, then new jobs are listened for.

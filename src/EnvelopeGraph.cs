@@ -29,7 +29,6 @@ class EnvelopeGraph
 
     //插值表
     private CRSpline mSpline;
-    public EnvelopeGraph() { }
 
     //添加点
     public void AddItem(Vector2 item)

@@ -4,9 +4,6 @@ using UI;
 public class OpeningTalk1 : MonoBehaviour
 {
     private const string talk2path = "Prefab/OpeningCinematic/OpeningTalk2";
-    public OpeningTalk1()
-    {
-    }
 
     void Awake ()
     {

@@ -3,10 +3,6 @@ using UI;
 
 public class OpeningTalk2 : MonoBehaviour
 {
-	public OpeningTalk2()
-	{
-    }
-
     void Awake ()
     {
         AudioManager.Instance.PlaySound("sfx_opening_dialog_2", false);

@@ -3,9 +3,6 @@ using UI;
 
 public class OpeningTalk3 : MonoBehaviour
 {
-    public OpeningTalk3()
-    {
-    }
     void Awake ()
     {
         AudioManager.Instance.PlaySound("sfx_opening_dialog_3", false);

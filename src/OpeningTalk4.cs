@@ -3,10 +3,6 @@ using UI;
 
 public class OpeningTalk4 : MonoBehaviour
 {
-    public OpeningTalk4()
-    {
-        
-    }
     void Awake ()
     {
         AudioManager.Instance.PlaySound("sfx_opening_dialog_5", false);
