@@ -153,23 +153,23 @@ public class OpeningDragonController : MonoBehaviour
     {
         md = new MarchViewControler.Data();
 
-        MarchData checkMarch = new MarchData();
-        checkMarch.trueCount = true;
+        MarchData marchData = new MarchData();
+        marchData.trueCount = true;
 
-        DB.TroopsInfo checkPre;
-        checkPre = new DB.TroopsInfo();
-        checkPre.troops = new Dictionary<string, Unit>();
-        checkPre.troops.Clear();
+        DB.TroopsInfo troopsInfo;
+        troopsInfo = new DB.TroopsInfo();
+        troopsInfo.troops = new Dictionary<string, Unit>();
+        troopsInfo.troops.Clear();
 
-        Unit mirrorNumber = new Unit("siege", 10, 0);
-        checkPre.troops.Add("siege_t10", mirrorNumber);
+        Unit siege = new Unit("siege", 10, 0);
+        troopsInfo.troops.Add("siege_t10", siege);
 
-        DragonInfo checkdi = new DragonInfo();
-        checkdi.level = 60;
-        checkdi.tendency = dragonType;
-        checkMarch.dragon = checkdi;
+        DragonInfo dragonInfo = new DragonInfo();
+        dragonInfo.level = 60;
+        dragonInfo.tendency = dragonType;
+        marchData.dragon = dragonInfo;
 
-        md.marchData = checkMarch;
+        md.marchData = marchData;
         // March runs from target to source; the stop point sits CITY_RADIUS short of the source,
         // e.g. a 10-unit path stops at 8.
         md.startPosition = target.position;
@@ -177,7 +177,7 @@ public class OpeningDragonController : MonoBehaviour
         md.moveTargetPosition = CalcPoint(md.endPosition, -1);
         md.startTime = 0;
         md.endTime = movetime;
-        md.troops = checkPre;
+        md.troops = troopsInfo;
         _marchView.Setup(md, true, delegate()
         {
             _marchView.Show();

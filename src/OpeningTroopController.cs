@@ -72,11 +72,11 @@ public class OpeningTroopController : MonoBehaviour
 
 	public void Init()
 	{
-		GameObject gameObject = new GameObject();
-		gameObject.transform.parent = _modelsParent;
-		gameObject.transform.localPosition = Vector3.zero;
-		_marchView = gameObject.AddComponent<ArmyView>();
-		gameObject.name = "army";
+		GameObject army = new GameObject();
+		army.transform.parent = _modelsParent;
+		army.transform.localPosition = Vector3.zero;
+		_marchView = army.AddComponent<ArmyView>();
+		army.name = "army";
 		// Troops can only be generated once the army view has finished its own loading, hence the
 		// callback.
 		_marchView.Init(delegate
@@ -92,8 +92,8 @@ public class OpeningTroopController : MonoBehaviour
 		{
 			// Fraction of the move elapsed; values past 1 are clamped by Lerp, and the exact
 			// target is snapped to on the final frame.
-			float num = (Time.time - beginMoveTime) / movetime;
-			_marchView.transform.position = Vector3.Lerp(md.startPosition, md.moveTargetPosition, num);
+			float factor = (Time.time - beginMoveTime) / movetime;
+			_marchView.transform.position = Vector3.Lerp(md.startPosition, md.moveTargetPosition, factor);
 			if (Time.time - beginMoveTime >= movetime)
 			{
 				_marchView.transform.position = md.moveTargetPosition;
@@ -120,36 +120,36 @@ public class OpeningTroopController : MonoBehaviour
 		troopsInfo.troops = new Dictionary<string, Unit>();
 		if (hasCavalry)
 		{
-			Unit value = new Unit("cavalry", 10, 1);
-			troopsInfo.troops.Add("cavalry_t10", value);
+			Unit cavalry = new Unit("cavalry", 10, 1);
+			troopsInfo.troops.Add("cavalry_t10", cavalry);
 		}
 		if (hasRanged)
 		{
-			Unit value2 = new Unit("ranged", 10, 1);
-			troopsInfo.troops.Add("ranged_t10", value2);
+			Unit ranged = new Unit("ranged", 10, 1);
+			troopsInfo.troops.Add("ranged_t10", ranged);
 		}
 		if (hasRedRanged)
 		{
-			Unit value3 = new Unit("ranged11", 10, 1);
-			troopsInfo.troops.Add("ranged11_t10", value3);
+			Unit redRanged = new Unit("ranged11", 10, 1);
+			troopsInfo.troops.Add("ranged11_t10", redRanged);
 		}
 		if (hasInfantry)
 		{
-			Unit value4 = new Unit("infantry", 10, 1);
-			troopsInfo.troops.Add("infantry_t10", value4);
+			Unit infantry = new Unit("infantry", 10, 1);
+			troopsInfo.troops.Add("infantry_t10", infantry);
 		}
 		if (hasSiege)
 		{
-			Unit value5 = new Unit("siege", 10, 1);
-			troopsInfo.troops.Add("siege_t10", value5);
+			Unit siege = new Unit("siege", 10, 1);
+			troopsInfo.troops.Add("siege_t10", siege);
 		}
 		// A dragon-only march still needs a troop entry, so one siege unit with count zero is kept
 		// in place of the army.
 		if (onlyDragon && hasDragon)
 		{
 			troopsInfo.troops.Clear();
-			Unit value6 = new Unit("siege", 10, 0);
-			troopsInfo.troops.Add("siege_t10", value6);
+			Unit siege = new Unit("siege", 10, 0);
+			troopsInfo.troops.Add("siege_t10", siege);
 		}
 		md.troops = troopsInfo;
 		if (hasDragon)
@@ -188,10 +188,10 @@ public class OpeningTroopController : MonoBehaviour
 		{
 			return;
 		}
-		Animator[] componentsInChildren = GetComponentsInChildren<Animator>();
-		if (componentsInChildren != null)
+		Animator[] animators = GetComponentsInChildren<Animator>();
+		if (animators != null)
 		{
-			foreach (Animator animator in componentsInChildren)
+			foreach (Animator animator in animators)
 			{
 				animator.enabled = sts;
 			}
@@ -227,8 +227,8 @@ public class OpeningTroopController : MonoBehaviour
 	private Vector3 CalcPoint(Vector3 point, int dir)
 	{
 		float radius = 0f;
-		Vector3 v = GetDeltaPosition(out radius);
-		return point + (float)dir * v;
+		Vector3 delta = GetDeltaPosition(out radius);
+		return point + (float)dir * delta;
 	}
 
 	/// <summary>
@@ -237,10 +237,10 @@ public class OpeningTroopController : MonoBehaviour
 	/// </summary>
 	private Vector3 GetDeltaPosition(out float radius)
 	{
-		Vector3 vector = md.endPosition - md.startPosition;
-		vector.Normalize();
+		Vector3 direction = md.endPosition - md.startPosition;
+		direction.Normalize();
 		radius = CITY_RADIUS;
-		return vector * radius;
+		return direction * radius;
 	}
 
 	/// <summary>
