@@ -142,19 +142,19 @@ public class NpcDialogProxy
 	/// Prelude lines carry their own direction and sound, so values other than ±1 hide both panels
 	/// in NpcDialogPopup.
 	/// </summary>
-	public void SetUpByPrelude(List<PreludeConfiguration.PreludeDialogItemData> dilagIds)
+	public void SetUpByPrelude(List<PreludeConfiguration.PreludeDialogItemData> preludeDialogs)
 	{
 		_dilags.Clear ();
-		for (int i = 0; i < dilagIds.Count; i++)
+		for (int i = 0; i < preludeDialogs.Count; i++)
 		{
-			string id = dilagIds [i].content;
+			string id = preludeDialogs [i].content;
 			NpcDialogData dialog = new NpcDialogData ();
-			dialog.name = Utils.XLAT (dilagIds[i].name);
-			dialog.prefab = dilagIds [i].prefab;
+			dialog.name = Utils.XLAT (preludeDialogs[i].name);
+			dialog.prefab = preludeDialogs [i].prefab;
 			dialog.isUsedInDrgonKnight = false;
 			dialog.content = Utils.XLAT (id);
-			dialog.audio = dilagIds [i].sfx;
-			dialog.direction = dilagIds [i].direction;
+			dialog.audio = preludeDialogs [i].sfx;
+			dialog.direction = preludeDialogs [i].direction;
 			_dilags.Enqueue (dialog);
 		}
 	}

@@ -11,16 +11,16 @@ public class PreludeDlg : MonoBehaviour
 
 	public Action OnCloseHandler;
 
-	private bool flag;
+	private bool clicked;
 
 	/// <summary>
 	/// First click only plays the click effect and sound; the second click closes.
 	/// </summary>
 	public void OnUserClick()
 	{
-		if (!flag)
+		if (!clicked)
 		{
-			flag = true;
+			clicked = true;
 			Utils.SetActive(normalEffect.gameObject, false);
 			Utils.SetActive(clickEffect.gameObject, true);
 			AudioManager.Instance.PlaySound("sfx_opening_new_button", false);

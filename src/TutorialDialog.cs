@@ -438,10 +438,10 @@ public class TutorialDialog : MonoBehaviour, ITutorial
             // keeps the prompt open.
             BindingFlags flags = BindingFlags.Public | BindingFlags.Instance | BindingFlags.NonPublic;
             bool find = false;
-            MonoBehaviour[] com = UICamera.hoveredObject.GetComponents<MonoBehaviour>();
-            foreach (MonoBehaviour a in com)
+            MonoBehaviour[] behaviours = UICamera.hoveredObject.GetComponents<MonoBehaviour>();
+            foreach (MonoBehaviour behaviour in behaviours)
             {
-                MethodInfo[] methods = a.GetType().GetMethods(flags);
+                MethodInfo[] methods = behaviour.GetType().GetMethods(flags);
                 foreach (MethodInfo method in methods)
                 {
                     if ("OnClick" == method.Name)

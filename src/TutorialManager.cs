@@ -403,9 +403,9 @@ public class TutorialManager : MonoBehaviour
     /// adds bit 256. When off, the cached masks come back, with the tile and PVP UI layers added to
     /// the tile camera.
     /// </summary>
-    public void ActiveTutorialLayer(bool b)
+    public void ActiveTutorialLayer(bool active)
     {
-		if(b) {
+		if(active) {
 			u2camera.eventReceiverMask = 0;
 			ccamera.eventReceiverMask = 0;
 			tcamera.eventReceiverMask = 0;
