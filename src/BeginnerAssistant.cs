@@ -409,9 +409,9 @@ public class BeginnerAssistant
         int delay = GetDelayTime();
         // Alert delay = (end - alert countdown) - now; end 5000, countdown 1890, now 2000 gives
         // 1110. A negative result becomes 9.
-        int tmp = (int)endTime - delay;
+        int alertTime = (int)endTime - delay;
 
-        delay = tmp - NetServerTime.inst.ServerTimestamp;
+        delay = alertTime - NetServerTime.inst.ServerTimestamp;
         if (delay < 0)
         {
             delay = 9;
@@ -420,7 +420,7 @@ public class BeginnerAssistant
         Hashtable troops = new Hashtable();
         // The march speed becomes the slowest speed among the configured units; it stays
         // float.MaxValue if no unit is found.
-        float maxValue = float.MaxValue;
+        float slowestSpeed = float.MaxValue;
         // Config slots 1 to 4 are read. A known unit still affects the speed when its count is
         // missing or not positive, but adds no troops.
         for (int i = 1; i < 5; ++i)
@@ -433,7 +433,7 @@ public class BeginnerAssistant
                 Unit_StatisticsInfo statisticsInfo = ConfigManager.inst.DB_Unit_Statistics.GetData(unitStaticsId);
                 if (statisticsInfo != null)
                 {
-                    maxValue = Mathf.Min(statisticsInfo.Speed, maxValue);
+                    slowestSpeed = Mathf.Min(statisticsInfo.Speed, slowestSpeed);
                     int number = 0;
                     if (configSetting != null)
                     {
@@ -452,7 +452,7 @@ public class BeginnerAssistant
         data.Add("rally_id", 0);
         data.Add("state", MarchData.MarchState.marching.ToString());
         data.Add("type", MarchData.MarchType.monster_attack.ToString());
-        data.Add("speed", maxValue);
+        data.Add("speed", slowestSpeed);
         // Attacker fields are zero; the player's city is the target.
         data.Add("uid", 0);
         data.Add("city_id", 0);

@@ -116,7 +116,7 @@ public class LinkerHub : MonoBehaviour
         camera.PopArg();
     }
 
-    void OnSecond(int obj)
+    void OnSecond(int time)
     {
         // The reminder fires at most once every 5000 ms of stopwatch time. The stopwatch is
         // restarted before the checks below, so a skipped tick still waits another full five
@@ -219,27 +219,27 @@ public class LinkerHub : MonoBehaviour
         // A parameter class name that does not resolve to a type means the dialog opens with no
         // parameter. Otherwise the parameter JSON is deserialized into that type. The dialog opens
         // only if the required building exists.
-        Type tT = Utils.GetType(lpdobj.dParaClassName);
-        if (tT == null)
+        Type paraType = Utils.GetType(lpdobj.dParaClassName);
+        if (paraType == null)
         {
             StartCoroutine(OpenTarDialog(lpdobj.dType));
         }
         else
         {
-            object o1 = JsonReader.Deserialize(lpdobj.dPara, tT);
-            bool t = CheckBuildingExist(lpdobj.dType, o1);
-            if (t)
+            object para = JsonReader.Deserialize(lpdobj.dPara, paraType);
+            bool buildingExists = CheckBuildingExist(lpdobj.dType, para);
+            if (buildingExists)
             {
-                StartCoroutine(OpenTarDialog(lpdobj.dType, o1 as Dialog.DialogParameter));
+                StartCoroutine(OpenTarDialog(lpdobj.dType, para as Dialog.DialogParameter));
             }
         }
     }
 
-    private bool CheckBuildingExist(string p, object paraObj)
+    private bool CheckBuildingExist(string dialogType, object paraObj)
     {
         var retValue = true;
         BuildingController bc = null;
-        switch (p)
+        switch (dialogType)
         {
             case "Research/ResearchTreeDlg":
             case "Research/ResearchDetailDlg":
