@@ -49,14 +49,14 @@ class EnvelopeGraph
         for (int i = 0; i < mItems.Count - 1; i++)
         {
             //前一个点s，后一个点e
-            V2 item = mItems[i] as V2;
-            V2 item2 = mItems[(i + 1)] as V2;
+            V2 start = mItems[i] as V2;
+            V2 end = mItems[(i + 1)] as V2;
 
 
-            if ((time >= item.x) && (time <= item2.x))
+            if ((time >= start.x) && (time <= end.x))
             {
-                float res = Utils.GraphLerp(item.x, item2.x, item.y,
-                    item2.y, time);
+                float res = Utils.GraphLerp(start.x, end.x, start.y,
+                    end.y, time);
                 // The linear result is used as the spline parameter t, so it should lie in [0,1];
                 // only the x of the spline point is returned.
                 if (mSpline != null)

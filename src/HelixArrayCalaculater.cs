@@ -101,9 +101,9 @@ public static class HelixArrayCalaculater {
     /// </summary>
     public static int GetLoopIndex(int index)
     {
-        float test=(Mathf.Sqrt(index) - 1) / 2;
+        float loop=(Mathf.Sqrt(index) - 1) / 2;
         
-        return Mathf.CeilToInt(test);
+        return Mathf.CeilToInt(loop);
     }
 
     public static int GetLoopSum(int loopIndex)
@@ -135,13 +135,13 @@ public static class HelixArrayCalaculater {
         // result is 1..8r within the ring; pos is its side 0..3, and pos 4 is the last cell, which
         // folds back to side 0.
         int result = index - currLoopSum;
-        int currLoopEdgeCount = GetLoopCount(loopIndex);
+        int currLoopCount = GetLoopCount(loopIndex);
 
-        if (currLoopEdgeCount <= 0)
+        if (currLoopCount <= 0)
             return new WorldCoordinate();;
-        int pos = (result * 4 / currLoopEdgeCount);
+        int pos = (result * 4 / currLoopCount);
         // Each side holds 2r cells, so offset is the position along that side.
-        int offsetCnt = (int)(currLoopEdgeCount*0.25f);
+        int offsetCnt = (int)(currLoopCount*0.25f);
         int offset = result % offsetCnt;
         switch (pos)
         {
