@@ -497,7 +497,7 @@ public class TutorialDialog : MonoBehaviour, ITutorial
     {
         // Mode 0 (NPC) and ignoreCamera steps show immediately. The other branches wait until the
         // camera tween finishes before Init.
-        if (Data.ignoreCamera || Data.mode == 0)//不移动摄像机
+        if (Data.ignoreCamera || Data.mode == (int)Mode.NPC)//不移动摄像机
         {
             Init(0);
         }
@@ -676,7 +676,7 @@ public class TutorialDialog : MonoBehaviour, ITutorial
         set
         {
             _data = value;
-            if (Data.mode == 0)
+            if (Data.mode == (int)Mode.NPC)
             {
                 BeginAnimations();
             }
