@@ -130,14 +130,14 @@ public class OpeningRallyJoinedSlotItem : MonoBehaviour
                 this.normalBg.height = 255;
             else
             {
-                var kuang = NGUIMath.CalculateRelativeWidgetBounds(transform, false);
+                var bounds = NGUIMath.CalculateRelativeWidgetBounds(transform, false);
                 // The first open uses the measured height; later opens add 80 to it.
                 if (fistTime)
                 {
                     fistTime = false;
-                    this.normalBg.height = (int)kuang.size.y;
+                    this.normalBg.height = (int)bounds.size.y;
                 } else {
-                    this.normalBg.height = (int)kuang.size.y + 80;
+                    this.normalBg.height = (int)bounds.size.y + 80;
                 }
             }
             NGUITools.SetActive(normalBg.gameObject, true);
